@@ -1,0 +1,1986 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows.Forms;
+using TalvoDex.Support;
+
+namespace TalvoDex.Controls
+{
+    public sealed class RichTextBoxX : RichTextBox
+    {
+        #region Public Constants
+
+        // characters defined as word delimiters
+        public const string WORD_DELIMITERS = "\\/, |=\"[](){}<>+;:.!?" + "\0\n\r\t\f\v";
+
+        // characters defined as sentence delimiters
+        public const string SENTENCE_DELIMITERS = ".!?" + "\0\n\r\f\v";
+
+        // characters defined as paragraph delimiters
+        public const string PARAGRAPH_DELIMITERS = "\n\r\f\v";
+
+        #endregion
+
+        #region Pinvoke Constants
+
+        private const short WM_PASTE = 770;
+        private const short WM_PAINT = 15;
+        private const int EM_FORMATRANGE = 1081;
+        private const int EM_SETEVENTMASK = 1093;
+        private const int EM_GETPARAFORMAT = 1085;
+        private const int EM_SETPARAFORMAT = 1095;
+        private const int EM_GETCHARFORMAT = 1082;
+        private const int EM_SETBKGNDCOLOR = 1091;
+        private const int EM_SETCHARFORMAT = 1092;
+        private const int EM_GETSCROLLPOS = 1245;
+        private const int EM_SETSCROLLPOS = 1246;
+        private const int EM_SETTYPOGRAPHYOPTIONS = 1226;
+        private const int WM_SETREDRAW = 11;
+        private const int TO_ADVANCEDTYPOGRAPHY = 1;
+        private const int SCF_SELECTION = 1;
+        private const int SCF_WORD = 2;
+        private const int SCF_ALL = 4;
+        private const int SCF_NOKBUPDATE = 32;
+
+        #endregion
+
+        #region Public Members
+
+        // character format mask and effects values
+        public const uint CFM_BOLD = 1;
+        public const uint CFM_ITALIC = 2;
+        public const uint CFM_UNDERLINE = 4;
+        public const uint CFM_STRIKEOUT = 8;
+        public const uint CFM_PROTECTED = 16;
+        public const uint CFM_LINK = 32;
+        public const uint CFM_SIZE = 2147483648;
+        public const uint CFM_COLOR = 1073741824;
+        public const uint CFM_FACE = 536870912;
+        public const uint CFM_OFFSET = 268435456;
+        public const uint CFM_CHARSET = 134217728;
+        public const uint CFM_SUBSCRIPT = 196608;
+        public const uint CFM_SUPERSCRIPT = 196608;
+        public const uint CFE_BOLD = 1;
+        public const uint CFE_ITALIC = 2;
+        public const uint CFE_UNDERLINE = 4;
+        public const uint CFE_STRIKEOUT = 8;
+        public const uint CFE_PROTECTED = 16;
+        public const uint CFE_LINK = 32;
+        public const uint CFE_AUTOCOLOR = 1073741824;
+        public const uint CFE_SUBSCRIPT = 65536;
+        public const uint CFE_SUPERSCRIPT = 131072;
+
+        public const byte CFU_UNDERLINENONE = 0;
+        public const byte CFU_UNDERLINE = 1;
+        public const byte CFU_UNDERLINEWORD = 2;
+        public const byte CFU_UNDERLINEDOUBLE = 3;
+        public const byte CFU_UNDERLINEDOTTED = 4;
+        public const byte CFU_UNDERLINEDASH = 5;
+        public const byte CFU_UNDERLINEDASHDOT = 6;
+        public const byte CFU_UNDERLINEDASHDOTDOT = 7;
+        public const byte CFU_UNDERLINEWAVE = 8;
+        public const byte CFU_UNDERLINETHICK = 9;
+        public const byte CFU_UNDERLINEHAIRLINE = 10;
+
+        public const int CFM_SMALLCAPS = 0x0040;
+        public const int CFM_ALLCAPS = 0x0080;
+        public const int CFM_HIDDEN = 0x0100;
+        public const int CFM_OUTLINE = 0x0200;
+        public const int CFM_SHADOW = 0x0400;
+        public const int CFM_EMBOSS = 0x0800;
+        public const int CFM_IMPRINT = 0x1000;
+        public const int CFM_DISABLED = 0x2000;
+        public const int CFM_REVISED = 0x4000;
+
+        public const int CFM_BACKCOLOR = 0x04000000;
+        public const int CFE_AUTOBACKCOLOR = CFM_BACKCOLOR;
+
+        public const int CFM_LCID = 0x02000000;
+        public const int CFM_UNDERLINETYPE = 0x00800000;
+        public const int CFM_WEIGHT = 0x00400000;
+        public const int CFM_SPACING = 0x00200000;
+        public const int CFM_KERNING = 0x00100000;
+        public const int CFM_STYLE = 0x00080000;
+        public const int CFM_ANIMATION = 0x00040000;
+        public const int CFM_REVAUTHOR = 0x00008000;
+
+        public const Int16 FW_DONTCARE = 0;
+        public const Int16 FW_THIN = 100;
+        public const Int16 FW_EXTRALIGHT = 200;
+        public const Int16 FW_LIGHT = 300;
+        public const Int16 FW_NORMAL = 400;
+        public const Int16 FW_MEDIUM = 500;
+        public const Int16 FW_SEMIBOLD = 600;
+        public const Int16 FW_BOLD = 700;
+        public const Int16 FW_EXTRABOLD = 800;
+        public const Int16 FW_HEAVY = 900;
+
+        public const Int16 FW_ULTRALIGHT = FW_EXTRALIGHT;
+        public const Int16 FW_REGULAR = FW_NORMAL;
+        public const Int16 FW_DEMIBOLD = FW_SEMIBOLD;
+        public const Int16 FW_ULTRABOLD = FW_EXTRABOLD;
+        public const Int16 FW_BLACK = FW_HEAVY;
+
+        private const uint PFM_STARTINDENT = 0x00000001;
+        private const uint PFM_RIGHTINDENT = 0x00000002;
+        private const uint PFM_OFFSET = 0x00000004;
+        private const uint PFM_ALIGNMENT = 0x00000008;
+        private const uint PFM_TABSTOPS = 0x00000010;
+        private const uint PFM_NUMBERING = 0x00000020;
+        private const uint PFM_SPACEBEFORE = 0x00000040;
+        private const uint PFM_SPACEAFTER = 0x00000080;
+        private const uint PFM_LINESPACING = 0x00000100;
+        private const uint PFM_STYLE = 0x00000400;
+        private const uint PFM_BORDER = 0x00000800;
+        private const uint PFM_SHADING = 0x00001000;
+        private const uint PFM_NUMBERINGSTYLE = 0x00002000;
+        private const uint PFM_NUMBERINGTAB = 0x00004000;
+        private const uint PFM_NUMBERINGSTART = 0x00008000;
+        private const uint PFM_RTLPARA = 0x00010000;
+        private const uint PFM_KEEP = 0x00020000;
+        private const uint PFM_KEEPNEXT = 0x00040000;
+        private const uint PFM_PAGEBREAKBEFORE = 0x00080000;
+        private const uint PFM_NOLINENUMBER = 0x00100000;
+        private const uint PFM_NOWIDOWCONTROL = 0x00200000;
+        private const uint PFM_DONOTHYPHEN = 0x00400000;
+        private const uint PFM_SIDEBYSIDE = 0x00800000;
+        private const uint PFM_TABLEROWDELIMITER = 0x10000000;
+        private const uint PFM_TEXTWRAPPINGBREAK = 0x20000000;
+        private const uint PFM_OFFSETINDENT = 0x80000000;
+        private const uint PFM_TABLE = 0x40000000;
+        private const uint PFM_COLLAPSED = 0x01000000;
+        private const uint PFM_OUTLINELEVEL = 0x02000000;
+        private const uint PFM_BOX = 0x04000000;
+        private const uint PFM_RESERVED2 = 0x08000000;
+
+        // PARAFORMAT::wNumbering
+        public const ushort PFN_BULLET = 0x0001;
+        public const ushort PFN_NUMBERING = 0x0002;
+
+        // PARAFORMAT::wAlignment
+        public const ushort PFA_LEFT = 0x0001;
+        public const ushort PFA_RIGHT = 0x0002;
+        public const ushort PFA_CENTER = 0x0003;
+        public const ushort PFA_JUSTIFY = 0x0004;
+        #endregion
+
+        #region Public Structures
+
+        // character format structure
+        public struct CHARFORMAT
+        {
+            public int cbSize;
+            public uint dwMask;
+            public uint dwEffects;
+            public int yHeight;
+            public int yOffset;
+            public int crTextColor;
+            public byte bCharSet;
+            public byte bPitchAndFamily;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+            public char[] szFaceName;
+
+            // EM2
+            public short wWeight;
+            public short sSpacing;
+            public int crBackColor;
+            public uint lcid;
+            public uint dwReserved;
+            public short sStyle;
+            public short wKerning;
+            public byte bUnderlineType;
+            public byte bAnimation;
+            public byte bRevAuthor;
+            public byte bReserved1;
+        }
+
+        #endregion
+
+        #region Public Enumerations
+
+        public enum TextDelimiterType
+        {
+            Word = 0,
+            Sentence = 1,
+            Paragraph = 2
+        }
+        public delegate void StatisticsUpdatedEventHandler(object sender, System.EventArgs e);
+        [System.ComponentModel.Browsable(false)]
+        public struct Statistics
+        {
+            public readonly int Characters;
+            public readonly int Words;
+            public readonly int Sentences;
+            public readonly int Paragraphs;
+
+            public Statistics(int characters, int words, int sentences, int paragraphs)
+            {
+                Characters = characters;
+                Words = words;
+                Sentences = sentences;
+                Paragraphs = paragraphs;
+            }        
+        }
+       
+        [Flags()]
+        public enum FormatStyle : int
+        {
+            None = 0,
+            Indent = 1,
+            Numbering = 2,
+            Bullet = 4,
+            AlignJustify = 16,
+            AlignRight = 32,
+            AlignLeft = 64,
+            AlignCenter = 128,
+            Paragraph = 256,
+            Underline = 4096,
+            Italic = 8192,
+            Bold = 16384
+        }
+
+        public enum TextAlign : int { Left = PFA_LEFT, Right = PFA_RIGHT, Center = PFA_CENTER, Justify = PFA_JUSTIFY }
+
+        public enum BulletType : int
+        {
+            None = 0,
+            Bullet = PFN_BULLET,
+            Number = PFN_NUMBERING,
+            LowerCaseLetter = 3,
+            UpperCaseLetter = 4,
+            LowerCaseRoman = 5,
+            UpperCaseRoman = 6
+        }
+
+        public enum BulletStyle : int
+        {
+            RightBracket = 0,
+            LeftAndRightBracket = 256,
+            Period = 512,
+            None = 768
+        }
+
+        public enum UnderlineStyle : int
+        {
+            None = CFU_UNDERLINENONE,
+            Normal = CFU_UNDERLINE,
+            Word = CFU_UNDERLINEWORD,
+            Double = CFU_UNDERLINEDOUBLE,
+            Dotted = CFU_UNDERLINEDOTTED,
+            Dash = CFU_UNDERLINEDASH,
+            DashDot = CFU_UNDERLINEDASHDOT,
+            DashDotDot = CFU_UNDERLINEDASHDOTDOT,
+            Wave = CFU_UNDERLINEWAVE,
+            Thick = CFU_UNDERLINETHICK,
+            HairLine = CFU_UNDERLINEHAIRLINE,
+            DoubleWave = 11,
+            HeavyWave = 12,
+            LongDash = 13
+        }
+
+        public enum UnderlineColor : int
+        {
+            Black = 0,
+            Blue = 16,
+            Cyan = 32,
+            LimeGreen = 48,
+            Magenta = 64,
+            Red = 80,
+            Yellow = 96,
+            White = 112,
+            DarkBlue = 128,
+            DarkCyan = 144,
+            Green = 160,
+            DarkMagenta = 176,
+            Brown = 192,
+            OliveGreen = 208,
+            DarkGray = 224,
+            Gray = 240
+        }
+
+        #endregion
+
+        #region Public Events
+
+        public delegate void PasteEventHandler(object sender, PasteArgs e);
+
+        [Description("Occurs before an object is pasted.")]
+        [Browsable(true)]
+        [Category("Action")]
+        public event PasteEventHandler PasteEvent;
+
+        [Browsable(true)]
+        [Description("Occurs immediately after the text statistics have been updated.")]
+        [Category("Action")]
+        public event StatisticsUpdatedEventHandler StatisticsUpdated;
+        #endregion
+
+        #region Public Classes
+
+        public sealed class PasteArgs : EventArgs
+        {
+            public bool Cancel;
+            public bool Modified;
+            public IDataObject Data;
+
+            public PasteArgs(IDataObject data)
+            {
+                Cancel = false;
+                Modified = false;
+                Data = data;
+            }
+        }
+
+        #endregion
+
+
+        #region Pinvoke Structures
+        // RTF paragraphformat structure
+        private struct ParaFormatData
+        {
+            public Int32 ParaCbSize;
+            public UInt32 ParaMask;
+            public Int16 ParaNumbering;
+            public Int16 ParaNumberingStyle;
+            public Int32 ParaStartIndent;
+            public Int32 ParaRightIndent;
+            public Int32 ParaOffset;
+            public Int16 ParaAlignment;
+            public Int16 ParaTabCount;
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+            public Int32[] ParaTabs;
+
+            // PARAFORMAT2 from here onwards
+            public Int32 ParaSpaceBefore;
+            public Int32 ParaSpaceAfter;
+            public Int32 ParaLineSpacing;
+            public Int16 ParaStyle;
+            public Byte ParaLineSpacingRule;
+            public Byte ParaOutlineLevel;
+            public Int16 ParaShadingWeight;
+            public Int16 ParaShadingStyle;
+            public Int16 ParaNumberStart;
+            public Int16 ParaBulletStyle;
+            public Int16 ParaTabLeader;
+            public Int16 ParaBorderWidth;
+            public Int16 ParaBorderStyle;
+            public Int16 ParaBorderSpace;
+        }
+
+        private struct ScrollPosition
+        {
+            public Int32 PosX;
+            public Int32 PosY;
+        }
+
+        private delegate string HtmlBuilderDelegate();
+
+        #endregion
+
+        #region Pinvoke Methods
+
+        [DllImport("user32", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
+        private static extern int SendMessage(HandleRef hWnd, int msg, int wParam, int lParam);
+
+        [DllImport("user32", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
+        private static extern int SendMessage(HandleRef hWnd, int msg, int wParam, ref ScrollPosition lParam);
+
+        [DllImport("user32", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
+        private static extern int SendMessage(HandleRef hWnd, int msg, int wParam, ref ParaFormatData lParam);
+
+        [DllImport("user32", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
+        private static extern int SendMessage(HandleRef hWnd, int msg, int wParam, ref CHARFORMAT lParam);
+
+        #endregion
+
+        #region Member variables
+
+        private static readonly string TEXT_TERMINATOR = ResourceStrings.GetLocalizedString(54245);
+        private static readonly string COLOR_TABLE_ANCHOR = ResourceStrings.GetLocalizedString(89249);
+        private static readonly string RTF_METACHARS = ResourceStrings.GetLocalizedString(66854);
+
+        private bool _autoTextStatistics = false;
+        private bool _autoBraceMatching = true;
+        private bool _statisticsDirty = true;
+        private TextMarker _bakedInMarker;
+        private ScrollPosition _scrollPos;
+        private Int32 _lockReference = 0;
+        private int _eventMask = -1;
+        private bool _textCacheDirty = true;
+        private bool _isStylizing;
+        private bool _keydown;
+        private bool _documentChanged;
+        private bool _htmlCacheDirty = true;
+        private int _prevLeftSelPos = -1;
+        private int _prevRightSelPos = -1;
+        private int _dirtyTextRangeStartPos = -1;
+        private int _dirtyTextRangeEndPos = -1;
+
+
+        private string _text = "";
+        private string _html = "";
+        private System.Drawing.Color _braceMatchHighlightColor = System.Drawing.Color.Silver;
+        private StringBuilder _stateParseString;
+
+        private int _statCharacters;
+        private int _statWords;
+        private int _statSentences;
+        private int _statParagraphs;
+
+        private static ParaFormatData _lParaFormat;
+        private static CHARFORMAT _lCharFormat;
+
+        private Dictionary<FormatStyle, string> _HTMLStartTags = new Dictionary<FormatStyle, string>()
+    {
+        {FormatStyle.Bold,              "<B>"}, 
+        {FormatStyle.Italic,            "<I>"}, 
+        {FormatStyle.Underline,         "<U>"}, 
+        {FormatStyle.AlignCenter,       "<CENTER>"}, 
+        {FormatStyle.AlignLeft,         ""},
+        {FormatStyle.AlignRight,        "<RIGHT>"}, 
+        {FormatStyle.AlignJustify,      "<JUSTIFY>"}, 
+        {FormatStyle.Numbering,         "<NUMBERING>"}, 
+        {FormatStyle.Bullet,            "<BULLET>"}, 
+        {FormatStyle.Indent,            "<INDENT>"}, 
+        {FormatStyle.Paragraph,         "<P>"},
+        {FormatStyle.Numbering | FormatStyle.Paragraph, "<LI>"},
+        {FormatStyle.Bullet | FormatStyle.Paragraph, "<LI>"},
+    };
+        private Dictionary<FormatStyle, string> _HTMLEndTags = new Dictionary<FormatStyle, string>()
+    {
+        {FormatStyle.Bold,              "</B>"}, 
+        {FormatStyle.Italic,            "</I>"}, 
+        {FormatStyle.Underline,         "</U>"}, 
+        {FormatStyle.AlignCenter,       "</CENTER>"}, 
+        {FormatStyle.AlignLeft,         ""},
+        {FormatStyle.AlignRight,        "</CENTER>"}, 
+        {FormatStyle.AlignJustify,      "</CENTER>"}, 
+        {FormatStyle.Numbering,         "</NUMBERING>"}, 
+        {FormatStyle.Bullet,            "</BULLET>"}, 
+        {FormatStyle.Indent,            "</CENTER>"},
+        {FormatStyle.Paragraph,         "</P>"},
+        {FormatStyle.Numbering | FormatStyle.Paragraph, "</LI>"},
+        {FormatStyle.Bullet | FormatStyle.Paragraph, "</LI>"},
+    };
+
+
+        
+        #endregion
+
+        #region Constructor
+
+        public RichTextBoxX()
+        {
+            _lParaFormat = new ParaFormatData();
+            // cbSize must match the struct size so the control accepts the call and knows which
+            // version of the format struct is being passed.
+            _lParaFormat.ParaCbSize = Marshal.SizeOf(_lParaFormat);
+            _lCharFormat = new CHARFORMAT();
+            _lCharFormat.cbSize = Marshal.SizeOf(_lCharFormat);
+            SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
+        }
+        #endregion
+
+        #region Private properties
+        private ParaFormatData ParaFormat
+        {
+            set { }
+            get
+            {
+                // A zero mask is sent, and the whole struct as returned by the control is passed
+                // on.
+                _lParaFormat.ParaMask = 0;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                return _lParaFormat;
+            }
+        }
+        private CHARFORMAT CharFormat
+        {
+            set { }
+            get
+            {
+                _lCharFormat.dwMask = 0;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                return _lCharFormat;
+            }
+        }
+
+
+        #endregion
+
+        #region Public properties
+        [DefaultValue(TextAlign.Left)]
+        [Browsable(true)]
+        [Category("Appearance")]
+        [Description("Sets the alignment to apply to the current selection or insertion point.")]
+        public TextAlign SelectionAlignment
+        {
+            get
+            {
+                _lParaFormat.ParaMask = PFM_ALIGNMENT;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                // If the alignment bit comes back cleared, the selection is reported as Left.
+                return ((_lParaFormat.ParaMask & PFM_ALIGNMENT) == 0) ? TextAlign.Left : (TextAlign)_lParaFormat.ParaAlignment;
+            }
+            set
+            {
+                _lParaFormat.ParaMask = PFM_ALIGNMENT;
+                _lParaFormat.ParaAlignment = (Int16)value;
+                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+            }
+        }
+
+        [Category("Appearance")]
+        [DefaultValue(BulletType.None)]
+        [Browsable(true)]
+        [Description("Sets the the bullet type for the current selection or insertion point.")]
+        public BulletType SelectionBulletType
+        {
+            get
+            {
+                _lParaFormat.ParaMask = PFM_NUMBERING;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                return (BulletType)_lParaFormat.ParaNumbering;
+            }
+            set
+            {
+                _lParaFormat.ParaMask = PFM_NUMBERING;
+                _lParaFormat.ParaNumbering = (Int16)value;
+                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+            }
+        }
+
+        [DefaultValue(BulletStyle.RightBracket)]
+        [Browsable(true)]
+        [Category("Appearance")]
+        [Description("Sets the the bullet style for the current selection or insertion point.")]
+        public BulletStyle SelectionBulletStyle
+        {
+            get
+            {
+                _lParaFormat.ParaMask = PFM_NUMBERINGSTYLE;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                return (BulletStyle)_lParaFormat.ParaBulletStyle;
+            }
+            set
+            {
+                _lParaFormat.ParaMask = PFM_NUMBERINGSTYLE;
+                _lParaFormat.ParaBulletStyle = (Int16)value;
+                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+            }
+        }
+
+        [Browsable(false)]
+        public Int16 SelectionBulletNumberStart
+        {
+            get
+            {
+                _lParaFormat.ParaMask = PFM_NUMBERINGSTART;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                // A start of 0 is reported as 1.
+                return _lParaFormat.ParaNumberStart == 0 ? (Int16)1 : _lParaFormat.ParaNumberStart;
+            }
+            set
+            {
+                _lParaFormat.ParaMask = PFM_NUMBERINGSTART;
+                _lParaFormat.ParaNumberStart = value;
+                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+            }
+        }
+
+        [DefaultValue(0)]
+        [Description("Sets the paragraph spacing for the current selection or insertion point.")]
+        [Browsable(true)]
+        [Category("Appearance")]
+        public int SelectionParagraphSpace
+        {
+            get
+            {
+                _lParaFormat.ParaMask = PFM_SPACEAFTER;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                return _lParaFormat.ParaSpaceAfter;
+            }
+            set
+            {
+                _lParaFormat.ParaMask = PFM_SPACEAFTER;
+                _lParaFormat.ParaSpaceAfter = value;
+                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+            }
+        }
+
+        public UnderlineStyle SelectionUnderlineStyle
+        {
+            get
+            {
+                _lCharFormat.dwMask = CFM_UNDERLINETYPE;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                // The low nibble of bUnderlineType holds the underline style and the high nibble
+                // holds the color. For example, Wave (8) with Red (80) is stored as 88.
+                return (UnderlineStyle)(_lCharFormat.bUnderlineType & 0x0f);
+            }
+            set
+            {
+                UnderlineColor newColor = SelectionUnderlineColor;
+
+                // A style of None forces the color to Black (0), so no color bits are left behind
+                // without an underline.
+                if (value == UnderlineStyle.None)
+                {
+                    newColor = UnderlineColor.Black;
+                }
+
+                _lCharFormat.dwMask = CFM_UNDERLINETYPE;
+                _lCharFormat.bUnderlineType = (byte)((byte)value | (byte)newColor);
+
+                SendMessage(new HandleRef(this, Handle), (int)EM_SETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+            }
+        }
+
+        public UnderlineColor SelectionUnderlineColor
+        {
+            get
+            {
+                _lCharFormat.dwMask = CFM_UNDERLINETYPE;
+                SendMessage(new HandleRef(this, Handle), (int)EM_GETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                return (UnderlineColor)(_lCharFormat.bUnderlineType & 0xF0);
+            }
+            set
+            {
+                UnderlineStyle ustyle = SelectionUnderlineStyle;
+
+                // An underline color can only be set when a style is already present. Without one,
+                // the color is forced to Black (0).
+                if (ustyle == UnderlineStyle.None)
+                {
+                    value = UnderlineColor.Black;
+                }
+
+                _lCharFormat.dwMask = CFM_UNDERLINETYPE;
+                _lCharFormat.bUnderlineType = (byte)((byte)ustyle | (byte)value);
+
+
+                SendMessage(new HandleRef(this, Handle), (int)EM_SETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+            }
+        }
+
+        [Browsable(false)]
+        [DefaultValue(0)]
+        [Category("Appearance")]
+        [Description("Clears the character highlighting.")]
+        public void ClearSelectionBackColor()
+        {
+            _lCharFormat.dwMask = CFM_BACKCOLOR;
+            _lCharFormat.dwEffects = CFE_AUTOBACKCOLOR;
+            _lCharFormat.crBackColor = -1;
+            SendMessage(new HandleRef(this, Handle), (int)EM_SETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+        }
+
+        [Description("Enables or disabled automatic brace and bracket matching.")]
+        [Category("Behavior")]
+        [DefaultValue(false)]
+        [Browsable(true)]
+        public bool AutoBraceMatching
+        {
+            get { return _autoBraceMatching; }
+            set { _autoBraceMatching = value; }
+        }
+
+        [Browsable(true)]
+        [Category("Behavior")]
+        [Description("Brace match highlight color.")]
+        public System.Drawing.Color BraceMatchHighlightColor
+        {
+            get { return _braceMatchHighlightColor; }
+            set { _braceMatchHighlightColor = value; }
+        }
+        #region Windows messages
+
+        /// <summary>
+        /// Lock window updates. (Enter a LockWindowUpdate()/UnlockWindowUpdate() block)
+        /// </summary>
+        public void LockWindowUpdate()
+        {
+            // Calls nest by reference count. Only the first call saves the event mask, turns off
+            // redraw and records the scroll position, so nested callers cannot overwrite that
+            // saved state.
+            _lockReference++;
+            if (_lockReference > 1) return;
+
+            SuspendLayout();
+            // EM_SETEVENTMASK with 0 turns off the control's change notifications and returns the
+            // previous mask. That mask is kept so the unlock call can put it back.
+            _eventMask = SendMessage(new HandleRef(this, Handle), EM_SETEVENTMASK, 0, 0);
+            SendMessage(new HandleRef(this, Handle), WM_SETREDRAW, 0, 0);
+
+            // retrieve scroll point
+            SendMessage(new HandleRef(this, Handle), EM_GETSCROLLPOS, 0, ref _scrollPos);
+        }
+
+        /// <summary>
+        /// Unlock window updates. (Enter a LockWindowUpdate()/UnlockWindowUpdate() block)
+        /// </summary>
+        public void UnlockWindowUpdate(bool restoreScrollPosition)
+        {
+            // Inner unlocks only decrement the count. The outermost unlock restores the scroll
+            // position, redraw and event mask, in the reverse order of the lock.
+            _lockReference--;
+            if (_lockReference > 0) return;
+
+            // A negative mask means the lock never sent EM_SETEVENTMASK, so no state is restored.
+            // The count is then left at zero or below rather than reset.
+            if (_eventMask < 0)
+            {
+                return;
+            }
+
+            _lockReference = 0;
+
+            if (restoreScrollPosition)
+            {
+                // restore scroll point
+                SendMessage(new HandleRef(this, Handle), EM_SETSCROLLPOS, 0, ref _scrollPos);
+            }
+
+            // redraw control
+            SendMessage(new HandleRef(this, Handle), WM_SETREDRAW, 1, 0);
+            SendMessage(new HandleRef(this, Handle), EM_SETEVENTMASK, 0, _eventMask);
+            ResumeLayout();
+        }
+
+        #endregion
+
+        #region Dirty Text Range helpers
+
+        public bool HasDirtyTextRange()
+        {
+            // Uses the end as the test, so a range that ends at 0 counts as empty.
+            return (_dirtyTextRangeEndPos > 0);
+        }
+
+        public void ClearDirtyTextRange()
+        {
+            _dirtyTextRangeStartPos = -1;
+            _dirtyTextRangeEndPos = -1;
+        }
+
+        public TextMarker GetDirtyTextRange()
+        {
+            if (HasDirtyTextRange())
+                return new TextMarker(_dirtyTextRangeStartPos, _dirtyTextRangeEndPos - _dirtyTextRangeStartPos);
+            else
+                return new TextMarker(0, 0);
+        }
+
+        public void UpdateDirtyTextRange(TextMarker textMarker)
+        {
+            UpdateDirtyTextRange(textMarker.StartPos, textMarker.Length);
+        }
+
+        /// <summary>
+        /// Grows a single range [start, end) that covers every edit, with -1 meaning empty. A
+        /// negative start is clamped to 0, since callers pass SelectionStart - 1 or SelectionStart
+        /// - 2 near the start of the text.
+        /// </summary>
+        public void UpdateDirtyTextRange(int startPos, int length)
+        {
+            if (startPos < 0) startPos = 0;
+
+            if (startPos < _dirtyTextRangeStartPos || _dirtyTextRangeStartPos < 0)
+            {
+                _dirtyTextRangeStartPos = startPos;
+            }
+
+            int endPos;
+            // When the new edit starts inside or before the current end, its length is added to
+            // the old end, which allows for text shifting right. For example, range 5..10 plus an
+            // edit at 7 with length 3 gives an end of 13. Otherwise the end is the new start plus
+            // its length.
+            if (_dirtyTextRangeEndPos >= startPos)
+            {
+                endPos = _dirtyTextRangeEndPos + length;
+            }
+            else
+            {
+                endPos = startPos + length;
+            }
+
+            if (endPos > _dirtyTextRangeEndPos)
+            {
+                _dirtyTextRangeEndPos = endPos;
+            }
+        }
+        #endregion Dirty Text Ranges
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+
+            // Advanced typography is enabled as soon as the window handle exists. It has to be
+            // reapplied whenever the handle is recreated, which this override does.
+            SendMessage(new HandleRef(this, Handle), EM_SETTYPOGRAPHYOPTIONS, TO_ADVANCEDTYPOGRAPHY, TO_ADVANCEDTYPOGRAPHY);
+        }
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            // Cache invalidation and the TextChanged event are suppressed during a stylize pass.
+            // Rewriting SelectedRtf only recolors the text and does not change it.
+            if (!_isStylizing)
+            {
+                _statisticsDirty = true;
+                _textCacheDirty = true;
+                _htmlCacheDirty = true;
+
+                base.OnTextChanged(e);
+            }
+        }
+
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            if (e.KeyChar == (char)Keys.Back)
+            {
+                UpdateDirtyTextRange(SelectionStart - 1, 1);
+            }
+            else if (WORD_DELIMITERS.IndexOf(e.KeyChar) >= 0)
+            {
+                // Typing a word delimiter marks the two characters before the caret and the
+                // delimiter itself, so the word just finished is treated as edited.
+                UpdateDirtyTextRange(SelectionStart - 2, 3);
+            }
+            else if (!Char.IsControl(e.KeyChar))
+            {
+                UpdateDirtyTextRange(SelectionStart, 1);
+            }
+
+            base.OnKeyPress(e);
+        }
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            // Remembers whether Ctrl was held at key-down. A Ctrl+double-click then selects a
+            // whole sentence instead of a word.
+            _keydown = e.Control;
+            Keys key = e.KeyCode;
+            if (key == Keys.Delete)
+            {
+                UpdateDirtyTextRange(SelectionStart, 1);
+            }
+
+            base.OnKeyDown(e);
+        }
+
+        protected override void OnKeyUp(KeyEventArgs e)
+        {
+            _keydown = false;
+            base.OnKeyUp(e);
+        }
+
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            if (_keydown == true)
+            {
+                // sentence highlighted when ctrl+double-click
+                TextMarker textMarker = FindDelimitedText(SelectionStart, TextDelimiterType.Sentence);
+                Select(textMarker.StartPos, textMarker.Length);
+                return;
+            }
+            base.OnMouseDoubleClick(e);
+
+        }
+
+        public override string Text
+        {
+            get
+            {
+                // Reading base.Text from a RichTextBox copies the whole control text. The cached
+                // copy is refreshed only after OnTextChanged marks it dirty.
+                if (_textCacheDirty)
+                {
+                    _text = base.Text;
+                    _textCacheDirty = false;
+                }
+                return _text;
+            }
+            set
+            {
+                base.Text = value;
+                _text = value;
+                _textCacheDirty = false;
+            }
+        }
+
+        public new void Paste()
+        {
+            if (OnPaste() == true)
+            {
+                base.Paste();
+            }
+        }
+
+        public new void Paste(DataFormats.Format clipFormat)
+        {
+            if (OnPaste() == true)
+            {
+                base.Paste(clipFormat);
+            }
+        }
+
+        private bool OnPaste()
+        {
+            PasteArgs pasteArgs = new PasteArgs(Clipboard.GetDataObject());
+            if (PasteEvent != null)
+            {
+                PasteEvent(this, pasteArgs);
+
+                // If a listener flags the data as modified, the clipboard is replaced with the
+                // data for the object's first listed format only. Any other formats on the
+                // clipboard are dropped before the base paste reads it.
+                if (pasteArgs.Modified)
+                {
+                    Clipboard.SetDataObject(pasteArgs.Data.GetData(pasteArgs.Data.GetFormats()[0]));
+                }
+            }
+
+            if (pasteArgs.Cancel == false)
+            {
+                // Marks the pasted span as dirty, using the caret position as the start and the
+                // plain-text length as the extent. A paste with no string format marks nothing.
+                string data = Convert.ToString(pasteArgs.Data.GetData(DataFormats.StringFormat));
+                if (data != null && data.Length > 0)
+                {
+                    UpdateDirtyTextRange(SelectionStart, data.Length);
+                }
+
+                return true;
+            }
+
+            return false;
+        }
+
+        protected override void WndProc(ref System.Windows.Forms.Message m)
+        {
+            switch (m.Msg)
+            {
+                case WM_PAINT:
+                    // Paints are swallowed while any lock is held. This goes with WM_SETREDRAW
+                    // off, so intermediate selections and colorings during a batch are never
+                    // drawn.
+                    if (_lockReference > 0)
+                    {
+                        m.Result = IntPtr.Zero;
+                        return;
+                    }
+                    base.WndProc(ref m);
+                    break;
+
+                // A keyboard or context-menu paste arrives as WM_PASTE. Routing it through OnPaste
+                // gives PasteEvent listeners the same chance to cancel as the public Paste
+                // methods.
+                case WM_PASTE:
+                    if (OnPaste() == false)
+                    {
+                        return;
+                    }
+                    base.WndProc(ref m);
+                    break;
+
+                default:
+                    base.WndProc(ref m);
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// LoadFile refreshes _text but does not clear _textCacheDirty.
+        /// </summary>
+        public new void LoadFile(string path)
+        {
+            base.LoadFile(path);
+            _text = base.Text;
+        }
+
+        public new void LoadFile(string path, RichTextBoxStreamType fileType)
+        {
+            base.LoadFile(path, fileType);
+            _text = base.Text;
+        }
+
+        public new void LoadFile(System.IO.Stream data, RichTextBoxStreamType fileType)
+        {
+            base.LoadFile(data, fileType);
+            _text = base.Text;
+        }
+
+
+        public new void Cut()
+        {
+            base.Cut();
+            UpdateDirtyTextRange(SelectionStart - 2, 3);
+        }
+
+        public new void Undo()
+        {
+            if (_documentChanged)
+            {
+                // After a stylize commit, undo steps whose action name equals PARAGRAPH_DELIMITERS
+                // are skipped first, so one user Undo reverses real edits rather than recolor
+                // steps.
+                while (CanUndo && UndoActionName == PARAGRAPH_DELIMITERS)
+                {
+                    base.Undo();
+                }
+            }
+
+            base.Undo();
+        }
+
+        public new void Redo()
+        {
+            base.Redo();
+
+            if (_documentChanged)
+            {
+                while (CanRedo && RedoActionName == PARAGRAPH_DELIMITERS)
+                {
+                    base.Redo();
+                }
+            }
+        }
+
+        protected override void OnSelectionChanged(EventArgs e)
+        {
+            TextMarker selectionInfo = new TextMarker(SelectionStart, SelectionLength);
+            // Previous brace highlights are cleared before any new match is computed. Clearing
+            // needs Select, which moves the caret, so the user's selection is captured first and
+            // restored afterwards.
+            if (_prevLeftSelPos >= 0 || _prevRightSelPos >= 0)
+            {
+                // Remove old highlights
+                LockWindowUpdate();
+                Select(_prevLeftSelPos, 1);
+                ClearSelectionBackColor();
+                Select(_prevRightSelPos, 1);
+                ClearSelectionBackColor();
+
+                // Restore user selection
+                Select(selectionInfo);
+                UnlockWindowUpdate(true);
+
+                _prevRightSelPos = -1;
+                _prevLeftSelPos = -1;
+            }
+
+            // AutoBraceMatching
+            if (_autoBraceMatching &&
+                Focused &&
+                _lockReference == 0 &&
+                SelectionLength == 0 &&
+                SelectionStart < _text.Length)
+            {
+                int iMatchPos = SelectionStart;
+                int iBrackets = 0;
+                char curChar = _text[iMatchPos];
+
+                // Find matching brace / bracket
+                char cMatchChar = '\0';
+                bool bRTLdir = false;
+                switch (curChar)
+                {
+                    case '{':
+                        cMatchChar = '}';
+                        bRTLdir = false;
+                        break;
+                    case '}':
+                        cMatchChar = '{';
+                        bRTLdir = true;
+                        break;
+                    case '(':
+                        cMatchChar = ')';
+                        bRTLdir = false;
+                        break;
+                    case ')':
+                        cMatchChar = '(';
+                        bRTLdir = true;
+                        break;
+                    case '[':
+                        cMatchChar = ']';
+                        bRTLdir = false;
+                        break;
+                    case ']':
+                        cMatchChar = '[';
+                        bRTLdir = true;
+                        break;
+                }
+
+                if (cMatchChar != '\0')
+                {
+                    int iDirection = (bRTLdir == true) ? -1 : 1;
+
+                    // Scans from the caret toward the partner brace and never crosses a line
+                    // break. iBrackets starts at 0 and the caret's own brace bumps it to 1, so a
+                    // partner is taken only at depth 1 or less. For "(a(b)c)" with the caret on
+                    // the first '(', the inner pair raises the depth to 2 and back to 1, and the
+                    // scan stops at the final ')'.
+                    while ((bRTLdir == false && iMatchPos < _text.Length) ||
+                          (bRTLdir == true && iMatchPos > 0))
+                    {
+                        if (_text[iMatchPos] == cMatchChar && iBrackets <= 1) break;
+                        if (_text[iMatchPos] == '\r' || _text[iMatchPos] == '\n') break;
+
+                        if (_text[iMatchPos] == curChar) iBrackets++;
+                        else if (_text[iMatchPos] == cMatchChar) iBrackets--;
+
+                        iMatchPos = iMatchPos + iDirection;
+                    }
+
+                    // Highlights only when the scan ended on the partner at depth exactly 1. Both
+                    // positions are stored so the next selection change can clear the two
+                    // highlighted characters.
+                    if (iMatchPos < _text.Length && _text[iMatchPos] == cMatchChar && iBrackets == 1)
+                    {
+                        _prevLeftSelPos = iMatchPos;
+                        _prevRightSelPos = SelectionStart;
+
+                        LockWindowUpdate();
+                        Select(_prevLeftSelPos, 1);
+                        SelectionBackColor = BraceMatchHighlightColor;
+                        Select(_prevRightSelPos, 1);
+                        SelectionBackColor = BraceMatchHighlightColor;
+
+                        // Restore user selection
+                        Select(selectionInfo);
+                        UnlockWindowUpdate(true);
+                    }
+                }
+
+            }
+
+            base.OnSelectionChanged(e);
+        }
+
+        [Browsable(true)]
+        [DefaultValue(false)]
+        [Category("Behavior")]
+        [Description("Enables automatic calculation of text statistics.")]
+        public bool AutoTextStatistics
+        {
+            get { return _autoTextStatistics; }
+            set
+            {
+                _autoTextStatistics = value;
+                if (value) UpdateTextStatistics();
+            }
+        }
+
+        [Browsable(false)]
+        public bool TextStatisticsDirty
+        {
+            get
+            {
+                // With automatic statistics on, reading TextStatistics recalculates first, so the
+                // values are never reported as stale.
+                if (!_autoTextStatistics)
+                {
+                    return _statisticsDirty;
+                }
+                return false;
+            }
+            set { }
+        }
+
+        [Browsable(false)]
+        public Statistics TextStatistics
+        {
+            get
+            {
+                if (_autoTextStatistics)
+                {
+                    UpdateTextStatistics();
+                }
+                return new Statistics(_statCharacters, _statWords, _statSentences, _statParagraphs);
+            }
+            set { }
+        }
+
+        public void UpdateTextStatistics()
+        {
+            if (_statisticsDirty)
+            {
+                CalculateStatistics();
+
+                if (StatisticsUpdated != null)
+                {
+                    StatisticsUpdated(this, EventArgs.Empty);
+                }
+            }
+        }
+
+        private void CalculateStatistics()
+        {
+            // TEXT_TERMINATOR is appended so the final word or sentence meets a delimiter before
+            // the end of the text. The character count therefore includes the terminator.
+            string text = Text + TEXT_TERMINATOR;
+            bool tagFlag = false;
+
+            _statWords = 0;
+            _statSentences = 0;
+            _statParagraphs = 0;
+            _statCharacters = text.Length;
+
+            int i = 0;
+            // Leading non-alphanumeric characters are skipped so that text starting with
+            // punctuation or blank lines does not count an empty first word.
+            while (i < _statCharacters && !Char.IsLetterOrDigit(text[i]))
+            {
+                i++;
+            }
+
+            while (i < _statCharacters)
+            {
+                // Skip to the end of the current word
+                if (WORD_DELIMITERS.IndexOf(text[i]) < 0 && i < _statCharacters - 1)
+                {
+                    i++;
+                    continue;
+                }
+
+                bool sentenceCounted = false;
+                bool paragraphCounted = false;
+
+                // Count Words
+                if (!tagFlag)
+                {
+                    _statWords += 1;
+                }
+
+                while (i < _statCharacters && !Char.IsLetterOrDigit(text[i]))
+                {
+                    //HTML START TAG
+                    if (text[i] == '<')
+                    {
+                        tagFlag = true;
+                    }
+                    else if (tagFlag == true && text[i] == '>')
+                    {
+                        tagFlag = false;
+                    }
+
+                    // Each run of delimiters adds at most one sentence and one paragraph. For
+                    // example, "Hi!\r\n" adds one sentence and one paragraph, not three.
+                    if (!sentenceCounted && !tagFlag && SENTENCE_DELIMITERS.IndexOf(text[i]) >= 0)
+                    {
+                        _statSentences += 1;
+                        sentenceCounted = true;
+                    }
+
+                    if (!paragraphCounted && PARAGRAPH_DELIMITERS.IndexOf(text[i]) >= 0)
+                    {
+                        _statParagraphs += 1;
+                        paragraphCounted = true;
+                        tagFlag = false;
+                    }
+
+                    i++;
+                }
+            }
+
+            _statisticsDirty = false;
+        }
+
+
+        /// <summary>
+        ///Returns a substring of the text specified by the TextMarker structure.
+        /// </summary>
+        public string Substring(TextMarker textMarker)
+        {
+            return Substring(textMarker.StartPos, textMarker.Length);
+        }
+
+        /// <summary>
+        /// Returns a substring of the text found in the specified direction from the TextMarker begin position until the delimiter described by the TextDelimiterType enumeration is found.
+        /// </summary>
+        public string Substring(TextMarker textMarker, TextDelimiterType TextDelimiterType)
+        {
+            return Substring(FindDelimitedText(textMarker, TextDelimiterType));
+        }
+
+        public string Substring(int startPos, TextDelimiterType TextDelimiterType)
+        {
+            return Substring(FindDelimitedText(startPos, TextDelimiterType));
+        }
+
+
+        public string Substring(int startPos, int length)
+        {
+            // Clamps the length to the end of the text, and returns "" for a negative start or a
+            // non-positive length instead of throwing.
+            if (startPos + length > Text.Length) length = Text.Length - startPos;
+            if (length <= 0 || startPos < 0) return "";
+            return Text.Substring(startPos, length);
+        }
+
+        public TextMarker FindDelimitedText(int startPos, TextDelimiterType TextDelimiterType)
+        {
+            return FindDelimitedText(new TextMarker(startPos, 1), TextDelimiterType);
+        }
+
+        public TextMarker FindDelimitedText(TextMarker textMarker, TextDelimiterType textDelimiterType)
+        {
+            TextMarker returnTextMarker;
+
+            switch (textDelimiterType)
+            {
+                case TextDelimiterType.Paragraph:
+                    return GetTextStart(textMarker, PARAGRAPH_DELIMITERS);
+
+                case TextDelimiterType.Sentence:
+                    return GetTextStart(textMarker, SENTENCE_DELIMITERS);
+
+                case TextDelimiterType.Word:
+                    returnTextMarker = GetTextStart(textMarker, WORD_DELIMITERS);
+                    // A word match can end on its delimiter, so one trailing delimiter character
+                    // is trimmed off the marker.
+                    if (returnTextMarker.Length > 0 && 
+                        returnTextMarker.StartPos + returnTextMarker.Length - 1 < Text.Length && 
+                        WORD_DELIMITERS.IndexOf(Text[returnTextMarker.StartPos + returnTextMarker.Length - 1]) >= 0)
+                    {
+                        returnTextMarker.Length = returnTextMarker.Length - 1;
+                    }
+                    return returnTextMarker;
+
+                default:
+                    return textMarker;
+            }
+        }
+
+        public IEnumerable<string> DelimitedText()
+        {
+            foreach (string text in DelimitedText(0, Text.Length, TextDelimiterType.Word))
+            {
+                yield return text;
+            }
+        }
+
+        public IEnumerable<string> DelimitedText(TextMarker textMarker, TextDelimiterType textDelimiterType)
+        {
+            foreach (string text in DelimitedText(textMarker.StartPos, textMarker.Length, textDelimiterType))
+            {
+                yield return text;
+            }
+        }
+
+        public IEnumerable<string> DelimitedText(int startPos, int length, TextDelimiterType textDelimiterType)
+        {
+            int localStartPos = startPos;
+            int localEndPos = localStartPos + length;
+
+            while (localStartPos < localEndPos)
+            {
+                TextMarker nextIndexInfo = FindDelimitedText(localStartPos, textDelimiterType);
+                // Each step resumes one character past the returned marker, skipping the
+                // delimiter. The loop ends once the next start passes startPos + length.
+                localStartPos = nextIndexInfo.StartPos + nextIndexInfo.Length + 1;
+                yield return Substring(nextIndexInfo);
+            }
+        }
+
+        // desc:  Return a text marker of the begin and end indexes of the target string delimited
+        //        by the meta characters defined in a character array
+        private TextMarker GetTextStart(TextMarker textMarker, string metaChars)
+        {
+            if (textMarker.StartPos < 0) return new TextMarker(0, 0);
+            string text = Text + TEXT_TERMINATOR;
+
+            int startPos = textMarker.StartPos;
+            int endPos = textMarker.StartPos + textMarker.Length;
+            // textLength excludes the appended terminator. This gives every scan below a
+            // guaranteed stop character at text[textLength].
+            int textLength = text.Length - 1;
+
+            if (startPos < 0) startPos = 0;
+
+            // Verify starting location
+            while (startPos > 0 && startPos < textLength && metaChars.IndexOf(text[startPos]) < 0)
+            {
+                startPos--;
+            }
+            while (startPos < textLength && metaChars.IndexOf(text[startPos]) >= 0)
+            {
+                startPos++;
+            }
+
+            if (startPos > endPos) endPos = startPos;
+            if (endPos > textLength) endPos = textLength;
+
+            bool backSlash = false;
+            bool angBrack = false;
+            bool endFound = endPos >= textLength;
+
+            // Skip over any html tags to locate the end of the text
+            while (!endFound)
+            {
+                if (text[endPos] == '<')
+                {
+                    angBrack = true;
+                }
+                else if (angBrack && text[endPos] == '/' &&
+                         ((endPos > 0 && text[endPos - 1] == '<') || (endPos < textLength && text[endPos + 1] == '>')))
+                {
+                    backSlash = true;
+                }
+                else if (angBrack && backSlash && text[endPos] == '>')
+                {
+                    backSlash = false;
+                    angBrack = false;
+                }
+
+                if (endPos >= textLength)
+                {
+                    endFound = true;
+                }
+                else if (metaChars.IndexOf(text[endPos]) >= 0 && !angBrack)
+                {
+                    endFound = true;
+                }
+                else
+                {
+                    endFound = PARAGRAPH_DELIMITERS.IndexOf(text[endPos]) >= 0;
+                }
+
+                if (!endFound)
+                {
+                    endPos++;
+                }
+            }
+
+            // Trims surrounding whitespace. The returned length is inclusive of endPos, hence the
+            // +1.
+            while (startPos < textLength && startPos < endPos && Char.IsWhiteSpace(text[startPos]))
+            {
+                startPos++;
+            }
+            while (endPos > startPos && Char.IsWhiteSpace(text[endPos]))
+            {
+                endPos--;
+            }
+
+            return new TextMarker(startPos, endPos - startPos + 1);
+        }
+
+        public void ReplaceAtPosition(string text, int startPos, int length)
+        {
+            TextMarker previousSelState = new TextMarker(SelectionStart, SelectionLength);
+
+            // Get bounds of old text
+            Select(startPos, length);
+
+            // Replace old text with new text
+            SelectedText = text;
+
+            UpdateDirtyTextRange(FindDelimitedText(startPos, TextDelimiterType.Paragraph));
+
+            // Adjust selection
+            previousSelState.Length = previousSelState.Length - (length - text.Length);
+            Select(previousSelState);
+        }
+
+        public void Select(TextMarker textMarker)
+        {
+            Select(textMarker.StartPos, textMarker.Length);
+        }
+
+        public StringBuilder StylizeBegin(string colorTable)
+        {
+            return StylizeBegin(colorTable, 0, Text.Length);
+        }
+
+        public StringBuilder StylizeBegin(string colorTable, TextMarker textMarker)
+        {
+            return StylizeBegin(colorTable, textMarker.StartPos, textMarker.Length);
+        }
+
+        /// <summary>
+        /// Opens a batch edit that must be closed by StylizeCommit. It locks redraw, marks the
+        /// control as stylizing and saves the user selection, then selects the range and returns
+        /// its RTF for the caller to edit.
+        /// </summary>
+        public StringBuilder StylizeBegin(string colorTable, int startPos, int length)
+        {
+            // setup
+            LockWindowUpdate();
+            _isStylizing = true;
+            _bakedInMarker = new TextMarker(SelectionStart, SelectionLength);
+
+            // Get bounds of old text
+            Select(startPos, length);
+            ClearSelectionBackColor();
+
+            // Catch parsing string
+            _stateParseString = new StringBuilder(SelectedRtf);
+
+            if (colorTable != "")
+            {
+                // An empty colorTable leaves the selection's existing RTF color table unchanged.
+                StrapBackColors(_stateParseString, colorTable);
+            }
+            return _stateParseString;
+        }
+
+        public int StylizeClearColors()
+        {
+            return StylizeClearColors(-1, -1);
+        }
+
+        public int StylizeClearColors(TextMarker textMarker)
+        {
+            return StylizeClearColors(textMarker.StartPos, textMarker.Length);
+        }
+
+        /// <summary>
+        /// Removes \cf control words from the pending RTF and returns how many characters were
+        /// deleted. Buffers of three characters or fewer are left alone. The startPos and length
+        /// arguments are not used.
+        /// </summary>
+        public int StylizeClearColors(int startPos, int length)
+        {
+            if (_stateParseString == null || _stateParseString.Length <= 3)
+            {
+                return 0;
+            }
+
+            int parseStringLength = _stateParseString.Length;
+
+            bool markupStart = false;
+            bool backSlashStart = false;
+            int tagStart = -1;
+
+            for (int i = 0; i < _stateParseString.Length; i++)
+            {
+                char c = _stateParseString[i];
+
+                // Check for start of color tags
+                if (tagStart < 0 &&
+                    i < _stateParseString.Length - 3 &&
+                    _stateParseString[i] == '\\' &&
+                    _stateParseString[i + 1] == 'c' &&
+                    _stateParseString[i + 2] == 'f')
+                {
+                    tagStart = i;
+                    backSlashStart = markupStart;
+                    continue;
+                }
+
+                // Remove color tag closed by the next control word or group
+                if ((c == '\\' || c == '{') && tagStart >= 0)
+                {
+                    // A \cf word that ends at the next '\\' or '{' is removed up to that
+                    // character. The index is moved back to tagStart so scanning resumes on the
+                    // delimiter.
+                    _stateParseString.Remove(tagStart, i - tagStart);
+                    i -= i - tagStart;
+
+                    backSlashStart = false;
+                    tagStart = -1;
+                    continue;
+                }
+
+                // Remove color tag closed by whitespace
+                if (Char.IsWhiteSpace(c) && tagStart >= 0)
+                {
+                    // A \cf word that ends at whitespace also loses the following space, unless it
+                    // began inside other markup, where the space may belong to the surrounding
+                    // control word.
+                    if (backSlashStart)
+                    {
+                        _stateParseString.Remove(tagStart, i - tagStart);
+                        i -= i - tagStart;
+                    }
+                    else
+                    {
+                        _stateParseString.Remove(tagStart, i - tagStart + 1);
+                        i -= i - tagStart + 1;
+                    }
+
+                    backSlashStart = false;
+                    tagStart = -1;
+                    continue;
+                }
+
+                // check for markup start
+                if ((c == '\\' || c == '{') &&
+                    markupStart == false &&
+                    tagStart < 0 &&
+                    i < _stateParseString.Length - 1 &&
+                    RTF_METACHARS.IndexOf(_stateParseString[i + 1]) < 0)
+                {
+                    markupStart = true;
+                    continue;
+                }
+
+                // check for closures
+                if (markupStart == true &&
+                    (Char.IsWhiteSpace(_stateParseString[i - 1]) ||
+                     (i > 2 && _stateParseString[i - 1] == '}' && _stateParseString[i - 1] != '\\')))
+                {
+                    markupStart = false;
+                    continue;
+                }
+
+                if (markupStart == true &&
+                    i > 0 &&
+                    _stateParseString[i - 1] == '\\' &&
+                    RTF_METACHARS.IndexOf(c) >= 0)
+                {
+                    markupStart = false;
+                }
+            }
+
+            return parseStringLength - _stateParseString.Length;
+        }
+
+        public void StylizeCommit()
+        {
+            StylizeCommit(false);
+        }
+
+        public void StylizeCommit(bool restoreScrollPosition)
+        {
+            if (_stateParseString == null)
+            {
+                return;
+            }
+
+            // Commit changes
+            if (_stateParseString.ToString() != SelectedRtf)
+            {
+                SelectedRtf = _stateParseString.ToString();
+            }
+
+            // tear-down
+            _stateParseString = null;
+
+            Select(_bakedInMarker.StartPos, _bakedInMarker.Length);
+            _isStylizing = false;
+            // Marks the document as having stylize undo steps, which Undo and Redo skip.
+            _documentChanged = true;
+
+            // redraw control
+            UnlockWindowUpdate(restoreScrollPosition);
+        }
+
+        private void StrapBackColors(StringBuilder sbParseString, string colorTable)
+        {
+            // If the RTF already has a color table entry starting at "\blue", the whole group up
+            // to the next '}' is replaced. Otherwise the table is inserted at the anchor.
+            int bPos = sbParseString.ToString().IndexOf(@"\blue");
+            if (bPos >= 0)
+            {
+                int bPosEnd = sbParseString.ToString().IndexOf('}', bPos);
+                string colorTag = sbParseString.ToString().Substring(bPos, bPosEnd - bPos + 1);
+
+                if (colorTag != colorTable)
+                {
+                    sbParseString.Replace(colorTag, colorTable);
+                }
+                return;
+            }
+
+            int tablePos = sbParseString.ToString().IndexOf(COLOR_TABLE_ANCHOR);
+            int insertPos = sbParseString.ToString().IndexOf('{', tablePos);
+            if (insertPos == -1)
+            {
+                insertPos = sbParseString.ToString().IndexOf('}', tablePos);
+            }
+            sbParseString.Insert(insertPos, colorTable);
+        }
+
+        public void InsertUndoMarker()
+        {
+            if (Text.Length == 0) return;
+
+            // The selection is shortened so it does not include the terminator text.
+            if (SelectedText.EndsWith(TEXT_TERMINATOR))
+            {
+                SelectionLength = SelectionLength - 1;
+            }
+
+            IDataObject objData = Clipboard.GetDataObject();
+            TextMarker textMarker = new TextMarker(SelectionStart, SelectionLength);
+
+            // A caret with no selection is widened to one neighbouring character. Re-pasting that
+            // character leaves the text as it was but adds one undo step.
+            if (SelectionLength == 0 && SelectionStart > 0)
+            {
+                Select(SelectionStart - 1, 1);
+            }
+            else if (SelectionLength == 0 && SelectionStart == 0 && Text.Length > 0)
+            {
+                Select(0, 1);
+            }
+
+            // Re-paste the selection to create a Unit-of-Work
+            try
+            {
+                Clipboard.SetText(SelectedText);
+                base.Paste();
+            }
+            catch { }
+
+            // restore original selection
+            Select(textMarker.StartPos, textMarker.Length);
+
+            // restore the original clipboard text
+            try
+            {
+                // Only plain text is put back on the clipboard, so any other formats it held
+                // before are lost.
+                if (objData.GetData(DataFormats.Text) != null)
+                {
+                    Clipboard.SetText(objData.GetData(DataFormats.Text).ToString());
+                }
+            }
+            catch { }
+        }
+
+
+        public FormatStyle GetFormatAtCursor()
+        {
+            CHARFORMAT charFormat = CharFormat;
+            ParaFormatData paragraphFormat = ParaFormat;
+            FormatStyle returnStyle = FormatStyle.None;
+
+            if ((charFormat.dwEffects & CFM_BOLD) == CFM_BOLD)
+            {
+                returnStyle = returnStyle | FormatStyle.Bold;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.Bold;
+            }
+
+            if ((charFormat.dwEffects & CFM_ITALIC) == CFM_ITALIC)
+            {
+                returnStyle = returnStyle | FormatStyle.Italic;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.Italic;
+            }
+
+            if ((charFormat.dwEffects & CFM_UNDERLINE) == CFM_UNDERLINE)
+            {
+                returnStyle = returnStyle | FormatStyle.Underline;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.Underline;
+            }
+
+            if (paragraphFormat.ParaAlignment == PFA_CENTER)
+            {
+                returnStyle = returnStyle | FormatStyle.AlignCenter;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.AlignCenter;
+            }
+
+            if (paragraphFormat.ParaAlignment == PFA_LEFT)
+            {
+                returnStyle = returnStyle | FormatStyle.AlignLeft;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.AlignLeft;
+            }
+
+            if (paragraphFormat.ParaAlignment == PFA_RIGHT)
+            {
+                returnStyle = returnStyle | FormatStyle.AlignRight;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.AlignRight;
+            }
+
+            if (paragraphFormat.ParaAlignment == PFA_JUSTIFY)
+            {
+                returnStyle = returnStyle | FormatStyle.AlignJustify;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.AlignJustify;
+            }
+
+            if (paragraphFormat.ParaNumbering == PFN_BULLET)
+            {
+                returnStyle = returnStyle | FormatStyle.Bullet;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.Bullet;
+            }
+
+            if (paragraphFormat.ParaNumbering == PFN_NUMBERING)
+            {
+                returnStyle = returnStyle | FormatStyle.Numbering;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.Numbering;
+            }
+
+            // Indent is reported only for paragraphs that are not bulleted or numbered, since list
+            // items are indented anyway.
+            if (SelectionIndent > 0 &&
+                paragraphFormat.ParaNumbering != PFN_NUMBERING &&
+                paragraphFormat.ParaNumbering != PFN_BULLET)
+            {
+                returnStyle = returnStyle | FormatStyle.Indent;
+            }
+            else
+            {
+                returnStyle = returnStyle & ~FormatStyle.Indent;
+            }
+
+            return returnStyle;
+        }
+
+        public string HTML
+        {
+            get
+            {
+                if (_htmlCacheDirty == true)
+                {
+                    _html = GetHtml();
+                    _htmlCacheDirty = false;
+                }
+                return _html;
+            }
+            set
+            {
+            }
+        }
+
+        private string GetHtml()
+        {
+            // The control must be read on its UI thread, so calls from other threads are
+            // marshalled with Invoke.
+            if (InvokeRequired)
+            {
+                return (string)Invoke(new HtmlBuilderDelegate(GetHtml));
+            }
+
+            StringBuilder sbHtml = new StringBuilder((int)(Text.Length * 1.1));
+            FormatStyle currentStyle = FormatStyle.None;
+
+            Stack<FormatStyle> stateStack = new Stack<FormatStyle>();
+            // The work is done on a private copy so that stepping the selection one character at a
+            // time does not disturb the visible control or its selection.
+            RichTextBoxX rtfClipboard = new RichTextBoxX();
+
+            try
+            {
+                rtfClipboard.Rtf = Rtf;
+                rtfClipboard.LockWindowUpdate();
+
+                int size = rtfClipboard.Text.Length;
+                for (int i = 0; i < size; i++)
+                {
+                    rtfClipboard.Select(i, 1);
+
+                    char selectedChar = rtfClipboard.SelectedText[0];
+
+                    FormatStyle sampleStyle = rtfClipboard.GetFormatAtCursor();
+
+                    // Line breaks carry no character styling. This keeps <B>, <I> and <U> from
+                    // closing and reopening around each break, while the P flag drops at the break
+                    // and so closes the paragraph there.
+                    if (selectedChar == '\n' || selectedChar == '\r')
+                    {
+                        sampleStyle = sampleStyle & ~FormatStyle.Bold & ~FormatStyle.Underline
+                                      & ~FormatStyle.Italic;
+                    }
+                    else
+                    {
+                        sampleStyle = sampleStyle | FormatStyle.Paragraph;
+                    }
+
+                    if (sampleStyle != currentStyle)
+                    {
+                        FormatStyle diffStart = sampleStyle & ~currentStyle;
+                        FormatStyle diffEnd = currentStyle & ~sampleStyle;
+                        // Closing a paragraph also closes its list state, so a list item's <LI> is
+                        // ended together with it.
+                        if ((diffEnd & FormatStyle.Paragraph) == FormatStyle.Paragraph)
+                        {
+                            diffEnd = diffEnd | (currentStyle & (FormatStyle.Numbering | FormatStyle.Bullet));
+                        }
+                        // Tags are popped until every ending style is closed. Styles popped only
+                        // to reach a deeper tag are added back to diffStart to be reopened, which
+                        // keeps the tags properly nested.
+                        while (stateStack.Count > 0 && diffEnd != FormatStyle.None)
+                        {
+                            FormatStyle temp = stateStack.Pop();
+                            sbHtml.Append(_HTMLEndTags[temp]);
+                            if ((temp & diffEnd) == temp)
+                            {
+                                diffEnd = diffEnd & ~temp;
+                            }
+                            else
+                            {
+                                diffStart |= temp;
+                            }
+                        }
+                        // New tags open in ascending enum value order, so paragraph-level flags
+                        // open before character styles.
+                        foreach (FormatStyle TS in Enum.GetValues(typeof(FormatStyle)))
+                        {
+                            if (TS != FormatStyle.None && (TS & diffStart) == TS)
+                            {
+                                FormatStyle oldState = TS;
+                                // Paragraph combined with Numbering or Bullet is looked up as a
+                                // single key, which maps to <LI>.
+                                if (oldState == FormatStyle.Paragraph)
+                                {
+                                    oldState = oldState | (sampleStyle & (FormatStyle.Numbering |
+                                                                          FormatStyle.Bullet));
+                                }
+                                stateStack.Push(oldState);
+                                sbHtml.Append(_HTMLStartTags[oldState]);
+                            }
+                        }
+                        currentStyle = sampleStyle;
+                    }
+
+                    // Characters above 127 are written as numeric entities. For example, 'é' (233)
+                    // becomes "&#233", with no trailing ';'.
+                    if (selectedChar > 127)
+                    {
+                        sbHtml.Append(String.Format("&#{0}", System.Convert.ToInt32(selectedChar)));
+                    }
+                    else
+                    {
+                        sbHtml.Append(selectedChar);
+                    }
+                }
+                // Any tags still open at the end of the text are closed.
+                while (stateStack.Count > 0)
+                {
+                    sbHtml.Append(_HTMLEndTags[stateStack.Pop()]);
+                }
+            }
+            finally
+            {
+                // The temporary control is always disposed, even if reading a character's format
+                // fails.
+                if (rtfClipboard != null) rtfClipboard.Dispose();
+            }
+
+            return sbHtml.ToString();
+        }
+        #endregion Public Properties
+    }
+}

@@ -1,0 +1,418 @@
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Security.Cryptography;
+
+namespace TalvoDex.Support
+{
+    /// <summary>
+    /// Loads an assembly from an embedded resource of the entry assembly. The resource name is
+    /// derived from the entry assembly's version text, so changing that text changes which resource
+    /// is looked for.
+    /// </summary>
+    internal sealed class EmbeddedAssemblyLoader
+    {
+        private static readonly Assembly loadedAssembly;
+
+        static EmbeddedAssemblyLoader()
+        {
+            if (loadedAssembly != null)
+            {
+                return;
+            }
+            Assembly entry = ExecutableLocator.GetEntryAssembly();
+            string resourceName = Marker079.Convert(VersionTextFormatter.Format(entry));
+            string[] names = InstanceHolder163.GetResourceNames(entry);
+            for (int i = 0; i < names.Length; i++)
+            {
+                string name = names[i];
+                // Only the first matching name is loaded. If no name matches, loadedAssembly stays
+                // null and nothing is thrown.
+                if (SharedInstanceHolder173.AreEqual(resourceName, name))
+                {
+                    Stream stream = Marker222.OpenResource(entry, resourceName);
+                    byte[] data = StreamHelper.ReadAll(stream);
+                    loadedAssembly = InstanceHolder052.LoadAssembly(data);
+                    return;
+                }
+            }
+        }
+    }
+
+    internal sealed partial class BigInteger
+    {
+        /// <summary>
+        /// Reads a 32-bit word as unsigned. For example, -1 &amp; UIntMask gives 4294967295.
+        /// </summary>
+        private const long UIntMask = 4294967295L;
+        private const int BitsPerByte = 8;
+        private const int BytesPerInt = 4;
+
+        private static readonly int[][] tableLists;
+        private static int[] tableProducts;
+        private static readonly ulong largeConstant;
+        private static readonly int[] emptyMagnitude;
+
+        internal static readonly BigInteger Zero;
+        internal static readonly BigInteger One;
+        internal static readonly BigInteger Two;
+        internal static readonly BigInteger Ten;
+        internal static readonly BigInteger MinusOne;
+
+        /// <summary>
+        /// Sign is -1, 0 or 1. Zero always pairs with emptyMagnitude.
+        /// </summary>
+        private int sign;
+        /// <summary>
+        /// Words run most significant first, because LongValue takes the last word as the low 32
+        /// bits.
+        /// </summary>
+        private int[] magnitude;
+
+        private static readonly int decimalChunkLength;
+        private static readonly BigInteger decimalRadix;
+        private static readonly BigInteger decimalRadixPower;
+        private static readonly int hexChunkLength;
+        private static readonly BigInteger hexRadix;
+        private static readonly BigInteger hexRadixPower;
+
+        private static readonly RNGCryptoServiceProvider random;
+        private static readonly byte[] topByteMasks;
+        private static readonly byte[] bitCounts;
+
+        /// <summary>
+        /// A value of -1 means the cache has not been computed yet.
+        /// </summary>
+        private int bitCountCache = -1;
+        private int lowestSetBitCache = -1;
+        private long cachedValue = -1L;
+
+        private BigInteger()
+        {
+        }
+
+        /// <summary>
+        /// With checkMag set, leading zero words are stripped, so {0, 0, 5} becomes {5}. An
+        /// all-zero array gives emptyMagnitude and leaves sign at 0 whatever signum was. Without
+        /// checkMag the caller must pass a magnitude with no leading zeros, because Equals compares
+        /// lengths.
+        /// </summary>
+        private BigInteger(int signum, int[] mag, bool checkMag)
+        {
+            if (!checkMag)
+            {
+                sign = signum;
+                magnitude = mag;
+                return;
+            }
+            int start = 0;
+            while (start < mag.Length && mag[start] == 0)
+            {
+                start++;
+            }
+            if (start == mag.Length)
+            {
+                magnitude = emptyMagnitude;
+                return;
+            }
+            sign = signum;
+            if (start == 0)
+            {
+                magnitude = mag;
+                return;
+            }
+            magnitude = new int[mag.Length - start];
+            ArrayCopier.Copy(mag, start, magnitude, 0, magnitude.Length);
+        }
+
+        internal BigInteger(string str) : this(str, 10)
+        {
+        }
+
+        /// <summary>
+        /// Only radix 10 and radix 16 are accepted. An empty string or a lone "-" throws. A string
+        /// of only zeros, "-0" included, gives zero with sign 0.
+        /// </summary>
+        internal BigInteger(string str, int radix)
+        {
+            if (StringLength.Of(str) == 0)
+            {
+                throw new System.FormatException(ResourceStrings.GetLocalizedString(97055));
+            }
+            NumberStyles style;
+            int chunk;
+            BigInteger radixValue;
+            BigInteger radixPower;
+            switch (radix)
+            {
+                case 10:
+                    style = NumberStyles.Integer;
+                    chunk = decimalChunkLength;
+                    radixValue = decimalRadix;
+                    radixPower = decimalRadixPower;
+                    break;
+                case 16:
+                    style = NumberStyles.AllowHexSpecifier;
+                    chunk = hexChunkLength;
+                    radixValue = hexRadix;
+                    radixPower = hexRadixPower;
+                    break;
+                default:
+                    throw new System.FormatException(ResourceStrings.GetLocalizedString(97100));
+            }
+
+            int index = 0;
+            sign = 1;
+            if (CharAtProvider.At(str, 0) == '-')
+            {
+                if (StringLength.Of(str) == 1)
+                {
+                    throw new System.FormatException(ResourceStrings.GetLocalizedString(97055));
+                }
+                sign = -1;
+                index = 1;
+            }
+            // Skips leading zero digits one character at a time and stops at the first nonzero
+            // digit.
+            while (index < StringLength.Of(str))
+            {
+                char ch = CharAtProvider.At(str, index);
+                if (Int32Parser.Parse(Marker301.ToText(ref ch), style) != 0)
+                {
+                    break;
+                }
+                index++;
+            }
+            if (index >= StringLength.Of(str))
+            {
+                sign = 0;
+                magnitude = emptyMagnitude;
+                return;
+            }
+
+            BigInteger result = Zero;
+            // Full chunks are folded as result * radixPower + part, so radixPower must equal radix
+            // raised to chunk. For hex the multiply becomes a shift of 4 bits per digit, so 8
+            // digits shift by 32.
+            int next = index + chunk;
+            if (next <= StringLength.Of(str))
+            {
+                do
+                {
+                    string part = SubstringHelper.Take(str, index, chunk);
+                    ulong partValue = UInt64Parser.Parse(part, style);
+                    BigInteger partNumber = ValueOf(partValue);
+                    if (radix == 16)
+                    {
+                        result = result.ShiftLeft(chunk << 2);
+                    }
+                    else
+                    {
+                        result = result.Multiply(radixPower);
+                    }
+                    result = result.Add(partNumber);
+                    index = next;
+                    next += chunk;
+                }
+                while (next <= StringLength.Of(str));
+            }
+
+            if (index < StringLength.Of(str))
+            {
+                string rest = InstanceHolder366.From(str, index);
+                ulong restValue = UInt64Parser.Parse(rest, style);
+                BigInteger restNumber = ValueOf(restValue);
+                // If no full chunk fit, result is still Zero and the remaining digits are the
+                // whole value.
+                if (result.sign > 0)
+                {
+                    if (radix == 16)
+                    {
+                        result = result.ShiftLeft(StringLength.Of(rest) << 2);
+                    }
+                    else
+                    {
+                        result = result.Multiply(radixValue.Pow(StringLength.Of(rest)));
+                    }
+                    result = result.Add(restNumber);
+                }
+                else
+                {
+                    result = restNumber;
+                }
+            }
+            // Only the magnitude is taken from result. The sign was already set from the leading
+            // '-'.
+            magnitude = result.magnitude;
+        }
+
+        /// <summary>
+        /// Signum must be -1, 0 or 1. If the bytes give an empty magnitude, sign is forced to 0, so
+        /// a nonzero signum cannot produce a signed zero.
+        /// </summary>
+        internal BigInteger(int signum, byte[] bytes)
+        {
+            if (signum < -1 || signum > 1)
+            {
+                throw new System.FormatException(ResourceStrings.GetLocalizedString(97153));
+            }
+            if (signum == 0)
+            {
+                magnitude = emptyMagnitude;
+                return;
+            }
+            magnitude = MakeMagnitude(bytes);
+            sign = (magnitude.Length < 1) ? 0 : signum;
+        }
+
+        /// <summary>
+        /// Builds a random non-negative value below 2^sizeInBits. For 13 bits, byteCount is (13 +
+        /// 7) / 8 = 2, and the top byte is masked with topByteMasks[16 - 13 = 3]. That index is
+        /// always between 0 and 7.
+        /// </summary>
+        internal BigInteger(int sizeInBits, RNGCryptoServiceProvider rng)
+        {
+            if (sizeInBits < 0)
+            {
+                throw new System.ArgumentException(ResourceStrings.GetLocalizedString(97190));
+            }
+            bitCountCache = -1;
+            lowestSetBitCache = -1;
+            if (sizeInBits == 0)
+            {
+                magnitude = emptyMagnitude;
+                return;
+            }
+            int byteCount = (sizeInBits + 8 - 1) / 8;
+            byte[] bytes = new byte[byteCount];
+            RandomFiller.Fill(rng, bytes);
+            bytes[0] = (byte)(bytes[0] & topByteMasks[8 * byteCount - sizeInBits]);
+            magnitude = MakeMagnitude(bytes);
+            sign = (magnitude.Length < 1) ? 0 : 1;
+        }
+
+        /// <summary>
+        /// Sums the bitCounts entries for each of the four bytes of every word and caches the
+        /// total. The &amp; 255 keeps the arithmetic shift of negative words within one byte. The
+        /// sign is not counted.
+        /// </summary>
+        internal int BitCount
+        {
+            get
+            {
+                if (bitCountCache == -1)
+                {
+                    bitCountCache = 0;
+                    for (int i = 0; i < magnitude.Length; i++)
+                    {
+                        bitCountCache += bitCounts[magnitude[i] & 255];
+                        bitCountCache += bitCounts[magnitude[i] >> 8 & 255];
+                        bitCountCache += bitCounts[magnitude[i] >> 16 & 255];
+                        bitCountCache += bitCounts[magnitude[i] >> 24 & 255];
+                    }
+                }
+                return bitCountCache;
+            }
+        }
+
+        /// <summary>
+        /// Zero reports 0.
+        /// </summary>
+        internal int LowestSetBit
+        {
+            get
+            {
+                if (lowestSetBitCache == -1)
+                {
+                    lowestSetBitCache = (sign == 0) ? 0 : FindLowestSetBit(0, magnitude);
+                }
+                return lowestSetBitCache;
+            }
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (obj == (object)this)
+            {
+                return true;
+            }
+            BigInteger other = obj as BigInteger;
+            if (other == null)
+            {
+                return false;
+            }
+            if (other.sign != sign || other.magnitude.Length != magnitude.Length)
+            {
+                return false;
+            }
+            for (int i = 0; i < magnitude.Length; i++)
+            {
+                if (other.magnitude[i] != magnitude[i])
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Uses only the length and the first and last words. Negative values are inverted so that
+        /// x and -x usually hash differently.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            int hash = magnitude.Length;
+            if (magnitude.Length > 0)
+            {
+                hash ^= magnitude[0];
+                if (magnitude.Length > 1)
+                {
+                    hash ^= magnitude[magnitude.Length - 1];
+                }
+            }
+            return (sign < 0) ? ~hash : hash;
+        }
+
+        /// <summary>
+        /// Returns only the least significant word, negated when the value is negative.
+        /// </summary>
+        internal int SignedLastDigit
+        {
+            get
+            {
+                return (sign == 0) ? 0 : (sign > 0 ? magnitude[magnitude.Length - 1] : -magnitude[magnitude.Length - 1]);
+            }
+        }
+
+        /// <summary>
+        /// Only the two lowest words are used, so bits above 64 are dropped. For example, {1, 0}
+        /// gives 4294967296.
+        /// </summary>
+        internal long LongValue
+        {
+            get
+            {
+                if (sign == 0)
+                {
+                    return 0L;
+                }
+                // The mask stops the low word from sign-extending. Without it, a low word of -1
+                // would set all 64 bits and wipe out the high word.
+                long value = (magnitude.Length < 2)
+                    ? magnitude[magnitude.Length - 1] & UIntMask
+                    : (long)magnitude[magnitude.Length - 2] << 32 | magnitude[magnitude.Length - 1] & UIntMask;
+                return (sign > 0) ? value : -value;
+            }
+        }
+
+        internal int Sign
+        {
+            get { return sign; }
+        }
+
+        public override string ToString()
+        {
+            return ToString(10);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.IO;
+using System.Reflection;
+
+namespace TalvoDex.Support
+{
+    internal sealed partial class ResourceStrings
+    {
+        internal static readonly byte[] resourceBytes;
+
+        /// <summary>
+        /// The resource name is formatted from the entry assembly's version text. The whole stream
+        /// is read into resourceBytes once per process.
+        /// </summary>
+        static ResourceStrings()
+        {
+            if (resourceBytes != null)
+            {
+                return;
+            }
+            Assembly entry = ExecutableLocator.GetEntryAssembly();
+            Stream stream = Marker222.OpenResource(entry, FileStreamOpener2.FormatString(Marker079.Convert(VersionTextFormatter.Format(entry)), Marker079.Convert(VersionTextFormatter.Format(entry))));
+            resourceBytes = StreamHelper.ReadAll(stream);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace TalvoDex.Support
+{
+    internal sealed partial class StreamHelper
+    {
+    }
+}

@@ -1,0 +1,1030 @@
+namespace TalvoDex.Thesaurus
+{
+	using System;
+	using System.IO;
+	using System.Collections;
+	using System.Collections.Generic;
+	using System.Text;
+	using TalvoDex.Localization;
+	using TalvoDex.Support;
+
+	public sealed class LocalThes
+	{
+		private object synlock = new object();
+
+		private Dictionary<string, Dictionary<string, LocalThesResult>> thesaurus = new Dictionary<string, Dictionary<string, LocalThesResult>>();
+
+		public LocalThes(string filepath)
+		{
+			StreamCallbacks.ProjectLineHandler handler = this.AddLineToDict;
+
+			if (!File.Exists(filepath))
+				return;
+
+			string filepath_cfg = this.guid_filename();
+			string filepath_unique = this.uniqueid_filename();
+
+			if (string.IsNullOrEmpty(filepath_cfg) || string.IsNullOrEmpty(filepath_unique))
+				return;
+
+			// Load fails for a file that is not in the current format; the ASCII reader is tried
+			// next, then the backup copy.
+			if (!StreamCallbacks.Load(filepath, filepath_cfg, filepath_unique, handler))
+			{
+				bool loaded;
+				try
+				{
+					// The file may still be stored in the older ASCII format.
+					if (this.convert_ascii(filepath, filepath_cfg, filepath_unique))
+					{
+						loaded = true;
+					}
+					else
+					{
+						// Restore the last good copy and read it again.
+						File.Delete(filepath);
+						// If no backup exists this throws, the catch marks the load as failed and
+						// the constructor returns with whatever was read.
+						File.Copy(filepath + ResourceStrings.GetLocalizedString(96299), filepath);
+						loaded = StreamCallbacks.Load(filepath, filepath_cfg, filepath_unique, handler);
+					}
+				}
+				catch
+				{
+					loaded = false;
+				}
+
+				if (!loaded)
+					return;
+
+				// Only a file that was read successfully replaces the backup copy.
+				File.Copy(filepath, filepath + ResourceStrings.GetLocalizedString(96299), true);
+				return;
+			}
+
+			// Keep a copy of the file that was read successfully.
+			File.Copy(filepath, filepath + ResourceStrings.GetLocalizedString(96299), true);
+		}
+
+		public List<string> Projects
+		{
+			get
+			{
+				return new List<string>(thesaurus.Keys);
+			}
+			set
+			{
+			}
+		}
+
+		// Reads a file in the older ASCII format and stores it again in the current format.
+		private bool convert_ascii(string filepath, string filepath_user, string filepath_user_unique)
+		{
+			bool ret;
+			StreamCallbacks.ProjectLineHandler handler = this.AddLineToDictASCII;
+			ret = StreamCallbacks.LoadASCII(filepath, filepath_user, filepath_user_unique, handler);
+			if (ret == true)
+				this.StoreThes(filepath);
+
+			return ret;
+		}
+
+		private string guid_filename()
+		{
+			if (SessionManager.GetCurrentUser() == null || string.IsNullOrEmpty(SessionManager.GetCurrentUser().ProjectGuid))
+				return null;
+
+			string filename;
+			// Short GUIDs are padded to 8 characters; longer ones give their first 8 characters
+			// here and their last 8 in uniqueid_filename.
+			if (SessionManager.GetCurrentUser().ProjectGuid.Length < 8)
+			{
+				filename = SessionManager.GetCurrentUser().ProjectGuid;
+				while (filename.Length < 8)
+					filename += ResourceStrings.GetLocalizedString(96296);
+			}
+			else
+				filename = SessionManager.GetCurrentUser().ProjectGuid.Substring(0, 8);
+
+			return filename;
+		}
+
+		private string uniqueid_filename()
+		{
+			if (SessionManager.GetCurrentUser() == null || string.IsNullOrEmpty(SessionManager.GetCurrentUser().ProjectGuid))
+				return null;
+
+			string filename;
+			if (SessionManager.GetCurrentUser().ProjectGuid.Length < 8)
+			{
+				filename = SessionManager.GetCurrentUser().ProjectGuid;
+				while (filename.Length < 8)
+					filename += ResourceStrings.GetLocalizedString(96296);
+			}
+			else
+				filename = SessionManager.GetCurrentUser().ProjectGuid.Substring(SessionManager.GetCurrentUser().ProjectGuid.Length - 8, 8);
+
+			return filename;
+		}
+
+		private bool contains_project(string project)
+		{
+			if (!thesaurus.ContainsKey(project))
+				return false;
+
+			return true;
+		}
+
+		private void create_project(string project)
+		{
+			if (!this.contains_project(project))
+				thesaurus.Add(project, new Dictionary<string, LocalThesResult>());
+		}
+
+		public void DeleteProject(string project)
+		{
+			if (thesaurus.ContainsKey(project))
+				// Removing a project means that all the words in the project are also removed
+				thesaurus.Remove(project);
+		}
+
+		public bool RenameProject(string project, string newname)
+		{
+			if (!thesaurus.ContainsKey(project))
+				return false;
+
+			if (thesaurus.ContainsKey(newname))
+				return false;
+
+			// The same word dictionary is moved under the new name, so all words keep their state.
+			thesaurus.Add(newname, thesaurus[project]);
+			thesaurus.Remove(project);
+			return true;
+		}
+
+		private static bool is_network(string project)
+		{
+			if (Global.Options == null || Global.Options.Project == null)
+				return false;
+
+			Guid guid = Global.Options.Project.AllProjectGuid;
+			if (guid.Equals(Guid.Empty))
+				return false;
+
+			if (project.Equals(guid.ToString()))
+				return true;
+
+			return false;
+		}
+
+		public static string GetAllProjectGuidAsString()
+		{
+			if (Global.Options == null || Global.Options.Project == null)
+				return string.Empty;
+
+			Guid guid = Global.Options.Project.AllProjectGuid;
+			if (guid.Equals(Guid.Empty))
+				return string.Empty;
+
+			return guid.ToString();
+		}
+
+		private static bool is_unassigned(string project)
+		{
+			if (Global.Options == null || Global.Options.Project == null)
+				return false;
+
+			Guid guid = Global.Options.Project.UnassignedProjectGuid;
+			if (guid.Equals(Guid.Empty))
+				return false;
+
+			if (project.Equals(guid.ToString()))
+				return true;
+
+			return false;
+		}
+
+		public static string GetUnassignedProjectGuidAsString()
+		{
+			if (Global.Options == null || Global.Options.Project == null)
+				return string.Empty;
+
+			Guid guid = Global.Options.Project.UnassignedProjectGuid;
+			if (guid.Equals(Guid.Empty))
+				return string.Empty;
+
+			return guid.ToString();
+		}
+
+		public Hashtable GetWords(QualityRating minquality, string project, out Dictionary<string, List<string>> excludewords)
+		{
+			Hashtable columns = new Hashtable();
+			excludewords = new Dictionary<string, List<string>>();
+
+			if (!this.contains_project(project))
+				return columns;
+
+			lock (synlock)
+			{
+				// The network project collects words from the all-projects entry first, then from
+				// every other non-network project; those later projects don't pass listfav, so
+				// they can neither exclude nor lift exclusions.
+				if (LocalThes.is_network(project))
+				{
+					string all_project = LocalThes.GetAllProjectGuidAsString();
+					if (!string.IsNullOrEmpty(all_project))
+					{
+						this.boughtwords(minquality, all_project, ref columns, ref excludewords, true);
+					}
+
+					foreach(string network_project in this.Projects)
+					{
+						if(LocalThes.is_network(network_project))
+							continue;
+
+						this.boughtwords(minquality, network_project, ref columns, ref excludewords, false);
+					}
+				}
+				else
+				{
+					string all_project = LocalThes.GetAllProjectGuidAsString();
+					if (!string.IsNullOrEmpty(all_project))
+					{
+						this.boughtwords(minquality, all_project, ref columns, ref excludewords, true);
+					}
+					this.boughtwords(minquality, project, ref columns, ref excludewords, true);
+				}
+			}
+			return columns;
+		}
+
+		/// <summary>
+		/// Marks in columns each word that has at least one usable synonym: a favorite, or a local
+		/// one when minquality allows local. With listfav, hated synonyms are added to excludewords
+		/// and a word whose synonyms are all excluded is removed from columns again.
+		/// </summary>
+		private void boughtwords(QualityRating minquality, string project, ref Hashtable columns, ref Dictionary<string, List<string>> excludewords, bool listfav)
+		{
+			List<string> excludedwords = null;
+
+			if (!this.contains_project(project))
+				return;
+
+			// Hated synonyms of the current word
+			List<string> hatedwords = new List<string>();
+
+			foreach (KeyValuePair<string, LocalThesResult> dictr_word in thesaurus[project])
+			{
+				hatedwords.Clear();
+				bool hatedexists = false;
+				LocalThesResult dictr = dictr_word.Value;
+
+				foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in dictr.Synonyms)
+				{
+					// A local or favorite synonym lifts an earlier exclusion
+					if (listfav &&
+						excludewords.ContainsKey(dictr_word.Key) &&
+						excludewords[dictr_word.Key].Contains(avaliable.Key) &&
+						(avaliable.Value.Local || avaliable.Value.Favorite))
+						excludewords[dictr_word.Key].Remove(avaliable.Key);
+
+					// A hated synonym that is already excluded is not counted again, so it doesn't
+					// trigger the removal check below.
+					if (avaliable.Value.Hated &&
+						(!excludewords.ContainsKey(dictr_word.Key) || !excludewords[dictr_word.Key].Contains(avaliable.Key)))
+					{
+						hatedexists = true;
+						if (!hatedwords.Contains(avaliable.Key))
+							hatedwords.Add(avaliable.Key);
+						continue;
+					}
+
+					if (!avaliable.Value.Favorite)
+					{
+						if (!avaliable.Value.Local)
+							continue;
+
+						if (minquality > QualityRating.Local)
+							continue;
+					}
+
+					// We already added this one
+					if (columns.Contains(dictr_word.Key))
+						continue;
+
+					// Add to columns to show
+					columns[dictr_word.Key] = true;
+					// One usable synonym is enough to show the word.
+					break;
+				}
+
+				if (listfav && hatedwords.Count > 0)
+				{
+					if (excludewords.TryGetValue(dictr_word.Key, out excludedwords))
+					{
+						foreach (string hated in hatedwords)
+						{
+							if (!excludedwords.Contains(hated))
+								excludedwords.Add(hated);
+						}
+						excludewords[dictr_word.Key] = excludedwords;
+					}
+					else
+					{
+						excludewords.Add(dictr_word.Key, new List<string>(hatedwords));
+					}
+				}
+
+				if (!listfav || !hatedexists)
+					continue;
+
+				// Drop the word when all of its synonyms are excluded
+				bool remaining = false;
+				foreach (KeyValuePair<string, LocalSynonymInfo> synonym in dictr.Synonyms)
+				{
+					if (!excludewords.ContainsKey(dictr_word.Key) || !excludewords[dictr_word.Key].Contains(synonym.Key))
+					{
+						remaining = true;
+						break;
+					}
+				}
+
+				if (remaining)
+					continue;
+
+				if (columns.Contains(dictr_word.Key))
+					columns.Remove(dictr_word.Key);
+			}
+		}
+
+		public bool AddWordToDict(string word, string synonym, string project)
+		{
+			return this.AddWordToDict(word, synonym, project, false, false, true);
+		}
+
+		public bool AddWordToDict(string word, string synonym, string project, bool isfav, bool ishated, bool islocal)
+		{
+			LocalThesResult result;
+			this.create_project(project);
+			word = Strings.SingleLine(word);
+
+			// A favorite is never stored as hated at the same time.
+			if (isfav)
+				ishated = false;
+
+			if (thesaurus[project].TryGetValue(word, out result))
+			{
+				if (!result.Synonyms.ContainsKey(synonym))
+				{
+					result.Add(synonym, isfav, ishated, islocal);
+					return true;
+				}
+			}
+			else
+			{
+				thesaurus[project][word] = new LocalThesResult(synonym, 1, isfav, ishated, islocal);
+				return true;
+			}
+
+			return false;
+		}
+
+		public bool RemoveWord(string word, string synonym, string project)
+		{
+			LocalThesResult result;
+			if (!this.contains_project(project))
+				return false;
+
+			if (!thesaurus[project].TryGetValue(word, out result))
+				return false;
+
+			if (!result.Synonyms.ContainsKey(synonym))
+				return false;
+
+			result.Synonyms.Remove(synonym);
+
+			if (result.Synonyms.Count == 0)
+				thesaurus[project].Remove(word);
+
+			return true;
+		}
+
+		public bool RemoveRedundantWord(string word, string synonym)
+		{
+			LocalThesResult result;
+			LocalSynonymInfo detail;
+
+			foreach (string network_project in this.Projects)
+			{
+				// The search stops and returns false at the first project without the word or
+				// synonym; projects already handled keep their changes.
+				if (!thesaurus[network_project].TryGetValue(word, out result))
+					return false;
+
+				if (!result.Synonyms.TryGetValue(synonym, out detail))
+					return false;
+
+				// Marked synonyms are kept, they only lose their local state
+				if (detail.Favorite || detail.Hated)
+				{
+					detail.Local = false;
+					continue;
+				}
+
+				result.Synonyms.Remove(synonym);
+
+				if (result.Synonyms.Count == 0)
+					thesaurus[network_project].Remove(word);
+			}
+			return true;
+		}
+
+		public void RemoveAllWords(string project)
+		{
+			if (!this.contains_project(project))
+				return;
+
+			thesaurus[project].Clear();
+		}
+
+		/// <summary>
+		/// Synonyms come from the all-projects entry and then the given project, or from all
+		/// projects for the network project. A hated or excluded synonym never shows, and one seen
+		/// in an earlier project is not added again. maxfavs and maxresults use -1 for no limit.
+		/// </summary>
+		public Dictionary<string, QualityRating> GetSynonyms(string word, string project, out List<string> excludedwords, QualityRating minquality, int maxfavs, int maxresults, bool OrderBy)
+		{
+			Dictionary<string, LocalSynonymInfo> favorites = new Dictionary<string, LocalSynonymInfo>();
+			Dictionary<string, LocalSynonymInfo> results = new Dictionary<string, LocalSynonymInfo>();
+			excludedwords = new List<string>();
+			word = Strings.SingleLine(word);
+
+			if (LocalThes.is_network(project))
+			{
+				string all_project = LocalThes.GetAllProjectGuidAsString();
+				if (!string.IsNullOrEmpty(all_project))
+				{
+					this.specdict(word, all_project, ref favorites, ref results, ref excludedwords, minquality, true);
+				}
+
+				foreach(string network_project in this.Projects)
+				{
+					if(LocalThes.is_network(network_project))
+						continue;
+
+					this.specdict(word, network_project, ref favorites, ref results, ref excludedwords, minquality, false);
+				}
+			}
+			else
+			{
+				string all_project = LocalThes.GetAllProjectGuidAsString();
+				if (!string.IsNullOrEmpty(all_project))
+				{
+					this.specdict(word, all_project, ref favorites, ref results, ref excludedwords, minquality, true);
+				}
+
+				this.specdict(word, project, ref favorites, ref results, ref excludedwords, minquality, true);
+			}
+			
+			Dictionary<string, QualityRating> returnwords;
+			if (OrderBy)
+			{
+				List<KeyValuePair<string, LocalSynonymInfo>> sortedfavorites = new List<KeyValuePair<string, LocalSynonymInfo>>(favorites);
+				List<KeyValuePair<string, LocalSynonymInfo>> sortedresults = new List<KeyValuePair<string, LocalSynonymInfo>>(results);
+
+				sortedfavorites.Sort(delegate(KeyValuePair<string, LocalSynonymInfo> first, KeyValuePair<string, LocalSynonymInfo> second)
+				{
+					// Favorites are sorted by revision from highest to lowest; the other results
+					// from lowest to highest.
+					return second.Value.Revision.CompareTo(first.Value.Revision);
+				});
+
+				if (minquality <= QualityRating.Local)
+					sortedresults.Sort(delegate(KeyValuePair<string, LocalSynonymInfo> first, KeyValuePair<string, LocalSynonymInfo> second)
+					{
+						return first.Value.Revision.CompareTo(second.Value.Revision);
+					});
+
+				returnwords = this.favsresults(sortedfavorites, sortedresults, minquality, maxfavs, maxresults);
+			}
+			else
+			{
+				returnwords = this.favsresults(favorites, results, minquality, maxfavs, maxresults);
+			}
+
+			return returnwords;
+		}
+
+		public QualityRating GetSynonymDetails(string word, string synonym, string project)
+		{
+			LocalThesResult searchresult;
+			word = Strings.SingleLine(word);
+			synonym = Strings.SingleLine(synonym);
+			if (!this.contains_project(project))
+				return QualityRating.None;
+
+			if (!thesaurus[project].TryGetValue(word, out searchresult))
+				return QualityRating.None;
+
+			foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in searchresult.Synonyms)
+			{
+				if (Strings.SingleLine(avaliable.Key).Equals(synonym))
+				{
+					QualityRating info = QualityRating.None;
+					if (avaliable.Value.Hated)
+						info |= QualityRating.Hated;
+					if (avaliable.Value.Favorite)
+						info |= QualityRating.Favorite;
+					if (avaliable.Value.Local)
+						info |= QualityRating.Local;
+					return info;
+				}
+			}
+
+			// A word not found in a normal project is looked up again in the all-projects entry.
+			if (!LocalThes.is_network(project))
+				return this.GetSynonymDetails(word, synonym, LocalThes.GetAllProjectGuidAsString());
+
+			return QualityRating.None;
+		}
+
+		private bool specdict(string word, string project, ref Dictionary<string, LocalSynonymInfo> favorites, ref Dictionary<string, LocalSynonymInfo> results, ref List<string> excludedwords, QualityRating minquality, bool listfav)
+		{
+			LocalThesResult searchresult;
+			string searchword = Strings.SingleLine(word);
+
+			if (favorites == null)
+				favorites = new Dictionary<string, LocalSynonymInfo>();
+
+			if (results == null)
+				results = new Dictionary<string, LocalSynonymInfo>();
+
+			if (excludedwords == null)
+				excludedwords = new List<string>();
+
+			if (!this.contains_project(project))
+				return false;
+
+			if (!thesaurus[project].TryGetValue(searchword, out searchresult))
+				return false;
+
+			foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in searchresult.Synonyms)
+			{
+				// A local or favorite synonym lifts an earlier exclusion
+				if (listfav &&
+					excludedwords.Contains(avaliable.Key) &&
+					(avaliable.Value.Local || avaliable.Value.Favorite))
+					excludedwords.Remove(avaliable.Key);
+
+				// A synonym that is neither hated nor excluded is collected; otherwise, with
+				// listfav, it is excluded and removed from anything already collected.
+				if (!avaliable.Value.Hated && !excludedwords.Contains(avaliable.Key))
+				{
+					if (avaliable.Value.Favorite)
+					{
+						if (favorites.ContainsKey(avaliable.Key))
+							continue;
+
+						favorites[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Revision, true, false, avaliable.Value.Local);
+					}
+					else if (minquality <= QualityRating.Local)
+					{
+						if (results.ContainsKey(avaliable.Key))
+							continue;
+
+						results[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Revision, false, false, avaliable.Value.Local);
+					}
+					continue;
+				}
+
+				if (!listfav)
+					continue;
+
+				if (!excludedwords.Contains(avaliable.Key))
+					excludedwords.Add(avaliable.Key);
+
+				if (favorites.ContainsKey(avaliable.Key))
+					favorites.Remove(avaliable.Key);
+
+				if (results.ContainsKey(avaliable.Key))
+					results.Remove(avaliable.Key);
+			}
+			return true;
+		}
+
+		private Dictionary<string, QualityRating> favsresults(IEnumerable<KeyValuePair<string, LocalSynonymInfo>> favoritessorted, IEnumerable<KeyValuePair<string, LocalSynonymInfo>> resultssorted, QualityRating minquality, int maxResultFavsIn, int maxResultResults)
+		{
+			Dictionary<string, QualityRating> returnwords = new Dictionary<string, QualityRating>();
+			int favcounter = 0;
+			int resultcounter = 0;
+			
+			// A favorite limit of 0 skips favorites entirely. With -1 favorites never stop, even
+			// past maxResultResults.
+			if(maxResultFavsIn != 0)
+				foreach(KeyValuePair<string, LocalSynonymInfo> keyvalue in favoritessorted)
+				{
+					if (returnwords.ContainsKey(keyvalue.Key))
+						continue;
+
+					if(keyvalue.Value.Local)
+						returnwords.Add(keyvalue.Key, QualityRating.Favorite | QualityRating.Local);
+					else
+						returnwords.Add(keyvalue.Key, QualityRating.Favorite);
+
+					favcounter++;
+					// Favorites count toward the total limit too, so with maxfavs 3 and maxresults
+					// 5 at most 2 non-favorite results follow the favorites.
+					resultcounter++;
+					if (maxResultFavsIn != -1 &&
+						(favcounter >= maxResultFavsIn || (resultcounter >= maxResultResults && maxResultResults != -1)))
+						break;
+				}
+
+			if (minquality <= QualityRating.Local &&
+				(maxResultResults == -1 || resultcounter < maxResultResults))
+				foreach(KeyValuePair<string, LocalSynonymInfo> keyvalue in resultssorted)
+				{
+					if (returnwords.ContainsKey(keyvalue.Key))
+						continue;
+
+					returnwords.Add(keyvalue.Key, QualityRating.Local);
+
+					resultcounter++;
+					if (resultcounter >= maxResultResults && maxResultResults != -1)
+						break;
+				}
+
+			return returnwords;
+		}
+
+		public List<SynonymDetails> GetLocalSynonymDetails()
+		{
+			List<SynonymDetails> ret = new List<SynonymDetails>();
+
+			foreach (string network_project in this.Projects)
+			{
+				foreach (KeyValuePair<string, LocalThesResult> dictr_word in thesaurus[network_project])
+				{
+					LocalThesResult dictr = dictr_word.Value;
+
+					foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in dictr.Synonyms)
+					{
+						QualityRating info = QualityRating.None;
+						if (avaliable.Value.Hated)
+							info |= QualityRating.Hated;
+						if (avaliable.Value.Favorite)
+							info |= QualityRating.Favorite;
+						if (avaliable.Value.Local)
+							info |= QualityRating.Local;
+						ret.Add(new SynonymDetails(dictr_word.Key, avaliable.Key, network_project, info));
+					}
+				}
+			}
+			return ret;
+		}
+
+		public bool RateUp(string word, string synonym, string project)
+		{
+			LocalThesResult dictr;
+			if (!this.contains_project(project))
+				return false;
+			if (!thesaurus[project].TryGetValue(word, out dictr))
+				return false;
+			if (!dictr.IncreaseRating(synonym))
+				return false;
+			return true;
+		}
+
+		public bool MarkFav(string word, string synonym, string project)
+		{
+			return this.MarkFav(word, synonym, project, true);
+		}
+
+		public bool MarkFav(string word, string synonym, string project, bool fav)
+		{
+			LocalThesResult dictr;			
+			if (fav == true)
+			{
+				this.create_project(project);
+			}
+			else
+			{
+				if (!this.contains_project(project))
+					return false;
+			}
+
+			// A missing word is added as a favorite, but the call still returns false to show that
+			// nothing existing was changed.
+			if (!thesaurus.ContainsKey(project) || !thesaurus[project].ContainsKey(word))
+			{
+				if (fav)
+					this.AddWordToDict(word, synonym, project, fav, false, false);
+
+				return false;
+			}
+
+			// Not reached after the check above; the word is known to be present.
+			if (!thesaurus[project].TryGetValue(word, out dictr))
+				return true;
+
+			if (!dictr.Favorite(synonym, fav))
+			{
+				// A synonym missing from the word is added as a favorite not marked local, and
+				// false is returned.
+				if (fav)
+					dictr.Add(synonym, fav, false, false);
+
+				return false;
+			}
+
+			return true;
+		}
+
+		public bool ToggleFav(string word, string synonym, string project)
+		{	
+			LocalThesResult dictr;
+			this.create_project(project);
+
+			if (!thesaurus[project].TryGetValue(word, out dictr))
+			{
+				this.AddWordToDict(word, synonym, project, true, false, false);
+				return true;
+			}
+
+			return dictr.ToggleFav(synonym);
+		}
+
+		public bool MarkHated(string word, string synonym, string project)
+		{
+			return this.MarkHated(word, synonym, project, true);
+		}
+
+		public bool MarkHated(string word, string synonym, string project, bool hated)
+		{
+			LocalThesResult dictr;
+			bool ret = true;
+
+			if (!this.contains_project(project))
+			{
+				if (hated)
+					this.AddWordToDict(word, synonym, project, false, hated, false);
+				
+				return false;
+			}
+
+			if (!thesaurus[project].TryGetValue(word, out dictr))
+			{
+				if (hated)
+					this.AddWordToDict(word, synonym, project, false, hated, false);
+				
+				return false;
+			}
+
+			if (!dictr.Hated(synonym, hated))
+			{
+				if (hated)
+					dictr.Add(synonym, false, hated, false);
+				
+				return false;
+			}
+			
+			// Clearing the hated mark can leave a word without synonyms; such a word is removed.
+			if(dictr.Synonyms.Count == 0)
+				thesaurus[project].Remove(word);
+
+			return ret;
+		}
+
+		public void AddLineToDict(byte[] line, string project)
+		{
+			LocalThesResult trd;
+
+			string word;
+			List<string> synonyms = new List<string>();
+			List<uint> revisions = new List<uint>();
+			List<bool> favorites = new List<bool>();
+			List<bool> ishated = new List<bool>();
+			List<bool> islocal = new List<bool>();
+
+			int position = 0;
+			int linelength = line.Length;
+
+			if (linelength == 0)
+				return;
+
+			int wordlength;
+			int blockcount = line[position++];
+			// Line layout, as written by DictByteLines: 1 byte character count, the word in UTF-16
+			// (2 bytes per character), a 2-byte big-endian synonym count, then per synonym 1 byte
+			// character count, UTF-16 text, a 4-byte big-endian revision and 1 flag byte.
+			word = Encoding.Unicode.GetString(line, 1, blockcount * 2).Trim();
+			position += blockcount * 2;
+
+			int count = (line[position++] << 8) | line[position++];
+			for (int i = 1; i <= count; i++)
+			{
+				// Each synonym block takes 1 + 2 * length + 4 + 1 bytes; for "big" that is 1 + 6 +
+				// 4 + 1 = 12 bytes.
+				wordlength = Convert.ToInt32(line[position]);
+				synonyms.Add(Encoding.Unicode.GetString(line, position + 1, wordlength * 2));
+				position += wordlength * 2 + 1;
+
+				revisions.Add((uint)((line[position++] << 24) | (line[position++] << 16) | (line[position++] << 8) | line[position++]));
+				// Flag byte bits: 0x01 favorite, 0x02 hated, 0x04 local; the position only
+				// advances on the last test.
+				if ((line[position] & 0x01) != 0)
+					favorites.Add(true);
+				else
+					favorites.Add(false);
+
+				if ((line[position] & 0x02) != 0)
+					ishated.Add(true);
+				else
+					ishated.Add(false);
+
+				if ((line[position++] & 0x04) != 0)
+					islocal.Add(true);
+				else
+					islocal.Add(false);
+			}
+
+			trd = new LocalThesResult(synonyms, revisions, favorites, ishated, islocal);
+
+			// A line with no synonyms adds nothing, so no empty word entry is created.
+			if(synonyms.Count <= 0)
+				return;
+
+			lock (synlock)
+			{
+				// Lines without a project go into the unassigned project.
+				if (string.IsNullOrEmpty(project))
+					project = LocalThes.GetUnassignedProjectGuidAsString();
+
+				if (!this.contains_project(project))
+					this.create_project(project);
+
+				thesaurus[project][Strings.SingleLine(word)] = trd;
+			}
+		}
+
+		public void AddLineToDictASCII(byte[] line, string project)
+		{
+			LocalThesResult trd;
+
+			string word;
+			List<string> synonyms = new List<string>();
+			List<uint> revisions = new List<uint>();
+			List<bool> favorites = new List<bool>();
+			List<bool> ishated = new List<bool>();
+			List<bool> islocal = new List<bool>();
+
+			int position = 0;
+			int linelength = line.Length;
+
+			if (linelength == 0)
+				return;
+
+			int wordlength;
+			int blockcount = line[position++];
+			// Same layout as AddLineToDict, except that text takes one byte per character instead
+			// of two.
+			word = Encoding.ASCII.GetString(line, 1, blockcount).Trim();
+			position += blockcount;
+
+			int count = (line[position++] << 8) | line[position++];
+			for (int i = 1; i <= count; i++)
+			{
+				wordlength = Convert.ToInt32(line[position]);
+				synonyms.Add(Encoding.ASCII.GetString(line, position + 1, wordlength));
+				position += wordlength + 1;
+
+				revisions.Add((uint)((line[position++] << 24) | (line[position++] << 16) | (line[position++] << 8) | line[position++]));
+				if ((line[position] & 0x01) != 0)
+					favorites.Add(true);
+				else
+					favorites.Add(false);
+
+				if ((line[position] & 0x02) != 0)
+					ishated.Add(true);
+				else
+					ishated.Add(false);
+
+				if ((line[position++] & 0x04) != 0)
+					islocal.Add(true);
+				else
+					islocal.Add(false);
+			}
+
+			trd = new LocalThesResult(synonyms, revisions, favorites, ishated, islocal);
+
+			if (synonyms.Count <= 0)
+				return;
+
+			lock (synlock)
+			{
+				if (string.IsNullOrEmpty(project))
+					project = LocalThes.GetUnassignedProjectGuidAsString();
+
+				if (!this.contains_project(project))
+					this.create_project(project);
+
+				thesaurus[project][Strings.SingleLine(word)] = trd;
+			}
+		}
+
+		public void StoreThes(string filepath)
+		{
+			string filepath_cfg = this.guid_filename();
+			string filepath_unique = this.uniqueid_filename();
+
+			if (string.IsNullOrEmpty(filepath_cfg) || string.IsNullOrEmpty(filepath_unique))
+				return;
+
+			// An empty store deletes the file instead of writing one without projects.
+			int totalcount = thesaurus.Count;
+			if (totalcount <= 0)
+			{
+				if (File.Exists(filepath))
+					File.Delete(filepath);
+
+				return;
+			}
+
+			StreamCallbacks.Save(filepath, filepath_cfg, filepath_unique, this.ProjectList, this.DictByteLines);
+		}
+
+		public IEnumerable<KeyValuePair<string, int>> ProjectList()
+		{
+			// Projects without words are left out of the saved file.
+			foreach (string value in thesaurus.Keys)
+				if (thesaurus[value].Count > 0)
+					yield return new KeyValuePair<string, int>(value, thesaurus[value].Count);
+		}
+
+		public IEnumerable<byte[]> DictByteLines(string project)
+		{
+			UnicodeEncoding byte_convert = new UnicodeEncoding();
+
+			foreach (KeyValuePair<string, LocalThesResult> word_dict in thesaurus[project])
+			{
+				// Lines hold at most 25535 synonyms
+				int synonymcount = word_dict.Value.Synonyms.Count;
+				// Synonyms past this limit are left out of the saved line, and the loop below
+				// stops once the arrays are full.
+				if (synonymcount > 25535)
+					synonymcount = 25535;
+
+				// Fixed part of the line: 1 byte word length + 2 bytes count, plus 5 bytes
+				// (revision and flags) per synonym; each synonym then adds 1 + 2 * length below.
+				// For "car" with one synonym "auto": 6 + 3 + 5 = 14, then 14 + 9 = 23 bytes.
+				int wordvalues = (word_dict.Key.Length * 2) + 3 + (synonymcount * 5);
+
+				// Quality: 1 (bool) + 1 (bool) + 1 (bool)
+				int curvalue = 0;
+				string[] curword = new string[synonymcount];
+				uint[] currevision = new uint[synonymcount];
+				byte[] curquality = new byte[synonymcount];
+
+				foreach (KeyValuePair<string, LocalSynonymInfo> result in word_dict.Value.Synonyms)
+				{
+					curword[curvalue] = result.Key;
+					wordvalues += (result.Key.Length * 2) + 1;
+					currevision[curvalue] = result.Value.Revision;
+					// Bit 0 favorite, bit 1 hated, bit 2 local, the same bits the readers test.
+					curquality[curvalue] = (byte)((result.Value.Favorite ? (byte)1 : (byte)0) + ((result.Value.Hated ? (byte)1 : (byte)0) << 1) + ((result.Value.Local ? (byte)1 : (byte)0) << 2));
+					curvalue++;
+					if (curvalue >= synonymcount)
+						break;
+				}
+
+				byte[] byteset = new byte[wordvalues];
+				// The word and each synonym length must fit in one byte; Convert.ToByte throws for
+				// longer text.
+				byte blockcount = Convert.ToByte(word_dict.Key.Length);
+				byteset[0] = blockcount;
+
+				Array.Copy(byte_convert.GetBytes(word_dict.Key), 0, byteset, 1, word_dict.Key.Length * 2);
+				
+				int position = word_dict.Key.Length * 2 + 1;
+				// The count is written big-endian in two bytes, matching the reader's (high << 8)
+				// | low.
+				byteset[position++] = (byte)(synonymcount >> 8);
+				byteset[position++] = (byte)(synonymcount);
+
+				for (int i = 0; i < currevision.Length; i++)
+				{
+					int wordlength = curword[i].Length;
+					byteset[position++] = Convert.ToByte(wordlength);
+					Array.Copy(byte_convert.GetBytes(curword[i]), 0, byteset, position, wordlength * 2);
+					position += wordlength * 2;
+					byteset[position++] = (byte)(currevision[i] >> 24);
+					byteset[position++] = (byte)(currevision[i] >> 16);
+					byteset[position++] = (byte)(currevision[i] >> 8);
+					byteset[position++] = (byte)(currevision[i]);
+					byteset[position++] = curquality[i];
+				}
+				yield return byteset;
+			}
+		}
+	}
+}

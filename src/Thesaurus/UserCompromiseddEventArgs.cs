@@ -1,0 +1,9 @@
+using System;
+
+namespace TalvoDex.Thesaurus
+{
+    /// <summary>
+    /// Plain EventArgs; the event carries no detail about the user.
+    /// </summary>
+    public delegate void UserCompromiseddEventHandler(object sender, EventArgs e);
+}

@@ -1,0 +1,411 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using TalvoDex.Support;
+
+namespace TalvoDex
+{
+	public sealed class frmCopyscape : DevComponents.DotNetBar.Office2007Form
+	{
+		/// <summary>
+		/// 成分 Required 由 Windows 窗體 設計師.
+		/// </summary>
+		private System.ComponentModel.IContainer components;
+
+		private DevComponents.DotNetBar.ButtonX btnCancel;
+
+		private RadioButton radioButton1;
+
+		private RadioButton radioButton2;
+
+		private DevComponents.DotNetBar.Controls.GroupPanel grpAccount;
+
+		private DevComponents.DotNetBar.LabelX lblCredits;
+
+		private DevComponents.DotNetBar.LabelX lblCreditsCaption;
+
+		private DevComponents.DotNetBar.Controls.GroupPanel grpSubmission;
+
+		private RadioButton rbRandomSpin;
+
+		private RadioButton rbCurrentView;
+
+		private DevComponents.DotNetBar.LabelX lblApiKey;
+
+		private DevComponents.DotNetBar.Controls.TextBoxX txtApiKey;
+
+		private DevComponents.DotNetBar.LabelX lblUserName;
+
+		private DevComponents.DotNetBar.Controls.TextBoxX txtUserName;
+
+		private DevComponents.DotNetBar.ButtonX btnCheckAccount;
+
+		private DevComponents.DotNetBar.ButtonX btnCopyscape;
+
+		private frmMain mainForm;
+
+		private Random random;
+
+		private frmCopyscapeReport reportForm;
+
+		public frmCopyscape(frmMain caller, Random rand)
+		{
+			InitializeComponent();
+			mainForm = caller;
+			random = rand;
+			txtUserName.Text = SharedInstanceHolder217.GetSettings().Export.CopyscapeUser;
+			txtApiKey.Text = SharedInstanceHolder217.GetSettings().Export.CopyscapeAPIKey;
+			if (SharedInstanceHolder217.GetSettings().Export.CopyscapeSubmission == DocumentSubmissionTypes.RandomSpin)
+			{
+				rbRandomSpin.Checked = true;
+			}
+			else
+			{
+				rbCurrentView.Checked = true;
+			}
+		}
+
+		/// <summary>
+		/// 清除任何所使用的資源。
+		/// </summary>
+		/// <param name="disposing">如果應該處理受控資源則為 true，否則為 false。</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		/// <summary>
+		/// Windows 窗體設計師支援所需的方法 - 不要使用程式碼編輯器修改
+		/// 這個方法的內容。
+		/// </summary>
+		private void InitializeComponent()
+		{
+			radioButton1 = new RadioButton();
+			radioButton2 = new RadioButton();
+			rbRandomSpin = new RadioButton();
+			rbCurrentView = new RadioButton();
+			txtApiKey = new DevComponents.DotNetBar.Controls.TextBoxX();
+			txtUserName = new DevComponents.DotNetBar.Controls.TextBoxX();
+			btnCancel = new DevComponents.DotNetBar.ButtonX();
+			grpAccount = new DevComponents.DotNetBar.Controls.GroupPanel();
+			btnCheckAccount = new DevComponents.DotNetBar.ButtonX();
+			lblCredits = new DevComponents.DotNetBar.LabelX();
+			lblCreditsCaption = new DevComponents.DotNetBar.LabelX();
+			grpSubmission = new DevComponents.DotNetBar.Controls.GroupPanel();
+			lblApiKey = new DevComponents.DotNetBar.LabelX();
+			lblUserName = new DevComponents.DotNetBar.LabelX();
+			btnCopyscape = new DevComponents.DotNetBar.ButtonX();
+			grpAccount.SuspendLayout();
+			grpSubmission.SuspendLayout();
+			SuspendLayout();
+			radioButton1.AutoSize = true;
+			radioButton1.Location = new System.Drawing.Point(3, 26);
+			radioButton1.Name = "ggi";
+			radioButton1.Size = new System.Drawing.Size(89, 17);
+			radioButton1.TabIndex = 149;
+			radioButton1.TabStop = true;
+			radioButton1.Text = "PressReleaseOrArticle";
+			radioButton1.UseVisualStyleBackColor = true;
+			radioButton2.AutoSize = true;
+			radioButton2.Location = new System.Drawing.Point(3, 3);
+			radioButton2.Name = "ggj";
+			radioButton2.Size = new System.Drawing.Size(85, 17);
+			radioButton2.TabIndex = 148;
+			radioButton2.TabStop = true;
+			radioButton2.Text = "CurrentView";
+			radioButton2.UseVisualStyleBackColor = true;
+			rbRandomSpin.AutoSize = true;
+			rbRandomSpin.Location = new System.Drawing.Point(3, 26);
+			rbRandomSpin.Name = "ggo";
+			rbRandomSpin.Size = new System.Drawing.Size(89, 17);
+			rbRandomSpin.TabIndex = 149;
+			rbRandomSpin.TabStop = true;
+			rbRandomSpin.Text = "PressReleaseOrArticle";
+			rbRandomSpin.UseVisualStyleBackColor = true;
+			rbCurrentView.AutoSize = true;
+			rbCurrentView.Location = new System.Drawing.Point(3, 3);
+			rbCurrentView.Name = "ggp";
+			rbCurrentView.Size = new System.Drawing.Size(85, 17);
+			rbCurrentView.TabIndex = 148;
+			rbCurrentView.TabStop = true;
+			rbCurrentView.Text = "CurrentView";
+			rbCurrentView.UseVisualStyleBackColor = true;
+			TextBoxOptionSetter.Set(txtApiKey, true);
+			txtApiKey.Border.Class = "ggr";
+			txtApiKey.Border.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			txtApiKey.Location = new System.Drawing.Point(70, 37);
+			txtApiKey.Name = "ggt";
+			txtApiKey.Size = new System.Drawing.Size(210, 20);
+			txtApiKey.TabIndex = 146;
+			txtApiKey.WatermarkBehavior = DevComponents.DotNetBar.eWatermarkBehavior.HideNonEmpty;
+			txtApiKey.WatermarkFont = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			txtUserName.Border.Class = "ggr";
+			txtUserName.Border.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			txtUserName.Location = new System.Drawing.Point(70, 11);
+			txtUserName.Name = "gga";
+			txtUserName.Size = new System.Drawing.Size(210, 20);
+			txtUserName.TabIndex = 144;
+			txtUserName.WatermarkBehavior = DevComponents.DotNetBar.eWatermarkBehavior.HideNonEmpty;
+			txtUserName.WatermarkFont = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			btnCancel.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
+			btnCancel.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
+			btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			btnCancel.Location = new System.Drawing.Point(6, 143);
+			btnCancel.Name = "ggd";
+			btnCancel.Size = new System.Drawing.Size(69, 20);
+			btnCancel.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
+			btnCancel.TabIndex = 20;
+			btnCancel.Text = "Cancel";
+			grpAccount.BackColor = System.Drawing.Color.Transparent;
+			grpAccount.CanvasColor = System.Drawing.SystemColors.Control;
+			grpAccount.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
+			grpAccount.Controls.Add(btnCheckAccount);
+			grpAccount.Controls.Add(lblCredits);
+			grpAccount.Controls.Add(lblCreditsCaption);
+			grpAccount.DrawTitleBox = false;
+			grpAccount.Location = new System.Drawing.Point(126, 61);
+			grpAccount.Name = "ggk";
+			grpAccount.Size = new System.Drawing.Size(154, 73);
+			grpAccount.Style.BackColor2SchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground2;
+			grpAccount.Style.BackColorGradientAngle = 90;
+			grpAccount.Style.BackColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground;
+			grpAccount.Style.BorderBottom = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpAccount.Style.BorderBottomWidth = 1;
+			grpAccount.Style.BorderColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBorder;
+			grpAccount.Style.BorderLeft = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpAccount.Style.BorderLeftWidth = 1;
+			grpAccount.Style.BorderRight = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpAccount.Style.BorderRightWidth = 1;
+			grpAccount.Style.BorderTop = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpAccount.Style.BorderTopWidth = 1;
+			grpAccount.Style.Class = "";
+			grpAccount.Style.CornerDiameter = 4;
+			grpAccount.Style.CornerType = DevComponents.DotNetBar.eCornerType.Rounded;
+			grpAccount.Style.TextAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Center;
+			grpAccount.Style.TextColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelText;
+			grpAccount.Style.TextLineAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Near;
+			grpAccount.StyleMouseDown.Class = "";
+			grpAccount.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			grpAccount.StyleMouseOver.Class = "";
+			grpAccount.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			grpAccount.TabIndex = 149;
+			grpAccount.Text = "Export";
+			btnCheckAccount.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
+			btnCheckAccount.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
+			btnCheckAccount.Location = new System.Drawing.Point(3, 26);
+			btnCheckAccount.Name = "gge";
+			btnCheckAccount.Size = new System.Drawing.Size(140, 20);
+			btnCheckAccount.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
+			btnCheckAccount.TabIndex = 147;
+			btnCheckAccount.Text = "HighlightMatchingText";
+			btnCheckAccount.Click += btnCheckAccount_Click;
+			lblCredits.BackColor = System.Drawing.Color.Transparent;
+			lblCredits.BackgroundStyle.Class = "";
+			lblCredits.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			lblCredits.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblCredits.ForeColor = ColorFactory.GetColor();
+			lblCredits.Location = new System.Drawing.Point(52, 2);
+			lblCredits.Name = "ggg";
+			lblCredits.Size = new System.Drawing.Size(91, 18);
+			lblCredits.TabIndex = 146;
+			lblCredits.Text = "Used Selection";
+			lblCredits.WordWrap = true;
+			lblCreditsCaption.BackColor = System.Drawing.Color.Transparent;
+			lblCreditsCaption.BackgroundStyle.Class = "";
+			lblCreditsCaption.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			lblCreditsCaption.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblCreditsCaption.ForeColor = ColorFactory.GetColor();
+			lblCreditsCaption.Location = new System.Drawing.Point(3, 2);
+			lblCreditsCaption.Name = "ggh";
+			lblCreditsCaption.Size = new System.Drawing.Size(52, 18);
+			lblCreditsCaption.TabIndex = 125;
+			lblCreditsCaption.Text = "Document";
+			lblCreditsCaption.WordWrap = true;
+			grpSubmission.BackColor = System.Drawing.Color.Transparent;
+			grpSubmission.CanvasColor = System.Drawing.SystemColors.Control;
+			grpSubmission.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.Office2007;
+			grpSubmission.Controls.Add(rbRandomSpin);
+			grpSubmission.Controls.Add(rbCurrentView);
+			grpSubmission.DrawTitleBox = false;
+			grpSubmission.Location = new System.Drawing.Point(6, 61);
+			grpSubmission.Name = "ggi";
+			grpSubmission.Size = new System.Drawing.Size(114, 73);
+			grpSubmission.Style.BackColor2SchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground2;
+			grpSubmission.Style.BackColorGradientAngle = 90;
+			grpSubmission.Style.BackColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground;
+			grpSubmission.Style.BorderBottom = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpSubmission.Style.BorderBottomWidth = 1;
+			grpSubmission.Style.BorderColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBorder;
+			grpSubmission.Style.BorderLeft = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpSubmission.Style.BorderLeftWidth = 1;
+			grpSubmission.Style.BorderRight = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpSubmission.Style.BorderRightWidth = 1;
+			grpSubmission.Style.BorderTop = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			grpSubmission.Style.BorderTopWidth = 1;
+			grpSubmission.Style.Class = "";
+			grpSubmission.Style.CornerDiameter = 4;
+			grpSubmission.Style.CornerType = DevComponents.DotNetBar.eCornerType.Rounded;
+			grpSubmission.Style.TextAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Center;
+			grpSubmission.Style.TextColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelText;
+			grpSubmission.Style.TextLineAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Near;
+			grpSubmission.StyleMouseDown.Class = "";
+			grpSubmission.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			grpSubmission.StyleMouseOver.Class = "";
+			grpSubmission.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			grpSubmission.TabIndex = 148;
+			grpSubmission.Text = "Submission";
+			lblApiKey.BackColor = System.Drawing.Color.Transparent;
+			lblApiKey.BackgroundStyle.Class = "";
+			lblApiKey.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			lblApiKey.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblApiKey.ForeColor = ColorFactory.GetColor();
+			lblApiKey.Location = new System.Drawing.Point(6, 37);
+			lblApiKey.Name = "ggq";
+			lblApiKey.Size = new System.Drawing.Size(63, 18);
+			lblApiKey.TabIndex = 147;
+			lblApiKey.Text = "API Key";
+			lblApiKey.WordWrap = true;
+			lblUserName.BackColor = System.Drawing.Color.Transparent;
+			lblUserName.BackgroundStyle.Class = "";
+			lblUserName.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			lblUserName.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblUserName.ForeColor = ColorFactory.GetColor();
+			lblUserName.Location = new System.Drawing.Point(6, 11);
+			lblUserName.Name = "ggs";
+			lblUserName.Size = new System.Drawing.Size(63, 18);
+			lblUserName.TabIndex = 145;
+			lblUserName.Text = "UserName";
+			lblUserName.WordWrap = true;
+			btnCopyscape.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
+			btnCopyscape.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
+			btnCopyscape.Location = new System.Drawing.Point(173, 143);
+			btnCopyscape.Name = "ggv";
+			btnCopyscape.Size = new System.Drawing.Size(107, 20);
+			btnCopyscape.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
+			btnCopyscape.TabIndex = 150;
+			btnCopyscape.Text = "Copyscape It!";
+			btnCopyscape.Click += btnCopyscape_Click;
+			AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			CancelButton = btnCancel;
+			ClientSize = new System.Drawing.Size(288, 168);
+			Controls.Add(btnCopyscape);
+			Controls.Add(grpAccount);
+			Controls.Add(grpSubmission);
+			Controls.Add(lblApiKey);
+			Controls.Add(txtApiKey);
+			Controls.Add(lblUserName);
+			Controls.Add(txtUserName);
+			Controls.Add(btnCancel);
+			FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+			MaximizeBox = false;
+			MinimizeBox = false;
+			Name = "frmCopyscape";
+			ShowIcon = false;
+			ShowInTaskbar = false;
+			StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			Text = "Copyscape";
+			FormClosing += frmCopyscape_FormClosing;
+			grpAccount.ResumeLayout(false);
+			grpSubmission.ResumeLayout(false);
+			grpSubmission.PerformLayout();
+			ResumeLayout(false);
+		}
+
+		private void btnCheckAccount_Click(object sender, global::System.EventArgs e)
+		{
+			SaveSettings();
+			Marker420.ShowLog(mainForm);
+			ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Checking account...");
+			int num = Marker196.GetCredits(txtUserName.Text, txtApiKey.Text);
+			if (num >= 0)
+			{
+				lblCredits.Text = $"{num} credits remaining";
+				ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Success, $"You have {lblCredits.Text}");
+			}
+			else
+			{
+				lblCredits.Text = "ggk";
+				ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Error, $"Unable to check account. {Marker149.GetLastError()}");
+			}
+		}
+
+		private void btnCopyscape_Click(object sender, global::System.EventArgs e)
+		{
+			SaveSettings();
+			frmDocument frmDocument = mainForm.ActiveMdiChild as frmDocument;
+			if (frmDocument != null)
+			{
+				Marker420.ShowLog(mainForm);
+				ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Submitting document(s) to Copyscape...");
+				string text = null;
+				if (rbCurrentView.Checked)
+				{
+					text = DocumentViewAccess.GetCurrentView(frmDocument).Text;
+				}
+				else
+				{
+					text = InstanceHolder399.Spin(frmDocument.SpinEditor.Text, false, random, null, TalvoDex.Spinning.SpinType.Random);
+				}
+				List<TalvoDex.Miscellaneous.CopyscapeResult> list = CopyscapeSearch.Search(txtUserName.Text, txtApiKey.Text, text);
+				System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+				stringBuilder.AppendLine("EXPORT RESULTS:");
+				stringBuilder.AppendLine("ggd");
+				if (list == null)
+				{
+					stringBuilder.AppendLine("FAILURE");
+					stringBuilder.AppendLine(string.Concat("ggr", Marker149.GetLastError(), "gga"));
+				}
+				else if (list.Count == 0)
+				{
+					ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Success, "No plagiarism detected.");
+					stringBuilder.AppendLine("NO MATCHING CONTENT FOUND");
+				}
+				else
+				{
+					ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Success, string.Concat("ggt", list.Count, "ggs"));
+					stringBuilder.AppendLine($"{list.Count} RESULT(S) MATCHING");
+					foreach (TalvoDex.Miscellaneous.CopyscapeResult item in list)
+					{
+						stringBuilder.AppendLine(string.Concat("ggg", item.Url, "gga"));
+						stringBuilder.AppendLine(string.Concat("ggh", item.Title, "gga"));
+						stringBuilder.AppendLine(string.Concat("ggi", item.Match.ToString("ggj", FormatProviderAccess.GetProvider()), "ggk"));
+					}
+				}
+				if (reportForm == null || reportForm.IsDisposed)
+				{
+					reportForm = new frmCopyscapeReport(stringBuilder.ToString());
+					reportForm.Location = new System.Drawing.Point(Location.X + Size.Width + 5, Location.Y);
+					reportForm.Show();
+				}
+				else
+				{
+					reportForm.UpdateReport(stringBuilder.ToString());
+				}
+			}
+		}
+
+		private void SaveSettings()
+		{
+			SharedInstanceHolder217.GetSettings().Export.CopyscapeUser = txtUserName.Text;
+			SharedInstanceHolder217.GetSettings().Export.CopyscapeAPIKey = txtApiKey.Text;
+			if (rbRandomSpin.Checked)
+			{
+				SharedInstanceHolder217.GetSettings().Export.CopyscapeSubmission = DocumentSubmissionTypes.RandomSpin;
+			}
+			else
+			{
+				SharedInstanceHolder217.GetSettings().Export.CopyscapeSubmission = DocumentSubmissionTypes.CurrentView;
+			}
+		}
+
+		private void frmCopyscape_FormClosing(object sender, global::System.Windows.Forms.FormClosingEventArgs e)
+		{
+			MainFormActivator.Activate(mainForm);
+		}
+	}
+}

@@ -1,0 +1,701 @@
+using PhraseMan;
+using TalvoDex.Dialogs;
+using TalvoDex.Engine;
+using TalvoDex.Logging;
+using TalvoDex.Properties;
+using TalvoDex.Support;
+using TalvoDex.Thesaurus;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Xml.Serialization;
+
+namespace TalvoDex
+{
+    public sealed partial class frmMain : DevComponents.DotNetBar.Office2007RibbonForm
+    {
+        #region Properties
+
+        public static SCVersion Version
+        {
+            get { return AppVersion; }
+            set { }
+        }
+
+        public DocumentFormats SelectedViewFormat
+        {
+            get
+            {
+                if (ButtonItem123.Checked)
+                    return DocumentFormats.RawHtml;
+                else if (ButtonItem124.Checked)
+                    return DocumentFormats.WebBrowser;
+                else
+                    return DocumentFormats.Text;
+            }
+            set { }
+        }
+
+        public DocumentViewModes SelectedViewMode
+        {
+            get
+            {
+                if (ButtonItem97.Checked)
+                    return DocumentViewModes.OriginalView;
+                else if (ButtonItem98.Checked)
+                    return DocumentViewModes.SpinView;
+                else
+                    return DocumentViewModes.SpinEditor;
+            }
+            set { }
+        }
+
+        #endregion Properties
+
+        #region Public Methods
+
+        public void SetTitle(string titleInfo)
+        {
+            // Ensure the title will only be updated if the titleinfo differs
+            // from the existing one.
+
+            object[] attributes = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
+            string productname = ((AssemblyTitleAttribute)attributes[0]).Title;
+            string title = productname + " - " + Version.ToString();
+            string extended = !string.IsNullOrEmpty(titleInfo) ? " - [" + titleInfo + "]" : "";
+
+            if (!this.Text.Equals(title + extended))
+                this.Text = title + extended;
+        }
+
+        public void ShowContextMenu(string headingText, bool useCursorPos)
+        {
+            frmDocument document = this.ActiveMdiChild as frmDocument;
+            if (document == null)
+                return;
+
+            if (string.IsNullOrEmpty(headingText))
+            {
+                LabelItem02.Visible = false;
+                ButtonItem47.Visible = true;
+            }
+            else
+            {
+                LabelItem02.Text = headingText;
+                LabelItem02.Visible = true;
+                ButtonItem47.Visible = false;
+            }
+
+            int x, y;
+            if (!useCursorPos)
+            {
+                // The char-index position is relative to the editor. The form and tab strip
+                // offsets, the tab strip height and one text line are added so the menu lands just
+                // under the caret line.
+                Point position = document.SpinEditor.GetPositionFromCharIndex(document.SpinEditor.SelectionStart);
+
+                x = position.X;
+                x += this.Location.X + TabStrip.Location.X;
+
+                y = position.Y;
+                y += this.Location.Y + TabStrip.Location.Y;
+                y += TabStrip.Size.Height;
+                y += document.SpinEditor.Font.Height;
+
+                // Assumes about 22 pixels per menu item. When the menu would run past the bottom
+                // of the window, the position moves up by the menu height plus one line of text,
+                // less 12 pixels, so the popup opens above the caret instead of below it.
+                int offy = popupDocsMenu.SubItems.Count * 22;
+                if (y + offy + 15 > this.Bounds.Height)
+                    y -= document.SpinEditor.Font.Height + offy - 12;
+            }
+            else
+            { 
+                x = MousePosition.X;
+                y = MousePosition.Y;
+            }
+            
+            popupDocsMenu.Expanded = false;
+            popupDocsMenu.PopupMenu(x, y, true);
+        }
+
+        public void ClearContextMenu()
+        {
+            // i is decremented after RemoveAt so the item that shifts into the freed slot is still
+            // checked. Without this, two separator items next to each other would leave one
+            // behind.
+            for (int i = 0; i < popupDocsMenu.SubItems.Count; i++)
+            {
+                if (popupDocsMenu.SubItems[i].Name == "btnSpinRebuildSeparator")
+                {
+                    popupDocsMenu.SubItems.RemoveAt(i);
+                    i--;
+                }
+            }
+        }
+
+        public void FindText(string text, bool matchCase, bool wholeWords)
+        {
+            frmDocument document = this.ActiveMdiChild as frmDocument;
+            if (document != null)
+            {
+                if (string.IsNullOrEmpty(text))
+                    return;
+
+                if (document.FindText(text, matchCase, wholeWords))
+                    return;
+
+                // Close search dialog.
+
+                if (SearchForm != null)
+                    SearchForm.Close();
+                else if (ReplaceForm != null)
+                    ReplaceForm.Close();
+            }
+        }
+
+        public void ReplaceText(string searchText, string replaceText, bool replaceAll, bool matchCase, bool wholeWords)
+        {
+            frmDocument document = this.ActiveMdiChild as frmDocument;
+            if (document != null)
+            {
+                if (string.IsNullOrEmpty(searchText))
+                    return;
+
+                if (string.IsNullOrEmpty(replaceText))
+                    return;
+
+                if (document.ReplaceText(searchText, replaceText, replaceAll, matchCase, wholeWords))
+                    return;
+
+                // Close search dialog.
+
+                if (ReplaceForm != null)
+                    ReplaceForm.Close();
+            }
+        }
+
+        public void LoadFile(string filename)
+        {
+            if (string.IsNullOrEmpty(filename))
+                return;
+
+            if (LicenseManager.IsExpired())
+                return;
+
+            frmDocument document = this.ActiveMdiChild as frmDocument;
+            // A new document is opened unless the active one exists and holds only whitespace.
+            // This keeps a file from loading over text the user has typed.
+            if (document == null || document.SpinEditor == null || document.SpinEditor.Text.Trim().Length > 0)
+            {
+                document = CreateNewDocument(random);
+                document.SpinEditor.EnableColoring = !OptionsFile.Get().Colors.DisableColoring;
+                document.Activate();
+            }
+
+            if (!LicenseManager.IsBlocked)
+                return;
+
+            bool success = document.LoadFile(filename);
+            UpdateMiscellaneousEntry(document.Text, filename, success);
+
+            if (success)
+                AddLogEntry(LogMessageTypes.Success, Resources.TextLoadSucceeded + filename);
+            else
+                AddLogEntry(LogMessageTypes.Error, Resources.TextLoadFailed + filename);
+        }
+
+        public bool SaveFileAs(frmDocument document)
+        {
+            if (document == null || LicenseManager.IsEnabled || !LicenseManager.IsLicensed)
+                return false;
+
+            string saveName = document.Text;
+            // The document name carries the spin-block suffix, and one trailing character is cut
+            // from it. The extension length then picks filter 2 for spin-block files and filter 1
+            // for all others.
+            if (saveName.EndsWith(Resources.Extension_SpinBlock))
+                saveName = saveName.Substring(0, saveName.Length - 1);
+
+            FileInfo sfInfo = new FileInfo(saveName);
+            // The dialog is seeded with the full path minus its extension, so the extension comes
+            // from the chosen filter.
+            SaveFileDialog.FileName = sfInfo.FullName.Substring(0, sfInfo.FullName.Length - sfInfo.Extension.Length);
+
+            string oldExt = sfInfo.Extension.ToLower();
+            if (oldExt.EndsWith(Resources.Extension_SpinBlock))
+                SaveFileDialog.FilterIndex = 2;
+            else
+                SaveFileDialog.FilterIndex = 1;
+
+            // Save document.
+
+            if (SaveFileDialog.ShowDialog() != DialogResult.OK)
+                return false;
+
+            if (SaveFileDialog.FileName == "")
+                return false;
+
+            document.Filename = SaveFileDialog.FileName;
+            // Only the file name is set and the document marked modified here. No file is written
+            // in this method, even though a success entry is logged.
+            document.DocumentModified = true;
+            UpdateMiscellaneousEntry(document.Text, document.Filename, true);
+
+            AddLogEntry(LogMessageTypes.Success, Resources.TextSaveSucceeded + document.Filename);
+
+            return true;
+        }
+
+        public void AddLogEntry(LogMessageTypes type, string message)
+        {
+            AddLogEntry(null, type, message);
+        }
+
+        public void AddLogEntry(string logFilename, LogMessageTypes type, string message)
+        {
+            AddLogEntry(logFilename, type, message, true);
+        }
+
+        public void AddLogEntry(string logFilename, LogMessageTypes type, string message, bool showInMemoryLog)
+        {
+            if (string.IsNullOrEmpty(message))
+                return;
+
+            // Writing to log is called from different thread, so we check and ensure that we
+            // invoke these calls on the UI thread.
+
+            if (this.InvokeRequired)
+            {
+                // BeginInvoke queues the call and returns at once, so background threads are not
+                // blocked. The entry is then written on the UI thread when this same method runs
+                // again there.
+                this.BeginInvoke(new InvokeAddLogEntry(AddLogEntry), logFilename, type, message, showInMemoryLog);
+                return;
+            }
+
+            // Call the log entry logic.
+
+            LogFile.AddLogEntry(logFilename, type, message, showInMemoryLog);
+            LoadLogEntries();
+        }
+
+        // Show/Hide Log Panel.
+
+        public void ShowLog()
+        {
+            // Remembers the tab and auto-hide state only when the log is not already shown.
+            // Otherwise a second ShowLog would record the log tab itself, and UnShowLog could not
+            // restore the earlier tab.
+            if (Bar04.SelectedDockContainerItem != DockContainerItem05)
+            {
+                DockContainerItem07 = Bar04.SelectedDockContainerItem;
+                IsBusy = Bar04.AutoHide;
+            }
+
+            Bar04.SelectedDockContainerItem = DockContainerItem05;
+            Bar04.AutoHide = false;
+        }
+
+        public void UnShowLog()
+        {
+            if (DockContainerItem07 != null)
+            {
+                Bar04.SelectedDockContainerItem = DockContainerItem07;
+                Bar04.AutoHide = IsBusy;
+            }
+        }
+
+        #endregion Public Methods
+
+        #region Document Methods
+
+        public void UpdateButtonEnables(frmDocument document)
+        {
+            if (document == null)
+                return;
+
+            if (document.DocumentModified)
+            {
+                ButtonItem50.Enabled = true;
+                ButtonItem48.Enabled = true;
+                ButtonItem49.Enabled = !string.IsNullOrEmpty(document.Filename);
+
+                // The tag tells a later handler whether the document has never had a file name,
+                // marked as 1, or already has one, marked as 0.
+                ButtonItem48.Tag = string.IsNullOrEmpty(document.Filename) ? 1 : 0;
+            }
+            else
+            {
+                ButtonItem49.Enabled = false;
+                ButtonItem48.Enabled = false;
+            }
+
+            // Text that is only whitespace counts as empty. hasSelText reads SpinEditor without
+            // the null check that hasText does.
+            bool hasText = document.SpinEditor != null && document.SpinEditor.Text != null && document.SpinEditor.Text.Trim().Length > 0;
+            bool hasSelText = document.SpinEditor.HasSelection;
+
+            ButtonItem104.Enabled = hasText;
+
+            ButtonItem105.Enabled = hasText && hasSelText;
+            ButtonItem99.Enabled = hasText && hasSelText;
+            ButtonItem100.Enabled = hasText && hasSelText;
+            ButtonItem120.Enabled = hasText && hasSelText;
+            ButtonItem121.Enabled = hasText && hasSelText;
+            ButtonItem101.Enabled = hasText && hasSelText;
+
+            ButtonItem78.Enabled = hasText;
+            ButtonItem72.Enabled = hasText;
+            ButtonItem05.Enabled = hasText;
+            ButtonItem73.Enabled = hasText;
+            ButtonX09.Enabled = hasText;
+
+            ButtonItem70.Enabled = hasText && Importer.CanExportFile(OptionsFile.Get().Export.Formats, new Guid(OptionsFile.Get().Project));
+            ButtonItem75.Enabled = Importer.CanRebuildFile(OptionsFile.Get().Export.RebuildFormats, new Guid(OptionsFile.Get().Project));
+
+            ButtonItem68.Enabled = ButtonItem75.Enabled;
+        }
+
+        #endregion Document Methods
+
+        #region Menu Events
+        
+        public void ExecuteEditorCommand(EditorCommands command)
+        {
+            // Only the two side text boxes take these commands. When neither has focus, the
+            // command is ignored here.
+            TextBox focusedTextBox = null;
+            if (ParagraphTextBox.Focused)
+                focusedTextBox = ParagraphTextBox;
+            else if (replaceTextBox.Focused)
+                focusedTextBox = replaceTextBox;
+            else
+                return;
+
+            switch (command)
+            {
+                case EditorCommands.Paste:
+                    focusedTextBox.Paste();
+                    break;
+                case EditorCommands.Cut:
+                    focusedTextBox.Cut();
+                    break;
+                case EditorCommands.Copy:
+                    focusedTextBox.Copy();
+                    break;
+                case EditorCommands.SelectAll:
+                    focusedTextBox.SelectAll();
+                    break;
+                case EditorCommands.Undo:
+                    focusedTextBox.Undo();
+                    break;
+            } 
+        }
+
+        #endregion Menu Events
+
+        #region Status Bar
+        
+        public void UpdateStatusBar(int lineNo, int chaPos, int wordCount, int sentenceCount, int paragraphCount, float spinPct)
+        {
+            // Line and position are zero-padded to five digits so the label width stays steady
+            // while the caret moves.
+            LabelItem03.Text = Resources.TextLine + ": " + lineNo.ToString("00000") + " " + Resources.TextPosition + ": " + chaPos.ToString("00000");
+            LabelItem04.Text = wordCount + " " + Resources.TextWords + " - " + sentenceCount + " " + Resources.TextSentences + " - " + paragraphCount + " " + Resources.TextParagraphs;
+
+            // A negative spin percentage hides the label. The bar is refreshed only when
+            // visibility changes, which avoids a redraw on every caret move.
+            if (spinPct >= 0)
+            {
+                if (!LabelItem05.Visible)
+                {
+                    LabelItem05.Visible = true;
+                    Bar02.Refresh();
+                }
+                // Invariant formatting keeps the decimal point the same under any user locale.
+                LabelItem05.Text = spinPct.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo) + "%";
+            }
+            else if (LabelItem05.Visible)
+            {
+                LabelItem05.Visible = false;
+                Bar02.Refresh();
+            }
+
+            if (IsTrialExpired && !LicenseManager.IsEvaluating && !IsRunning)
+            {
+                if (!LabelItem17.Visible)
+                {
+                    LabelItem17.Visible = true;
+                    Bar02.Refresh();
+                }
+            }
+            else if (LabelItem17.Visible)
+            {
+                LabelItem17.Visible = false;
+                Bar02.Refresh();
+            }
+
+            float perc = OptionsFile.Get().GUI.ZoomFactor;
+            // Ratio keeps the slider-scale value from the last sync, while perc is read as a raw
+            // factor. The two agree only at 1.0 and where a factor equals its own mapped value, so
+            // at other factors this block runs again on every status update.
+            if (Ratio != perc)
+            {
+                SliderItem.Text = perc.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo);
+
+                // Maps the stored zoom factor onto the slider scale, whose value 100 means a
+                // factor of 1.0. Below 1.0 the range 0.25..1.0 maps linearly to 0..1, so a factor
+                // of 0.625 gives 0.5, which is slider value 50. Above 1.0 the range 1.0..5.0 maps
+                // to 1..2, so a factor of 3.0 gives 1.5, which is slider value 150.
+                if (perc < 1.0f)
+                    perc = (perc - 0.25f) / 0.75f;
+                else if (perc > 1.0f)
+                    perc = (perc - 1.0f) / 4.0f + 1.0f;
+
+                SliderItem.Value = (int)(perc * 100);
+                Ratio = perc;
+            }
+        }
+
+        #endregion Status Bar
+
+        #region Private Methods
+
+        public void UpdateProjectAndQualityRating()
+        {
+            // Check for updated quality rating in the options file.
+
+            QualityRating quality = (QualityRating)OptionsFile.Get().Miscellaneous.MinSpinQuality;
+            ProjectDataOptions options = ProjectFile.Get(OptionsFile.Get().Project, new Guid(OptionsFile.Get().Project));
+
+            // EmptyGuid and QualityRating cache the last project and quality applied. The
+            // thesaurus threshold is reset only when either one changes.
+            if (EmptyGuid != new Guid(OptionsFile.Get().Project) || QualityRating != quality)
+            {
+                LabelItem15.Text = Resources.TextProject + ": " + (options != null ? options.Name : Resources.TextDefault);
+
+                SCThesaurus.SetSynThresholdfromUI(quality, new Guid(OptionsFile.Get().Project).ToString());
+                EmptyGuid = new Guid(OptionsFile.Get().Project);
+                QualityRating = quality;
+            }
+
+            // Check for updated keywords in the project file.
+
+            if (options != null && options.Keywords != SelectedFilePath)
+            {
+                WordList = new List<string>(options.Keywords.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+
+                foreach (Form form in this.MdiChildren)
+                {
+                    frmDocument document = form as frmDocument;
+                    if (document != null)
+                    {
+                        document.SpinBlockSave();
+                    }
+                }
+
+                SelectedFilePath = options.Keywords;
+            }
+
+            // Update current active document.
+
+            UpdateButtonEnables(this.ActiveMdiChild as frmDocument);
+        }
+
+        public void SetZoomFromSlider()
+        {
+            frmDocument document = this.ActiveMdiChild as frmDocument;
+            if (document == null || (!SliderItem.Visible && !IsLoaded))
+                return;
+
+            // Inverse of the mapping in UpdateStatusBar. Slider values 0..100 give 25..100
+            // percent, so 50 gives 62.5 percent. Values above 100 add 4 percent per step, so 150
+            // gives 300 percent. The result is stored as a factor, where 300 percent becomes 3.0.
+            float perc = SliderItem.Value;
+            if (perc < 100)
+            {
+                perc = (perc / 100) * 75 + 25;
+            }
+            else
+            {
+                perc = ((perc - 100) / 100) * 400 + 100;
+            }
+
+            OptionsFile.Get().GUI.ZoomFactor = perc / 100;
+            document.SetZoom();
+        }
+
+        public void SetDocumentView(DocumentViewModes viewMode)
+        {
+            ButtonItem51.Checked = viewMode == DocumentViewModes.SpinEditor;
+            ButtonItem52.Checked = viewMode == DocumentViewModes.OriginalView;
+            ButtonItem53.Checked = viewMode == DocumentViewModes.SpinView;
+            UpdateTooltip(ButtonItem51);
+            UpdateTooltip(ButtonItem52);
+            UpdateTooltip(ButtonItem53);
+            
+            ButtonItem96.Checked = viewMode == DocumentViewModes.SpinEditor;
+            ButtonItem97.Checked = viewMode == DocumentViewModes.OriginalView;
+            ButtonItem98.Checked = viewMode == DocumentViewModes.SpinView;
+            UpdateTooltip(ButtonItem96);
+            UpdateTooltip(ButtonItem97);
+            UpdateTooltip(ButtonItem98);
+
+            if (viewMode == DocumentViewModes.SpinEditor)
+            {
+                // Hide preview ribbon.
+
+                MessageActivator.StartMessage(this, null);
+
+                if (RibbonTabItem05.Checked)
+                    RibbonTabHome.Select();
+
+                RibbonTabItemGroup.Visible = false;
+            }
+            else
+            {
+                if (viewMode == DocumentViewModes.OriginalView)
+                    MessageActivator.StartMessage(this, Resources.TextPreview);
+                else
+                    MessageActivator.StartMessage(this, Resources.TextSpinPreview);
+
+                // Show preview ribbon tab.
+
+                RibbonTabItemGroup.Visible = true;
+                // Makes sure one preview format is always checked when the preview tab appears.
+                if (!ButtonItem122.Checked && !ButtonItem123.Checked && !ButtonItem124.Checked)
+                    ButtonItem122.Checked = true;
+            }
+        }
+
+        public List<string> ProtectedKeywords
+        {
+            get { return WordList; }
+            set { }
+        }
+
+        public bool isIdentifyMultiSyn
+        {
+            get { return ButtonItem101.Checked; }
+            set { }
+        }
+
+        private void SaveSettingsOnClose(object sender, FormClosedEventArgs e)
+        {
+            // The pipe listener is stopped first so no external command runs while settings are
+            // saved and documents are unbound.
+            PipeListener.Stop();
+
+            OptionsFile.Get().Spelling.AllowSwearWordSuggestions = SpellChecker.AllowSwearWordSuggestions;
+            OptionsFile.Get().Spelling.IgnoreWordsInUppercase = SpellChecker.IgnoreWordsInUppercase;
+            OptionsFile.Get().Spelling.IgnoreWordsWithDigits = SpellChecker.IgnoreWordsWithDigits;
+            OptionsFile.Get().Spelling.MainDictionary = SpellChecker.MainDictionary;
+            OptionsFile.Get().Spelling.UserDictionary = SpellChecker.UserDictionary;
+
+            OptionsFile.Get().GUI.QATLayout = RibbonControl.QatLayout;
+            OptionsFile.Get().GUI.BarLayout = DotNetBarManager.LayoutDefinition;
+            OptionsFile.Get().GUI.Style = DevComponents.DotNetBar.StyleManager.Style;
+            OptionsFile.Get().GUI.HasTint = !DevComponents.DotNetBar.StyleManager.ColorTint.IsEmpty;
+            OptionsFile.Get().GUI.ColorTint = DevComponents.DotNetBar.StyleManager.ColorTint;
+            OptionsFile.Get().GUI.SaveWindowState(this);
+
+            // Store the options file.
+
+            XmlSerializer serializer = new XmlSerializer(typeof(Options));
+            // Any error while writing the options file is swallowed, so closing continues and the
+            // settings from this session are lost.
+            try
+            {
+                using (TextWriter writer = new StreamWriter(AppConstants.AppDataFolder + Resources.OptionsFilename))
+                {
+                    serializer.Serialize(writer, OptionsFile.Get());
+                }
+            }
+            catch
+            {
+            }
+
+            UnbindDocuments();
+
+            // Creating the object runs the statistics update. It has to happen before the
+            // thesaurus is closed.
+            if (SCThesaurus.StatisticsChanged)
+                new SCThesaurus.UpdateStatistics();
+
+            SCThesaurus.Close();
+        }
+
+        private void HandlePipeCommand(object sender, PipeListener.ListerEventArgs e)
+        {
+            frmDocument document = this.ActiveMdiChild as frmDocument;
+            // Each command received is logged to the pipe log before it is dispatched.
+            AddLogEntry(Resources.PipeLogFilename, LogMessageTypes.Information, Resources.TextPipeCommandReceived + e.Command.Trim());
+
+            string command = e.Command;
+            if (command == Resources.PipeCommandLoad)
+            {
+                if (e.Parameter != null)
+                    LoadFile(e.Parameter);
+            }
+            else if (command == Resources.PipeCommandExit)
+            {
+                this.Close();
+            }
+            else if (command == Resources.PipeCommandSave)
+            {
+                if (document == null)
+                    return;
+
+                // Save with no parameter writes only when the document already has a file name.
+                // With a parameter, it only renames the document and marks it modified, without
+                // writing.
+                if (e.Parameter == null && !string.IsNullOrEmpty(document.Filename))
+                {
+                    document.Save();
+                }
+                else if (e.Parameter != null)
+                {
+                    document.Filename = e.Parameter;
+                    document.DocumentModified = true;
+                }
+            }
+            else if (command == Resources.PipeCommandClose)
+            {
+                if (document != null)
+                    document.Close();
+            }
+            else if (command == Resources.PipeCommandFirst)
+            {
+                Command24.Execute();
+            }
+            else if (command == Resources.PipeCommandSecond)
+            {
+                Command27.Execute();
+            }
+            else if (command == Resources.PipeCommandSpin)
+            {
+                if (document == null)
+                    return;
+
+                PrepareSpin();
+                DocumentSpinner.Spin(this, document, random);
+                // If the user cancels the spin, FinishSpin is skipped.
+                if (DocumentSpinner.Cancelled)
+                    return;
+
+                FinishSpin();
+            }
+            else
+            {
+                AddLogEntry(Resources.PipeLogFilename, LogMessageTypes.Error, Resources.TextPipeCommandUnknown);
+            }
+        }
+
+        #endregion Private Methods
+    }
+}

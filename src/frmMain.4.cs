@@ -1,0 +1,663 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.Editors;
+using TalvoDex.Fonts;
+using TalvoDex.Logging;
+using TalvoDex.Settings;
+using TalvoDex.Thesaurus;
+
+namespace TalvoDex
+{
+   public sealed partial class frmMain : Office2007RibbonForm
+   {
+      private void OnDensityReportClicked(object objSender, EventArgs evtArgs)
+      {
+         frmDocument objDoc = ActiveMdiChild as frmDocument;
+         if (objDoc == null) return;
+
+         Dictionary<string, float> objWordCounts =
+            DensityMiner.GetPageDensity(objDoc.SpinEditor.Text,
+                                        GlobalValues.Settings.Miscellaneous.DensityMinWordLength);
+
+         List<KeyValuePair<string, Single>> objKeyValuePair =
+            Sorting.ConvertToListByValue(objWordCounts);
+         objKeyValuePair.Sort(
+            delegate(KeyValuePair<string, float> objOne, KeyValuePair<string, float> objTwo)
+               { return objTwo.Value.CompareTo(objOne.Value); });
+         // Rows are ordered by descending density value, so the densest word appears first in the
+         // grid.
+         DataGridView01.DataSource = Collectionz.ToDataTable(objKeyValuePair, null);
+
+         // The format is only applied when a second column exists; an empty word list can yield a
+         // table without the value column.
+         int i = DataGridView01.Columns.Count;
+         if (i > 1)
+            DataGridView01.Columns[1].DefaultCellStyle.Format = Strings.DensityFormat;
+         SimpleLogger.Log(this,
+                          LogMessageTypes.Information,
+                          string.Format(Strings.DensityCalculated, objDoc.Text));
+      }
+
+      private void OnResultGridCellClick(object objSender, DataGridViewCellEventArgs evtArgs)
+      {
+         int iColumnIndex = evtArgs.ColumnIndex;
+         // Only clicks on the word column in a data row open the replace dialog; a header click
+         // gives a row index of -1.
+         if (iColumnIndex != 0) return;
+         int iRowIndex = evtArgs.RowIndex;
+         if (iRowIndex < 0) return;
+         // The replace command's enabled state decides whether a grid click may open the replace
+         // dialog.
+         if (!ButtonItem105.Enabled) return;
+
+         // The replace dialog is opened before its search text is set, because OnReplaceClicked
+         // creates ReplaceForm when none is open.
+         OnReplaceClicked(ButtonItem105, EventArgs.Empty);
+
+         ReplaceForm.SetSearchText(
+            DataGridView01[evtArgs.ColumnIndex, evtArgs.RowIndex].Value.ToString());
+      }
+
+      private void OnSidebarToggled(object objSender, EventArgs evtArgs)
+      {
+         ButtonItem47.Visible = true;
+      }
+
+      private void OnResetWorkspaceClicked(object objSender, EventArgs evtArgs)
+      {
+         if (GlobalValues.Settings.Miscellaneous.ShowWarnings)
+         {
+            frmWarning objWarningFrm = new frmWarning();
+            try
+            {
+               var objResult = objWarningFrm.ShowDialog();
+               // Only an OK result from the warning dialog lets the reset go ahead; any other
+               // result leaves the workspace unchanged.
+               if (objWarningFrm.DialogResult != DialogResult.OK) return;
+            }
+            finally
+            {
+               if (objWarningFrm != null)
+                  objWarningFrm.Dispose();
+            }
+         }
+         // Open documents are refreshed before the settings are returned to their defaults.
+         foreach (var objMdiChild in MdiChildren)
+            if (objMdiChild as frmDocument != null)
+               Documents.RefreshDocument((frmDocument) objMdiChild);
+         // Defaults are written into the shared settings object, so the layouts read on the next
+         // lines are the default ones.
+         Settings.SettingsHandler.SetDefaults(GlobalValues.Settings);
+         RibbonControl.QatLayout = GlobalValues.Settings.GUI.QATLayout;
+         DotNetBarManager.LayoutDefinition = GlobalValues.Settings.GUI.BarLayout;
+
+         frmDocument objDoc = ActiveMdiChild as frmDocument;
+         if (objDoc != null) SpinEditor.ResetEditorView(objDoc);
+         // Controls are refreshed last, so ribbon checks, pickers and combos show the defaults
+         // just written.
+         ApplyOptionsToControls();
+      }
+
+      /// <summary>
+      /// Pushes every saved option into the ribbon controls and open editors; it is called after a
+      /// workspace reset.
+      /// </summary>
+      private void ApplyOptionsToControls()
+      {
+         if (GlobalValues.Settings.GUI.HasTint)
+            ThemeManager.SetTintStyles(GlobalValues.Settings.GUI.ColorTint);
+         else
+            ThemeManager.SetTintStyles(Color.Empty);
+         ThemeManager.SetAppStyles(GlobalValues.Settings.GUI.Style);
+         // Exactly one of the three style buttons is checked. A style outside these three cases
+         // leaves their checked state as it was.
+         switch (GlobalValues.Settings.GUI.Style)
+         {
+            case eStyle.Office2010Blue:
+               ButtonItem28.Checked = true;
+               ButtonItem29.Checked = false;
+               ButtonItem30.Checked = false;
+               break;
+            case eStyle.Office2010Silver:
+               ButtonItem28.Checked = false;
+               ButtonItem29.Checked = true;
+               ButtonItem30.Checked = false;
+               break;
+            case eStyle.Office2010Black:
+               ButtonItem28.Checked = false;
+               ButtonItem29.Checked = false;
+               ButtonItem30.Checked = true;
+               break;
+         }
+
+         ButtonItem92.Checked = GlobalValues.Settings.Miscellaneous.AutoSynonym;
+         ButtonItem88.Checked = GlobalValues.Settings.Miscellaneous.AutoSpell;
+         UpdateTooltip(ButtonItem92);
+         UpdateTooltip(ButtonItem88);
+
+         // The font combos match by display text, so a saved font name or size with no matching
+         // entry leaves the current selection in place.
+         foreach (ComboItem objItem in ComboBoxItem01.Items)
+         {
+            if (GlobalValues.Settings.Fonts.SelectedEditorFont.Name == objItem.Text)
+               ComboBoxItem01.SelectedItem = objItem;
+         }
+         foreach (ComboItem objItem in ComboBoxItem02.Items)
+         {
+            // The size is compared as text, so a saved size of 10.5 only matches an entry whose
+            // text is exactly "10.5".
+            if (GlobalValues.Settings.Fonts.SelectedEditorFont.Size.ToString() == objItem.Text)
+               ComboBoxItem02.SelectedItem = objItem;
+         }
+
+         ColorPickerDropDown09.SelectedColor = GlobalValues.Settings.Colors.ColorDefault;
+         ColorPickerDropDown02.SelectedColor = GlobalValues.Settings.Colors.ColorPunctuation;
+         ColorPickerDropDown03.SelectedColor = GlobalValues.Settings.Colors.ColorBrackets;
+         ColorPickerDropDown04.SelectedColor = GlobalValues.Settings.Colors.ColorCharacters;
+         ColorPickerDropDown05.SelectedColor = GlobalValues.Settings.Colors.ColorPlaceholders;
+         ColorPickerDropDown06.SelectedColor = GlobalValues.Settings.Colors.ColorConditionals;
+         ColorPickerDropDown07.SelectedColor = GlobalValues.Settings.Colors.ColorMarkup;
+         ColorPickerDropDown08.SelectedColor = GlobalValues.Settings.Colors.ColorPragma;
+         ColorPickerDropDown10.SelectedColor = GlobalValues.Settings.Colors.ColorComment;
+         ColorPickerDropDown11.SelectedColor = GlobalValues.Settings.Colors.ColorCustom;
+
+         UpdateTooltip(ColorPickerDropDown09);
+         UpdateTooltip(ColorPickerDropDown02);
+         UpdateTooltip(ColorPickerDropDown03);
+         UpdateTooltip(ColorPickerDropDown04);
+         UpdateTooltip(ColorPickerDropDown05);
+         UpdateTooltip(ColorPickerDropDown06);
+         UpdateTooltip(ColorPickerDropDown07);
+         UpdateTooltip(ColorPickerDropDown08);
+         UpdateTooltip(ColorPickerDropDown10);
+         UpdateTooltip(ColorPickerDropDown11);
+
+         foreach (ComboItem objItem in ComboBoxItem03.Items)
+         {
+            if (GlobalValues.Settings.Miscellaneous.DensityMinWordLength.ToString() == objItem.Text)
+               ComboBoxItem03.SelectedItem = objItem;
+         }
+
+         ButtonItem58.Checked = GlobalValues.Settings.Miscellaneous.QuickSynShowQuality;
+         ButtonItem59.Checked = GlobalValues.Settings.Miscellaneous.QuickSynShowFav;
+         ButtonItem60.Checked = GlobalValues.Settings.Miscellaneous.SpinSkipNonSyn;
+         ButtonItem61.Checked = GlobalValues.Settings.Miscellaneous.ShowWarnings;
+         ButtonItem62.Checked = GlobalValues.Settings.Miscellaneous.AutoUpdates;
+         ButtonItem79.Checked = GlobalValues.Settings.Miscellaneous.AutoLearn;
+         ButtonItem116.Checked = GlobalValues.Settings.Miscellaneous.ShowProjectOnForms;
+         ButtonItem119.Checked = GlobalValues.Settings.Colors.DisableColoring;
+
+         UpdateTooltip(ButtonItem58);
+         UpdateTooltip(ButtonItem59);
+         UpdateTooltip(ButtonItem60);
+         UpdateTooltip(ButtonItem61);
+         UpdateTooltip(ButtonItem62);
+         UpdateTooltip(ButtonItem79);
+         UpdateTooltip(ButtonItem116);
+         UpdateTooltip(ButtonItem119);
+         // ButtonItem122 and ButtonItem123 get their tooltips refreshed here without their checked
+         // state being set from the settings.
+         UpdateTooltip(ButtonItem122);
+         UpdateTooltip(ButtonItem123);
+
+         // Every MDI child is cast to frmDocument here, so any other kind of child window would
+         // throw.
+         foreach (Form objMdiChild in MdiChildren)
+            ((frmDocument) objMdiChild).SpinEditor.EnableHighlights = !GlobalValues.Settings.Colors.DisableColoring;
+
+         // The quality list is rebuilt on every call, so the entries are not added twice.
+         ComboBoxItem04.Items.Clear();
+         foreach (QualityRating eQualityRating in Enum.GetValues(typeof(QualityRating)))
+         {
+            // Ratings whose numeric value is below 16 are never offered as a minimum spin quality.
+            if ((int)eQualityRating < 16) continue;
+            int iIndex = ComboBoxItem04.Items.Add(
+               new ComboItem(string.Format(LocalizationHelper.Culture.Miscellaneous.QualityRatings,
+                                           eQualityRating.ToString()),
+                             eQualityRating.ToString()));
+            // The selected entry is the one whose numeric value equals the saved minimum; if none
+            // matches, nothing is selected.
+            if ((int)eQualityRating == GlobalValues.Settings.Miscellaneous.MinSpinQuality)
+               ComboBoxItem04.SelectedIndex = iIndex;
+         }
+
+         // The two export commands are enabled only while at least one export location is saved.
+         ButtonItem75.Enabled = (GlobalValues.Settings.Export.ExportLocations.Count > 0);
+         ButtonItem68.Enabled = (GlobalValues.Settings.Export.ExportLocations.Count > 0);
+
+         Menus.ApplySettingsToolStrip(this);
+      }
+
+      private void OnColorPicked(object objSender, EventArgs evtArgs)
+      {
+         ColorPickerDropDown cmdDropDown = objSender as ColorPickerDropDown;
+         if (cmdDropDown == null) return;
+         Color clrColor = cmdDropDown.SelectedColor;
+         // An empty colour is ignored, so clearing a picker never overwrites the saved colour.
+         if (clrColor.IsEmpty) return;
+         string strControl = cmdDropDown.Name;
+
+         // The picker is identified by its control name; a name not listed here changes no setting
+         // but still refreshes the tooltip.
+         switch (strControl)
+         {
+            case Strings.ColorBoxColorDefault:
+               GlobalValues.Settings.Colors.ColorDefault = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxPunctuation:
+               GlobalValues.Settings.Colors.ColorPunctuation = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxBrackets:
+               GlobalValues.Settings.Colors.ColorBrackets = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxCharacters:
+               GlobalValues.Settings.Colors.ColorCharacters = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxPlaceholders:
+               GlobalValues.Settings.Colors.ColorPlaceholders = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxConditionals:
+               GlobalValues.Settings.Colors.ColorConditionals = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxMarkup:
+               GlobalValues.Settings.Colors.ColorMarkup = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxPragma:
+               GlobalValues.Settings.Colors.ColorPragma = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxComment:
+               GlobalValues.Settings.Colors.ColorComment = cmdDropDown.SelectedColor;
+               break;
+            case Strings.ColorBoxCustom:
+               GlobalValues.Settings.Colors.ColorCustom = cmdDropDown.SelectedColor;
+               break;
+         }
+         UpdateTooltip(objSender);
+      }
+
+      private void OnDensityWordLengthChanged(object objSender, EventArgs evtArgs)
+      {
+         ComboBoxItem objBoxItem = objSender as ComboBoxItem;
+         if (objBoxItem == null) return;
+         if (objBoxItem.SelectedItem == null) return;
+         // Entries that do not parse as integers are swallowed, and the previous minimum word
+         // length is kept.
+         try
+         {
+            GlobalValues.Settings.Miscellaneous.DensityMinWordLength =
+               int.Parse(objBoxItem.SelectedItem.ToString());
+         }
+         catch
+         {
+         }
+      }
+
+      private void OnFontChanged(object objSender, EventArgs evtArgs)
+      {
+         ComboBoxItem objBoxItem = objSender as ComboBoxItem;
+         if (objBoxItem == null) return;
+         if (objBoxItem.SelectedItem == null) return;
+         try
+         {
+            // Changing the family keeps the current size, and changing the size keeps the current
+            // family; each replaces the whole Font.
+            if (objBoxItem.Name == Strings.FontEditorFonts)
+               GlobalValues.Settings.Fonts.SelectedEditorFont =
+                  new Font(objBoxItem.SelectedItem.ToString(),
+                           GlobalValues.Settings.Fonts.SelectedEditorFont.Size);
+
+            else if (objBoxItem.Name == Strings.FontEditorFontsSize)
+               GlobalValues.Settings.Fonts.SelectedEditorFont =
+                  new Font(GlobalValues.Settings.Fonts.SelectedEditorFont.FontFamily,
+                           int.Parse(objBoxItem.SelectedItem.ToString()));
+         }
+         catch
+         {
+         }
+      }
+
+      private void OnMinSpinQualityChanged(object objSender, EventArgs evtArgs)
+      {
+         ComboBoxItem objBoxItem = objSender as ComboBoxItem;
+         if (objBoxItem == null) return;
+         if (objBoxItem.SelectedItem == null) return;
+         try
+         {
+            // The rating is parsed from the combo's text, which is the enum name given as each
+            // item's second argument when the list was built.
+            QualityRating eSelectedRating = (QualityRating)Enum.Parse(typeof(QualityRating), objBoxItem.Text);
+            GlobalValues.Settings.Miscellaneous.MinSpinQuality = (int)eSelectedRating;
+
+            // After the minimum quality changes, the menus and every editor's highlighting are
+            // recomputed.
+            Menus.ApplySettingsToolStrip(this);
+            foreach (var objChild in MdiChildren)
+               ((frmDocument)objChild).SpinEditor.UpdateHighlights();
+         }
+         catch
+         {
+         }
+      }
+
+      private void OnOptionToggled(object objSender, EventArgs evtArgs)
+      {
+         ICommandSource objCommandSource = objSender as ICommandSource;
+         ButtonItem objButton = objSender as ButtonItem;
+         if (objCommandSource == null || objButton == null) return;
+         // Only buttons whose CommandParameter is a string take part; the string picks which
+         // setting the checked state is copied into.
+         if (objCommandSource.CommandParameter as string == null) return;
+
+         bool bSetting = objButton.Checked;
+         string strSetting = objCommandSource.CommandParameter.ToString();
+
+         switch (strSetting)
+         {
+            case Strings.SettingsAutoChecked:
+               GlobalValues.Settings.Miscellaneous.QuickSynShowQuality = bSetting;
+               // The quick-synonym display options refresh the active document straight away; the
+               // other toggles take effect without a refresh.
+               Documents.RefreshActiveDocument(this, true);
+               break;
+            case Strings.SettingsAutoFavorites:
+               GlobalValues.Settings.Miscellaneous.QuickSynShowFav = bSetting;
+               Documents.RefreshActiveDocument(this, true);
+               break;
+            case Strings.SettingsSkipSelectedWords:
+               GlobalValues.Settings.Miscellaneous.SpinSkipNonSyn = bSetting;
+               break;
+            case Strings.SettingsShowWarningsOnClose:
+               GlobalValues.Settings.Miscellaneous.ShowWarnings = bSetting;
+               break;
+            case Strings.SettingsAutoUpdate:
+               GlobalValues.Settings.Miscellaneous.AutoUpdates = bSetting;
+               break;
+            case Strings.SettingsAutolearn:
+               GlobalValues.Settings.Miscellaneous.AutoLearn = bSetting;
+               break;
+            case Strings.SettingsShowProject:
+               GlobalValues.Settings.Miscellaneous.ShowProjectOnForms = bSetting;
+               break;
+            case Strings.SettingsColoring:
+               // The setting stores "disable", so editor highlighting is set to its inverse.
+               GlobalValues.Settings.Colors.DisableColoring = bSetting;
+               foreach (var objMdiChild in MdiChildren)
+                  ((frmDocument)objMdiChild).SpinEditor.EnableHighlights = !bSetting;
+               break;
+            default:
+               break;
+         }
+         UpdateTooltip(objSender);
+      }
+
+      private void UpdateTooltip(object objSender)
+      {
+         IComponent objComponent = objSender as IComponent;
+         if (objComponent == null) return;
+
+         // The existing tooltip is fetched, changed and written back, so any title it has is kept
+         // and only its body text changes.
+         SuperTooltipInfo objSuperTooltipInfo =
+            SuperTooltip.GetSuperTooltip(objSender as IComponent);
+
+         ColorPickerDropDown objColorComponent = objSender as ColorPickerDropDown;
+         if (objColorComponent != null)
+         {
+            SuperTooltipInfo stcTooltip = objSuperTooltipInfo;
+            // The colour body text lists the R, G and B components in decimal, with
+            // Strings.ColorHex placed between them.
+            stcTooltip.BodyText = String.Concat(new object[]
+               {
+                  Strings.ColorRGB,
+                  objColorComponent.SelectedColor.R,
+                  Strings.ColorHex,
+                  objColorComponent.SelectedColor.G,
+                  Strings.ColorHex,
+                  objColorComponent.SelectedColor.B,
+                  Strings.ColorInfo
+               });
+         }
+         else
+         {
+            ButtonItem objButton = objSender as ButtonItem;
+            if (objButton != null)
+            {
+               SuperTooltipInfo stcTooltip = objSuperTooltipInfo;
+               // The button text names the action a click will take, so a checked button offers
+               // "disable" and an unchecked one "enable".
+               stcTooltip.BodyText = String.Concat(Strings.ClickItem,
+                 (objButton.Checked ? Strings.Disable : Strings.Enable),
+                 Strings.Item);
+            }
+         }
+         SuperTooltip.SetSuperTooltip(objSender as IComponent, objSuperTooltipInfo);
+      }
+
+      private void OnCloseAllDocuments(object objSender, EventArgs evtArgs)
+      {
+         foreach (Form objMdiChild in MdiChildren)
+         {
+            frmDocument objDoc = objMdiChild as frmDocument;
+            if (objDoc == null) continue;
+            Documents.RefreshDocument(objDoc);
+         }
+         Documents.RefreshActiveDocument(this, true);
+      }
+
+      private void OnUpdateCompleted(object objSender, UpdateArgs objArgs)
+      {
+         // While the registration form is open, update events change no status UI and write no log
+         // entries.
+         if (RegistrationForm != null) return;
+         ProgressBarItem.Visible = false;
+
+         SCThesaurus.UpdateStatistics objStats = SCThesaurus.GetUpdateStatistics();
+         SimpleLogger.Log(this, "Updates",
+                                LogMessageTypes.Success,
+                                String.Concat(Strings.UpdateSuccess, objStats.TotalUpdates, Strings.UpdateStats));
+      }
+
+      private void OnUpdateFailed(object objSender, UpdateArgs objArgs)
+      {
+         if (RegistrationForm != null) return;
+
+         ProgressBarItem.Visible = false;
+         // After a failure both update commands are enabled again so the download can be retried.
+         ButtonItem95.Enabled = true;
+         ButtonItem103.Enabled = true;
+
+         frmUpdatesFailed objUpdateForm = new frmUpdatesFailed(this);
+         Rectangle rctPosition = Bounds;
+         // The notice form is placed so its bottom-right corner lines up with the main window's
+         // bottom-right corner.
+         objUpdateForm.Location = new Point(rctPosition.Right - objUpdateForm.Width,
+                                            rctPosition.Bottom - objUpdateForm.Height);
+         objUpdateForm.TopMost = true;
+         SimpleLogger.Log(this, "Updates",
+                                LogMessageTypes.Error,
+                                Strings.UpdateFail);
+      }
+
+      private void OnUpdateProgress(object objSender, ProgressArgs objArgs)
+      {
+         if (RegistrationForm != null) return;
+         if (!ProgressBarItem.Visible)
+         {
+            ProgressBarItem.Visible = true;
+            Bar02.RecalcLayout();
+         }
+         ProgressBarItem.Value = objArgs.PercentComplete;
+      }
+
+      private void OnUpdateCheckFinished(object objSender, UpdateArgs objArgs)
+      {
+         // If the update command is already enabled, it is pulsed to draw attention instead of
+         // showing a new notice.
+         if (ButtonItem103.Enabled)
+         {
+            ButtonItem103.Pulse(10);
+         }
+         else if (GlobalValues.Settings.Miscellaneous.AutoUpdates)
+         {
+            // With automatic updates on, the update commands are disabled only once thesaurus data
+            // is already present.
+            if (SCThesaurus.CheckHaveData())
+            {
+               ButtonItem95.Enabled = false;
+               ButtonItem103.Enabled = false;
+            }
+         }
+         else
+         {
+            ButtonItem95.Enabled = true;
+            ButtonItem103.Enabled = true;
+
+            frmUpdatesAvailable objUpdateForm = new frmUpdatesAvailable(this);
+            Rectangle rctPosition = Bounds;
+            objUpdateForm.Location = new Point(rctPosition.Right - objUpdateForm.Width,
+                                               rctPosition.Bottom - objUpdateForm.Height);
+            // This notice only informs the user and is not kept above other windows, unlike the
+            // failure notice.
+            objUpdateForm.NotifyOnly = true;
+            objUpdateForm.TopMost = false;
+         }
+         SimpleLogger.Log(this, "Updates",
+                                LogMessageTypes.Information,
+                                Strings.UpdateResult);
+      }
+
+      private void HideUpdateNotices(object objSender, EventArgs evtArgs)
+      {
+         if (SCThesaurus.CheckHaveData())
+         {
+            ButtonItem95.Enabled = false;
+            ButtonItem103.Enabled = false;
+         }
+      }
+
+      private void OnSpellManageClicked(object objSender, EventArgs evtArgs)
+      {
+         frmSpellManage frmDlg = new frmSpellManage();
+         try
+         {
+            DialogResult drResult = frmDlg.ShowDialog();
+         }
+         finally
+         {
+            if (frmDlg != null)
+               frmDlg.Dispose();
+         }
+      }
+
+      private void OnSynonymManageClicked(object objSender, EventArgs evtArgs)
+      {
+         frmSynManage frmDlg = new frmSynManage(this);
+         try
+         {
+            DialogResult drResult = frmDlg.ShowDialog();
+         }
+         finally
+         {
+            if (frmDlg != null)
+               frmDlg.Dispose();
+         }
+      }
+
+      private void OnIgnoreChangesEnabled(object objSender, EventArgs evtArgs)
+      {
+         // IsLoaded is set while changes are being ignored and cleared when they are tracked
+         // again.
+         IsLoaded = true;
+      }
+
+      private void OnIgnoreChangesDisabled(object objSender, EventArgs evtArgs)
+      {
+         IsLoaded = false;
+      }
+
+      private void OnProtectedWordsClicked(object objSender, EventArgs evtArgs)
+      {
+         frmProtectedWords frmDlg = new frmProtectedWords();
+         try
+         {
+            DialogResult drResult = frmDlg.ShowDialog();
+         }
+         finally
+         {
+            if (frmDlg != null)
+               frmDlg.Dispose();
+         }
+         // Documents are refreshed after the protected-word dialog closes, whatever its result.
+         foreach (var objMdiChild in MdiChildren)
+            if (objMdiChild as frmDocument != null)
+               Documents.RefreshDocument((frmDocument) objMdiChild);
+      }
+
+      private void OnSearchClicked(object objSender, EventArgs evtArgs)
+      {
+         // Only one search form exists at a time; opening it first closes any replace form, as the
+         // two are mutually exclusive.
+         if (SearchForm == null || SearchForm.IsDisposed)
+         {
+            CloseReplaceForm();
+            SearchForm = new frmSearch(this);
+            Forms.ShowAsPopUp(SearchForm, objSender as BaseItem, true);
+         }
+      }
+
+      private void CloseSearchForm()
+      {
+         if (SearchForm != null)
+         {
+            SearchForm.Close();
+            SearchForm.Dispose();
+            SearchForm = null;
+         }
+      }
+
+      private void OnReplaceClicked(object objSender, EventArgs evtArgs)
+      {
+         if (ReplaceForm == null || ReplaceForm.IsDisposed)
+         {
+            frmDocument objDoc = ActiveMdiChild as frmDocument;
+            // The editor selection is cleared before the replace form opens.
+            if (objDoc != null)
+               objDoc.SpinEditor.SelectionLength = 0;
+            CloseSearchForm();
+            ReplaceForm = new frmReplace();
+            ReplaceForm.Owner = this;
+            Forms.ShowAsPopUp(ReplaceForm, objSender as BaseItem, true);
+         }
+      }
+
+      private void CloseReplaceForm()
+      {
+         if (ReplaceForm != null)
+         {
+            ReplaceForm.Close();
+            ReplaceForm.Dispose();
+            // The field is set to null so the next replace click builds a new form instead of
+            // reusing a disposed one.
+            ReplaceForm = null;
+         }
+      }
+
+      private void OnTaggingImportClicked(object objSender, EventArgs evtArgs)
+      {
+         frmTaggingImport frmDlg = new frmTaggingImport();
+         try
+         {
+            DialogResult drResult = frmDlg.ShowDialog();
+         }
+         finally
+         {
+            if (frmDlg != null)
+               frmDlg.Dispose();
+         }
+      }
+   }
+}

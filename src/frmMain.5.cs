@@ -1,0 +1,601 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+
+using TalvoDex.Controls;
+using TalvoDex.Logging;
+using TalvoDex.Support;
+using TalvoDex.Thesaurus;
+
+namespace TalvoDex
+{
+     public sealed partial class frmMain : Office2007RibbonForm
+     {
+
+        #region Events
+
+        #region Designable Events
+
+        /// <summary>
+        /// The export runs only if warnings are disabled or the warning dialog returns OK; any
+        /// other result aborts before exporting.
+        /// </summary>
+        private void ExportWithWarnings(object sender, EventArgs e)
+        {
+            bool showWarnings = TalvoDexSettings.Miscellaneous.ShowWarnings;
+            if (showWarnings)
+            {
+                frmWarning frmWarning = new frmWarning();
+                try
+                {
+                    DialogResult dialogResult = frmWarning.ShowDialog();
+                    if (frmWarning.DialogResult != DialogResult.OK)
+                    {
+                        return;
+                    }
+                }
+                finally
+                {
+                    if (frmWarning != null)
+                    {
+                        frmWarning.Dispose();
+                    }
+                }
+            }
+            // The current export profile and project are looked up from settings at call time, so
+            // changes made in other dialogs take effect on the next export.
+            bool exported = ExportProjectCore.ExportProject(ExportProfiles.Find(TalvoDexSettings.Export), Projects.Find(TalvoDexSettings.Project));
+        }
+        private void OpenTaggingExport(object sender, EventArgs e)
+        {
+            frmTaggingExport frmTaggingExport = new frmTaggingExport();
+            try
+            {
+                DialogResult dialogResult = frmTaggingExport.ShowDialog();
+            }
+            finally
+            {
+                if (frmTaggingExport != null)
+                {
+                    frmTaggingExport.Dispose();
+                }
+            }
+        }
+        private void OpenTaggingManage(object sender, EventArgs e)
+        {
+            frmTaggingManage frmTaggingManage = new frmTaggingManage();
+            try
+            {
+                DialogResult dialogResult = frmTaggingManage.ShowDialog();
+            }
+            finally
+            {
+                if (frmTaggingManage != null)
+                {
+                    frmTaggingManage.Dispose();
+                }
+            }
+        }
+        private void OpenSignatures(object sender, EventArgs e)
+        {
+            frmSignatures frmSignatures = new frmSignatures();
+            try
+            {
+                DialogResult dialogResult = frmSignatures.ShowDialog();
+            }
+            finally
+            {
+                if (frmSignatures != null)
+                {
+                    frmSignatures.Dispose();
+                }
+            }
+        }
+        private void OpenWordpressSite(object sender, EventArgs e)
+        {
+            frmWordpressSite frmWordpressSite = new frmWordpressSite();
+            try
+            {
+                DialogResult dialogResult = frmWordpressSite.ShowDialog();
+            }
+            finally
+            {
+                if (frmWordpressSite != null)
+                {
+                    frmWordpressSite.Dispose();
+                }
+            }
+        }
+        private void OpenWordpressSubmit(object sender, EventArgs e)
+        {
+            frmWordpressSubmit frmWordpressSubmit = new frmWordpressSubmit(this);
+            try
+            {
+                DialogResult dialogResult = frmWordpressSubmit.ShowDialog();
+            }
+            finally
+            {
+                if (frmWordpressSubmit != null)
+                {
+                    frmWordpressSubmit.Dispose();
+                }
+            }
+        }
+        /// <summary>
+        /// Both license handlers return early when a registration form exists and validates, so the
+        /// dialog, command unbinding and log entry happen only for an unvalidated license.
+        /// </summary>
+        private void HandleUnregisteredLicense(object sender, EventArgs e)
+        {
+            if (this.RegistrationForm != null && Registration.Validate(this.RegistrationForm))
+            {
+                return;
+            }
+            frmLicenseExpired frmLicenseExpired = new frmLicenseExpired();
+            try
+            {
+                DialogResult dialogResult = frmLicenseExpired.ShowDialog();
+            }
+            finally
+            {
+                if (frmLicenseExpired != null)
+                {
+                    frmLicenseExpired.Dispose();
+                }
+            }
+            // Document commands are rebound with null after the dialog closes, whatever the dialog
+            // result was.
+            this.BindDocumentCommands(null);
+            ErrorLogger.AddMessage(this, ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Error, ResourceStrings.GetLocalizedString(53743));
+        }
+        private void HandleExpiredLicense(object sender, EventArgs e)
+        {
+            if (this.RegistrationForm != null && Registration.Validate(this.RegistrationForm))
+            {
+                return;
+            }
+            frmLicenseExpired frmLicenseExpired = new frmLicenseExpired();
+            try
+            {
+                DialogResult dialogResult = frmLicenseExpired.ShowDialog();
+            }
+            finally
+            {
+                if (frmLicenseExpired != null)
+                {
+                    frmLicenseExpired.Dispose();
+                }
+            }
+            this.BindDocumentCommands(null);
+            ErrorLogger.AddMessage(this, ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Error, ResourceStrings.GetLocalizedString(53780));
+        }
+        /// <summary>
+        /// The subscription form is shown modelessly in the bottom-right of the working area and,
+        /// unlike the dialogs, is not disposed here.
+        /// </summary>
+        private void ShowSubscriptionForm(object sender, EventArgs e)
+        {
+            if (this.RegistrationForm != null && Registration.Validate(this.RegistrationForm))
+            {
+                return;
+            }
+            frmLicenseSubscription frmLicenseSubscription = new frmLicenseSubscription(this);
+            Rectangle workingArea = Screen.GetWorkingArea(this);
+            frmLicenseSubscription.Location = new Point(workingArea.Width - frmLicenseSubscription.Width, workingArea.Height - frmLicenseSubscription.Height);
+            frmLicenseSubscription.Visible = true;
+            ErrorLogger.AddMessage(this, ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Information, ResourceStrings.GetLocalizedString(53811));
+        }
+        private void OpenExportProfile(object sender, EventArgs e)
+        {
+            frmExportProfile frmExportProfile = new frmExportProfile();
+            try
+            {
+                DialogResult dialogResult = frmExportProfile.ShowDialog();
+            }
+            finally
+            {
+                if (frmExportProfile != null)
+                {
+                    frmExportProfile.Dispose();
+                }
+            }
+        }
+        /// <summary>
+        /// The command parameter decides the scope: true spins every open document, false only the
+        /// active one; non-document MDI children are skipped.
+        /// </summary>
+        private void ActivateDocuments(object sender, EventArgs e)
+        {
+            ICommandSource commandSource = sender as ICommandSource;
+            // No matching end call is made in this method, so restoring the cursor depends on
+            // WaitCursor itself.
+            WaitCursor.BeginWaitCursor(this);
+            try
+            {
+                // A sender that is not an ICommandSource makes this throw, and the empty catch
+                // below swallows it along with any spin failure.
+                if (Convert.ToBoolean(commandSource.CommandParameter))
+                {
+                    Form[] mdiChildren = this.MdiChildren;
+                    foreach (Form form in mdiChildren)
+                    {
+                        frmDocument frmDocument = form as frmDocument;
+                        if (frmDocument == null)
+                        {
+                            continue;
+                        }
+                        DocumentSpinner.Spin(this, frmDocument, this.random);
+                        // Cancelling one document does not stop the loop; the remaining documents
+                        // are still spun.
+                        if (!DocumentSpinner.Cancelled)
+                        {
+                            this.Activate();
+                        }
+                    }
+                }
+                else
+                {
+                    frmDocument frmDocument2 = this.ActiveMdiChild as frmDocument;
+                    if (frmDocument2 != null)
+                    {
+                        DocumentSpinner.Spin(this, frmDocument2, this.random);
+                        if (!DocumentSpinner.Cancelled)
+                        {
+                            this.Activate();
+                        }
+                    }
+                }
+                // The main form is reactivated regardless of cancellation, after the per-document
+                // activation.
+                this.Activate();
+            }
+            catch
+            {
+            }
+        }
+        private void OpenExport(object sender, EventArgs e)
+        {
+            frmExport frmExport = new frmExport(this, this.random);
+            try
+            {
+                DialogResult dialogResult = frmExport.ShowDialog();
+            }
+            finally
+            {
+                if (frmExport != null)
+                {
+                    frmExport.Dispose();
+                }
+            }
+        }
+        private void RefreshLog(object sender, EventArgs e)
+        {
+            this.LoadLogEntries();
+        }
+        /// <summary>
+        /// The grid is cleared before the logger, so the view empties even if clearing the logger
+        /// fails.
+        /// </summary>
+        private void ClearLog(object sender, EventArgs e)
+        {
+            DataGridViewX.Rows.Clear();
+            ErrorLogger.Clear();
+        }
+        /// <summary>
+        /// Rows are rebuilt from the logger each time; an entry is kept only if the toggle for its
+        /// type is checked, so with all toggles off the grid ends up empty.
+        /// </summary>
+        private void LoadLogEntries()
+        {
+            DataGridViewX.SuspendLayout();
+            DataGridViewX.Rows.Clear();
+            foreach (LogEntry logEntry in ErrorLogger.GetEntries())
+            {
+                bool show = (ButtonX16.Checked && logEntry.Type == LogMessageTypes.Error)
+                    || (ButtonX18.Checked && logEntry.Type == LogMessageTypes.Information)
+                    || (ButtonX17.Checked && logEntry.Type == LogMessageTypes.Warning);
+                if (!show)
+                {
+                    continue;
+                }
+                DataGridViewRowCollection rows = this.DataGridViewX.Rows;
+                // The value order must match the grid's column order: icon, date, time, message.
+                object[] values = new object[4];
+                values[0] = logEntry.Icon;
+                values[1] = logEntry.Date;
+                values[2] = logEntry.Time;
+                values[3] = logEntry.Message;
+                int index = rows.Add(values);
+            }
+            this.DataGridViewX.ResumeLayout();
+            this.DataGridViewX.Refresh();
+        }
+        private void SetDragMoveEffect(object sender, DragEventArgs e)
+        {
+            e.Effect = DragDropEffects.Move;
+        }
+        /// <summary>
+        /// When no document is open, Command01 is executed to create one and the drop goes to
+        /// whatever becomes active; if still none, the drop is ignored.
+        /// </summary>
+        private void HandleDragDrop(object sender, DragEventArgs e)
+        {
+            frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
+            if (frmDocument == null)
+            {
+                Command01.Execute();
+                frmDocument = (this.ActiveMdiChild as frmDocument);
+            }
+            if (frmDocument != null)
+            {
+                MDI.MDI_DragDrop(frmDocument, e);
+            }
+        }
+        /// <summary>
+        /// The "can skip" test is computed before the availability check but only consulted after
+        /// it and the ignore check; if the suffixed version string has fewer than four
+        /// dot-separated parts, the flag stays false and the notice is not suppressed on version
+        /// grounds.
+        /// </summary>
+        private void ShowNewVersion(object sender, NewVersionArgs e)
+        {
+            // A localized suffix is appended before splitting, and empty segments are dropped, so
+            // a trailing or doubled dot yields no empty part; a non-numeric part makes
+            // Convert.ToInt64 throw.
+            string[] array1 = (e.Info.VersionString + ResourceStrings.GetLocalizedString(53880)).Split(new char[]
+			{
+				'.'
+			},
+				StringSplitOptions.RemoveEmptyEntries);
+            bool flag = false;
+            if (array1.Length >= 4)
+            {
+                // Only the first four parts are compared; when the running version is strictly
+                // greater than the offered one, the notice is skipped, while an equal version
+                // still shows it.
+                flag = AppVersion.VersionNumber > SCVersion.ToVersionNumber(Convert.ToInt64(array1[0]), Convert.ToInt64(array1[1]), Convert.ToInt64(array1[2]), Convert.ToInt64(array1[3]));
+            }
+            if (!e.Info.NewVersionAvail)
+            {
+                return;
+            }
+            string ignoreVersion = TalvoDexSettings.Miscellaneous.IgnoreVersion;
+            // A version the user chose to ignore is matched by exact string, so the raw
+            // VersionString is compared here, not the suffixed one used for the numeric test.
+            if (!string.IsNullOrEmpty(ignoreVersion) && ignoreVersion == e.Info.VersionString)
+            {
+                return;
+            }
+            if (flag)
+            {
+                return;
+            }
+            // The notice is shown modelessly and not disposed here, so its lifetime is left to the
+            // form itself.
+            frmVersionAvailable frmVersionAvailable = new frmVersionAvailable(e.Info.VersionString, e.Info.URL, e.Info.NewVersionRequired);
+            Rectangle workingArea = Screen.GetWorkingArea(this);
+            // Placing it by the working area's width and height assumes the area starts at the
+            // origin; on a monitor with a non-zero offset it lands relative to the primary corner.
+            frmVersionAvailable.Location = new Point(workingArea.Width - frmVersionAvailable.Width, workingArea.Height - frmVersionAvailable.Height);
+            frmVersionAvailable.Visible = true;
+        }
+        private void OpenCopyscape(object sender, EventArgs e)
+        {
+            frmCopyscape frmCopyscape = new frmCopyscape(this, this.random);
+            try
+            {
+                DialogResult dialogResult = frmCopyscape.ShowDialog();
+            }
+            finally
+            {
+                if (frmCopyscape != null)
+                {
+                    frmCopyscape.Dispose();
+                }
+            }
+        }
+        #endregion
+
+        private void OpenProjectNew(object sender, EventArgs e)
+        {
+            frmProjectNew frmProjectNew = new frmProjectNew();
+            try
+            {
+                DialogResult dialogResult = frmProjectNew.ShowDialog();
+            }
+            finally
+            {
+                if (frmProjectNew != null)
+                {
+                    frmProjectNew.Dispose();
+                }
+            }
+        }
+
+        private void OpenProjectManage(object sender, EventArgs e)
+        {
+            frmProjectManage frmProjectManage = new frmProjectManage();
+            try
+            {
+                DialogResult dialogResult = frmProjectManage.ShowDialog();
+            }
+            finally
+            {
+                if (frmProjectManage != null)
+                {
+                    frmProjectManage.Dispose();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Project selection opens only for a registered license; otherwise the click does nothing.
+        /// </summary>
+        private void OpenProjectSelect(object sender, EventArgs e)
+        {
+            if (!LicenseManager.IsRegistered())
+            {
+                return;
+            }
+            frmProjectSelect frmProjectSelect = new frmProjectSelect();
+            try
+            {
+                DialogResult dialogResult = frmProjectSelect.ShowDialog();
+            }
+            finally
+            {
+                if (frmProjectSelect != null)
+                {
+                    frmProjectSelect.Dispose();
+                }
+            }
+        }
+
+        private void Undo(object sender, EventArgs e)
+        {
+            Command47.Execute();
+        }
+
+        /// <summary>
+        /// Exactly one of the three view-mode buttons ends up checked for a recognised parameter;
+        /// an unrecognised one leaves the checks unchanged but still refreshes tooltips and copies
+        /// tags.
+        /// </summary>
+        private void UpdateViewModeItems(object sender, EventArgs e)
+        {
+            ICommandSource commandSource = sender as ICommandSource;
+            frmDocument doc = this.ActiveMdiChild as frmDocument;
+            if (commandSource == null || doc == null)
+            {
+                return;
+            }
+            string text = Convert.ToString(commandSource.CommandParameter);
+            if (text == ResourceStrings.GetLocalizedString(29572))
+            {
+                ButtonItem122.Checked = true;
+                ButtonItem123.Checked = false;
+                ButtonItem124.Checked = false;
+            }
+            else
+            {
+                if (text == ResourceStrings.GetLocalizedString(29829))
+                {
+                    ButtonItem122.Checked = false;
+                    ButtonItem123.Checked = true;
+                    ButtonItem124.Checked = false;
+                }
+                else
+                {
+                    if (text == ResourceStrings.GetLocalizedString(30071))
+                    {
+                        ButtonItem122.Checked = false;
+                        ButtonItem123.Checked = false;
+                        ButtonItem124.Checked = true;
+                    }
+                }
+            }
+            this.UpdateTooltip(ButtonItem122);
+            this.UpdateTooltip(ButtonItem123);
+            this.UpdateTooltip(ButtonItem124);
+            EditorBaseApp.CopyActiveXmlTagsToVariableStructure(doc);
+        }
+
+        /// <summary>
+        /// Styling runs only when the active editor is the document's spin editor and holds text;
+        /// the dialog chooses between the whole document and the tagging queue.
+        /// </summary>
+        private void ToggleTextSelection(object sender, EventArgs e)
+        {
+            frmDocument activeDocument = this.ActiveMdiChild as frmDocument;
+            ButtonItem buttonItem = sender as ButtonItem;
+            RichTextBoxX richTextBoxX = MDI.GetActiveEditor(activeDocument);
+            if (activeDocument == null || buttonItem == null || (object)richTextBoxX != (object)activeDocument.SpinEditor)
+            {
+                return;
+            }
+            if (richTextBoxX.Text.Length <= 0)
+            {
+                return;
+            }
+            if (UI.ShowApplyDialog(this))
+            {
+                // The range covers the entire text, from 0 to its length.
+                AppMethod.ApplyStyleToEntireDocument(activeDocument, 0, richTextBoxX.Text.Length);
+            }
+            else
+            {
+                AppMethod.ApplyStyleInTaggingQueue(activeDocument);
+            }
+            richTextBoxX.Focus();
+        }
+
+        private void HandleNoOp(object sender, EventArgs e)
+        {
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The order matters: combo values are built first, then sentence synonyms, the current
+        /// text spin and paragraph synonyms, each honouring forceUpdate.
+        /// </summary>
+        public void BuildSpinners(bool forceUpdate)
+        {
+            buildComboBoxValues(this, forceUpdate);
+            LoadSentenceSynonyms(forceUpdate);
+            SpinCurrentText(forceUpdate);
+            LoadParagraphSynonyms(forceUpdate);
+        }
+
+        /// <summary>
+        /// Handlers are added with +=, so calling this more than once attaches duplicates and each
+        /// event then fires its handler repeatedly.
+        /// </summary>
+        private void WireUpEvents()
+        {
+            ListBoxX01.VisibleChanged += new EventHandler(this.HandleTimerTick);
+            // Entering the word list, its button, apply button or filter box all trigger
+            // ReplaceSelection, so focus moving among them re-runs it each time.
+            ListBoxX01.Enter += new EventHandler(this.ReplaceSelection);
+            ButtonX01.Enter += new EventHandler(this.ReplaceSelection);
+            ApplyButton.Enter += new EventHandler(this.ReplaceSelection);
+            FilterTextBox.Enter += new EventHandler(this.ReplaceSelection);
+            ListBoxX01.MouseMove += new MouseEventHandler(this.HandleListMouseHover);
+            ListBoxX01.MouseDown += new MouseEventHandler(this.ShowRowContextMenu);
+            ListBoxX01.KeyDown += new KeyEventHandler(this.HandleListKeyDown);
+            ButtonX06.Click += new EventHandler(this.UpdateToggleButtons);
+            AddButton.Click += new EventHandler(this.UpdateToggleButtons);
+            ButtonX08.Click += new EventHandler(this.UpdateToggleButtons);
+            ButtonX05.Click += new EventHandler(this.UpdateToggleButtons);
+            Command19.Executed += new EventHandler(this.ReloadDocumentWords);
+            Command18.Executed += new EventHandler(this.HandleCommandClick);
+            Command20.Executed += new EventHandler(this.ApplyFilterText);
+            FilterTextBox.KeyDown += new KeyEventHandler(this.HandleEnterKey);
+            ListBoxX02.VisibleChanged += new EventHandler(this.RefreshSentenceSynonyms);
+            ListBoxX02.Enter += new EventHandler(this.SelectSentenceSynonymText);
+            AddSynonymButton.Enter += new EventHandler(this.SelectSentenceSynonymText);
+            replaceTextBox.Enter += new EventHandler(this.SelectSentenceSynonymText);
+            Command28.Executed += new EventHandler(this.ApplySynonymSelection);
+            Command49.Executed += new EventHandler(this.LookupSentenceSynonyms);
+            replaceTextBox.KeyDown += new KeyEventHandler(this.OnSynonymTextKeyDown);
+            replaceTextBox.TextChanged += new EventHandler(this.UpdateSentenceButtons);
+            ListBoxX02.MouseDown += new MouseEventHandler(this.ShowSynonymContextMenu);
+            ListBoxX03.Enter += new EventHandler(this.SelectParagraphSynonymText);
+            ParagraphTextBox.Enter += new EventHandler(this.SelectParagraphSynonymText);
+            AddParagraphSynonymButton.Enter += new EventHandler(this.SelectParagraphSynonymText);
+            ParagraphTextBox.TextChanged += new EventHandler(textBoxParagraphSpin_TextChanged);
+            ParagraphTextBox.KeyDown += new KeyEventHandler(this.OnParagraphTextKeyDown);
+            eof.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
+            Command48.Executed += new EventHandler(this.LookupParagraphSynonyms);
+            ListBoxX03.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
+            ListBoxX03.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
+            PanelDockContainer04.VisibleChanged += new EventHandler(this.OnSynonymPanelShown);
+            Command29.Executed += new EventHandler(this.OnSynonymMenuItemApply);
+            Command30.Executed += new EventHandler(this.OnSynonymMenuItemClick);
+
+            appCommandNextDelimitedText.Executed += new EventHandler(ClickNext);
+            appCommandPreviousDelimitedText.Executed += new EventHandler(ClickPrevious);
+        }
+     }
+}

@@ -1,0 +1,627 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Reflection;
+using System.Resources;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using TalvoDex.Thesaurus;
+using TalvoDex.Controls;
+using TalvoDex.Support;
+
+namespace TalvoDex
+{
+	public sealed partial class frmMain : Office2007RibbonForm
+	{
+		#region Methods
+		/// <summary>
+		/// Rebuilds the alternatives list for the word at the cursor of the active document. Unless
+		/// forceUpdate is true, it returns early when the word area has not changed since the last
+		/// build, or when neither the editor has focus nor the docs popup is open.
+		/// </summary>
+		public void buildQuickSpin(bool forceUpdate)
+		{
+			if (!this.ListBoxX01.Visible)
+			{
+				return;
+			}
+			List<string> list = null;
+			string strDelimitedTextLcase = null;
+			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
+			if (frmDocument != null)
+			{
+				RichTextBoxX spinEditor = frmDocument.SpinEditor;
+				if (spinEditor == frmDocument.ActiveControl)
+				{
+					// SelectionStart is clamped to TextLength so that the Text[num - 1] reads
+					// below stay inside the string.
+					int num = Utils.minInt(frmDocument.SpinEditor.SelectionStart, frmDocument.SpinEditor.TextLength);
+					// With a caret and no selection, up to two trailing characters that are
+					// neither letters nor newlines are stepped back over. A cursor sitting just
+					// after "word, " therefore still resolves to "word". The num > 1 check keeps
+					// num - 1 at zero or above for the first read. The second read is not guarded
+					// again, so num may already be 1 when it happens.
+					if (num > 1 && frmDocument.SpinEditor.SelectionLength == 0)
+					{
+						char c = frmDocument.SpinEditor.Text[num - 1];
+						if (c != '\n' && !Utils.isLetter(frmDocument.SpinEditor.Text[num - 1]))
+						{
+							num--;
+						}
+						c = frmDocument.SpinEditor.Text[num - 1];
+						if (c != '\n' && !Utils.isLetter(frmDocument.SpinEditor.Text[num - 1]))
+						{
+							num--;
+						}
+					}
+					TextMarker paragraphCharacterRange = frmDocument.SpinEditor.getParagraphCharacterRange(num, RichTextBoxX.TextDelimiterType.Paragraph);
+					// The cursor position is passed relative to the paragraph start. Counter01 and
+					// Counter02 come back as the word area inside that paragraph text.
+					strDelimitedTextLcase = Utils.getDelimitedTextLcase(frmDocument.SpinEditor.getTextByMarker(paragraphCharacterRange), num - paragraphCharacterRange.StartPos, frmDocument.SpinEditor.SelectionLength, out this.Counter01, out this.Counter02, out list);
+					int num2 = this.Counter01;
+					// A negative Counter01 is left as is, so it keeps its not-found meaning. Only
+					// a found start is moved back into document coordinates. For example,
+					// paragraph start 120 plus local 7 gives 127.
+					if (num2 >= 0)
+					{
+						this.Counter01 = num2 + paragraphCharacterRange.StartPos;
+					}
+				}
+			}
+			// Every control on the panel is enabled only when an active document gives a non-empty
+			// word. Otherwise they are all disabled, and the method stops after reading the area
+			// text.
+			bool flag = false;
+			if (frmDocument != null)
+			{
+				flag = !string.IsNullOrEmpty(strDelimitedTextLcase);
+			}
+			this.ButtonX01.Enabled = flag;
+			this.ButtonX03.Enabled = flag;
+			this.ButtonX02.Enabled = flag;
+			this.FilterTextBox.Enabled = flag;
+			this.ApplyButton.Enabled = flag;
+			this.AddButton.Enabled = flag;
+			this.ButtonX05.Enabled = flag;
+			this.ButtonX06.Enabled = flag;
+			this.ButtonX08.Enabled = flag;
+			this.ListBoxX01.Enabled = flag;
+			this.ContextLabel.Enabled = flag;
+			string spinTextByAreaLcase = "";
+			if (frmDocument != null)
+			{
+				spinTextByAreaLcase = frmDocument.SpinEditor.getSpinTextByAreaLcase(this.Counter01, this.Counter02);
+			}
+			if (!flag)
+			{
+				return;
+			}
+			if (!forceUpdate && (this.LastQuickSpinText == spinTextByAreaLcase || (!frmDocument.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
+			{
+				return;
+			}
+			this.LastQuickSpinText = spinTextByAreaLcase;
+			// Auto-learn runs before PreviousWords is replaced. The words from the previous build
+			// are stored against the label text, which is still the previous word at this point.
+			// Only combinations that have no user rating yet are added.
+			if (Program.dictManFormOptions.Miscellaneous.AutoLearn && Utils.isSynonymNoun(Utils.getSimpleWord(strDelimitedTextLcase), Utils.getSimpleWord(this.ContextLabel.Text)))
+			{
+				List<string> list2 = this.PreviousWords;
+				if (list2 != null && list2.Count > 0)
+				{
+					foreach (string current in this.PreviousWords)
+					{
+						QualityRating learnRating = Utils.getUserLearnRating(this.ContextLabel.Text, current);
+						if (learnRating == QualityRating.None)
+						{
+							Utils.addLearnedCombination(this.ContextLabel.Text, current);
+						}
+					}
+				}
+			}
+			this.PreviousWords = list;
+			string contextName = Utils.getContextName(this.GetDocumentContext(frmDocument), false);
+			if (!string.IsNullOrEmpty(contextName))
+			{
+				// The picture is shown only when a context name exists and IsCancelled is set.
+				// When no context name exists, the picture is left exactly as it was.
+				if (this.IsCancelled)
+				{
+					if (!this.PictureBox.Visible)
+					{
+						this.PictureBox.Visible = true;
+					}
+					string contextWord = Utils.getContextWord(strDelimitedTextLcase, contextName);
+					Image image = Utils.getContextImage(contextWord, 19, 10);
+					this.PictureBox.Width = image.Width;
+					this.PictureBox.Image = image;
+					// The picture width changes here, so the label is moved right after the new
+					// picture width.
+					this.UpdateLabelPosition(null, null);
+					SuperTooltipInfo superTooltip = this.SuperTooltip.GetSuperTooltip(this.PictureBox);
+					if (superTooltip != null)
+					{
+						string domainName = Utils.getDomainName(contextWord);
+						superTooltip.BodyText = string.Concat(new string[]
+						{
+							"Find ",
+							(domainName == "picsearch.com" || domainName == "gettyimages." || domainName == "biography.com" || domainName == "hulu.com" || domainName == "youtube.com") ? "Something About " : "",
+							"'",
+							domainName,
+							"'"
+						});
+					}
+					this.CurrentWord = contextWord;
+				}
+				else
+				{
+					if (this.PictureBox.Visible)
+					{
+						this.PictureBox.Visible = false;
+						this.PictureBox.Width = 0;
+						this.UpdateLabelPosition(null, null);
+					}
+				}
+			}
+			// IsEnabled02 stays true while the list is rebuilt and its selection is set.
+			// HandleListChanged checks it to skip replacements caused by this method rather than
+			// by the user. The handler is also detached for the same span.
+			this.ContextLabel.Text = strDelimitedTextLcase;
+			this.IsEnabled02 = true;
+			this.ListBoxX01.SelectedItems.Clear();
+			this.ListBoxX01.SelectedIndexChanged -= this.HandleListChanged;
+			this.ListBoxX01.BeginUpdate();
+			ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
+			this.ListBoxX01.ShowQuality = Program.dictManFormOptions.Miscellaneous.QuickSynShowQuality;
+			this.ListBoxX01.ShowFavorite = Program.dictManFormOptions.Miscellaneous.QuickSynShowFav;
+			Dictionary<string, QualityRating> srcDict = Utils.GetSourceDictionary(strDelimitedTextLcase);
+			this.ListRows = new List<ListBoxXRow>();
+			// Words returned by the text lookup that are not already keys of the source dictionary
+			// are added first, with the user-added icon. Keys are compared after the same
+			// capitalisation step that is applied to the displayed word.
+			if (list != null)
+			{
+				foreach (string current2 in list)
+				{
+					bool flag2 = false;
+					if (srcDict != null)
+					{
+						foreach (string current3 in srcDict.Keys)
+						{
+							if (Utils.convertTo1stCharUpperForEachWordKeepAbbrs(strDelimitedTextLcase, current3) == current2)
+							{
+								flag2 = true;
+								break;
+							}
+						}
+					}
+					if (!flag2)
+					{
+						this.ListRows.Add(new ListBoxXRow(current2, (Image)resources.GetObject("userAddedSyn"), (Image)resources.GetObject("bookPencil"), false));
+					}
+				}
+			}
+			if (srcDict != null)
+			{
+				// The flag passed to a row is true for the first dictionary row that follows any
+				// earlier row, and also for the row that follows an empty-key entry. The empty key
+				// itself never becomes a row, and the flag is cleared after each row that is
+				// reached.
+				bool flag3 = this.ListRows.Count > 0;
+				using (Dictionary<string, QualityRating>.Enumerator enumerator2 = srcDict.GetEnumerator())
+				{
+					while (enumerator2.MoveNext())
+					{
+						KeyValuePair<string, QualityRating> current4 = enumerator2.Current;
+						if (current4.Key == "")
+						{
+							flag3 = true;
+							continue;
+						}
+						// Entries flagged with UserRating are skipped entirely.
+						if ((current4.Value & QualityRating.UserRating) == QualityRating.UserRating)
+						{
+							continue;
+						}
+						Image image2 = (Image)resources.GetObject("userAddedSyn");
+						// Icon precedence follows the order of these checks: good, bad, offensive,
+						// synonym, antonym, keyword. When none of these bits is set, the
+						// user-added icon stays.
+						if ((current4.Value & QualityRating.RatingGood) == QualityRating.RatingGood)
+						{
+							image2 = (Image)resources.GetObject("thumbsUpSyn");
+						}
+						else
+						{
+							if ((current4.Value & QualityRating.RatingBad) == QualityRating.RatingBad)
+							{
+								image2 = (Image)resources.GetObject("thumbsDownSyn");
+							}
+							else
+							{
+								if ((current4.Value & QualityRating.RatingOffensive) == QualityRating.RatingOffensive)
+								{
+									image2 = (Image)resources.GetObject("offensiveSyn");
+								}
+								else
+								{
+									if ((current4.Value & QualityRating.Synonym) == QualityRating.Synonym)
+									{
+										image2 = (Image)resources.GetObject("singleArrow");
+									}
+									else
+									{
+										if ((current4.Value & QualityRating.Antonym) == QualityRating.Antonym)
+										{
+											image2 = (Image)resources.GetObject("doubleArrow");
+										}
+										else
+										{
+											if ((current4.Value & QualityRating.Keyword) == QualityRating.Keyword)
+											{
+												image2 = (Image)resources.GetObject("keyword");
+											}
+										}
+									}
+								}
+							}
+						}
+						Image image3;
+						if ((current4.Value & QualityRating.Favorite) == QualityRating.Favorite)
+						{
+							image3 = (Image)resources.GetObject("thumbsUpSyn");
+						}
+						else
+						{
+							image3 = (Image)resources.GetObject("bookPencil");
+						}
+						string key = Utils.convertTo1stCharUpperForEachWordKeepAbbrs(strDelimitedTextLcase, current4.Key);
+						bool flag4 = false;
+						foreach (ListBoxXRow current5 in this.ListRows)
+						{
+							if (ListBoxXRow.getRawText(current5) == key)
+							{
+								flag4 = true;
+								break;
+							}
+						}
+						// A key that is already listed is dropped, so each display text appears in
+						// at most one row.
+						if (!flag4)
+						{
+							this.ListRows.Add(new ListBoxXRow(key, image2, image3, flag3));
+						}
+						flag3 = false;
+					}
+				}
+			}
+			this.ListBoxX01.SetRows(this.ListRows);
+			this.ListBoxX01.EndUpdate();
+			if (list != null)
+			{
+				// Items are walked from the end, and each one that matches a word from the text
+				// lookup becomes selected. In single-selection mode the lowest matching index wins
+				// because it is set last.
+				int num3 = this.ListBoxX01.Items.Count - 1;
+				while (num3 >= 0)
+				{
+					using (List<string>.Enumerator enumerator4 = list.GetEnumerator())
+					{
+						while (enumerator4.MoveNext())
+						{
+							string current6 = enumerator4.Current;
+							if (current6 == ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num3]))
+							{
+								this.ListBoxX01.SelectedIndex = num3;
+								break;
+							}
+						}
+					}
+					num3--;
+				}
+			}
+			this.ListBoxX01.Refresh();
+			// The handler is reattached only after all selection changes are done, so none of them
+			// trigger a replacement.
+			this.ListBoxX01.SelectedIndexChanged += this.HandleListChanged;
+			this.IsEnabled02 = false;
+		}
+		private void UpdateLabelPosition(object sender, EventArgs e)
+		{
+			// The label starts right after the picture, which may have zero width, and stretches
+			// up to ButtonX03.
+			this.ContextLabel.Left = this.PictureBox.Left + this.PictureBox.Width;
+			this.ContextLabel.Top = this.PictureBox.Top;
+			this.ContextLabel.Width = this.ButtonX03.Left - this.ContextLabel.Left;
+		}
+		private void HandleListKeyDown(object sender, KeyEventArgs e)
+		{
+			Keys keyCode = e.KeyCode;
+			if (keyCode != Keys.Delete)
+			{
+				return;
+			}
+			// The Delete key removes the selected alternative from what has been learned for the
+			// current word, going through the confirmation path.
+			if (this.ListBoxX01.SelectedIndex >= 0 && this.ListBoxX01.SelectedIndex < this.ListBoxX01.Items.Count && !string.IsNullOrEmpty(this.ContextLabel.Text) && !string.IsNullOrEmpty(ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex])))
+			{
+				this.ConfirmReplacement(this.ContextLabel.Text, ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex]));
+			}
+		}
+		private void HandleEnterKey(object sender, KeyEventArgs e)
+		{
+			Keys keyCode = e.KeyCode;
+			if (keyCode != Keys.Return)
+			{
+				return;
+			}
+			this.ApplyFilterText(this, EventArgs.Empty);
+		}
+		private void ApplyFilterText(object sender, EventArgs e)
+		{
+			if (!string.IsNullOrEmpty(this.FilterTextBox.Text) && !string.IsNullOrEmpty(this.ContextLabel.Text))
+			{
+				// If the typed word equals its own capitalised form for the current word, the
+				// simple forms of both words are learned. Otherwise both texts are learned exactly
+				// as shown.
+				if (Utils.convertTo1stCharUpperForEachWordKeepAbbrs(this.ContextLabel.Text, this.FilterTextBox.Text) == this.FilterTextBox.Text)
+				{
+					Utils.addLearnedCombination(Utils.getSimpleWord(this.ContextLabel.Text), Utils.getSimpleWord(this.FilterTextBox.Text));
+				}
+				else
+				{
+					Utils.addLearnedCombination(this.ContextLabel.Text, this.FilterTextBox.Text);
+				}
+				frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
+				frmDocument frmDocument2 = frmDocument;
+				if (frmDocument2 != null)
+				{
+					this.ReplaceAllMatches(frmDocument, this.FilterTextBox.Text, this.ButtonX06.Checked || this.ButtonX08.Checked, this.ButtonX05.Checked || this.ButtonX08.Checked);
+				}
+				this.FilterTextBox.Text = "";
+				// Only calls with a sender rebuild the list. A null sender applies the text
+				// without refreshing.
+				object sender2 = sender;
+				if (sender2 != null)
+				{
+					this.buildQuickSpin(true);
+				}
+			}
+		}
+		private void ShowRowContextMenu(object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Right)
+			{
+				int num = this.ListBoxX01.IndexFromPoint(this.ListBoxX01.PointToClient(Control.MousePosition));
+				if (num < 0 || num >= this.ListBoxX01.Items.Count)
+				{
+					return;
+				}
+				ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
+				QualityRating rating = Utils.getUserLearnRating(this.ContextLabel.Text, ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num]));
+				if ((rating & QualityRating.Favorite) == QualityRating.Favorite)
+				{
+					this.ButtonItem56.Text = "Add to &Favorites";
+					this.ButtonItem56.Image = (Image)resources.GetObject("thumbsUpSyn");
+				}
+				else
+				{
+					this.ButtonItem56.Text = "bookPencil";
+					this.ButtonItem56.Image = (Image)resources.GetObject("bookPencil");
+				}
+				this.ButtonItem77.Visible = (rating == QualityRating.None);
+				this.ContextWordItem.Text = ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num]);
+				this.ButtonItem55.Expanded = false;
+				this.ButtonItem55.Popup(Control.MousePosition);
+			}
+		}
+		private void HandleListMouseHover(object sender, MouseEventArgs e)
+		{
+			int num = this.ListBoxX01.IndexFromPoint(this.ListBoxX01.PointToClient(Control.MousePosition));
+			if (num < 0 || num >= this.ListBoxX01.Items.Count)
+			{
+				return;
+			}
+			if (!this.ListBoxX01.ShowQuality)
+			{
+				return;
+			}
+			int height = this.ListBoxX01.IconSize.Height;
+			// A click counts as a rating toggle only inside the quality icon column. That column
+			// is the first icon-width when favourites are hidden, and the second when they are
+			// shown. The +1 leaves a one-pixel margin.
+			if ((!this.ListBoxX01.ShowFavorite && e.X < height + 1) || (this.ListBoxX01.ShowFavorite && e.X > height + 1 && e.X < height * 2 + 1))
+			{
+				Utils.toggleUserRating(this.ContextLabel.Text, ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num]));
+			}
+		}
+		private void HandleCommandClick(object sender, EventArgs e)
+		{
+			ICommandSource commandSource = sender as ICommandSource;
+			ButtonItem buttonItem = sender as ButtonItem;
+			if (commandSource == null || buttonItem == null)
+			{
+				return;
+			}
+			if (!(commandSource.CommandParameter is string))
+			{
+				return;
+			}
+			string text = commandSource.CommandParameter.ToString();
+			if (text != null)
+			{
+				if (text == "btnSetLearnTypeSimilarConcepts")
+				{
+					Utils.toggleUserRating(this.ContextLabel.Text, this.ContextWordItem.Text);
+					return;
+				}
+				if (text == "btnRemoveLearnedWord")
+				{
+					this.ConfirmReplacement(this.ContextLabel.Text, this.ContextWordItem.Text);
+					return;
+				}
+				if (text == "btnSetLearnTypeExactWord")
+				{
+					Utils.addLearnedCombination(this.ContextLabel.Text, this.ContextWordItem.Text);
+				}
+			}
+		}
+		private void ReloadDocumentWords(object sender, EventArgs e)
+		{
+			List<string> list = new List<string>();
+			foreach (ListBoxXRow row in this.ListBoxX01.Items)
+			{
+				list.Add(ListBoxXRow.getRawText(row));
+			}
+			Utils.saveSynonymOrder(this.ContextLabel.Text, list);
+		}
+		private void UpdateToggleButtons(object sender, EventArgs e)
+		{
+			ButtonX buttonX = sender as ButtonX;
+			if (buttonX == null || this.IsButtonsUpdating)
+			{
+				return;
+			}
+			this.IsButtonsUpdating = true;
+			// The four mode buttons act as a radio group, and the clicked button is identified by
+			// its name. IsButtonsUpdating stops the Checked changes made here from re-entering
+			// this method. When everything ends up unchecked, AddButton is checked again, so one
+			// mode is always active.
+			this.AddButton.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49321) && buttonX.Checked;
+			this.ButtonX05.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49605) && buttonX.Checked;
+			this.ButtonX06.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49161) && buttonX.Checked;
+			this.ButtonX08.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49421) && buttonX.Checked;
+			if (!this.AddButton.Checked && !this.ButtonX05.Checked && !this.ButtonX06.Checked && !this.ButtonX08.Checked)
+			{
+				this.AddButton.Checked = true;
+			}
+			// Modes ButtonX05 and ButtonX08 allow only a single selection. The other modes allow
+			// several.
+			if (this.ButtonX05.Checked || this.ButtonX08.Checked)
+			{
+				this.ListBoxX01.SelectedItem = null;
+				this.ListBoxX01.SelectionMode = SelectionMode.One;
+			}
+			else
+			{
+				this.ListBoxX01.SelectionMode = SelectionMode.MultiSimple;
+			}
+			this.IsButtonsUpdating = false;
+		}
+		private void RefreshDocumentState()
+		{
+			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
+			if (frmDocument == null || !frmDocument.SpinEditor.Visible || !this.ListBoxX01.Visible)
+			{
+				return;
+			}
+			// Pressing the command toggles focus. If the editor has focus, focus moves to the
+			// list. Otherwise focus goes back to the editor, which then runs its next command.
+			if (frmDocument.SpinEditor.Focused)
+			{
+				this.CloseTooltips();
+				this.ListBoxX01.Focus();
+				return;
+			}
+			frmDocument.SpinEditor.Focus();
+			frmDocument.docCommandNext.Execute();
+		}
+		private void HandleTimerTick(object sender, EventArgs e)
+		{
+			if (this.ListBoxX01.Visible)
+			{
+				this.buildQuickSpin(true);
+			}
+		}
+		private void HandleListChanged(object sender, EventArgs e)
+		{
+			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
+			if (frmDocument == null || !this.ListBoxX01.Visible)
+			{
+				return;
+			}
+			// No replacement is made unless a mode is active. Replacement is also skipped while
+			// buildQuickSpin is filling the list.
+			if (!this.AddButton.Checked && !this.ButtonX06.Checked && !this.ButtonX05.Checked && !this.ButtonX08.Checked)
+			{
+				return;
+			}
+			if (this.IsEnabled02)
+			{
+				return;
+			}
+			this.ReplaceAllMatches(frmDocument, null, this.ButtonX06.Checked || this.ButtonX08.Checked, this.ButtonX05.Checked || this.ButtonX08.Checked);
+			if (sender != null)
+			{
+				this.buildQuickSpin(true);
+			}
+		}
+		private void ReplaceSelection(object sender, EventArgs e)
+		{
+			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
+			this.CloseTooltips();
+			// The remembered word area is selected only when the editor has no selection of its
+			// own, so a user selection is never overwritten.
+			if (frmDocument == null || frmDocument.SpinEditor.SelectionLength > 0)
+			{
+				return;
+			}
+			frmDocument.SpinEditor.Select(this.Counter01, this.Counter02);
+			this.buildQuickSpin(true);
+		}
+		/// <summary>
+		/// This returns without any change for empty input, or when the warning dialog is shown and
+		/// not confirmed with OK.
+		/// </summary>
+		private void ConfirmReplacement(string strKeyWordText, string altStrWord)
+		{
+			if (string.IsNullOrEmpty(strKeyWordText) || string.IsNullOrEmpty(altStrWord))
+			{
+				return;
+			}
+			if (Program.dictManFormOptions.Miscellaneous.ShowWarnings)
+			{
+				frmWarning frmWarning = new frmWarning();
+				try
+				{
+					frmWarning.setMsg("Warning: You have entered data in the 'Add a Keyword Synonym' box.\n\nBut the keyword you entered '" + altStrWord + "'.\n\nIs this an error?\n\nAuto-Learning will be disabled if applicable, to prevent weird synonyms.");
+					frmWarning.ShowDialog();
+					if (frmWarning.DialogResult != DialogResult.OK)
+					{
+						return;
+					}
+				}
+				finally
+				{
+					frmWarning frmWarning2 = frmWarning;
+					if (frmWarning2 != null)
+					{
+						((IDisposable)frmWarning2).Dispose();
+					}
+				}
+			}
+			Utils.removeLearnedCombination(strKeyWordText, altStrWord);
+		}
+		/// <summary>
+		/// An explicit findWord takes priority over the list selection. With neither one, the
+		/// result is an empty string.
+		/// </summary>
+		private string GetSelectedWord(frmDocument doc, string findWord)
+		{
+			string result = "";
+			if (!string.IsNullOrEmpty(findWord))
+			{
+				result = findWord;
+			}
+			else
+			{
+				if (this.ListBoxX01.SelectedItem != null)
+				{
+					result = this.ListBoxX01.SelectedItem.ToString();
+				}
+			}
+			return result;
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,768 @@
+namespace TalvoDex
+{
+	using DevComponents.DotNetBar;
+	using TalvoDex.Controls;
+	using TalvoDex.Support;
+	using TalvoDex.Thesaurus;
+	using System;
+	using System.Collections.Generic;
+	using System.Windows.Forms;
+
+	public sealed partial class frmMain : Office2007RibbonForm
+	{
+		#region Sentence synonyms
+
+		void UpdateSentenceControls()
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document == null || !document.SpinEditor.Visible || !this.PanelDockContainer04.Visible || this.PanelDockContainer04.Controls.Count <= 3)
+			{
+				return;
+			}
+
+			if (document.SpinEditor.Focused)
+			{
+				this.StoreEditorSelection();
+				this.PanelDockContainer04.Controls[4].Focus();
+				return;
+			}
+
+			document.SpinEditor.Focus();
+		}
+
+		void OnSynonymPanelShown(object sender, EventArgs e)
+		{
+			if (this.PanelDockContainer04.Visible)
+			{
+				this.SpinCurrentText(true);
+			}
+		}
+
+		void SelectSentenceText(object sender, EventArgs e)
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document == null || this.Counter03 < 0 || this.Counter04 <= 0)
+			{
+				return;
+			}
+
+			document.SpinEditor.Select(this.Counter03, this.Counter04);
+		}
+
+		void ReplaceWordWithSynonym(object sender, EventArgs e)
+		{
+			ListBoxX list = sender as ListBoxX;
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (list == null || document == null || !this.PanelDockContainer04.Visible)
+			{
+				return;
+			}
+
+			if (list.Tag.GetType() != typeof(SpinRecord))
+			{
+				return;
+			}
+
+			SpinRecord record = (SpinRecord)list.Tag;
+			string choices = "";
+
+			foreach (object item in list.SelectedItems)
+			{
+				choices = string.Concat(choices, '|', (string)item);
+			}
+
+			int length = record.Length;
+
+			// With at most one choice there is no spin block yet, so the plain original text
+			// becomes the first alternative.
+			if (record.ChoiceCount <= 1)
+			{
+				choices = string.Concat(record.OriginalText, choices);
+			}
+			else
+			{
+				// The record's Offset is relative to the current selection start, so the spin
+				// block is re-read from the live editor text before rebuilding it.
+				string spinText = document.SpinEditor.Text.Substring(document.SpinEditor.SelectionStart + record.Offset, length);
+				int firstIndex;
+				int lastIndex;
+				List<string> spinList = SpinSyntax.ParseChoices(spinText, 0, -1, true, out firstIndex, out lastIndex);
+
+				// When the first choice has more than one whitespace-separated word, only that
+				// first choice is kept as the base; a single-word block keeps its whole existing
+				// spin text, so new picks are appended to the old ones.
+				if (spinList[0].Split((char[])null).Length > 1)
+				{
+					choices = string.Concat(spinList[0], choices);
+				}
+				else
+				{
+					choices = string.Concat(spinText, choices);
+				}
+			}
+
+			// Braces are added only when something was picked; with nothing selected the text is
+			// written back unwrapped.
+			if (list.SelectedItems.Count > 0)
+			{
+				choices = "{" + choices + "}";
+			}
+
+			document.SpinEditor.SaveUndoPoint();
+			document.SpinEditor.ReplaceText(choices, document.SpinEditor.SelectionStart + record.Offset, length);
+			document.SetModified();
+			this.UpdateCommandStates(true);
+		}
+
+		void LoadSentenceSynonyms(bool force)
+		{
+			if (!this.ListBoxX02.Visible && !this.PanelDockContainer04.Visible)
+			{
+				return;
+			}
+
+			List<string> choices = null;
+			string original = null;
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document != null && document.FocussedEditor == document.SpinEditor)
+			{
+				TextMarker marker;
+				if (document.SpinEditor.SelectionLength == 0)
+				{
+					this.GetDelimitedTextAtCaret(document, out marker, RichTextBoxX.TextDelimiterType.Sentence, true);
+				}
+				else
+				{
+					marker = new TextMarker(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
+				}
+
+				string text = this.CleanSpinText(document.SpinEditor.GetMarkedText(marker));
+				int offset;
+				choices = SpinSyntax.ParseChoices(text, 0, -1, true, true, out offset, out this.Counter06);
+				// ParseChoices returns an offset within the cleaned text, so the marker start is
+				// added to make it an editor position.
+				this.Counter05 = marker.StartPos + offset;
+
+				// The parsed block is used only when it spans (nearly) the whole marked text,
+				// allowing two trailing characters; otherwise the text is treated as plain with no
+				// choices and the stored range covers the whole marker.
+				if (choices != null && this.Counter06 >= text.Length - 2)
+				{
+					original = choices[0];
+					choices.RemoveAt(0);
+				}
+				else
+				{
+					original = text;
+					choices = new List<string>();
+					this.Counter05 = marker.StartPos;
+					this.Counter06 = marker.Length;
+				}
+			}
+
+			bool enabled = document != null && !string.IsNullOrEmpty(original);
+			this.ButtonX11.Enabled = enabled;
+			this.ButtonX10.Enabled = enabled;
+			this.replaceTextBox.Enabled = enabled;
+			this.Label02.Enabled = enabled;
+			this.ListBoxX02.Enabled = enabled;
+
+			if (!enabled)
+			{
+				this.AddSynonymButton.Enabled = false;
+				this.ButtonX23.Enabled = false;
+			}
+
+			// Read before the early return so the comparison below sees the current editor text
+			// for the stored range.
+			string current = document != null ? document.SpinEditor.GetSubstring(this.Counter05, this.Counter06) : "";
+
+			if (!enabled)
+			{
+				return;
+			}
+
+			// Skips reloading when the text under the range is unchanged or the editor has lost
+			// focus, unless forced or the documents popup is open.
+			if (!force && (current == this.TextValue02 || (!document.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
+			{
+				return;
+			}
+
+			this.TextValue02 = current;
+			this.Label02.Text = original;
+			this.ListBoxX02.Refresh();
+			// The handler is detached while the data source is swapped so binding and clearing the
+			// selection do not fill the text box from a stale item.
+			this.ListBoxX02.SelectedIndexChanged -= this.OnSentenceSynonymsChanged;
+			this.ListBoxX02.DataSource = choices;
+			this.ListBoxX02.ClearSelected();
+			this.ListBoxX02.SelectedIndexChanged += this.OnSentenceSynonymsChanged;
+			this.replaceTextBox.Text = "";
+			this.UpdateSentenceButtons(this, EventArgs.Empty);
+		}
+
+		void RefreshSentenceSynonyms(object sender, EventArgs e)
+		{
+			if (this.ListBoxX02.Visible)
+			{
+				this.LoadSentenceSynonyms(true);
+			}
+		}
+
+		void SelectSentenceSynonymText(object sender, EventArgs e)
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document == null || this.Counter05 < 0)
+			{
+				return;
+			}
+
+			if (document.SpinEditor.SelectionLength == 0)
+			{
+				document.SpinEditor.Select(this.Counter05, this.Counter06);
+				return;
+			}
+
+			// A click while text is already selected restores the earlier selection instead of
+			// reselecting the range.
+			this.ResetEditorSelection();
+		}
+
+		void OnSynonymTextKeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Enter && this.AddSynonymButton.Enabled)
+			{
+				this.ApplySynonymSelection(this, EventArgs.Empty);
+				e.SuppressKeyPress = true;
+			}
+		}
+
+		void ApplySynonymSelection(object sender, EventArgs e)
+		{
+			List<string> choices = (List<string>)this.ListBoxX02.DataSource;
+
+			if (this.ListBoxX02.SelectedIndex >= 0)
+			{
+				// Inserting at the selected index places the new synonym before the selected one;
+				// with nothing selected it goes last.
+				choices.Insert(this.ListBoxX02.SelectedIndex, this.replaceTextBox.Text);
+			}
+			else
+			{
+				choices.Add(this.replaceTextBox.Text);
+			}
+
+			this.replaceTextBox.Text = "";
+			// The stored sentence range is passed with Counter02 as its length, while loading sets
+			// Counter06; the paragraph path uses its own pair.
+			this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter02);
+		}
+
+		void LookupSentenceSynonyms(object sender, EventArgs e)
+		{
+			if (string.IsNullOrEmpty(this.replaceTextBox.Text))
+			{
+				return;
+			}
+
+			string spun = SynonymEngine.Spin(this.replaceTextBox.Text, false, 0, QualityRating.Best, this.random, SynonymEngine.GetIgnoredWords(AppSettings.Instance.Miscellaneous), this.WordList);
+			this.replaceTextBox.Clear();
+			this.replaceTextBox.AppendText(spun);
+			this.replaceTextBox.Select(0, 0);
+		}
+
+		void UpdateSentenceButtons(object sender, EventArgs e)
+		{
+			// Pasted or typed line breaks are rewritten with localized replacements so a synonym
+			// stays on one line and cannot split the spin block.
+			if (this.replaceTextBox.Text.IndexOfAny(new char[] { '\r', '\n' }) >= 0)
+			{
+				this.replaceTextBox.Text = this.replaceTextBox.Text
+					.Replace(ResourceStrings.GetLocalizedString(54287), ResourceStrings.GetLocalizedString(38721))
+					.Replace(ResourceStrings.GetLocalizedString(54292), ResourceStrings.GetLocalizedString(38721))
+					.Replace(ResourceStrings.GetLocalizedString(54245), ResourceStrings.GetLocalizedString(38721))
+					.Replace(ResourceStrings.GetLocalizedString(54297), ResourceStrings.GetLocalizedString(38721));
+			}
+
+			this.AddSynonymButton.Enabled = this.replaceTextBox.Enabled && this.replaceTextBox.Text.Length > 0;
+			this.ButtonX23.Enabled = this.AddSynonymButton.Enabled;
+
+			if (this.ListBoxX02.SelectedItems.Count == 0)
+			{
+				// The button caption switches between its add and its replace-style wording
+				// depending on whether a list item is selected.
+				this.AddSynonymButton.Text = ResourceStrings.GetLocalizedString(47375);
+			}
+			else
+			{
+				this.AddSynonymButton.Text = ResourceStrings.GetLocalizedString(49744);
+			}
+		}
+
+		void ShowSynonymContextMenu(object sender, MouseEventArgs e)
+		{
+			if (e.Button != MouseButtons.Right)
+			{
+				return;
+			}
+
+			// The hit test uses the current mouse position; clicks outside any item are ignored so
+			// the menu never gets an invalid index.
+			int index = this.ListBoxX02.IndexFromPoint(this.ListBoxX02.PointToClient(Control.MousePosition));
+			if (index < 0 || index >= this.ListBoxX02.Items.Count)
+			{
+				return;
+			}
+
+			// Both menu items share one popup, so the list and index are stored on them to tell
+			// the handlers which list and entry to act on.
+			this.ButtonItem64.Tag = this.ListBoxX02;
+			this.ButtonItem65.Tag = this.ListBoxX02;
+			this.ButtonItem64.CommandParameter = index;
+			this.ButtonItem65.CommandParameter = index;
+			this.ButtonItem63.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(44038);
+			this.ButtonItem63.Expanded = false;
+			this.ButtonItem63.Popup(Control.MousePosition);
+			this.ListBoxX02.SelectedIndex = index;
+			this.SelectSentenceSynonymText(this, EventArgs.Empty);
+		}
+
+		void OnSentenceSynonymsChanged(object sender, EventArgs e)
+		{
+			if (!this.ListBoxX02.Visible)
+			{
+				return;
+			}
+
+			// Only single selection is honoured here; a multi-select is collapsed back to the item
+			// under the caret.
+			if (this.ListBoxX02.SelectedItems.Count > 1)
+			{
+				this.ListBoxX02.ClearSelected();
+				this.ListBoxX02.SelectedIndex = this.ListBoxX02.CaretIndex;
+				return;
+			}
+
+			if (this.ListBoxX02.SelectedIndex >= 0)
+			{
+				this.replaceTextBox.Text = this.ListBoxX02.SelectedItem.ToString();
+			}
+
+			this.UpdateSentenceButtons(this, EventArgs.Empty);
+		}
+		#endregion // Sentence synonyms
+
+		#region Paragraph synonyms
+
+		void UpdateParagraphControls()
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document == null || !document.SpinEditor.Visible || !this.replaceTextBox.Visible)
+			{
+				return;
+			}
+
+			if (document.SpinEditor.Focused)
+			{
+				this.StoreEditorSelection();
+				this.replaceTextBox.Focus();
+				return;
+			}
+
+			document.SpinEditor.Focus();
+		}
+
+		void LoadParagraphSynonyms(bool force)
+		{
+			if (!this.ListBoxX03.Visible)
+			{
+				return;
+			}
+
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+			List<string> choices = null;
+			string original = null;
+
+			if (document != null && document.FocussedEditor == document.SpinEditor)
+			{
+				TextMarker marker;
+				if (document.SpinEditor.SelectionLength == 0)
+				{
+					this.GetDelimitedTextAtCaret(document, out marker, RichTextBoxX.TextDelimiterType.Paragraph, true);
+				}
+				else
+				{
+					marker = new TextMarker(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
+				}
+
+				string text = this.CleanSpinText(document.SpinEditor.GetMarkedText(marker));
+				choices = SpinSyntax.ParseChoices(text, 0, -1, true, true, out this.Counter07, out this.Counter08);
+
+				if (choices != null && this.Counter08 >= text.Length - 2)
+				{
+					original = choices[0];
+					choices.RemoveAt(0);
+
+					// Only a non-negative start is shifted into editor coordinates; a negative
+					// value is left so later checks can treat it as no range.
+					if (this.Counter07 >= 0)
+					{
+						this.Counter07 += marker.StartPos;
+					}
+				}
+				else
+				{
+					original = text;
+					choices = new List<string>();
+					this.Counter07 = marker.StartPos;
+					this.Counter08 = marker.Length;
+				}
+			}
+
+			bool enabled = document != null && !string.IsNullOrEmpty(original);
+			this.ButtonX19.Enabled = enabled;
+			this.ButtonX20.Enabled = enabled;
+			this.ParagraphTextBox.Enabled = enabled;
+			this.ListBoxX03.Enabled = enabled;
+			this.Label03.Enabled = enabled;
+
+			if (!enabled)
+			{
+				this.AddParagraphSynonymButton.Enabled = false;
+				this.ButtonX22.Enabled = false;
+			}
+
+			string current = document != null ? document.SpinEditor.GetSubstring(this.Counter07, this.Counter08) : "";
+
+			if (!enabled)
+			{
+				return;
+			}
+
+			if (!force && (current == this.TextValue04 || (!document.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
+			{
+				return;
+			}
+
+			this.TextValue04 = current;
+			this.Label03.Text = original;
+			this.ListBoxX03.Refresh();
+			this.ListBoxX03.SelectedIndexChanged -= this.OnParagraphSynonymsChanged;
+			this.ListBoxX03.DataSource = choices;
+			this.ListBoxX03.ClearSelected();
+			this.ListBoxX03.SelectedIndexChanged += this.OnParagraphSynonymsChanged;
+			this.ParagraphTextBox.Text = "";
+			this.textBoxParagraphSpin_TextChanged(this, EventArgs.Empty);
+		}
+
+		void OnParagraphSynonymsChanged(object sender, EventArgs e)
+		{
+			if (!this.ListBoxX03.Visible)
+			{
+				return;
+			}
+
+			if (this.ListBoxX03.SelectedItems.Count > 1)
+			{
+				this.ListBoxX03.ClearSelected();
+				this.ListBoxX03.SelectedIndex = this.ListBoxX03.CaretIndex;
+				return;
+			}
+
+			if (this.ListBoxX03.SelectedIndex >= 0)
+			{
+				this.ParagraphTextBox.Text = this.ListBoxX03.SelectedItem.ToString();
+			}
+
+			this.textBoxParagraphSpin_TextChanged(this, EventArgs.Empty);
+		}
+
+		void SelectParagraphSynonymText(object sender, EventArgs e)
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document == null || this.Counter08 < 0)
+			{
+				return;
+			}
+
+			if (document.SpinEditor.SelectionLength == 0)
+			{
+				document.SpinEditor.Select(this.Counter07, this.Counter08);
+				return;
+			}
+
+			this.ResetEditorSelection();
+		}
+
+		public void textBoxParagraphSpin_TextChanged(object sender, EventArgs e)
+		{
+			if (this.ParagraphTextBox.Text.IndexOfAny(new char[] { '\r', '\n' }) >= 0)
+			{
+				this.ParagraphTextBox.Text = this.ParagraphTextBox.Text
+					.Replace(ResourceStrings.GetLocalizedString(54287), ResourceStrings.GetLocalizedString(38721))
+					.Replace(ResourceStrings.GetLocalizedString(54292), ResourceStrings.GetLocalizedString(38721))
+					.Replace(ResourceStrings.GetLocalizedString(54245), ResourceStrings.GetLocalizedString(38721))
+					.Replace(ResourceStrings.GetLocalizedString(54297), ResourceStrings.GetLocalizedString(38721));
+			}
+
+			this.AddParagraphSynonymButton.Enabled = this.ParagraphTextBox.Enabled && this.ParagraphTextBox.Text.Length > 0;
+			this.ButtonX22.Enabled = this.AddParagraphSynonymButton.Enabled;
+
+			if (this.ListBoxX03.SelectedItems.Count == 0)
+			{
+				this.AddParagraphSynonymButton.Text = ResourceStrings.GetLocalizedString(47375);
+			}
+			else
+			{
+				this.AddParagraphSynonymButton.Text = ResourceStrings.GetLocalizedString(49744);
+			}
+		}
+
+		void OnParagraphTextKeyDown(object sender, KeyEventArgs e)
+		{
+			if (e.KeyCode == Keys.Enter && this.AddParagraphSynonymButton.Enabled)
+			{
+				this.ApplyParagraphSynonymSelection(this, EventArgs.Empty);
+				e.SuppressKeyPress = true;
+			}
+		}
+
+		void RefreshParagraphSynonyms(object sender, EventArgs e)
+		{
+			if (this.ListBoxX03.Visible)
+			{
+				this.LoadParagraphSynonyms(true);
+			}
+		}
+
+		void ShowParagraphContextMenu(object sender, MouseEventArgs e)
+		{
+			if (e.Button != MouseButtons.Right)
+			{
+				return;
+			}
+
+			int index = this.ListBoxX03.IndexFromPoint(this.ListBoxX03.PointToClient(Control.MousePosition));
+			if (index < 0 || index >= this.ListBoxX03.Items.Count)
+			{
+				return;
+			}
+
+			this.ButtonItem64.Tag = this.ListBoxX03;
+			this.ButtonItem65.Tag = this.ListBoxX03;
+			this.ButtonItem64.CommandParameter = index;
+			this.ButtonItem65.CommandParameter = index;
+			this.ButtonItem63.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(48839);
+			this.ButtonItem63.Expanded = false;
+			this.ButtonItem63.Popup(Control.MousePosition);
+			this.ListBoxX03.SelectedIndex = index;
+			this.SelectParagraphSynonymText(this, EventArgs.Empty);
+		}
+
+		void ApplyParagraphSynonymSelection(object sender, EventArgs e)
+		{
+			List<string> choices = (List<string>)this.ListBoxX03.DataSource;
+
+			if (this.ListBoxX03.SelectedIndex >= 0)
+			{
+				choices.Insert(this.ListBoxX03.SelectedIndex, this.ParagraphTextBox.Text);
+			}
+			else
+			{
+				choices.Add(this.ParagraphTextBox.Text);
+			}
+
+			this.ParagraphTextBox.Text = "";
+			this.InsertSynonymChoices(this.Label03.Text, choices, this.Counter07, this.Counter08);
+		}
+
+		void LookupParagraphSynonyms(object sender, EventArgs e)
+		{
+			if (string.IsNullOrEmpty(this.ParagraphTextBox.Text))
+			{
+				return;
+			}
+
+			string spun = SynonymEngine.Spin(this.ParagraphTextBox.Text, false, 0, QualityRating.Best, this.random, SynonymEngine.GetIgnoredWords(AppSettings.Instance.Miscellaneous), this.WordList);
+			this.ParagraphTextBox.Clear();
+			this.ParagraphTextBox.AppendText(spun);
+			this.ParagraphTextBox.Select(0, 0);
+		}
+		#endregion // Paragraph synonyms
+
+		#region Shared help
+
+		void OnBestSynonymCommand(object sender, EventArgs e)
+		{
+			ICommandSource source = sender as ICommandSource;
+			string parameter = source.CommandParameter as string;
+
+			// A missing parameter or the true string spins only the focused document; any other
+			// value spins every MDI child.
+			if (parameter == null || parameter == bool.TrueString)
+			{
+				frmDocument document = this.ActiveMdiChild as frmDocument;
+
+				if (document != null && document.FocussedEditor == document.SpinEditor)
+				{
+					this.ApplyRatedSynonyms(QualityRating.Best, document);
+				}
+
+				return;
+			}
+
+			Form[] children = this.MdiChildren;
+			for (int index = 0; index < children.Length; index++)
+			{
+				this.ApplyRatedSynonyms(QualityRating.Best, (frmDocument)children[index]);
+			}
+		}
+
+		void OnFavoriteSynonymCommand(object sender, EventArgs e)
+		{
+			ICommandSource source = sender as ICommandSource;
+			string parameter = source.CommandParameter as string;
+
+			if (parameter == null || parameter == bool.TrueString)
+			{
+				frmDocument document = this.ActiveMdiChild as frmDocument;
+
+				if (document != null && document.FocussedEditor == document.SpinEditor)
+				{
+					this.ApplyRatedSynonyms(QualityRating.Favorite, document);
+				}
+
+				return;
+			}
+
+			Form[] children = this.MdiChildren;
+			for (int index = 0; index < children.Length; index++)
+			{
+				this.ApplyRatedSynonyms(QualityRating.Favorite, (frmDocument)children[index]);
+			}
+		}
+
+		void ApplyRatedSynonyms(QualityRating rating, frmDocument document)
+		{
+			// Undo history is cleared first so a single undo point covers the whole-document spin.
+			document.SpinEditor.ClearUndo();
+			document.SpinEditor.Select(0, document.SpinEditor.Text.Length);
+			// Spins the entire text with the given rating; the true and 8 arguments are passed
+			// straight to the engine.
+			string spun = SynonymEngine.Spin(document.SpinEditor.SelectedText, true, 8, rating, this.random, SynonymEngine.GetIgnoredWords(AppSettings.Instance.Miscellaneous), this.WordList);
+			document.SpinEditor.HideSelection = false;
+			document.SpinEditor.SaveUndoPoint();
+			document.SpinEditor.SelectedText = spun;
+			// The caret is moved to the start before re-highlighting so the whole text is not left
+			// selected.
+			document.SpinEditor.Select(0, 0);
+			document.SpinEditor.HighlightSpinSyntax(0, document.SpinEditor.Text.Length);
+			document.SetModified();
+		}
+
+		void OnSynonymMenuItemClick(object sender, EventArgs e)
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+			ICommandSource source = sender as ICommandSource;
+			ButtonItem item = sender as ButtonItem;
+			ListBoxX list = null;
+
+			if (item != null)
+			{
+				list = item.Tag as ListBoxX;
+			}
+
+			if (document != null && source != null && source.CommandParameter != null && list != null)
+			{
+				// Searches forward from the current selection, case-sensitively, for the clicked
+				// item's text.
+				document.SpinEditor.Find(list.Items[(int)source.CommandParameter].ToString(), document.SpinEditor.SelectionStart, RichTextBoxFinds.MatchCase);
+				document.SpinEditor.Focus();
+			}
+
+			this.UpdateCommandStates(true);
+		}
+
+		void OnSynonymMenuItemApply(object sender, EventArgs e)
+		{
+			ICommandSource source = sender as ICommandSource;
+			ButtonItem item = sender as ButtonItem;
+			ListBoxX list = null;
+
+			if (item != null)
+			{
+				list = item.Tag as ListBoxX;
+			}
+
+			if (source != null && source.CommandParameter != null && list != null)
+			{
+				List<string> choices = (List<string>)list.DataSource;
+				// The clicked entry is removed from the bound list before the block is rebuilt
+				// from the remaining choices.
+				choices.RemoveAt((int)source.CommandParameter);
+
+				if (list.Name == this.ListBoxX02.Name)
+				{
+					this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter02);
+				}
+				else
+				{
+					this.InsertSynonymChoices(this.Label03.Text, choices, this.Counter07, this.Counter08);
+				}
+			}
+
+			this.UpdateCommandStates(true);
+		}
+
+		void InsertSynonymChoices(string original, List<string> choices, int startIndex, int length)
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			// Does nothing unless the editor has a non-empty selection, so the range is rewritten
+			// only after it has been selected.
+			if (document == null || document.SpinEditor.SelectionLength <= 0)
+			{
+				return;
+			}
+
+			string spinText;
+			// With no choices left the original text is written back without braces, which removes
+			// the spin block.
+			if (choices != null && choices.Count > 0)
+			{
+				spinText = "{" + original;
+				foreach (string choice in choices)
+				{
+					spinText = string.Concat(spinText, '|', choice);
+				}
+
+				spinText = spinText + "}";
+			}
+			else
+			{
+				spinText = original;
+			}
+
+			document.SpinEditor.Select(startIndex, length);
+			// The start is read after Select because the editor may adjust the range; the
+			// rewritten block is then reselected and highlighted from there. For example, original
+			// "big" with choices "large" and "huge" gives "{big|large|huge}", 16 characters.
+			int selectionStart = document.SpinEditor.SelectionStart;
+			document.SpinEditor.SaveUndoPoint();
+			document.SpinEditor.ReplaceSelectedText(spinText);
+			document.SpinEditor.Select(selectionStart, spinText.Length);
+			document.SpinEditor.HighlightSpinSyntax(selectionStart, spinText.Length);
+			document.SetModified();
+			this.UpdateCommandStates(true);
+		}
+		#endregion // Shared help
+	}
+}

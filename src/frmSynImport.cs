@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Controls;
+using TalvoDex.Logging;
+using TalvoDex.Support;
+
+namespace TalvoDex
+{
+	public sealed class frmSynImport : Office2007Form
+	{
+		private IContainer components;
+
+		private ButtonX btn_Cancel;
+
+		private GroupPanel groupPanel1;
+
+		private RadioButton rdo_skipifexists;
+
+		private RadioButton rdo_overwritesetting;
+
+		private RadioButton rdo_replacevalues;
+
+		private ButtonX btn_Import;
+
+		private LabelX labelX1;
+
+		private RadioButton rdo_combinevalues;
+
+		private frmMain _caller;
+
+		public frmSynImport(frmMain caller)
+		{
+			InitializeComponent();
+			_caller = caller;
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && components != null)
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			btn_Import = new ButtonX();
+			groupPanel1 = new GroupPanel();
+			rdo_replacevalues = new RadioButton();
+			rdo_skipifexists = new RadioButton();
+			rdo_combinevalues = new RadioButton();
+			btn_Cancel = new ButtonX();
+			labelX1 = new LabelX();
+			rdo_overwritesetting = new RadioButton();
+			groupPanel1.SuspendLayout();
+			SuspendLayout();
+			btn_Import.AccessibleRole = AccessibleRole.PushButton;
+			btn_Import.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+			btn_Import.ColorTable = eButtonColor.OrangeWithBackground;
+			btn_Import.Location = new Point(174, 154);
+			btn_Import.Name = ResourceStrings.GetLocalizedString(69137);
+			btn_Import.Size = new Size(69, 20);
+			btn_Import.Style = eDotNetBarStyle.StyleManagerControlled;
+			btn_Import.TabIndex = 1;
+			btn_Import.Text = ResourceStrings.GetLocalizedString(4360);
+			btn_Import.Click += btn_Import_Click;
+			groupPanel1.CanvasColor = SystemColors.Control;
+			groupPanel1.ColorSchemeStyle = eDotNetBarStyle.StyleManagerControlled;
+			groupPanel1.Controls.Add(rdo_overwritesetting);
+			groupPanel1.Controls.Add(rdo_replacevalues);
+			groupPanel1.Controls.Add(rdo_skipifexists);
+			groupPanel1.Controls.Add(rdo_combinevalues);
+			groupPanel1.Location = new Point(12, 12);
+			groupPanel1.Name = ResourceStrings.GetLocalizedString(56355);
+			groupPanel1.Size = new Size(231, 74);
+			groupPanel1.Style.BackColor2SchemePart = eColorSchemePart.PanelBackground2;
+			groupPanel1.Style.BackColorGradientAngle = 90;
+			groupPanel1.Style.BackColorSchemePart = eColorSchemePart.PanelBackground;
+			groupPanel1.Style.BorderBottom = eStyleBorderType.Solid;
+			groupPanel1.Style.BorderBottomWidth = 1;
+			groupPanel1.Style.BorderColorSchemePart = eColorSchemePart.PanelBorder;
+			groupPanel1.Style.BorderLeft = eStyleBorderType.Solid;
+			groupPanel1.Style.BorderLeftWidth = 1;
+			groupPanel1.Style.BorderRight = eStyleBorderType.Solid;
+			groupPanel1.Style.BorderRightWidth = 1;
+			groupPanel1.Style.BorderTop = eStyleBorderType.Solid;
+			groupPanel1.Style.BorderTopWidth = 1;
+			groupPanel1.Style.Class = "";
+			groupPanel1.Style.CornerDiameter = 4;
+			groupPanel1.Style.CornerType = eCornerType.Rounded;
+			groupPanel1.Style.TextAlignment = eStyleTextAlignment.Center;
+			groupPanel1.Style.TextColorSchemePart = eColorSchemePart.PanelText;
+			groupPanel1.Style.TextLineAlignment = eStyleTextAlignment.Near;
+			groupPanel1.StyleMouseDown.Class = "";
+			groupPanel1.StyleMouseDown.CornerType = eCornerType.Square;
+			groupPanel1.StyleMouseOver.Class = "";
+			groupPanel1.StyleMouseOver.CornerType = eCornerType.Square;
+			groupPanel1.TabIndex = 2;
+			groupPanel1.Text = ResourceStrings.GetLocalizedString(69170);
+			rdo_replacevalues.AutoSize = true;
+			rdo_replacevalues.BackColor = Color.Transparent;
+			rdo_replacevalues.Location = new Point(119, 26);
+			rdo_replacevalues.Name = ResourceStrings.GetLocalizedString(69199);
+			rdo_replacevalues.Size = new Size(95, 17);
+			rdo_replacevalues.TabIndex = 2;
+			rdo_replacevalues.Text = ResourceStrings.GetLocalizedString(69232);
+			rdo_replacevalues.UseVisualStyleBackColor = false;
+			rdo_skipifexists.AutoSize = true;
+			rdo_skipifexists.BackColor = Color.Transparent;
+			rdo_skipifexists.Checked = true;
+			rdo_skipifexists.Location = new Point(5, 3);
+			rdo_skipifexists.Name = ResourceStrings.GetLocalizedString(69259);
+			rdo_skipifexists.Size = new Size(98, 17);
+			rdo_skipifexists.TabIndex = 1;
+			rdo_skipifexists.Text = ResourceStrings.GetLocalizedString(69290);
+			rdo_skipifexists.UseVisualStyleBackColor = false;
+			rdo_combinevalues.AutoSize = true;
+			rdo_combinevalues.BackColor = Color.Transparent;
+			rdo_combinevalues.Location = new Point(119, 3);
+			rdo_combinevalues.Name = ResourceStrings.GetLocalizedString(69317);
+			rdo_combinevalues.Size = new Size(104, 17);
+			rdo_combinevalues.TabIndex = 0;
+			rdo_combinevalues.Text = ResourceStrings.GetLocalizedString(50041);
+			rdo_combinevalues.UseVisualStyleBackColor = false;
+			btn_Cancel.AccessibleRole = AccessibleRole.PushButton;
+			btn_Cancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+			btn_Cancel.ColorTable = eButtonColor.OrangeWithBackground;
+			btn_Cancel.DialogResult = DialogResult.Cancel;
+			btn_Cancel.Location = new Point(12, 154);
+			btn_Cancel.Name = ResourceStrings.GetLocalizedString(1154);
+			btn_Cancel.Size = new Size(69, 20);
+			btn_Cancel.Style = eDotNetBarStyle.StyleManagerControlled;
+			btn_Cancel.TabIndex = 7;
+			btn_Cancel.Text = ResourceStrings.GetLocalizedString(1179);
+			labelX1.BackgroundStyle.Class = "";
+			labelX1.BackgroundStyle.CornerType = eCornerType.Square;
+			labelX1.Location = new Point(12, 92);
+			labelX1.Name = ResourceStrings.GetLocalizedString(1476);
+			labelX1.Size = new Size(231, 56);
+			labelX1.TabIndex = 8;
+			labelX1.Text = ResourceStrings.GetLocalizedString(69346);
+			labelX1.WordWrap = true;
+			rdo_overwritesetting.AutoSize = true;
+			rdo_overwritesetting.BackColor = Color.Transparent;
+			rdo_overwritesetting.Location = new Point(5, 26);
+			rdo_overwritesetting.Name = ResourceStrings.GetLocalizedString(69574);
+			rdo_overwritesetting.Size = new Size(105, 17);
+			rdo_overwritesetting.TabIndex = 3;
+			rdo_overwritesetting.Text = ResourceStrings.GetLocalizedString(1394);
+			rdo_overwritesetting.UseVisualStyleBackColor = false;
+			AutoScaleDimensions = new SizeF(6f, 13f);
+			AutoScaleMode = AutoScaleMode.Font;
+			CancelButton = btn_Cancel;
+			ClientSize = new Size(255, 186);
+			Controls.Add(labelX1);
+			Controls.Add(btn_Cancel);
+			Controls.Add(groupPanel1);
+			Controls.Add(btn_Import);
+			FormBorderStyle = FormBorderStyle.FixedSingle;
+			MaximizeBox = false;
+			MinimizeBox = false;
+			Name = ResourceStrings.GetLocalizedString(69615);
+			ShowIcon = false;
+			ShowInTaskbar = false;
+			StartPosition = FormStartPosition.CenterParent;
+			Text = ResourceStrings.GetLocalizedString(69640);
+			groupPanel1.ResumeLayout(false);
+			groupPanel1.PerformLayout();
+			ResumeLayout(false);
+		}
+
+		/// <summary>
+		/// The dialog closes whether or not a file was picked.
+		/// </summary>
+		private void btn_Import_Click(object sender, EventArgs e)
+		{
+			OpenFileDialog openFileDialog = new OpenFileDialog();
+			openFileDialog.Title = "Select synonym file";
+			openFileDialog.FilterIndex = 1;
+			openFileDialog.ShowHelp = true;
+			DialogResult dialogResult = openFileDialog.ShowDialog();
+			if (dialogResult == DialogResult.OK)
+			{
+				Import(openFileDialog.FileName);
+			}
+			Close();
+		}
+
+		/// <summary>
+		/// Each non-blank line is "key,syn1,syn2,..."; empty fields are dropped. A line with fewer
+		/// than two fields adds to linesError, and blank lines are ignored.
+		/// </summary>
+		private void Import(string file)
+		{
+			StreamReader streamReader = null;
+            int linesError = 0;
+            int linesAdded = 0;
+            _caller.remove_SynonymsBoxTextUpdate();
+			try
+			{
+				FileInfo fileInfo = new FileInfo(file);
+				streamReader = new StreamReader(fileInfo.FullName);
+				for (string text = streamReader.ReadLine(); text != null; text = streamReader.ReadLine())
+				{
+					if (text.Trim().Length > 0)
+					{
+						string text2 = text;
+						string[] array = text2.Split(new char[1]
+						{
+							','
+						}, StringSplitOptions.RemoveEmptyEntries);
+						if (array.Length >= 2)
+						{
+							// In the skip, replace and combine modes, the first field is the key
+							// and each later field is paired with it.
+							if (!rdo_overwritesetting.Checked)
+							{
+								string text3 = array[0].ToString();
+								for (int i = 1; i < array.Length; i++)
+								{
+									List<string> list = SynonymList.find_Synonyms(text3);
+									// The pair is added only when the key has no list yet or the
+									// list lacks this synonym. In skip mode, only those additions
+									// count.
+									if (list == null || !list.Contains(array[i].ToString()))
+									{
+										SynonymList.AddOneSynonym(text3, array[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+										if (rdo_skipifexists.Checked)
+										{
+											linesAdded++;
+										}
+									}
+									// Replace and combine act on every pair, whether or not it was
+									// just added, and count each one.
+									if (rdo_replacevalues.Checked)
+									{
+                                        TalvoDex.dbSynonym.Ins.Upd_synonym(text3, array[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+										linesAdded++;
+									}
+									else
+									{
+										if (!(rdo_combinevalues.Checked))
+										{
+											continue;
+										}
+										TalvoDex.dbSynonym.Ins.Add_Synonym(text3, array[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+										linesAdded++;
+									}
+								}
+								continue;
+							}
+							// In overwrite mode every field, the first one included, goes into
+							// Miscellaneous if absent. What is stored is the GetLeftOfSlash form
+							// of the field.
+							for (int j = 0; j < array.Length; j++)
+							{
+								if (!Project.GetProject().Miscellaneous.Contains(array[j].ToString()))
+								{
+									Project.GetProject().Miscellaneous.Add(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), array[j].ToString()));
+									linesAdded++;
+								}
+							}
+							continue;
+						}
+						linesError++;
+					}
+				}
+			}
+			catch (Exception ex)
+			{
+				this._caller.LogMessage(LogMessageTypes.Error, string.Concat("Failed to parse synonym file. Error: ", ex.Message));
+			}
+			finally
+			{
+				if (streamReader != null)
+				{
+					streamReader.Close();
+				}
+                // The report runs even after an exception. If nothing was added and any line
+                // failed, only the error count is logged. Otherwise the mode and the added count
+                // are logged; for example, 3 pairs imported in combine mode report 3.
+                if (linesAdded == 0 && linesError > 0)
+                {
+                    _caller.LogMessage(LogMessageTypes.Error, string.Concat(ResourceStrings.GetLocalizedString(69803), linesError, ResourceStrings.GetLocalizedString(69870)));
+                }
+                else
+                {
+                    _caller.LogMessage(LogMessageTypes.Error, string.Concat(new object[]
+                    {
+                        ResourceStrings.GetLocalizedString(69883),
+                        rdo_replacevalues.Checked ? ResourceStrings.GetLocalizedString(4471) : (rdo_combinevalues.Checked ? ResourceStrings.GetLocalizedString(69946) : (rdo_overwritesetting.Checked ? ResourceStrings.GetLocalizedString(69927) : ResourceStrings.GetLocalizedString(69916))),
+                        ResourceStrings.GetLocalizedString(38721),
+                        linesAdded,
+                        ResourceStrings.GetLocalizedString(69967)
+                    }));
+                }
+            }
+        }
+	}
+}

@@ -1,0 +1,149 @@
+using System;
+using System.Windows.Forms;
+using System.IO;
+
+using DevComponents.Editors;
+using TalvoDex.Support;
+
+namespace TalvoDex
+{
+	public sealed partial class frmTaggingExport : DevComponents.DotNetBar.Office2007Form
+	{
+		public frmTaggingExport()
+		{
+			InitializeComponent();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+
+			base.Dispose(disposing);
+		}
+
+		private void taggingExport_Click(object sender, System.EventArgs e)
+		{
+			SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+
+			saveFileDialog1.Title = ResourceStrings.GetLocalizedString(69669);
+			saveFileDialog1.FilterIndex = 1;
+			saveFileDialog1.OverwritePrompt = true;
+
+			// If the export throws, the exception escapes before Close, so the dialog stays open.
+			if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+			{
+				// Write the export.
+
+				Export(saveFileDialog1.FileName);
+
+				// Done.
+
+				this.Close();
+			}
+		}
+
+		private void Export(string path)
+		{
+			ExportFormat exportFormat = Frame.CurrentProjectOptions.Export;
+			int numSections = exportFormat.Sections.Count;
+
+			// Returning here happens before the file is opened, so no file is created or
+			// truncated.
+			if (numSections == 0)
+			{
+				// No sections defined in the export format.
+
+				return;
+			}
+
+			string concap = ResourceStrings.GetLocalizedString(52219);
+
+			if (taggingCommaOption.Checked)
+			{
+				concap = ResourceStrings.GetLocalizedString(70461);
+			}
+			else if (taggingApplicationOption.Checked)
+			{
+				concap = ResourceStrings.GetLocalizedString(70464);
+			}
+			else if (taggingServerIP.Checked)
+			{
+				// The custom box holds at most one character (MaxLength 1); an empty box, or one
+				// matching this resource string, keeps the default separator.
+				if (!String.IsNullOrEmpty(taggingServerPort.Text) && taggingServerPort.Text != ResourceStrings.GetLocalizedString(54777))
+				{
+					concap = taggingServerPort.Text;
+				}
+			}
+
+			StreamWriter sw = null;
+
+			try
+			{
+				// This overwrites any existing file; if adaptive output is off, the file is left
+				// empty.
+				sw = new StreamWriter(path);
+
+				if (taggingAdaptive.Checked)
+				{
+					for (int section = 0; section < numSections; section++)
+					{
+						ExportSection exportSection = exportFormat.Sections[section];
+
+						if (exportSection.ProjectGuid != Frame.CurrentProjectOptions.Project.Guid)
+						{
+							// This section does not belong to this project.
+
+							continue;
+						}
+
+						// Header
+
+						string sectionNameLine = "";
+
+						bool first = true;
+
+						foreach (ExportTagOptions tagOption in exportSection.TagValues)
+						{
+							// The first flag keeps the separator out of the leading position, so
+							// tags A, B and C with ";" give "A;B;C".
+							sectionNameLine = sectionNameLine + (first ? "" : concap) + tagOption.TagName;
+
+							first = false;
+						}
+
+						sw.WriteLine(sectionNameLine);
+
+						// Tags' values.
+
+						for (int tagIndex = 0; tagIndex < exportSection.TagValues[0].Values.Count; tagIndex++)
+						{
+							string line = "";
+							first = true;
+
+							// Every tag in the section needs at least as many values as the first
+							// tag, because the row count comes from the first tag's list.
+							foreach (ExportTagOptions tagOption in exportSection.TagValues)
+							{
+								// Text of the tag value.
+								line = line + (first ? "" : concap) + tagOption.Values[tagIndex];
+
+								first = false;
+							}
+
+							sw.WriteLine(line);
+						}
+					}
+				}
+			}
+			finally
+			{
+				if (sw != null)
+					sw.Close();
+			}
+		}
+	}
+}

@@ -1,0 +1,340 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Controls;
+using TalvoDex.Support;
+
+namespace TalvoDex
+{
+    public sealed partial class frmTaggingManage : Office2007Form
+    {
+        private IContainer components;
+        private DataGridViewX dgrdGrid;
+        private ButtonX btnAdd;
+        private TextBoxX tbAddOption;
+        private ContextMenuBar contextMenuBar;
+        private ButtonItem contextItem;
+        private ButtonItem btnRemove;
+        private ButtonX btnOk;
+        private ButtonX btnApply;
+        private ButtonX btnCancel;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        public frmTaggingManage()
+        {
+            InitializeComponent();
+            for (int i = 0; i < SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export).Count; i++)
+            {
+                if (SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].ProjectGuid == SharedInstanceHolder324.okv(SharedInstanceHolder217.njm().Project))
+                {
+                    foreach (ExportTagOptions etoExportTagOption in SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].TagValues)
+                    {
+                        dgrdGrid.Columns.Add(etoExportTagOption.TagName, etoExportTagOption.TagName);
+                        if (etoExportTagOption.Values != null)
+                        {
+                            for (int s = 0; s < etoExportTagOption.Values.Count; s++)
+                            {
+                                if (dgrdGrid.Rows.Count <= s + 1)
+                                    dgrdGrid.Rows.Add();
+                                dgrdGrid.Rows[s].Cells[etoExportTagOption.TagName].Value = etoExportTagOption.Values[s];
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        private static string LastSelected = "";
+
+        private void InitializeComponent()
+        {
+            DataGridViewCellStyle dataGridViewCellStyle1 = new DataGridViewCellStyle();
+            ComponentResourceManager resources = new ComponentResourceManager(typeof(frmTaggingManage));
+            this.dgrdGrid = new DataGridViewX();
+            this.btnAdd = new ButtonX();
+            this.tbAddOption = new TextBoxX();
+            this.contextMenuBar = new ContextMenuBar();
+            this.contextItem = new ButtonItem();
+            this.btnRemove = new ButtonItem();
+            this.btnOk = new ButtonX();
+            this.btnApply = new ButtonX();
+            this.btnCancel = new ButtonX();
+            ((ISupportInitialize)(this.dgrdGrid)).BeginInit();
+            ((ISupportInitialize)(this.contextMenuBar)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // dgrdGrid
+            // 
+            this.dgrdGrid.AllowUserToOrderColumns = true;
+            this.dgrdGrid.AllowUserToResizeRows = false;
+            this.dgrdGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.dgrdGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+            this.dgrdGrid.BackgroundColor = SystemColors.Window;
+            this.dgrdGrid.BorderStyle = BorderStyle.Fixed3D;
+            this.dgrdGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleLeft;
+            dataGridViewCellStyle1.BackColor = SystemColors.Window;
+            dataGridViewCellStyle1.Font = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            dataGridViewCellStyle1.ForeColor = SystemColors.ControlText;
+            dataGridViewCellStyle1.SelectionBackColor = SystemColors.Highlight;
+            dataGridViewCellStyle1.SelectionForeColor = SystemColors.ControlText;
+            dataGridViewCellStyle1.WrapMode = DataGridViewTriState.False;
+            this.dgrdGrid.DefaultCellStyle = dataGridViewCellStyle1;
+            this.dgrdGrid.GridColor = Color.FromArgb(170, 170, 170);
+            this.dgrdGrid.HighlightSelectedColumnHeaders = false;
+            this.dgrdGrid.Location = new Point(12, 12);
+            this.dgrdGrid.MultiSelect = false;
+            this.dgrdGrid.Name = ResourceStrings.GetLocalizedString(895);
+            this.dgrdGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            this.dgrdGrid.Size = new Size(392, 292);
+            this.dgrdGrid.TabIndex = 0;
+            this.dgrdGrid.CellMouseDown += new DataGridViewCellMouseEventHandler(this.dgrdGrid_CellMouseDown);
+            this.dgrdGrid.CellValueChanged += new DataGridViewCellEventHandler(this.dgrdGrid_CellValueChanged);
+            this.dgrdGrid.RowsRemoved += new DataGridViewRowsRemovedEventHandler(this.dgrdGrid_RowsRemoved);
+            // 
+            // btnAdd
+            // 
+            this.btnAdd.AccessibleRole = AccessibleRole.PushButton;
+            this.btnAdd.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.btnAdd.ColorTable = eButtonColor.BlueWithBackground;
+            this.btnAdd.Enabled = false;
+            this.btnAdd.Location = new Point(335, 310);
+            this.btnAdd.Name = ResourceStrings.GetLocalizedString(74145);
+            this.btnAdd.Size = new Size(69, 20);
+            this.btnAdd.Style = eDotNetBarStyle.StyleManagerControlled;
+            this.btnAdd.TabIndex = 6;
+            this.btnAdd.Text = ResourceStrings.GetLocalizedString(47375);
+            this.btnAdd.Click += new EventHandler(this.AddOptionPopup_ItemClick);
+            // 
+            // tbAddOption
+            // 
+            this.tbAddOption.AcceptsReturn = true;
+            this.tbAddOption.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.tbAddOption.Border.Class = ResourceStrings.GetLocalizedString(4506);
+            this.tbAddOption.Border.CornerType = eCornerType.Square;
+            this.tbAddOption.Location = new Point(12, 310);
+            this.tbAddOption.Multiline = true;
+            this.tbAddOption.Name = ResourceStrings.GetLocalizedString(74170);
+            this.tbAddOption.Size = new Size(317, 20);
+            this.tbAddOption.TabIndex = 5;
+            this.tbAddOption.WatermarkBehavior = eWatermarkBehavior.HideNonEmpty;
+            this.tbAddOption.WatermarkFont = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.tbAddOption.WatermarkText = ResourceStrings.GetLocalizedString(74197);
+            this.tbAddOption.KeyDown += new KeyEventHandler(this.CheckKey);
+            this.tbAddOption.TextChanged += new EventHandler(this.tbAddOption_TextChanged);
+            // 
+            // contextMenuBar
+            // 
+            this.contextMenuBar.AntiAlias = true;
+            this.contextMenuBar.Items.AddRange(new BaseItem[] {
+            this.contextItem});
+            this.contextMenuBar.Location = new Point(170, 48);
+            this.contextMenuBar.Name = ResourceStrings.GetLocalizedString(42972);
+            this.contextMenuBar.Size = new Size(75, 25);
+            this.contextMenuBar.Stretch = true;
+            this.contextMenuBar.Style = eDotNetBarStyle.StyleManagerControlled;
+            this.contextMenuBar.TabIndex = 7;
+            this.contextMenuBar.TabStop = false;
+            this.contextMenuBar.Text = ResourceStrings.GetLocalizedString(42972);
+            // 
+            // contextItem
+            // 
+            this.contextItem.AutoExpandOnClick = true;
+            this.contextItem.Name = ResourceStrings.GetLocalizedString(74232);
+            this.contextItem.SubItems.AddRange(new BaseItem[] {
+            this.btnRemove});
+            this.contextItem.Text = ResourceStrings.GetLocalizedString(74261);
+            // 
+            // btnRemove
+            // 
+            this.btnRemove.Image = ((Image)(resources.GetObject(ResourceStrings.GetLocalizedString(74284))));
+            this.btnRemove.Name = ResourceStrings.GetLocalizedString(74329);
+            this.btnRemove.Text = ResourceStrings.GetLocalizedString(44187);
+            this.btnRemove.Click += new EventHandler(this.btnRemove_Click);
+            // 
+            // btnOk
+            // 
+            this.btnOk.AccessibleRole = AccessibleRole.PushButton;
+            this.btnOk.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.btnOk.ColorTable = eButtonColor.BlueWithBackground;
+            this.btnOk.Enabled = false;
+            this.btnOk.Location = new Point(335, 338);
+            this.btnOk.Name = ResourceStrings.GetLocalizedString(1094);
+            this.btnOk.Size = new Size(69, 20);
+            this.btnOk.Style = eDotNetBarStyle.StyleManagerControlled;
+            this.btnOk.TabIndex = 13;
+            this.btnOk.Text = ResourceStrings.GetLocalizedString(1111);
+            this.btnOk.Click += new EventHandler(this.OK_Click);
+            // 
+            // btnApply
+            // 
+            this.btnApply.AccessibleRole = AccessibleRole.PushButton;
+            this.btnApply.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.btnApply.ColorTable = eButtonColor.BlueWithBackground;
+            this.btnApply.Enabled = false;
+            this.btnApply.Location = new Point(260, 338);
+            this.btnApply.Name = ResourceStrings.GetLocalizedString(1118);
+            this.btnApply.Size = new Size(69, 20);
+            this.btnApply.Style = eDotNetBarStyle.StyleManagerControlled;
+            this.btnApply.TabIndex = 11;
+            this.btnApply.Text = ResourceStrings.GetLocalizedString(1141);
+            this.btnApply.Click += new EventHandler(this.DoSave);
+            // 
+            // btnCancel
+            // 
+            this.btnCancel.AccessibleRole = AccessibleRole.PushButton;
+            this.btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
+            this.btnCancel.ColorTable = eButtonColor.BlueWithBackground;
+            this.btnCancel.DialogResult = DialogResult.Cancel;
+            this.btnCancel.Location = new Point(12, 338);
+            this.btnCancel.Name = ResourceStrings.GetLocalizedString(1154);
+            this.btnCancel.Size = new Size(69, 20);
+            this.btnCancel.Style = eDotNetBarStyle.StyleManagerControlled;
+            this.btnCancel.TabIndex = 12;
+            this.btnCancel.Text = ResourceStrings.GetLocalizedString(1179);
+            // 
+            // frmTaggingManage
+            // 
+            this.AcceptButton = this.btnOk;
+            this.AutoScaleDimensions = new SizeF(6F, 13F);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.CancelButton = this.btnCancel;
+            this.ClientSize = new Size(416, 370);
+            this.Controls.Add(this.btnOk);
+            this.Controls.Add(this.btnApply);
+            this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.contextMenuBar);
+            this.Controls.Add(this.btnAdd);
+            this.Controls.Add(this.tbAddOption);
+            this.Controls.Add(this.dgrdGrid);
+            this.DoubleBuffered = true;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.MinimumSize = new Size(240, 200);
+            this.Name = ResourceStrings.GetLocalizedString(74362);
+            this.ShowIcon = false;
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterParent;
+            this.Text = ResourceStrings.GetLocalizedString(31057);
+            this.FormClosing += new FormClosingEventHandler(this.frmTaggingManage_FormClosing);
+            ((ISupportInitialize)(this.dgrdGrid)).EndInit();
+            ((ISupportInitialize)(this.contextMenuBar)).EndInit();
+            this.ResumeLayout(false);
+        }
+
+        private void btnRemove_Click(object sender, EventArgs e)
+        {
+            dgrdGrid.Columns.Remove(LastSelected);
+            btnOk.Enabled = true; btnApply.Enabled = true;
+        }
+
+        private void AddOptionPopup_ItemClick(object Sender, EventArgs E)
+        {
+            dgrdGrid.Columns.Add(tbAddOption.Text.Trim(), tbAddOption.Text.Trim());
+            tbAddOption.Text = "";
+            btnOk.Enabled = true; btnApply.Enabled = true;
+        }
+
+        private void CheckKey(object Sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+            {
+                if (btnAdd.Enabled)
+                {
+                    AddOptionPopup_ItemClick(this, System.EventArgs.Empty);
+                }
+                else
+                {
+                    tbAddOption.Text = "";
+                }
+            }
+        }
+
+        private void dgrdGrid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        {
+            btnOk.Enabled = true; btnApply.Enabled = true;
+        }
+
+        private void DoSave(object sender, EventArgs e)
+        {
+            SaveList();
+        }
+
+        private void OK_Click(object sender, EventArgs e)
+        {
+            SaveList();
+            this.Close();
+        }
+
+        private void SaveList()
+        {
+            List<ExportTagOptions> values = new List<ExportTagOptions>();
+            foreach (DataGridViewColumn c in dgrdGrid.Columns)
+            {
+                List<string> subValues = new List<string>();
+                for (int i = 0; i < dgrdGrid.Rows.Count - 1; i++)
+                {
+                    subValues.Add(dgrdGrid.Rows[i].Cells[c.Index].Value != null ? dgrdGrid.Rows[i].Cells[c.Index].Value.ToString() : null);
+                }
+                values.Add(new ExportTagOptions(c.Name, subValues));
+            }
+            bool blnUpdated = false;
+            for (int i = 0; i < SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export).Count; i++)
+            {
+                if (SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].ProjectGuid == SharedInstanceHolder324.okv(SharedInstanceHolder217.njm().Project))
+                {
+                    SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].TagValues = values;
+                    blnUpdated = true;
+                    break;
+                }
+            }
+            if (!blnUpdated)
+            {
+                SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export).Add(Marker045.jzf(SharedInstanceHolder324.okv(SharedInstanceHolder217.njm().Project), values));
+            }
+            btnApply.Enabled = false;
+        }
+
+        private void dgrdGrid_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
+        {
+            btnOk.Enabled = true; btnApply.Enabled = true;
+        }
+
+        private void frmTaggingManage_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            if (btnApply.Enabled && SharedInstanceHolder217.njm().Miscellaneous.ShowWarnings)
+            {
+                using (frmWarning oFrmWarning = new frmWarning())
+                {
+                    if (oFrmWarning.ShowDialog() != DialogResult.OK)
+                    {
+                        e.Cancel = true;
+                    }
+                }
+            }
+        }
+
+        private void dgrdGrid_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        {
+            // Only react to right mouse button clicks on column headers
+            if (e.Button != MouseButtons.Right) return;
+            if (e.ColumnIndex < 0) return;
+            if (e.ColumnIndex > dgrdGrid.Columns.Count) return;
+            if (e.RowIndex >= 0) return;
+            LastSelected = dgrdGrid.Columns[e.ColumnIndex].Name;
+            contextItem.Expanded = false;
+            contextItem.Popup(Control.MousePosition);
+        }
+    }
+}
