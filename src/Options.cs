@@ -74,9 +74,9 @@ namespace TalvoDex
     /// </summary>
     public void RegisterEventHandlers()
     {
-      Colors.ColorsChanged += new EventHandler(Colors_ColorsChanged);
-      Fonts.FontsChanged += new EventHandler(Fonts_FontsChanged);
-      Project.ProjectOptionsChanged += new EventHandler(Project_ProjectOptionsChanged);
+      Colors.OptionsChanged += new EventHandler(Colors_ColorsChanged);
+      Fonts.OptionsChanged += new EventHandler(Fonts_FontsChanged);
+      Project.OptionsChanged += new EventHandler(Project_ProjectOptionsChanged);
     }
 
     private void Colors_ColorsChanged(object sender, EventArgs e)
@@ -153,6 +153,14 @@ namespace TalvoDex
     }
 
     #endregion
+
+    /// <summary>
+    /// The folder the log files are written to (see Log.Add).
+    /// </summary>
+    public string LogfileDirectory
+    {
+      get { return System.IO.Path.Combine(TalvoDex.Support.AppConstants.AppDataFolder, "logs"); }
+    }
 
   }
 }

@@ -40,6 +40,12 @@ namespace TalvoDex
 
 		public bool DisableColoring;
 
+		/// <summary>
+		/// The editors' background, behind the text colours.
+		/// </summary>
+		[XmlIgnore]
+		public Color BackgroundColor = SystemColors.Window;
+
 		EventHandler m_EventHandlerOptionsChanged;
 
 		public event EventHandler OptionsChanged
@@ -768,7 +774,7 @@ namespace TalvoDex
 		/// </summary>
 		public bool Contains(string word)
 		{
-			return Contains(word, Root.MyApplicationOptions.Project.ActiveProject, true);
+			return Contains(word, Options.Instance.Project.ActiveProject, true);
 		}
 
 		public bool Contains(string word, Guid projectGuid, bool isCaseInsensitive)
@@ -789,8 +795,8 @@ namespace TalvoDex
 				// A word matches if it belongs to the requested project, if the request is for the
 				// "(all)" project, or if the word itself was stored under "(all)".
 				if (   ProtectedWordData.ProjectGuid == projectGuid
-					|| projectGuid == Root.MyApplicationOptions.Project.AllProjectGuid
-					|| ProtectedWordData.ProjectGuid == Root.MyApplicationOptions.Project.AllProjectGuid)
+					|| projectGuid == Options.Instance.Project.AllProjectGuid
+					|| ProtectedWordData.ProjectGuid == Options.Instance.Project.AllProjectGuid)
 				{
 					return true;
 				}
@@ -801,7 +807,7 @@ namespace TalvoDex
 
 		public bool Remove(string word)
 		{
-			return Remove(word, Root.MyApplicationOptions.Project.ActiveProject, true);
+			return Remove(word, Options.Instance.Project.ActiveProject, true);
 		}
 
 		/// <summary>
@@ -826,7 +832,7 @@ namespace TalvoDex
 				}
 
 				if (   ProtectedWordData.ProjectGuid != projectGuid
-					&& ProtectedWordData.ProjectGuid != Root.MyApplicationOptions.Project.AllProjectGuid)
+					&& ProtectedWordData.ProjectGuid != Options.Instance.Project.AllProjectGuid)
 				{
 					continue;
 				}
@@ -950,8 +956,9 @@ namespace TalvoDex
 
 	public sealed class ProjectOptions
 	{
-		public const string PROJECT_ALL = "(all)";
-		public const string PROJECT_UNASSIGNED = "(unassigned)";
+		// The built-in projects are found by the names the main window gives them when it seeds the list.
+		public static readonly string PROJECT_ALL = TalvoDex.Support.ResourceStrings.GetLocalizedString(1274);
+		public static readonly string PROJECT_UNASSIGNED = TalvoDex.Support.ResourceStrings.GetLocalizedString(1263);
 
 		EventHandler m_EventHandlerOptionsChanged;
 
@@ -1000,7 +1007,7 @@ namespace TalvoDex
 				// The first read resolves the project named "(unassigned)"; if none exists,
 				// GetProjectData returns null and this throws a NullReferenceException.
 				if (m_ActiveProject == Guid.Empty)
-					m_ActiveProject = this.GetProjectData("(unassigned)").ProjectGuid;
+					m_ActiveProject = this.GetProjectData(PROJECT_UNASSIGNED).ProjectGuid;
 
 				return m_ActiveProject;
 			}
@@ -1064,7 +1071,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				ProjectDataOptions ProjData = this.GetProjectData("(all)");
+				ProjectDataOptions ProjData = this.GetProjectData(PROJECT_ALL);
 				if (ProjData != null)
 					return ProjData.ProjectGuid;
 
@@ -1081,7 +1088,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				ProjectDataOptions ProjData = this.GetProjectData("(unassigned)");
+				ProjectDataOptions ProjData = this.GetProjectData(PROJECT_UNASSIGNED);
 				if (ProjData != null)
 					return ProjData.ProjectGuid;
 
@@ -1135,8 +1142,8 @@ namespace TalvoDex
 				// Same project rule as ProtectedWordList.Contains: a request for "(all)" matches
 				// any site record, and a record under "(all)" matches any project.
 				if (   WPData.ProjectGuid == projectGuid
-					|| projectGuid == Root.MyApplicationOptions.Project.AllProjectGuid
-					|| WPData.ProjectGuid == Root.MyApplicationOptions.Project.AllProjectGuid)
+					|| projectGuid == Options.Instance.Project.AllProjectGuid
+					|| WPData.ProjectGuid == Options.Instance.Project.AllProjectGuid)
 				{
 					return true;
 				}

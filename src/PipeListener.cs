@@ -139,7 +139,7 @@ namespace TalvoDex
                 if (_cMyListener != null)
                 {
                     //grab a complete message
-                    _cMyListener.WaitForConnection();
+                    _cMyListener.Connect();
                     //read the pipe
                     string sData = _cMyListener.ReadString();
 
@@ -179,9 +179,8 @@ namespace TalvoDex
             }
 
             //cleanup
-            _cMyListener.Dispose();
-            // Dispose runs before Close; both are called once, after the loop ends.
             _cMyListener.Close();
+            _cMyListener.Dispose();
         }
 
         /** <summary>

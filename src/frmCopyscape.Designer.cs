@@ -14,10 +14,6 @@ namespace TalvoDex
 
 		private DevComponents.DotNetBar.ButtonX btnCancel;
 
-		private RadioButton radioButton1;
-
-		private RadioButton radioButton2;
-
 		private DevComponents.DotNetBar.Controls.GroupPanel grpAccount;
 
 		private DevComponents.DotNetBar.LabelX lblCredits;
@@ -84,8 +80,6 @@ namespace TalvoDex
 		/// </summary>
 		private void InitializeComponent()
 		{
-			radioButton1 = new RadioButton();
-			radioButton2 = new RadioButton();
 			rbRandomSpin = new RadioButton();
 			rbCurrentView = new RadioButton();
 			txtApiKey = new DevComponents.DotNetBar.Controls.TextBoxX();
@@ -102,22 +96,6 @@ namespace TalvoDex
 			grpAccount.SuspendLayout();
 			grpSubmission.SuspendLayout();
 			SuspendLayout();
-			radioButton1.AutoSize = true;
-			radioButton1.Location = new System.Drawing.Point(3, 26);
-			radioButton1.Name = "ggi";
-			radioButton1.Size = new System.Drawing.Size(89, 17);
-			radioButton1.TabIndex = 149;
-			radioButton1.TabStop = true;
-			radioButton1.Text = "PressReleaseOrArticle";
-			radioButton1.UseVisualStyleBackColor = true;
-			radioButton2.AutoSize = true;
-			radioButton2.Location = new System.Drawing.Point(3, 3);
-			radioButton2.Name = "ggj";
-			radioButton2.Size = new System.Drawing.Size(85, 17);
-			radioButton2.TabIndex = 148;
-			radioButton2.TabStop = true;
-			radioButton2.Text = "CurrentView";
-			radioButton2.UseVisualStyleBackColor = true;
 			rbRandomSpin.AutoSize = true;
 			rbRandomSpin.Location = new System.Drawing.Point(3, 26);
 			rbRandomSpin.Name = "ggo";
@@ -320,17 +298,17 @@ namespace TalvoDex
 		{
 			SaveSettings();
 			Marker420.ShowLog(mainForm);
-			ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Checking account...");
+			mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Checking account...");
 			int num = Marker196.GetCredits(txtUserName.Text, txtApiKey.Text);
 			if (num >= 0)
 			{
 				lblCredits.Text = $"{num} credits remaining";
-				ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Success, $"You have {lblCredits.Text}");
+				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Success, $"You have {lblCredits.Text}");
 			}
 			else
 			{
 				lblCredits.Text = "ggk";
-				ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Error, $"Unable to check account. {Marker149.GetLastError()}");
+				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Error, $"Unable to check account. {Marker149.GetLastError()}");
 			}
 		}
 
@@ -341,7 +319,7 @@ namespace TalvoDex
 			if (frmDocument != null)
 			{
 				Marker420.ShowLog(mainForm);
-				ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Submitting document(s) to Copyscape...");
+				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Submitting document(s) to Copyscape...");
 				string text = null;
 				if (rbCurrentView.Checked)
 				{
@@ -351,7 +329,7 @@ namespace TalvoDex
 				{
 					text = InstanceHolder399.Spin(frmDocument.SpinEditor.Text, false, random, null, TalvoDex.Spinning.SpinType.Random);
 				}
-				List<TalvoDex.Miscellaneous.CopyscapeResult> list = CopyscapeSearch.Search(txtUserName.Text, txtApiKey.Text, text);
+				List<TalvoDex.Miscellaneous.CopyscapeResult> list = TalvoDex.Miscellaneous.Copyscape.CheckCopy(txtUserName.Text, txtApiKey.Text, text);
 				System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
 				stringBuilder.AppendLine("EXPORT RESULTS:");
 				stringBuilder.AppendLine("ggd");
@@ -362,12 +340,12 @@ namespace TalvoDex
 				}
 				else if (list.Count == 0)
 				{
-					ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Success, "No plagiarism detected.");
+					mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Success, "No plagiarism detected.");
 					stringBuilder.AppendLine("NO MATCHING CONTENT FOUND");
 				}
 				else
 				{
-					ErrorLogger.Log(mainForm, "Copyscape", TalvoDex.Logging.LogMessageTypes.Success, string.Concat("ggt", list.Count, "ggs"));
+					mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Success, string.Concat("ggt", list.Count, "ggs"));
 					stringBuilder.AppendLine($"{list.Count} RESULT(S) MATCHING");
 					foreach (TalvoDex.Miscellaneous.CopyscapeResult item in list)
 					{

@@ -7,7 +7,9 @@ using System.Collections.Generic;
 using DevComponents.DotNetBar;
 using TalvoDex.Controls;
 using TalvoDex.Spinning;
+using TalvoDex.Spelling;
 using TalvoDex.Support;
+using TalvoDex.Thesaurus;
 
 namespace TalvoDex
 {
@@ -181,7 +183,7 @@ namespace TalvoDex
             this.SpinEditor.HideSelection = false;
             this.SpinEditor.Location = new global::System.Drawing.Point(1, 1);
             this.SpinEditor.Name = "SpinEditor";
-            this.SpinEditor.SelectionCharacterOffset = 1;
+            this.SpinEditor.SelectionBulletNumberStart = 1;
             this.SpinEditor.RightMargin = 200;
             this.SpinEditor.SelectionUnderlineColor = global::TalvoDex.Controls.RichTextBoxX.UnderlineColor.Black;
             this.SpinEditor.SelectionUnderlineStyle = global::TalvoDex.Controls.RichTextBoxX.UnderlineStyle.Normal;
@@ -191,7 +193,7 @@ namespace TalvoDex
             this.SpinEditor.Text = "";
             this.SpinEditor.KeyDown += new global::System.Windows.Forms.KeyEventHandler(this.SpinEditor_KeyDown);
             this.SpinEditor.SelectionChanged += new global::System.EventHandler(this.SpinEditor_SelectionChanged);
-            this.SpinEditor.Paste += new global::TalvoDex.Controls.RichTextBoxX.PasteEventHandler(this.frmDocument_Paste);
+            this.SpinEditor.PasteEvent += new global::TalvoDex.Controls.RichTextBoxX.PasteEventHandler(this.frmDocument_Paste);
             this.SpinEditor.Enter += new global::System.EventHandler(this.SpinEditor_Enter);
             this.SpinEditor.Click += new global::System.EventHandler(this.SpinEditor_Click);
             this.SpinEditor.MouseDown += new global::System.Windows.Forms.MouseEventHandler(this.frmDocument_MouseDown);
@@ -214,7 +216,7 @@ namespace TalvoDex
             this.seEditor.Location = new global::System.Drawing.Point(1, 1);
             this.seEditor.Name = "seEditor";
             this.seEditor.ReadOnly = true;
-            this.seEditor.SelectionCharacterOffset = 1;
+            this.seEditor.SelectionBulletNumberStart = 1;
             this.seEditor.RightMargin = 200;
             this.seEditor.SelectionUnderlineColor = global::TalvoDex.Controls.RichTextBoxX.UnderlineColor.Black;
             this.seEditor.SelectionUnderlineStyle = global::TalvoDex.Controls.RichTextBoxX.UnderlineStyle.Normal;
@@ -232,7 +234,7 @@ namespace TalvoDex
             this.suEditor.Location = new global::System.Drawing.Point(1, 1);
             this.suEditor.Name = "suEditor";
             this.suEditor.ReadOnly = true;
-            this.suEditor.SelectionCharacterOffset = 1;
+            this.suEditor.SelectionBulletNumberStart = 1;
             this.suEditor.RightMargin = 200;
             this.suEditor.SelectionUnderlineColor = global::TalvoDex.Controls.RichTextBoxX.UnderlineColor.Black;
             this.suEditor.SelectionUnderlineStyle = global::TalvoDex.Controls.RichTextBoxX.UnderlineStyle.Normal;
@@ -290,7 +292,7 @@ namespace TalvoDex
         public new void Show() {
             this.WindowState = FormWindowState.Maximized;
             // Subscribes to config changes, then applies the current settings once straight away.
-            Config.GetConfig().ConfigChanged += new EventHandler(this.Config_Changed);
+            Options.Instance.DocOptionsChanged += new EventHandler(this.Config_Changed);
             this.Config_Changed(this, EventArgs.Empty);
             this.UpdateTitleBar(DocumentViewModes.SpinEditor);
             base.Show();
@@ -329,12 +331,12 @@ namespace TalvoDex
         /// </summary>
         public void SetZoomFactor() {
             if (this.parentForm == null) { return; }
-            Utilities.SetZoomFactor(this.SpinEditor, 1.0f);
-            Utilities.SetZoomFactor(this.suEditor, 1.0f);
-            Utilities.SetZoomFactor(this.seEditor, 1.0f);
-            Utilities.SetZoomFactor(this.SpinEditor, Config.GetConfig().GUI.ZoomFactor);
-            Utilities.SetZoomFactor(this.suEditor, Config.GetConfig().GUI.ZoomFactor);
-            Utilities.SetZoomFactor(this.seEditor, Config.GetConfig().GUI.ZoomFactor);
+            this.SpinEditor.ZoomFactor = 1.0f;
+            this.suEditor.ZoomFactor = 1.0f;
+            this.seEditor.ZoomFactor = 1.0f;
+            this.SpinEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
+            this.suEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
+            this.seEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
         }
 
         /// <summary>
@@ -371,7 +373,7 @@ namespace TalvoDex
                 this.Text = file.Name;
                 // Full recolour first, then the document is marked clean and the undo history
                 // cleared, so loading counts neither as an edit nor as something to undo.
-                this.ShowFlashSpin(Config.GetConfig().Miscellaneous.AutoSynonym, Config.GetConfig().Miscellaneous.AutoSpell, true, true);
+                this.ShowFlashSpin(Options.Instance.Miscellaneous.AutoSynonym, Options.Instance.Miscellaneous.AutoSpell, true, true);
                 this.UpdateDocumentChanged(false);
                 this.SpinEditor.ClearUndo();
                 this.SetZoomFactor();
@@ -393,7 +395,7 @@ namespace TalvoDex
         /// first option.
         /// </summary>
         public void CalculateSpin() {
-            this.spin = Utilities.CalculateSpin(Utilities.GetOriginalText(this.SpinEditor.Text, false), SpinEngine.SpinText(this.SpinEditor.Text, false, seed, null, SpinType.FirstSynonym));
+            this.spin = SpinEngine.CalcSpin(SpinEngine.GetOriginalFromSpin(this.SpinEditor.Text, false), SpinEngine.GenerateSpunContent(this.SpinEditor.Text, false, seed, null, SpinType.FirstSynonym));
         }
 
         public void SaveFile() {
@@ -414,9 +416,10 @@ namespace TalvoDex
                 RichTextBoxX tmpRTB = new RichTextBoxX();
                 try {
                     tmpRTB.Rtf = this.SpinEditor.Rtf;
-                    StringBuilder tmpText = tmpRTB.GetPlainText("");
+                    StringBuilder tmpText = tmpRTB.StylizeBegin("");
                     int charCount = tmpRTB.TextLength;
-                    tmpRTB.RemoveHighlights();
+                    tmpRTB.StylizeClearColors();
+                    tmpRTB.StylizeCommit();
                     tmpRTB.SaveFile(_fileName, RichTextBoxStreamType.RichNoOleObjs);
                 } finally {
                     if (tmpRTB != null) {
@@ -434,11 +437,75 @@ namespace TalvoDex
             this.UpdateDocumentChanged(false);
         }
 
+        /// <summary>
+        /// Previews the view on show as printed pages, with the stored printer settings; any change
+        /// made from the preview (page setup) is stored again.
+        /// </summary>
+        public void PrintPreview() {
+            RichTextPrintDocument printDocument = new RichTextPrintDocument(this.ActiveEditor);
+            try {
+                PrinterOptions printer = Options.Instance.Printer;
+                printDocument.CopyPageSettings(printer.MarginTop, printer.MarginBottom, printer.MarginLeft, printer.MarginRight, printer.PaperSize, printer.PaperSource, printer.Landscape);
+                printDocument.DocumentName = this.Text;
+                printDocument.HeaderText = string.Format(ResourceStrings.GetLocalizedString(53212), this.Text);
+                printDocument.FooterText = string.Format(ResourceStrings.GetLocalizedString(53245), DateTime.Now.ToShortDateString(), DateTime.Now.ToShortTimeString());
+                PrintPreviewForm preview = new PrintPreviewForm(this);
+                try {
+                    preview.Document = printDocument;
+                    preview.ShowDialog(this.parentForm);
+                } finally {
+                    preview.Dispose();
+                }
+                printDocument.CopyPageSettings(out printer.MarginTop, out printer.MarginBottom, out printer.MarginLeft, out printer.MarginRight, out printer.PaperSize, out printer.PaperSource, out printer.Landscape);
+            } finally {
+                printDocument.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// The document's file: its name, folder, format, size and dates. A document never saved
+        /// has only its title.
+        /// </summary>
+        public void ShowProperties() {
+            StringBuilder text = new StringBuilder();
+            text.AppendLine("Title: " + this.Text);
+            if (!string.IsNullOrEmpty(_fileName) && File.Exists(_fileName)) {
+                FileInfo file = new FileInfo(_fileName);
+                text.AppendLine("File: " + file.Name);
+                text.AppendLine("Folder: " + file.DirectoryName);
+                text.AppendLine("Format: " + (file.Extension == ".rtf" ? "Rich text" : "Plain text"));
+                text.AppendLine("Size: " + file.Length.ToString() + " bytes");
+                text.AppendLine("Created: " + file.CreationTime.ToString());
+                text.AppendLine("Modified: " + file.LastWriteTime.ToString());
+            } else {
+                text.AppendLine("File: (not saved)");
+            }
+
+            text.AppendLine("Unsaved changes: " + (this.docChanged ? "yes" : "no"));
+            MessageBox.Show(this, text.ToString(), "Document Properties", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
+        /// <summary>
+        /// The counts of the view on show and the spin figure of the document.
+        /// </summary>
+        public void ShowInfo() {
+            RichTextBoxX editor = this.ActiveEditor;
+            editor.UpdateTextStatistics();
+            RichTextBoxX.Statistics stats = editor.TextStatistics;
+            StringBuilder text = new StringBuilder();
+            text.AppendLine("Characters: " + stats.Characters.ToString());
+            text.AppendLine("Words: " + stats.Words.ToString());
+            text.AppendLine("Sentences: " + stats.Sentences.ToString());
+            text.AppendLine("Paragraphs: " + stats.Paragraphs.ToString());
+            text.AppendLine("Spin: " + this.spin.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo) + "%");
+            MessageBox.Show(this, text.ToString(), "Document Information", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+
         public void FormActivated() {
             if (this.parentForm == null)
                 return;
 
-            this.UpdateTitleBar(this.parentForm.DocumentViewMode);
+            this.UpdateTitleBar(this.parentForm.SelectedViewMode);
 
             bool enabled = this.SpinEditor.Visible;
             this.docCommandFontBold.Enabled = enabled;
@@ -459,11 +526,11 @@ namespace TalvoDex
         }
 
         public void RefreshView() {
-            this.UpdateTitleBar(this.parentForm.DocumentViewMode);
+            this.UpdateTitleBar(this.parentForm.SelectedViewMode);
         }
 
         public void SetDirty() {
-            SpinEditor.MarkDirty(0, SpinEditor.Text.Length);
+            SpinEditor.UpdateDirtyTextRange(0, SpinEditor.Text.Length);
         }
 
         public void SuggestSpelling() {
@@ -520,14 +587,14 @@ namespace TalvoDex
             if (this.SpinEditor.SelectionLength == 0) { return false; }
 
             // Opens an undo group so a Replace All can be undone as one step.
-            this.SpinEditor.BeginUndoAction();
+            this.SpinEditor.InsertUndoMarker();
 
             int startPosition = this.SpinEditor.SelectionStart;
             bool isWrapped = false;
             while (this.SpinEditor.SelectionLength != 0) {
                 // MatchCase carries the case of the replaced text over to the replacement.
-                this.SpinEditor.SelectedText = Utilities.MatchCase(this.SpinEditor.SelectedText, replaceText);
-                this.SpinEditor.MarkDirty(this.SpinEditor.SelectionStart, this.SpinEditor.SelectionLength);
+                this.SpinEditor.SelectedText = SpinEngine.MatchCase(replaceText, this.SpinEditor.SelectedText);
+                this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, this.SpinEditor.SelectionLength);
 
                 RichTextBoxFinds findOptions = RichTextBoxFinds.None;
                 if (matchCase) { findOptions |= RichTextBoxFinds.MatchCase; }
@@ -564,10 +631,10 @@ namespace TalvoDex
                 this.SpinEditor.Select(charPos, 0);
             }
 
-            this.parentForm.ResetPopupDocsMenu();
+            this.parentForm.ClearContextMenu();
 
             List<string> synWord;
-            string word = Utilities.GetSynByCharPosition(this.SpinEditor.Text, this.SpinEditor.SelectionStart, this.SpinEditor.SelectionLength, out selCharPos, out selCharLen, out synWord);
+            string word = SpinEngine.GetCurrentWord(this.SpinEditor.Text, this.SpinEditor.SelectionStart, this.SpinEditor.SelectionLength, out selCharPos, out selCharLen, out synWord);
             // If the group or word found is at least two characters shorter than the selection,
             // the selection covers more than one item. In that case the user's own selection is
             // kept and the word-based entries are dropped.
@@ -582,9 +649,9 @@ namespace TalvoDex
             bool showMore = true;
             // A word qualifies for the synonym branch when it has dictionary synonyms or already
             // sits in a non-empty spin group.
-            if (word != null && (Utilities.HasSynonyms(word) || (synWord != null && synWord.Count > 0))) {
+            if (word != null && (SCThesaurus.HasSynonym(word) || (synWord != null && synWord.Count > 0))) {
                 strTitle = ResourceStrings.GetLocalizedString(4301);
-                List<string> suggestions = Utilities.GetSynonyms(word, true);
+                List<string> suggestions = SCThesaurus.GetSynonyms(word, true);
                 if (suggestions != null) {
                     foreach (string tmpStr in suggestions) {
                         // At most MaxSuggestions (5) synonyms are added. Items are inserted from
@@ -593,8 +660,8 @@ namespace TalvoDex
                         // Synonyms already among the group's options are left out, so the same
                         // option is never offered twice.
                         if (synWord != null && synWord.Contains(tmpStr)) { continue; }
-                        menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72607) + index.ToString(), Utilities.MatchCase(word, tmpStr));
-                        menuButton.CommandParameter = string.Concat(new string[] { "0", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626), Utilities.MatchCase(word, tmpStr) });
+                        menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72607) + index.ToString(), SpinEngine.MatchCase(tmpStr, word));
+                        menuButton.CommandParameter = string.Concat(new string[] { "0", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626), SpinEngine.MatchCase(tmpStr, word) });
                         menuButton.Command = this.docCommandPopupSelect;
                         this.parentForm.popupDocsMenu.SubItems.Insert(index, menuButton);
 
@@ -614,7 +681,7 @@ namespace TalvoDex
                 string protectText;
                 // The protect item's caption depends on whether the word is already protected,
                 // because code 5 toggles protection.
-                if (Config.GetConfig().Miscellaneous.ProtectedWords.Contains(word)) {
+                if (Options.Instance.Miscellaneous.ProtectedWords.Contains(word)) {
                     protectText = ResourceStrings.GetLocalizedString(72677);
                 } else {
                     protectText = ResourceStrings.GetLocalizedString(72708);
@@ -626,9 +693,9 @@ namespace TalvoDex
                 menuButton.Image = (Image)resources.GetObject("mnuSpecialProtectWord.Image");
                 this.parentForm.popupDocsMenu.SubItems.Insert(index, menuButton);
                 showMore = false;
-            } else if (word != null && word.Length < 30 && !Utilities.IsCorrectlySpelled(word)) {
+            } else if (word != null && word.Length < 30 && !SCSpelling.IsValid(word)) {
                 strTitle = ResourceStrings.GetLocalizedString(60160);
-                List<string> suggestions = Utilities.GetSpellingSuggestions(word);
+                List<string> suggestions = SCSpelling.SuggestSpelling(word);
                 if (suggestions == null || suggestions.Count == 0) {
                     menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72629), ResourceStrings.GetLocalizedString(72650));
                     menuButton.Enabled = false;
@@ -674,7 +741,7 @@ namespace TalvoDex
             // Selects the word or group span so the chosen menu action replaces exactly that text.
             this.SpinEditor.Select(this.selCharPos, this.selCharLen);
 
-            this.parentForm.BuildPopupSelectMenu(strTitle, showMore);
+            this.parentForm.ShowContextMenu(strTitle, showMore);
         }
 
         private void frmDocument_KeyDown(object sender, KeyEventArgs e) {
@@ -715,7 +782,7 @@ namespace TalvoDex
             if (drgevent.Data.GetDataPresent(DataFormats.FileDrop)) {
                 string[] s = (string[])drgevent.Data.GetData(DataFormats.FileDrop);
                 foreach (string fileName in s) {
-                    Utilities.OpenDocument(this.parentForm, fileName);
+                    this.parentForm.LoadFile(fileName);
                 }
 
                 // Makes the next TextChanged clear undo instead of marking this document as
@@ -730,7 +797,7 @@ namespace TalvoDex
 
                 // The dirty mark is set before inserting so the highlighting pass covers the new
                 // text.
-                this.SpinEditor.MarkDirty(this.SpinEditor.SelectionStart, text.Length);
+                this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, text.Length);
                 this.SpinEditor.SelectedText = text;
             }
             // Setting Effect to None stops the control from inserting the dropped data a second
@@ -746,7 +813,7 @@ namespace TalvoDex
         /// </summary>
         public void AddSpecialUnderlineToSelection() {
             RichTextBoxX editor = this.ActiveEditor;
-            editor.BeginUpdate();
+            editor.LockWindowUpdate();
             TextMarker textMarker = new TextMarker(editor.SelectionStart, editor.SelectionLength);
             if (textMarker.Length > 0) {
                 RichTextBoxX.UnderlineStyle underlineStyle = RichTextBoxX.UnderlineStyle.Wave;
@@ -774,8 +841,8 @@ namespace TalvoDex
                 }
             }
 
-            editor.SelectMarker(textMarker);
-            editor.EndUpdate(true);
+            editor.Select(textMarker);
+            editor.UnlockWindowUpdate(true);
         }
 
         /// <summary>
@@ -788,7 +855,7 @@ namespace TalvoDex
                 return;
 
             TextMarker textMarker = new TextMarker(this.SpinEditor.SelectionStart, this.SpinEditor.SelectionLength);
-            this.SpinEditor.BeginUpdate();
+            this.SpinEditor.LockWindowUpdate();
 
             if (selStart < 0)
                 selStart = 0;
@@ -818,7 +885,7 @@ namespace TalvoDex
                             // single words are never underlined here.
                             if (wStart < 0) {
                                 wStart = i;
-                            } else if (Utilities.HasSynonyms(s.ToString())) {
+                            } else if (SCThesaurus.HasSynonym(s.ToString())) {
                                 this.SpinEditor.Select(tmpI, i - tmpI);
                                 this.AddSpecialUnderlineToSelection();
                             }
@@ -836,8 +903,8 @@ namespace TalvoDex
                 }
             }
 
-            this.SpinEditor.SelectMarker(textMarker);
-            this.SpinEditor.EndUpdate(true);
+            this.SpinEditor.Select(textMarker);
+            this.SpinEditor.UnlockWindowUpdate(true);
         }
 
         /// <summary>
@@ -846,7 +913,7 @@ namespace TalvoDex
         /// </summary>
         public void ClearAllSpecialUnderlines() {
             RichTextBoxX editor = this.ActiveEditor;
-            editor.BeginUpdate();
+            editor.LockWindowUpdate();
             TextMarker textMarker = new TextMarker(editor.SelectionStart, editor.SelectionLength);
 
             // turn off special underline first
@@ -857,8 +924,8 @@ namespace TalvoDex
                 }
             }
 
-            editor.SelectMarker(textMarker);
-            editor.EndUpdate(true);
+            editor.Select(textMarker);
+            editor.UnlockWindowUpdate(true);
         }
 
         // UI Events
@@ -925,8 +992,8 @@ namespace TalvoDex
             this.docCommandAlignCenter.Checked = (this.SpinEditor.SelectionAlignment == RichTextBoxX.TextAlign.Center) && this.SpinEditor.Visible;
             this.docCommandAlignJustify.Checked = (this.SpinEditor.SelectionAlignment == RichTextBoxX.TextAlign.Justify) && this.SpinEditor.Visible;
 
-            this.docCommandParaBullet.Checked = (this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.Normal) && this.SpinEditor.Visible;
-            this.docCommandParaNumberList.Checked = (this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.Number) && this.SpinEditor.Visible;
+            this.docCommandParaBullet.Checked = (this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.Bullet) && this.SpinEditor.Visible;
+            this.docCommandParaNumberList.Checked = (this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.Number) && this.SpinEditor.Visible;
 
             #endregion Toggle Buttons - Left/Right/Center/Bullets
 
@@ -936,7 +1003,7 @@ namespace TalvoDex
         }
 
         private void RefreshStatus() {
-            this.parentForm.UpdateDocumentStatus(this);
+            this.parentForm.UpdateButtonEnables(this);
         }
 
         private void frmDocument_FormClosed(object sender, FormClosedEventArgs e) {
@@ -991,7 +1058,7 @@ namespace TalvoDex
 
             if (result == DialogResult.Yes) {
                 if (_fileName == "") {
-                    if (this.parentForm != null && this.parentForm.SaveDocumentAs(this)) {
+                    if (this.parentForm != null && this.parentForm.SaveFileAs(this)) {
                         return;
                     }
 
@@ -1026,7 +1093,7 @@ namespace TalvoDex
                 return;
             }
 
-            this.parentForm.RelayFormCommand(EditorCommands.SelectAll);
+            this.parentForm.ExecuteEditorCommand(EditorCommands.SelectAll);
         }
 
         /// <summary>
@@ -1035,12 +1102,12 @@ namespace TalvoDex
         private void docCommandCut_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
                 this.SpinEditor.Cut();
-                this.SpinEditor.MarkDirty(this.SpinEditor.SelectionStart, 1);
+                this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, 1);
                 this.SpinEditor_DocumentChanged();
                 return;
             }
 
-            this.parentForm.RelayFormCommand(EditorCommands.Cut);
+            this.parentForm.ExecuteEditorCommand(EditorCommands.Cut);
         }
 
         private void docCommandCopy_Executed(object sender, EventArgs e) {
@@ -1049,7 +1116,7 @@ namespace TalvoDex
                 return;
             }
 
-            this.parentForm.RelayFormCommand(EditorCommands.Copy);
+            this.parentForm.ExecuteEditorCommand(EditorCommands.Copy);
         }
 
         private void docCommandPaste_Executed(object sender, EventArgs e) {
@@ -1064,7 +1131,7 @@ namespace TalvoDex
                 return;
             }
 
-            this.parentForm.RelayFormCommand(EditorCommands.Paste);
+            this.parentForm.ExecuteEditorCommand(EditorCommands.Paste);
         }
 
         /// <summary>
@@ -1079,7 +1146,7 @@ namespace TalvoDex
                     Clipboard.SetText(ResourceStrings.GetLocalizedString(73049));
                     this.SpinEditor.Paste(DataFormats.GetFormat(DataFormats.StringFormat));
                     Clipboard.SetDataObject(ydata);
-                    this.SpinEditor.MarkDirty(this.SpinEditor.SelectionStart, 1);
+                    this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, 1);
                 } catch {
                 }
 
@@ -1095,30 +1162,30 @@ namespace TalvoDex
             if (this.SpinEditor.Focused) {
                 this.SpinEditor.Undo();
                 this.CalculateSpin();
-                this.parentForm.RefreshSpinView(true);
+                this.parentForm.BuildSpinners(true);
                 this.SpinEditor_DocumentChanged();
                 return;
             }
 
-            this.parentForm.RelayFormCommand(EditorCommands.Undo);
+            this.parentForm.ExecuteEditorCommand(EditorCommands.Undo);
         }
 
         private void docCommandRedo_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
                 this.SpinEditor.Redo();
                 this.CalculateSpin();
-                this.parentForm.RefreshSpinView(true);
+                this.parentForm.BuildSpinners(true);
                 this.SpinEditor_DocumentChanged();
                 return;
             }
 
-            this.parentForm.RelayFormCommand(EditorCommands.Redo);
+            this.parentForm.ExecuteEditorCommand(EditorCommands.Redo);
         }
 
         private void docCommandFontBold_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
                 if (this.SpinEditor.SelectionLength > 0) {
-                    this.SpinEditor.BeginUndoAction();
+                    this.SpinEditor.InsertUndoMarker();
                 }
 
                 if (this.SpinEditor.SelectionFont.Bold) {
@@ -1134,7 +1201,7 @@ namespace TalvoDex
         private void docCommandFontItalic_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
                 if (this.SpinEditor.SelectionLength > 0) {
-                    this.SpinEditor.BeginUndoAction();
+                    this.SpinEditor.InsertUndoMarker();
                 }
 
                 if (this.SpinEditor.SelectionFont.Italic) {
@@ -1150,7 +1217,7 @@ namespace TalvoDex
         private void docCommandFontUnderline_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
                 if (this.SpinEditor.SelectionLength > 0) {
-                    this.SpinEditor.BeginUndoAction();
+                    this.SpinEditor.InsertUndoMarker();
                 }
 
                 // Only a normal underline counts as "on". A special wavy highlight underline is
@@ -1168,7 +1235,7 @@ namespace TalvoDex
 
         private void docCommandAlignLeft_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
+                this.SpinEditor.InsertUndoMarker();
                 this.SpinEditor.SelectionAlignment = RichTextBoxX.TextAlign.Left;
                 this.SpinEditor_DocumentChanged();
             }
@@ -1176,7 +1243,7 @@ namespace TalvoDex
 
         private void docCommandAlignCenter_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
+                this.SpinEditor.InsertUndoMarker();
                 this.SpinEditor.SelectionAlignment = RichTextBoxX.TextAlign.Center;
                 this.SpinEditor_DocumentChanged();
             }
@@ -1184,7 +1251,7 @@ namespace TalvoDex
 
         private void docCommandAlignRight_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
+                this.SpinEditor.InsertUndoMarker();
                 this.SpinEditor.SelectionAlignment = RichTextBoxX.TextAlign.Right;
                 this.SpinEditor_DocumentChanged();
             }
@@ -1192,7 +1259,7 @@ namespace TalvoDex
 
         private void docCommandAlignJustify_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
+                this.SpinEditor.InsertUndoMarker();
                 this.SpinEditor.SelectionAlignment = RichTextBoxX.TextAlign.Justify;
                 this.SpinEditor_DocumentChanged();
             }
@@ -1200,7 +1267,7 @@ namespace TalvoDex
 
         private void docCommandParaIndent_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
+                this.SpinEditor.InsertUndoMarker();
                 // Indent moves in steps of 20. Unindent never goes below 0.
                 this.SpinEditor.SelectionIndent = this.SpinEditor.SelectionIndent + 20;
                 this.SpinEditor_DocumentChanged();
@@ -1209,7 +1276,7 @@ namespace TalvoDex
 
         private void docCommandParaUnindent_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
+                this.SpinEditor.InsertUndoMarker();
                 this.SpinEditor.SelectionIndent = this.SpinEditor.SelectionIndent >= 20 ? this.SpinEditor.SelectionIndent - 20 : 0;
                 this.SpinEditor_DocumentChanged();
             }
@@ -1222,35 +1289,35 @@ namespace TalvoDex
         /// </summary>
         private void docCommandParaBullet_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
-                if (this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.Normal) {
+                this.SpinEditor.InsertUndoMarker();
+                if (this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.Bullet) {
                     this.SpinEditor.SelectionIndent = this.SpinEditor.SelectionIndent >= 20 ? this.SpinEditor.SelectionIndent - 20 : 0;
                     this.SpinEditor.SelectionHangingIndent = this.SpinEditor.SelectionHangingIndent >= 30 ? this.SpinEditor.SelectionHangingIndent - 30 : 0;
-                } else if (this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.None) {
+                } else if (this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.None) {
                     this.SpinEditor.SelectionIndent = this.SpinEditor.SelectionIndent + 20;
                     this.SpinEditor.SelectionHangingIndent = this.SpinEditor.SelectionHangingIndent + 30;
                 }
 
                 this.SpinEditor.SelectionBulletStyle = RichTextBoxX.BulletStyle.None;
-                this.SpinEditor.SelectionBullet = this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.Normal ? RichTextBoxX.BulletType.None : RichTextBoxX.BulletType.Normal;
+                this.SpinEditor.SelectionBulletType = this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.Bullet ? RichTextBoxX.BulletType.None : RichTextBoxX.BulletType.Bullet;
                 this.SpinEditor_DocumentChanged();
             }
         }
 
         private void docCommandParaNumberList_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                this.SpinEditor.BeginUndoAction();
-                if (this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.Number) {
+                this.SpinEditor.InsertUndoMarker();
+                if (this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.Number) {
                     this.SpinEditor.SelectionIndent = this.SpinEditor.SelectionIndent >= 20 ? this.SpinEditor.SelectionIndent - 20 : 0;
                     this.SpinEditor.SelectionHangingIndent = this.SpinEditor.SelectionHangingIndent >= 30 ? this.SpinEditor.SelectionHangingIndent - 30 : 0;
-                } else if (this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.None) {
+                } else if (this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.None) {
                     this.SpinEditor.SelectionIndent = this.SpinEditor.SelectionIndent + 20;
                     this.SpinEditor.SelectionHangingIndent = this.SpinEditor.SelectionHangingIndent + 30;
                 }
 
-                this.SpinEditor.SelectionCharacterOffset = 1;
+                this.SpinEditor.SelectionBulletNumberStart = 1;
                 this.SpinEditor.SelectionBulletStyle = RichTextBoxX.BulletStyle.Period;
-                this.SpinEditor.SelectionBullet = (this.SpinEditor.SelectionBullet == RichTextBoxX.BulletType.Number ? RichTextBoxX.BulletType.None : RichTextBoxX.BulletType.Number);
+                this.SpinEditor.SelectionBulletType = (this.SpinEditor.SelectionBulletType == RichTextBoxX.BulletType.Number ? RichTextBoxX.BulletType.None : RichTextBoxX.BulletType.Number);
                 this.SpinEditor_DocumentChanged();
             }
         }
@@ -1268,7 +1335,7 @@ namespace TalvoDex
                     this.SpinEditor.SelectionLength = this.SpinEditor.SelectionLength - 1;
                 }
                 try {
-                    this.SpinEditor.BeginUndoAction();
+                    this.SpinEditor.InsertUndoMarker();
                     this.SpinEditor.SelectedText = hyperlink.GetHyperlinkText(this.SpinEditor.SelectedText);
                 } catch {
                 }
@@ -1289,11 +1356,11 @@ namespace TalvoDex
         }
 
         private void docCommandManualSpell_Executed(object sender, EventArgs e) {
-            ShowFlashSpin(Config.GetConfig().Miscellaneous.AutoSpell, true, true, false);
+            ShowFlashSpin(Options.Instance.Miscellaneous.AutoSynonym, true, true, false);
         }
 
         private void docCommandManualSynonym_Executed(object sender, EventArgs e) {
-            ShowFlashSpin(true, Config.GetConfig().Miscellaneous.AutoSynonym, true, false);
+            ShowFlashSpin(true, Options.Instance.Miscellaneous.AutoSpell, true, false);
         }
 
         /// <summary>
@@ -1319,14 +1386,14 @@ namespace TalvoDex
                     // Highlighting runs only while the editable view is shown. It uses the auto
                     // options and no full scan, so only dirty paragraphs are recoloured.
                     if (this.SpinEditor.Visible) {
-                        ShowFlashSpin(Config.GetConfig().Miscellaneous.AutoSynonym, Config.GetConfig().Miscellaneous.AutoSpell, false, true);
+                        ShowFlashSpin(Options.Instance.Miscellaneous.AutoSynonym, Options.Instance.Miscellaneous.AutoSpell, false, true);
                     }
 
                     break;
 
                 case (2):
                     if (this.parentForm.ActiveMdiChild == this) {
-                        this.parentForm.RefreshSpinView(false);
+                        this.parentForm.BuildSpinners(false);
                     }
 
                     break;
@@ -1354,28 +1421,28 @@ namespace TalvoDex
         private void UpdateStatsBar() {
             // A zoom the user changed in the editor (for example with Ctrl+wheel) is written back
             // to the config and applied to all three editors, keeping them in step.
-            if (this.ActiveEditor.ZoomFactor != Config.GetConfig().GUI.ZoomFactor) {
-                Config.GetConfig().GUI.ZoomFactor = this.ActiveEditor.ZoomFactor;
+            if (this.ActiveEditor.ZoomFactor != Options.Instance.GUI.ZoomFactor) {
+                Options.Instance.GUI.ZoomFactor = this.ActiveEditor.ZoomFactor;
                 this.SetZoomFactor();
             }
 
             RichTextBoxX editor = this.ActiveEditor;
-            editor.UpdateStatistics();
+            editor.UpdateTextStatistics();
             // Line numbers shown are 1-based. The character count is the caret offset.
             int lineCount = editor.GetLineFromCharIndex(editor.SelectionStart) + 1;
             int charCount = editor.SelectionStart;
             RichTextBoxX.Statistics stats;
-            stats = editor.WordStatistics;
+            stats = editor.TextStatistics;
             int wordCount = stats.Words;
-            stats = editor.WordStatistics;
+            stats = editor.TextStatistics;
             int sentenceCount = stats.Sentences;
-            stats = editor.WordStatistics;
+            stats = editor.TextStatistics;
             int paragraphCount = stats.Paragraphs;
-            this.parentForm.UpdatePositionBar(lineCount, charCount, wordCount, sentenceCount, paragraphCount, this.spin);
+            this.parentForm.UpdateStatusBar(lineCount, charCount, wordCount, sentenceCount, paragraphCount, this.spin);
         }
 
         private void docCommandZoom_Executed(object sender, EventArgs e) {
-            this.parentForm.ShowZoomDialog();
+            this.parentForm.SetZoomFromSlider();
         }
 
         private void frmDocument_DragDrop(object sender, DragEventArgs e) {
@@ -1432,8 +1499,8 @@ namespace TalvoDex
         }
 
         /// <summary>
-        /// Handles every context-menu pick. The parameter is split on '|' into [code, word,
-        /// replacement]. The codes are: 0 = add synonym to group, 1 = spelling fix, 2 = show
+        /// Handles every context-menu pick. The parameter is split on the separator it was joined
+        /// with in ShowContextMenu into [code, word, replacement]. The codes are: 0 = add synonym to group, 1 = spelling fix, 2 = show
         /// synonyms, 3 = add to dictionary, 4 = custom text, 5 = toggle protection.
         /// </summary>
         private void docCommandPopupSelect_Executed(object sender, EventArgs e) {
@@ -1441,7 +1508,7 @@ namespace TalvoDex
             string[] popupStrs = null;
             if (cmd != null)
                 if (cmd.CommandParameter != null)
-                    popupStrs = Convert.ToString(cmd.CommandParameter).Split('|');
+                    popupStrs = Convert.ToString(cmd.CommandParameter).Split(new string[] { ResourceStrings.GetLocalizedString(72626) }, StringSplitOptions.None);
 
             if (popupStrs == null)
                 return;
@@ -1462,7 +1529,7 @@ namespace TalvoDex
             try {
                 switch (int.Parse(popupStrs[0])) {
                     case (2):
-                        Utilities.ShowSynonyms(popupStrs[1]);
+                        this.parentForm.buildQuickSpin(true);
                         break;
 
                     case (4):
@@ -1472,7 +1539,7 @@ namespace TalvoDex
                         }
 
                         this.AddToSpinGroup(customText);
-                        Utilities.AddSynonym(popupStrs[1], customText);
+                        SCThesaurus.AddLocalSynonym(popupStrs[1], customText);
                         ((TextBoxItem)sender).Text = "";
                         break;
 
@@ -1484,22 +1551,22 @@ namespace TalvoDex
                         break;
 
                     case (3):
-                        Utilities.AddToDictionary(popupStrs[1]);
+                        SCSpelling.AddToUserDictionary(popupStrs[1]);
                         break;
 
                     case (1):
-                        this.SpinEditor.BeginUndoAction();
+                        this.SpinEditor.InsertUndoMarker();
                         // Marks the span as dirty before replacing it, so the next highlighting
                         // pass recolours the corrected word.
-                        this.SpinEditor.MarkDirty(this.SpinEditor.SelectionStart, popupStrs[2].Length);
+                        this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, popupStrs[2].Length);
                         this.SpinEditor.SelectedText = popupStrs[2];
                         break;
 
                     case (5):
-                        if (Config.GetConfig().Miscellaneous.ProtectedWords.Contains(popupStrs[1])) {
-                            Config.GetConfig().Miscellaneous.ProtectedWords.Remove(popupStrs[1]);
+                        if (Options.Instance.Miscellaneous.ProtectedWords.Contains(popupStrs[1])) {
+                            Options.Instance.Miscellaneous.ProtectedWords.Remove(popupStrs[1]);
                         } else {
-                            Config.GetConfig().Miscellaneous.ProtectedWords.Add(new ProtectedWordDataOptions(Config.GetConfig().Project.ProjectGuid, popupStrs[1]));
+                            Options.Instance.Miscellaneous.ProtectedWords.Add(new ProtectedWordDataOptions(Options.Instance.Project.ActiveProject, popupStrs[1]));
                         }
 
                         // Protected words are shared through the config, so every open document is
@@ -1538,32 +1605,32 @@ namespace TalvoDex
             }
 
             text = string.Concat(new object[] { text, '|', synonym, '}' });
-            this.SpinEditor.BeginUndoAction();
+            this.SpinEditor.InsertUndoMarker();
             this.SpinEditor.SelectedText = text;
             this.SpinEditor.Select(selectionStart, text.Length);
             this.CalculateSpin();
         }
 
         private void Config_Changed(object sender, EventArgs e) {
-            Font configFont = Config.GetConfig().Fonts.EditorFont;
+            Font configFont = Options.Instance.Fonts.EditorFont;
             // Fonts are compared by their string form so an equal font is not set again.
             if (configFont != null && this.SpinEditor.Font.ToString() != configFont.ToString()) {
-                this.SpinEditor.Font = Config.GetConfig().Fonts.EditorFont;
+                this.SpinEditor.Font = Options.Instance.Fonts.EditorFont;
                 this.suEditor.Font = this.SpinEditor.Font;
                 this.seEditor.Font = this.SpinEditor.Font;
             }
 
-            Color editorColor = Config.GetConfig().Colors.EditorBackColor;
+            Color editorColor = Options.Instance.Colors.BackgroundColor;
             if (!editorColor.IsEmpty) {
-                this.SpinEditor.BackColor = Config.GetConfig().Colors.BackgroundColor;
-                this.suEditor.BackColor = Config.GetConfig().Colors.BackgroundColor;
-                this.seEditor.BackColor = Config.GetConfig().Colors.BackgroundColor;
+                this.SpinEditor.BackColor = Options.Instance.Colors.BackgroundColor;
+                this.suEditor.BackColor = Options.Instance.Colors.BackgroundColor;
+                this.seEditor.BackColor = Options.Instance.Colors.BackgroundColor;
             }
 
             // Marks the whole text dirty so the next timer pass recolours it with the new
             // settings.
-            this.SpinEditor.MarkDirty(0, this.SpinEditor.Text.Length);
-            this.parentForm.RefreshSettings();
+            this.SpinEditor.UpdateDirtyTextRange(0, this.SpinEditor.Text.Length);
+            this.parentForm.UpdateProjectAndQualityRating();
         }
 
         /// <summary>
@@ -1577,12 +1644,12 @@ namespace TalvoDex
             int position = this.SpinEditor.SelectionStart;
             bool found = false;
             while (true) {
-                spinGroup = Utilities.FindPreviousSpinGroup(this.SpinEditor.Text, position, 2, out options);
+                spinGroup = SpinEngine.FindPrevWordPosition(this.SpinEditor.Text, position, 2, out options);
                 if (spinGroup.Length <= 0 || options == null)
                     return;
 
-                if (Config.GetConfig().Miscellaneous.SpinSkipNonSyn && options.Count <= 1) {
-                    found = Utilities.HasSynonyms(options[0]);
+                if (Options.Instance.Miscellaneous.SpinSkipNonSyn && options.Count <= 1) {
+                    found = SCThesaurus.HasSynonym(options[0]);
                 } else {
                     found = true;
                 }
@@ -1593,9 +1660,9 @@ namespace TalvoDex
             }
 
             this.SpinEditor.Select(spinGroup.StartPos, 0);
-            this.parentForm.RefreshSpinView(true);
+            this.parentForm.BuildSpinners(true);
             if (!this.SpinEditor.Focused) {
-                this.SpinEditor.SelectMarker(spinGroup);
+                this.SpinEditor.Select(spinGroup);
             }
         }
 
@@ -1608,12 +1675,12 @@ namespace TalvoDex
             int position = this.SpinEditor.SelectionStart;
             bool found = false;
             while (true) {
-                spinGroup = Utilities.FindNextSpinGroup(this.SpinEditor.Text, position, 2, out options);
+                spinGroup = SpinEngine.FindNextWordPosition(this.SpinEditor.Text, position, 2, out options);
                 if (spinGroup.Length <= 0 || options == null)
                     return;
 
-                if (Config.GetConfig().Miscellaneous.SpinSkipNonSyn && options.Count <= 1) {
-                    found = Utilities.HasSynonyms(options[0]);
+                if (Options.Instance.Miscellaneous.SpinSkipNonSyn && options.Count <= 1) {
+                    found = SCThesaurus.HasSynonym(options[0]);
                 } else {
                     found = true;
                 }
@@ -1624,9 +1691,9 @@ namespace TalvoDex
             }
 
             this.SpinEditor.Select(spinGroup.StartPos, 0);
-            this.parentForm.RefreshSpinView(true);
+            this.parentForm.BuildSpinners(true);
             if (!this.SpinEditor.Focused) {
-                this.SpinEditor.SelectMarker(spinGroup);
+                this.SpinEditor.Select(spinGroup);
             }
         }
 
@@ -1636,7 +1703,7 @@ namespace TalvoDex
                 this.seEditor.Visible = false;
             }
 
-            ToolBarUtilities.FormChanged(this);
+            this.parentForm.BindDocumentCommands(this);
         }
 
         /// <summary>
@@ -1660,7 +1727,7 @@ namespace TalvoDex
         /// preview is shown in the browser; in HtmlSource format its markup is shown as plain text.
         /// </summary>
         private void UpdateTitleBar(DocumentViewModes viewMode) {
-            this.parentForm.DocumentViewMode = viewMode;
+            this.parentForm.SetDocumentView(viewMode);
             if (viewMode == DocumentViewModes.SpinEditor) {
                 this.SetZoomFactor();
                 this.SpinEditor.Visible = true;
@@ -1673,18 +1740,18 @@ namespace TalvoDex
                 return;
             }
 
-            if (viewMode == DocumentViewModes.Original) {
-                this.suEditor.BeginUpdate();
-                this.suEditor.Rtf = Utilities.GetOriginalText(this.SpinEditor.Rtf, true);
+            if (viewMode == DocumentViewModes.OriginalView) {
+                this.suEditor.LockWindowUpdate();
+                this.suEditor.Rtf = SpinEngine.GetOriginalFromSpin(this.SpinEditor.Rtf, true);
                 this.suEditor.SelectAll();
-                this.suEditor.SelectionBackColor = Config.GetConfig().Colors.BackgroundColor;
+                this.suEditor.SelectionBackColor = Options.Instance.Colors.BackgroundColor;
                 this.suEditor.DeselectAll();
-                if (this.parentForm.DocumentFormat == DocumentFormats.Html) {
-                    this.htmlEditor.DocumentText = this.suEditor.ToHtml();
+                if (this.parentForm.SelectedViewFormat == DocumentFormats.WebBrowser) {
+                    this.htmlEditor.DocumentText = this.suEditor.HTML;
                     this.htmlEditor.Visible = true;
                 } else {
-                    if (this.parentForm.DocumentFormat == DocumentFormats.HtmlSource) {
-                        string html = this.suEditor.ToHtml();
+                    if (this.parentForm.SelectedViewFormat == DocumentFormats.RawHtml) {
+                        string html = this.suEditor.HTML;
                         this.suEditor.Clear();
                         this.suEditor.Text = html;
                     }
@@ -1695,22 +1762,22 @@ namespace TalvoDex
                     this.htmlEditor.Visible = false;
                 }
 
-                this.suEditor.EndUpdate(true);
+                this.suEditor.UnlockWindowUpdate(true);
                 this.SpinEditor.Visible = false;
                 this.seEditor.Visible = false;
                 this.seEditor.Clear();
                 return;
             }
 
-            if (viewMode == DocumentViewModes.Spun) {
-                this.seEditor.BeginUpdate();
+            if (viewMode == DocumentViewModes.SpinView) {
+                this.seEditor.LockWindowUpdate();
                 Dictionary<string, string> tagValues = null;
-                if (Config.GetConfig().Export.ProjectTags.Count > 0) {
+                if (Options.Instance.Export.Tags.Count > 0) {
                     tagValues = new Dictionary<string, string>();
-                    foreach (ExportProjectTagOptions projectTags in Config.GetConfig().Export.ProjectTags) {
-                        if (projectTags.ProjectGuid == Config.GetConfig().Project.ProjectGuid
-                            || Config.GetConfig().Project.ProjectGuid == Config.GetConfig().Project.GlobalGuid
-                            || projectTags.ProjectGuid == Config.GetConfig().Project.GlobalGuid) {
+                    foreach (ExportProjectTagOptions projectTags in Options.Instance.Export.Tags) {
+                        if (projectTags.ProjectGuid == Options.Instance.Project.ActiveProject
+                            || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid
+                            || projectTags.ProjectGuid == Options.Instance.Project.AllProjectGuid) {
                             if (projectTags.TagValues.Count > 0 && projectTags.TagValues[0].Values.Count > 0) {
                                 // One random row index is picked per matching tag set and used for
                                 // every tag in it, so values from the same row stay together. A
@@ -1730,16 +1797,16 @@ namespace TalvoDex
 
                 // The preview spin uses the shared Random, so each refresh can produce a different
                 // version.
-                this.seEditor.Rtf = SpinEngine.SpinText(this.SpinEditor.Rtf, true, seed, tagValues, SpinType.Random);
+                this.seEditor.Rtf = SpinEngine.GenerateSpunContent(this.SpinEditor.Rtf, true, seed, tagValues, SpinType.Random);
                 this.seEditor.SelectAll();
-                this.seEditor.SelectionBackColor = Config.GetConfig().Colors.BackgroundColor;
+                this.seEditor.SelectionBackColor = Options.Instance.Colors.BackgroundColor;
                 this.seEditor.DeselectAll();
-                if (this.parentForm.DocumentFormat == DocumentFormats.Html) {
-                    this.htmlEditor.DocumentText = this.seEditor.ToHtml();
+                if (this.parentForm.SelectedViewFormat == DocumentFormats.WebBrowser) {
+                    this.htmlEditor.DocumentText = this.seEditor.HTML;
                     this.htmlEditor.Visible = true;
                 } else {
-                    if (this.parentForm.DocumentFormat == DocumentFormats.HtmlSource) {
-                        string html = this.seEditor.ToHtml();
+                    if (this.parentForm.SelectedViewFormat == DocumentFormats.RawHtml) {
+                        string html = this.seEditor.HTML;
                         this.seEditor.Clear();
                         this.seEditor.Text = html;
                     }
@@ -1752,8 +1819,8 @@ namespace TalvoDex
 
                 // In this view the spin figure comes from the random version shown, not from the
                 // first-synonym version that CalculateSpin uses.
-                this.spin = Utilities.CalculateSpin(Utilities.GetOriginalText(this.SpinEditor.Text, false), this.seEditor.Text);
-                this.seEditor.EndUpdate(true);
+                this.spin = SpinEngine.CalcSpin(SpinEngine.GetOriginalFromSpin(this.SpinEditor.Text, false), this.seEditor.Text);
+                this.seEditor.UnlockWindowUpdate(true);
                 this.SpinEditor.Visible = false;
                 this.suEditor.Visible = false;
                 this.suEditor.Clear();
@@ -1768,8 +1835,8 @@ namespace TalvoDex
         /// </summary>
         private void ShowFlashSpin(bool e, bool m, bool s, bool zoomStatus) {
             TextMarker textMarker;
-            if (!this.SpinEditor.IsDirty && !s) { return; }
-            if (Config.GetConfig().Colors.DisableColoring) { return; }
+            if (!this.SpinEditor.HasDirtyTextRange() && !s) { return; }
+            if (Options.Instance.Colors.DisableColoring) { return; }
 
             // These flags are read by ProcessSpinWord while the parse runs, and are reset at the
             // end so timer-driven passes follow only the config.
@@ -1779,16 +1846,17 @@ namespace TalvoDex
             if (s) {
                 // The entire doc text, you are not sure what the user has typed in so you have to go through entire doc
                 textMarker = new TextMarker(0, SpinEditor.Text.Length);
-                SpinEditor.DirtyRange = textMarker;
+                SpinEditor.UpdateDirtyTextRange(textMarker);
             } else {
-                textMarker = SpinEditor.ExpandToDelimiter(SpinEditor.DirtyRange, RichTextBoxX.TextDelimiterType.Paragraph);
+                textMarker = SpinEditor.FindDelimitedText(SpinEditor.GetDirtyTextRange(), RichTextBoxX.TextDelimiterType.Paragraph);
             }
 
             // Captured before recolouring. If there was nothing to undo beforehand, the undo
             // entries the recolour creates are cleared, so opening or loading never leaves the
             // highlighting as an undoable step.
             bool clearUndo = !SpinEditor.CanUndo;
-            StringBuilder s2 = Utilities.ParseStringForFlash(SpinEditor, Utilities.GetRtfColor(), textMarker);
+            StringBuilder s2 = SpinEditor.StylizeBegin(Utilities.GetRtfColor(), textMarker);
+            SpinEditor.StylizeClearColors();
             int len = SpinEditor.TextLength;
 
             SpinEngine.WordContentFound wordFound = null;
@@ -1798,13 +1866,13 @@ namespace TalvoDex
                 wordFound = new SpinEngine.WordContentFound(ProcessSpinWord);
             }
 
-            s2 = Utilities.ParseForFlash(s2, true, false, -1, seed, new SpinEngine.SpinContentFound(ProcessSpinContent), new SpinEngine.HTMLContentFound(ProcessHtml), wordFound, new SpinEngine.TagContentFound(ProcessTag));
+            s2 = SpinEngine.AnalyseDocumentContent(s2, true, false, -1, seed, new SpinEngine.SpinContentFound(ProcessSpinContent), new SpinEngine.HTMLContentFound(ProcessHtml), wordFound, new SpinEngine.TagContentFound(ProcessTag));
 
             // Clearing the dirty range after the parse stops the timer from recolouring the same
             // span on the next cycle.
-            SpinEditor.ClearDirty();
-            SpinEditor.DocChanged = true;
-            if (this.parentForm.MultiSynHighlight) {
+            SpinEditor.ClearDirtyTextRange();
+            SpinEditor.StylizeCommit(true);
+            if (this.parentForm.isIdentifyMultiSyn) {
                 this.AddMultiSynUnderlines(textMarker.StartPos, textMarker.Length);
             }
 
@@ -1853,7 +1921,7 @@ namespace TalvoDex
             bool protectWord = false;
             insLen = 0;
 
-            if (Config.GetConfig().Miscellaneous.ProtectedWords.Count > 0 || this.parentForm.ProtectedPhrases != null) {
+            if (Options.Instance.Miscellaneous.ProtectedWords.Count > 0 || this.parentForm.ProtectedKeywords != null) {
                 int scanLength = ProtectedScanLength;
                 // Limits the scan window so ToString(startPos, scanLength) stays in range. For
                 // example, with a 250-character buffer and startPos 200, the window is 50
@@ -1865,10 +1933,10 @@ namespace TalvoDex
                 string fragment = currWord.ToString(startPos, scanLength);
                 // A protected word counts for the current project, for the global project, or for
                 // every entry while the global project is active.
-                foreach (ProtectedWordDataOptions protWds in Config.GetConfig().Miscellaneous.ProtectedWords) {
-                    if (protWds.ProjectGuid == Config.GetConfig().Project.ProjectGuid
-                        || protWds.ProjectGuid == Config.GetConfig().Project.GlobalGuid
-                        || Config.GetConfig().Project.ProjectGuid == Config.GetConfig().Project.GlobalGuid) {
+                foreach (ProtectedWordDataOptions protWds in Options.Instance.Miscellaneous.ProtectedWords) {
+                    if (protWds.ProjectGuid == Options.Instance.Project.ActiveProject
+                        || protWds.ProjectGuid == Options.Instance.Project.AllProjectGuid
+                        || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid) {
                         // The protected word must be shorter than the fragment so that the
                         // character at Word.Length exists. That character must be whitespace or
                         // punctuation, so a protected "cat" matches "cat," but not "catalog". The
@@ -1888,8 +1956,8 @@ namespace TalvoDex
 
                 // Protected phrases are checked only when no protected word matched, using the
                 // same prefix and boundary rule.
-                if (!protectWord && this.parentForm.ProtectedPhrases != null) {
-                    foreach (string phrase in this.parentForm.ProtectedPhrases) {
+                if (!protectWord && this.parentForm.ProtectedKeywords != null) {
+                    foreach (string phrase in this.parentForm.ProtectedKeywords) {
                         if (phrase.Length < fragment.Length
                             && fragment.ToLower().StartsWith(phrase.ToLower())
                             && (char.IsWhiteSpace(fragment, phrase.Length) || char.IsPunctuation(fragment, phrase.Length))) {
@@ -1907,12 +1975,12 @@ namespace TalvoDex
             string color = null;
             // Words that have synonyms and are not protected get no colour at all. Spelling is
             // checked only when no synonyms exist.
-            if (protectWord || !Utilities.HasSynonyms(word)) {
+            if (protectWord || !SCThesaurus.HasSynonym(word)) {
                 if (protectWord) {
                     color = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Protect);
-                } else if ((Config.GetConfig().Miscellaneous.AutoSpell || onVorS) && !Utilities.IsCorrectlySpelled(word)) {
+                } else if ((Options.Instance.Miscellaneous.AutoSpell || onVorS) && !SCSpelling.IsValid(word)) {
                     color = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Spelling);
-                } else if (Config.GetConfig().Miscellaneous.AutoSynonym || onLorM) {
+                } else if (Options.Instance.Miscellaneous.AutoSynonym || onLorM) {
                     color = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Nosyn);
                 }
             }

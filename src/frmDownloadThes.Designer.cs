@@ -16,7 +16,7 @@ namespace TalvoDex
         public frmDownloadThes()
         {
             InitializeComponent();
-            SCThesaurus.ThesaurusDownloadProgress += new ThesaurusDownloadProgressHandler(this.Thesaurus_DownloadProgress);
+            SCThesaurus.PercentProgress += new ThesaurusDownloadProgressHandler(this.Thesaurus_DownloadProgress);
             SCThesaurus.DownloadComplete += new DownloadCompleteEventHandler(this.Thesaurus_DownloadComplete);
             SCThesaurus.DownloadFailed += new DownloadFailedEventHandler(this.Thesaurus_DownloadFailed);
 
@@ -207,7 +207,7 @@ namespace TalvoDex
         {
             SCThesaurus.DownloadComplete -= new DownloadCompleteEventHandler(this.Thesaurus_DownloadComplete);
             SCThesaurus.DownloadFailed -= new DownloadFailedEventHandler(this.Thesaurus_DownloadFailed);
-            SCThesaurus.ThesaurusDownloadProgress -= new ThesaurusDownloadProgressHandler(this.Thesaurus_DownloadProgress);
+            SCThesaurus.PercentProgress -= new ThesaurusDownloadProgressHandler(this.Thesaurus_DownloadProgress);
         }
 
         #endregion

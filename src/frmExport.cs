@@ -12,6 +12,8 @@ namespace TalvoDex
         private const string CopyTypeNumberText = "Number of copies";
         private const string CopyTypeSignatureText = "One copy per signature";
         private const string CopyTypeTagText = "One copy per tag";
+        private const string ProfileNameText = "Profile name";
+        private const string ExportTitleText = "Export";
         private frmMain mainForm;
         private Random random;
         private IContainer components;
@@ -41,24 +43,24 @@ namespace TalvoDex
             // hold exactly these strings for the comparisons in SaveSettings and CellValueChanged
             // to match.
             copyTypeColumn.Items.Clear();
-            int num = copyTypeColumn.Items.Add(VSProperties.Language.ExportCopyTypeNumber);
-            int num2 = copyTypeColumn.Items.Add(VSProperties.Language.ExportCopyTypeSignature);
-            int num3 = copyTypeColumn.Items.Add(VSProperties.Language.ExportCopyTypeTag);
-            foreach (ExportProfileOptions e in VSProperties.Settings.Export.Profiles)
+            int num = copyTypeColumn.Items.Add(CopyTypeNumberText);
+            int num2 = copyTypeColumn.Items.Add(CopyTypeSignatureText);
+            int num3 = copyTypeColumn.Items.Add(CopyTypeTagText);
+            foreach (ExportProfileOptions e in Options.Instance.Export.Profiles)
             {
-                string text = VSProperties.Language.ExportCopyTypeNumber;
+                string text = CopyTypeNumberText;
                 switch (e.DefaultCopyType)
                 {
                     case CopyTypes.NumberOfCopies:
-                        text = VSProperties.Language.ExportCopyTypeNumber;
+                        text = CopyTypeNumberText;
                         break;
 
                     case CopyTypes.OneCopyPerSignature:
-                        text = VSProperties.Language.ExportCopyTypeSignature;
+                        text = CopyTypeSignatureText;
                         break;
 
                     case CopyTypes.OneCopyPerTag:
-                        text = VSProperties.Language.ExportCopyTypeTag;
+                        text = CopyTypeTagText;
                         break;
                 }
                 int defaultCopies = e.DefaultCopies;
@@ -66,18 +68,18 @@ namespace TalvoDex
                 // A per-project entry that matches the open project's UID overrides the profile
                 // defaults. If several entries match, the last one wins. Its copy type falls back
                 // to NumberOfCopies for any value other than signature or tag.
-                foreach (ExportProfileProjectOptions m in e.Projects)
+                foreach (ExportProfileProjectOptions m in e.ProjectCopies)
                 {
-                    if (m.ProjectGuid == VSProperties.Settings.Project.UID)
+                    if (m.ProjectGuid == Options.Instance.Project.ActiveProject)
                     {
-                        text = VSProperties.Language.ExportCopyTypeNumber;
+                        text = CopyTypeNumberText;
                         if (m.CopyType == CopyTypes.OneCopyPerSignature)
                         {
-                            text = VSProperties.Language.ExportCopyTypeSignature;
+                            text = CopyTypeSignatureText;
                         }
                         else if (m.CopyType == CopyTypes.OneCopyPerTag)
                         {
-                            text = VSProperties.Language.ExportCopyTypeTag;
+                            text = CopyTypeTagText;
                         }
                         defaultCopies = m.Copies;
                         defaultEnable = m.Enabled;
@@ -85,21 +87,20 @@ namespace TalvoDex
                 }
 
                 DataGridViewRow copy = new DataGridViewRow();
-                // Cell values follow the column order Enabled, Profileguid, Profile type, split
-                // rule, Copies. The profile name lands in the "Profile type" column, and the Name
-                // column is never added to the grid.
-                copy.CreateCells(this.profilesGrid, new object[] { defaultEnable, e.ProfileGuid.ToString(), e.Name, text, defaultCopies });
+                // Cell values follow the column order Enabled, Profileguid, Name, Profile type,
+                // split rule, Copies.
+                copy.CreateCells(this.profilesGrid, new object[] { defaultEnable, e.ProfileGuid.ToString(), e.Name, e.FileType, text, defaultCopies });
                 // A row whose split rule is not "number of copies" gets a grey, read-only Copies
                 // cell. profilesGrid_CellValueChanged keeps this rule after the user makes edits.
-                if (text != VSProperties.Language.ExportCopyTypeNumber)
+                if (text != CopyTypeNumberText)
                 {
-                    copy.Cells[4].Style.ForeColor = SystemColors.GrayText;
-                    copy.Cells[4].ReadOnly = true;
+                    copy.Cells[5].Style.ForeColor = SystemColors.GrayText;
+                    copy.Cells[5].ReadOnly = true;
                 }
                 this.profilesGrid.Rows.Add(copy);
             }
-            this.zipCheckBox.Checked = VSProperties.Settings.Export.Zip;
-            this.exportPathTextBox.Text = VSProperties.Settings.Export.ExportPath;
+            this.zipCheckBox.Checked = Options.Instance.Export.Zip;
+            this.exportPathTextBox.Text = Options.Instance.Export.ExportPath;
             this.UpdateButtons();
         }
 
@@ -225,11 +226,11 @@ namespace TalvoDex
 
         private void SaveSettings()
         {
-            VSProperties.Settings.Export.Zip = this.zipCheckBox.Checked;
-            VSProperties.Settings.Export.ExportPath = this.exportPathTextBox.Text;
+            Options.Instance.Export.Zip = this.zipCheckBox.Checked;
+            Options.Instance.Export.ExportPath = this.exportPathTextBox.Text;
             foreach (DataGridViewRow row in this.profilesGrid.Rows)
             {
-                foreach (ExportProfileOptions profile in VSProperties.Settings.Export.Profiles)
+                foreach (ExportProfileOptions profile in Options.Instance.Export.Profiles)
                 {
                     // Rows are matched to profiles by the GUID string in the hidden column. A row
                     // whose GUID cell is null throws here, outside the try, and aborts the save
@@ -243,19 +244,19 @@ namespace TalvoDex
                         try
                         {
                             bool wasItFound = false;
-                            foreach (ExportProfileProjectOptions iProject in profile.Projects)
+                            foreach (ExportProfileProjectOptions iProject in profile.ProjectCopies)
                             {
-                                if (iProject.ProjectGuid == VSProperties.Settings.Project.UID)
+                                if (iProject.ProjectGuid == Options.Instance.Project.ActiveProject)
                                 {
                                     iProject.Copies = Convert.ToInt16(row.Cells["fnyfco"].Value.ToString());
                                     // The split rule is stored as localized display text, so it is
                                     // mapped back to the enum by comparing against the same
                                     // language strings. Any unmatched text becomes NumberOfCopies.
-                                    if (row.Cells["fnyfct"].Value.ToString() == VSProperties.Language.ExportCopyTypeSignature)
+                                    if (row.Cells["fnyfct"].Value.ToString() == CopyTypeSignatureText)
                                     {
                                         iProject.CopyType = CopyTypes.OneCopyPerSignature;
                                     }
-                                    else if (row.Cells["fnyfct"].Value.ToString() == VSProperties.Language.ExportCopyTypeTag)
+                                    else if (row.Cells["fnyfct"].Value.ToString() == CopyTypeTagText)
                                     {
                                         iProject.CopyType = CopyTypes.OneCopyPerTag;
                                     }
@@ -273,15 +274,15 @@ namespace TalvoDex
                             if (!wasItFound)
                             {
                                 CopyTypes copyType = CopyTypes.NumberOfCopies;
-                                if (row.Cells["fnyfct"].Value.ToString() == VSProperties.Language.ExportCopyTypeSignature)
+                                if (row.Cells["fnyfct"].Value.ToString() == CopyTypeSignatureText)
                                 {
                                     copyType = CopyTypes.OneCopyPerSignature;
                                 }
-                                else if (row.Cells["fnyfct"].Value.ToString() == VSProperties.Language.ExportCopyTypeTag)
+                                else if (row.Cells["fnyfct"].Value.ToString() == CopyTypeTagText)
                                 {
                                     copyType = CopyTypes.OneCopyPerTag;
                                 }
-                                profile.Projects.Add(new ExportProfileProjectOptions(VSProperties.Settings.Project.UID, Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString()), Convert.ToInt16(row.Cells["fnyfco"].Value.ToString()), copyType));
+                                profile.ProjectCopies.Add(new ExportProfileProjectOptions(Options.Instance.Project.ActiveProject, Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString()), Convert.ToInt16(row.Cells["fnyfco"].Value.ToString()), copyType));
                             }
                         }
                         catch
@@ -302,7 +303,7 @@ namespace TalvoDex
             // This fires for any cell change in the row, not only the split column. It assumes the
             // split cell is non-null for any row reaching here, which holds for rows built in the
             // constructor.
-            if (this.profilesGrid.Rows[m.RowIndex].Cells["fnyfct"].Value.ToString() == VSProperties.Language.ExportCopyTypeNumber)
+            if (this.profilesGrid.Rows[m.RowIndex].Cells["fnyfct"].Value.ToString() == CopyTypeNumberText)
             {
                 this.profilesGrid.Rows[m.RowIndex].Cells["fnyfco"].Style.ForeColor = SystemColors.ControlText;
                 this.profilesGrid.Rows[m.RowIndex].Cells["fnyfco"].ReadOnly = false;
@@ -344,8 +345,8 @@ namespace TalvoDex
             base.SuspendLayout();
 
             this.profileNameColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-            this.profileNameColumn.HeaderText = VSProperties.Language.General_ProfileName;
-            this.profileNameColumn.Name = VSProperties.Language.General_ProfileName;
+            this.profileNameColumn.HeaderText = ProfileNameText;
+            this.profileNameColumn.Name = ProfileNameText;
 
             this.profilesPanel.Anchor = (AnchorStyles.Left | AnchorStyles.Top | AnchorStyles.Right | AnchorStyles.Bottom);
             this.profilesPanel.CanvasColor = SystemColors.Control;
@@ -388,7 +389,7 @@ namespace TalvoDex
             this.profilesGrid.BackgroundColor = SystemColors.Window;
             this.profilesGrid.BorderStyle = BorderStyle.Fixed3D;
             this.profilesGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            this.profilesGrid.Columns.AddRange(new DataGridViewColumn[] { this.enabledColumn, this.profileGuidColumn, this.profileTypeColumn, this.copyTypeColumn, this.copiesColumn });
+            this.profilesGrid.Columns.AddRange(new DataGridViewColumn[] { this.enabledColumn, this.profileGuidColumn, this.profileNameColumn, this.profileTypeColumn, this.copyTypeColumn, this.copiesColumn });
             dataGridViewCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle.BackColor = SystemColors.Window;
             dataGridViewCellStyle.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -536,7 +537,7 @@ namespace TalvoDex
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = VSProperties.Language.Export_Title;
+            this.Text = ExportTitleText;
             this.FormClosing += this.frmExport_FormClosing;
             this.profilesPanel.ResumeLayout(false);
             ((ISupportInitialize)this.profilesGrid).EndInit();

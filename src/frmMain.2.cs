@@ -1,8 +1,6 @@
-using PhraseMan;
-using TalvoDex.Dialogs;
-using TalvoDex.Engine;
 using TalvoDex.Logging;
 using TalvoDex.Properties;
+using TalvoDex.Spelling;
 using TalvoDex.Support;
 using TalvoDex.Thesaurus;
 using System.Collections.Generic;
@@ -192,15 +190,16 @@ namespace TalvoDex
             // This keeps a file from loading over text the user has typed.
             if (document == null || document.SpinEditor == null || document.SpinEditor.Text.Trim().Length > 0)
             {
-                document = CreateNewDocument(random);
-                document.SpinEditor.EnableColoring = !OptionsFile.Get().Colors.DisableColoring;
+                document = new frmDocument(this, random);
+                document.Show();
+                document.SetDirty();
                 document.Activate();
             }
 
             if (!LicenseManager.IsBlocked)
                 return;
 
-            bool success = document.LoadFile(filename);
+            bool success = document.OpenFile(filename);
             UpdateMiscellaneousEntry(document.Text, filename, success);
 
             if (success)
@@ -240,13 +239,13 @@ namespace TalvoDex
             if (SaveFileDialog.FileName == "")
                 return false;
 
-            document.Filename = SaveFileDialog.FileName;
+            document.FileName = SaveFileDialog.FileName;
             // Only the file name is set and the document marked modified here. No file is written
             // in this method, even though a success entry is logged.
-            document.DocumentModified = true;
-            UpdateMiscellaneousEntry(document.Text, document.Filename, true);
+            document.UpdateDocumentChanged(true);
+            UpdateMiscellaneousEntry(document.Text, document.FileName, true);
 
-            AddLogEntry(LogMessageTypes.Success, Resources.TextSaveSucceeded + document.Filename);
+            AddLogEntry(LogMessageTypes.Success, Resources.TextSaveSucceeded + document.FileName);
 
             return true;
         }
@@ -274,13 +273,13 @@ namespace TalvoDex
                 // BeginInvoke queues the call and returns at once, so background threads are not
                 // blocked. The entry is then written on the UI thread when this same method runs
                 // again there.
-                this.BeginInvoke(new InvokeAddLogEntry(AddLogEntry), logFilename, type, message, showInMemoryLog);
+                this.BeginInvoke(new LogHandler(AddLogEntry), logFilename, type, message, showInMemoryLog);
                 return;
             }
 
             // Call the log entry logic.
 
-            LogFile.AddLogEntry(logFilename, type, message, showInMemoryLog);
+            Log.Add(logFilename, type, message, showInMemoryLog);
             LoadLogEntries();
         }
 
@@ -319,15 +318,15 @@ namespace TalvoDex
             if (document == null)
                 return;
 
-            if (document.DocumentModified)
+            if (document.DocumentChanged)
             {
                 ButtonItem50.Enabled = true;
                 ButtonItem48.Enabled = true;
-                ButtonItem49.Enabled = !string.IsNullOrEmpty(document.Filename);
+                ButtonItem49.Enabled = !string.IsNullOrEmpty(document.FileName);
 
-                // The tag tells a later handler whether the document has never had a file name,
-                // marked as 1, or already has one, marked as 0.
-                ButtonItem48.Tag = string.IsNullOrEmpty(document.Filename) ? 1 : 0;
+                // The parameter tells the save handler whether the document has never had a file
+                // name, marked as 1 (save as), or already has one, marked as 0 (save).
+                ButtonItem48.CommandParameter = string.IsNullOrEmpty(document.FileName) ? 1 : 0;
             }
             else
             {
@@ -338,7 +337,7 @@ namespace TalvoDex
             // Text that is only whitespace counts as empty. hasSelText reads SpinEditor without
             // the null check that hasText does.
             bool hasText = document.SpinEditor != null && document.SpinEditor.Text != null && document.SpinEditor.Text.Trim().Length > 0;
-            bool hasSelText = document.SpinEditor.HasSelection;
+            bool hasSelText = document.SpinEditor.SelectionLength > 0;
 
             ButtonItem104.Enabled = hasText;
 
@@ -355,8 +354,8 @@ namespace TalvoDex
             ButtonItem73.Enabled = hasText;
             ButtonX09.Enabled = hasText;
 
-            ButtonItem70.Enabled = hasText && Importer.CanExportFile(OptionsFile.Get().Export.Formats, new Guid(OptionsFile.Get().Project));
-            ButtonItem75.Enabled = Importer.CanRebuildFile(OptionsFile.Get().Export.RebuildFormats, new Guid(OptionsFile.Get().Project));
+            ButtonItem70.Enabled = hasText && Importer.CanExportFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
+            ButtonItem75.Enabled = Importer.CanRebuildFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
 
             ButtonItem68.Enabled = ButtonItem75.Enabled;
         }
@@ -440,7 +439,7 @@ namespace TalvoDex
                 Bar02.Refresh();
             }
 
-            float perc = OptionsFile.Get().GUI.ZoomFactor;
+            float perc = Options.Instance.GUI.ZoomFactor;
             // Ratio keeps the slider-scale value from the last sync, while perc is read as a raw
             // factor. The two agree only at 1.0 and where a factor equals its own mapped value, so
             // at other factors this block runs again on every status update.
@@ -470,17 +469,17 @@ namespace TalvoDex
         {
             // Check for updated quality rating in the options file.
 
-            QualityRating quality = (QualityRating)OptionsFile.Get().Miscellaneous.MinSpinQuality;
-            ProjectDataOptions options = ProjectFile.Get(OptionsFile.Get().Project, new Guid(OptionsFile.Get().Project));
+            QualityRating quality = (QualityRating)Options.Instance.Miscellaneous.MinSpinQuality;
+            ProjectDataOptions options = Options.Instance.Project.GetProjectData(Options.Instance.Project.ActiveProject);
 
             // EmptyGuid and QualityRating cache the last project and quality applied. The
             // thesaurus threshold is reset only when either one changes.
-            if (EmptyGuid != new Guid(OptionsFile.Get().Project) || QualityRating != quality)
+            if (EmptyGuid != Options.Instance.Project.ActiveProject || QualityRating != quality)
             {
                 LabelItem15.Text = Resources.TextProject + ": " + (options != null ? options.Name : Resources.TextDefault);
 
-                SCThesaurus.SetSynThresholdfromUI(quality, new Guid(OptionsFile.Get().Project).ToString());
-                EmptyGuid = new Guid(OptionsFile.Get().Project);
+                SCThesaurus.ChangeQualityAndProject(quality, Options.Instance.Project.ActiveProject.ToString());
+                EmptyGuid = Options.Instance.Project.ActiveProject;
                 QualityRating = quality;
             }
 
@@ -495,7 +494,7 @@ namespace TalvoDex
                     frmDocument document = form as frmDocument;
                     if (document != null)
                     {
-                        document.SpinBlockSave();
+                        document.SetDirty();
                     }
                 }
 
@@ -526,8 +525,8 @@ namespace TalvoDex
                 perc = ((perc - 100) / 100) * 400 + 100;
             }
 
-            OptionsFile.Get().GUI.ZoomFactor = perc / 100;
-            document.SetZoom();
+            Options.Instance.GUI.ZoomFactor = perc / 100;
+            document.SetZoomFactor();
         }
 
         public void SetDocumentView(DocumentViewModes viewMode)
@@ -589,20 +588,20 @@ namespace TalvoDex
         {
             // The pipe listener is stopped first so no external command runs while settings are
             // saved and documents are unbound.
-            PipeListener.Stop();
+            PipeListener.Close();
 
-            OptionsFile.Get().Spelling.AllowSwearWordSuggestions = SpellChecker.AllowSwearWordSuggestions;
-            OptionsFile.Get().Spelling.IgnoreWordsInUppercase = SpellChecker.IgnoreWordsInUppercase;
-            OptionsFile.Get().Spelling.IgnoreWordsWithDigits = SpellChecker.IgnoreWordsWithDigits;
-            OptionsFile.Get().Spelling.MainDictionary = SpellChecker.MainDictionary;
-            OptionsFile.Get().Spelling.UserDictionary = SpellChecker.UserDictionary;
+            Options.Instance.Spelling.AllowSwearWordSuggestions = SCSpelling.AllowSwearWordSuggestions;
+            Options.Instance.Spelling.IgnoreWordsInUppercase = SCSpelling.IgnoreWordsInUppercase;
+            Options.Instance.Spelling.IgnoreWordsWithDigits = SCSpelling.IgnoreWordsWithDigits;
+            Options.Instance.Spelling.IgnoreList = SCSpelling.IgnoreList;
+            Options.Instance.Spelling.UserDictionary = SCSpelling.UserDictionary;
 
-            OptionsFile.Get().GUI.QATLayout = RibbonControl.QatLayout;
-            OptionsFile.Get().GUI.BarLayout = DotNetBarManager.LayoutDefinition;
-            OptionsFile.Get().GUI.Style = DevComponents.DotNetBar.StyleManager.Style;
-            OptionsFile.Get().GUI.HasTint = !DevComponents.DotNetBar.StyleManager.ColorTint.IsEmpty;
-            OptionsFile.Get().GUI.ColorTint = DevComponents.DotNetBar.StyleManager.ColorTint;
-            OptionsFile.Get().GUI.SaveWindowState(this);
+            Options.Instance.GUI.QATLayout = RibbonControl.QatLayout;
+            Options.Instance.GUI.BarLayout = DotNetBarManager.LayoutDefinition;
+            Options.Instance.GUI.Style = DevComponents.DotNetBar.StyleManager.Style;
+            Options.Instance.GUI.HasTint = !DevComponents.DotNetBar.StyleManager.ColorTint.IsEmpty;
+            Options.Instance.GUI.ColorTint = DevComponents.DotNetBar.StyleManager.ColorTint;
+            Options.Instance.GUI.StoreWindowPosition(this);
 
             // Store the options file.
 
@@ -611,21 +610,21 @@ namespace TalvoDex
             // settings from this session are lost.
             try
             {
-                using (TextWriter writer = new StreamWriter(AppConstants.AppDataFolder + Resources.OptionsFilename))
+                Directory.CreateDirectory(AppConstants.AppDataFolder);
+                using (TextWriter writer = new StreamWriter(FileStreamOpener2.FormatString(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(52825))))
                 {
-                    serializer.Serialize(writer, OptionsFile.Get());
+                    serializer.Serialize(writer, Options.Instance);
                 }
             }
             catch
             {
             }
 
-            UnbindDocuments();
+            BindDocumentCommands(null);
 
-            // Creating the object runs the statistics update. It has to happen before the
-            // thesaurus is closed.
-            if (SCThesaurus.StatisticsChanged)
-                new SCThesaurus.UpdateStatistics();
+            // Downloaded updates are applied before the thesaurus is closed.
+            if (SCThesaurus.UpdatesDownloaded)
+                SCThesaurus.ApplyUpdates();
 
             SCThesaurus.Close();
         }
@@ -654,14 +653,14 @@ namespace TalvoDex
                 // Save with no parameter writes only when the document already has a file name.
                 // With a parameter, it only renames the document and marks it modified, without
                 // writing.
-                if (e.Parameter == null && !string.IsNullOrEmpty(document.Filename))
+                if (e.Parameter == null && !string.IsNullOrEmpty(document.FileName))
                 {
-                    document.Save();
+                    document.SaveFile();
                 }
                 else if (e.Parameter != null)
                 {
-                    document.Filename = e.Parameter;
-                    document.DocumentModified = true;
+                    document.FileName = e.Parameter;
+                    document.UpdateDocumentChanged(true);
                 }
             }
             else if (command == Resources.PipeCommandClose)
@@ -682,13 +681,13 @@ namespace TalvoDex
                 if (document == null)
                     return;
 
-                PrepareSpin();
+                WaitCursor.BeginWaitCursor(this);
                 DocumentSpinner.Spin(this, document, random);
-                // If the user cancels the spin, FinishSpin is skipped.
+                // If the user cancels the spin, the window is not reactivated.
                 if (DocumentSpinner.Cancelled)
                     return;
 
-                FinishSpin();
+                this.Activate();
             }
             else
             {

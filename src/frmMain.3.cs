@@ -75,7 +75,7 @@ namespace TalvoDex
             }
             if (e.Control && !e.Shift && !e.Alt && (e.KeyCode == Keys.Down))
             {
-                document.ShowSynonyms(document.SpinEditor.SelectionStart);
+                document.ShowContextMenu(document.SpinEditor.SelectionStart);
                 e.Handled = true;
             }
         }
@@ -87,7 +87,7 @@ namespace TalvoDex
                 frmDocument document = child as frmDocument;
                 if (document != null)
                 {
-                    document.RefreshHighlighting();
+                    document.SetDirty();
                 }
             }
         }
@@ -97,14 +97,14 @@ namespace TalvoDex
             // Collapses the application menu container before any further action, including the
             // early return.
             this.ItemContainer01.Expanded = false;
-            if (LicenseManager.IsEnabled || LicenseManager.IsLicensed)
+            if (LicenseManager.IsEnabled || !LicenseManager.IsLicensed)
             {
                 return;
             }
             frmDocument document = new frmDocument(this, this.random);
             // The colouring option is read before Show, so the editor first appears with the
             // setting already applied.
-            document.SpinEditor.ColoringEnabled = !Options.Load().Colors.DisableColoring;
+            document.SetDirty();
             document.Show();
             // Finds the lowest free number for a default title by formatting the localized pattern
             // with 1, 2, 3 and so on. If windows with numbers 1 and 3 exist, the new one gets 2.
@@ -126,10 +126,10 @@ namespace TalvoDex
             }
             while (exists);
 
-            // The title is applied only after the free number is found. Initialize is passed the
+            // The title is applied only after the free number is found. Show is passed the
             // same owner and random source as the constructor.
-            document.Initialize(this, this.random, string.Format(ResourceStrings.GetLocalizedString(52953), fileNumber));
-            Log.Add(this, LogMessageTypes.Information, string.Format(ResourceStrings.GetLocalizedString(52980), document.Text));
+            document.Show(this, this.random, string.Format(ResourceStrings.GetLocalizedString(52953), fileNumber));
+            AddLogEntry(LogMessageTypes.Information, string.Format(ResourceStrings.GetLocalizedString(52980), document.Text));
         }
 
         private void RefreshActiveDocument(object sender, EventArgs e)
@@ -181,7 +181,7 @@ namespace TalvoDex
         /// several buttons. The two branches are not exact mirrors, so a button added to one list
         /// usually needs adding to the other.
         /// </summary>
-        private void BindDocumentCommands(frmDocument document)
+        internal void BindDocumentCommands(frmDocument document)
         {
             if (document == null)
             {
@@ -343,7 +343,8 @@ namespace TalvoDex
             }
             if (!IsDirty)
             {
-                DisplayStyle.PreviewColor = Color.Empty;
+                ThemeManager.SetAppStyles(DisplayStyle);
+                ThemeManager.SetTintStyles(Color.Empty);
             }
         }
 
@@ -399,7 +400,7 @@ namespace TalvoDex
                 fileName = OpenFileDialog.FileName;
             }
 
-            this.OpenDocument(fileName);
+            this.LoadFile(fileName);
         }
 
         private void CloseDocumentCommand(object sender, EventArgs e)
@@ -424,9 +425,9 @@ namespace TalvoDex
                         // line is still logged.
                         if (document.FileName != "")
                         {
-                            document.Save();
+                            document.SaveFile();
                         }
-                        Log.Add(this, LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), document.FileName));
+                        AddLogEntry(LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), document.FileName));
                     }
                     break;
 
@@ -434,7 +435,7 @@ namespace TalvoDex
                     document = this.ActiveMdiChild as frmDocument;
                     if (document != null)
                     {
-                        this.SaveDocumentAs(document);
+                        this.SaveFileAs(document);
                     }
                     break;
 
@@ -452,15 +453,15 @@ namespace TalvoDex
                         }
                         if (childDocument.FileName == "")
                         {
-                            if (!this.SaveDocumentAs(childDocument))
+                            if (!this.SaveFileAs(childDocument))
                             {
                                 ButtonItem50.Enabled = true;
                             }
                         }
                         else
                         {
-                            childDocument.Save();
-                            Log.Add(this, LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), childDocument.FileName));
+                            childDocument.SaveFile();
+                            AddLogEntry(LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), childDocument.FileName));
                         }
                     }
                     break;
@@ -476,12 +477,12 @@ namespace TalvoDex
             // The count is read again on every pass and the index is stepped back after each
             // removal, so adjacent duplicates are all removed. Names are compared
             // case-insensitively through ToLower, so "Intro" and "intro" count as the same entry.
-            for (int index = 0; index < Options.Load().Miscellaneous.Entries.Count; index++)
+            for (int index = 0; index < Options.Instance.Miscellaneous.FileList.Count; index++)
             {
-                NamedTextPair entry = Options.Load().Miscellaneous.Entries[index];
+                NamedTextPair entry = Options.Instance.Miscellaneous.FileList[index];
                 if (entry.Name.ToLower() == name.ToLower())
                 {
-                    Options.Load().Miscellaneous.Entries.RemoveAt(index);
+                    Options.Instance.Miscellaneous.FileList.RemoveAt(index);
                     index--;
                 }
             }
@@ -489,7 +490,7 @@ namespace TalvoDex
             {
                 // New or updated entries go to the front, so the latest one always takes menu slot
                 // 1 after the rebuild.
-                Options.Load().Miscellaneous.Entries.Insert(0, new NamedTextPair(name, text));
+                Options.Instance.Miscellaneous.FileList.Insert(0, new NamedTextPair(name, text));
             }
             RebuildMenuItems();
         }
@@ -504,15 +505,15 @@ namespace TalvoDex
                 // Slot 0 of ItemContainer04 is never touched, so menu slot n shows entry n - 1.
                 // With 3 entries and 10 sub-items, slots 1 to 3 are filled and slots 4 to 9 are
                 // blanked and disabled. Entries beyond the slot count are not shown.
-                if (index < Options.Load().Miscellaneous.Entries.Count + 1)
+                if (index < Options.Instance.Miscellaneous.FileList.Count + 1)
                 {
-                    NamedTextPair entry = Options.Load().Miscellaneous.Entries[index - 1];
+                    NamedTextPair entry = Options.Instance.Miscellaneous.FileList[index - 1];
                     // The shown index is built by inserting the localized separator before the
                     // last digit of the number, so 1 becomes the separator followed by "1" and 12
                     // becomes "1", the separator, then "2". The entry name is appended after a
                     // second localized string.
                     item.Text = string.Concat(index.ToString().Insert(index.ToString().Length - 1, ResourceStrings.GetLocalizedString(53027)), ResourceStrings.GetLocalizedString(53030), entry.Name);
-                    item.Tag = entry.Text;
+                    item.CommandParameter = entry.Text;
                     item.Enabled = true;
                 }
                 else
@@ -528,7 +529,7 @@ namespace TalvoDex
             // The warning dialog is only shown while warnings are enabled. Any result other than
             // OK leaves the entries untouched. Returning from inside the try still runs the
             // finally, so the dialog is disposed either way.
-            if (Options.Load().Miscellaneous.ShowWarnings)
+            if (Options.Instance.Miscellaneous.ShowWarnings)
             {
                 frmWarning warning = new frmWarning();
                 try
@@ -551,7 +552,7 @@ namespace TalvoDex
             // Clearing the list to null relies on RebuildMenuItems and later readers of Entries
             // handling a null list. The menu is rebuilt so the now-empty slots are cleared and
             // disabled.
-            Options.Load().Miscellaneous.Entries = null;
+            Options.Instance.Miscellaneous.FileList = null;
             RebuildMenuItems();
         }
 
@@ -565,8 +566,8 @@ namespace TalvoDex
             {
                 helpItems item = (helpItems)Enum.Parse(typeof(helpItems), tag);
                 // The LinkLabel is used only as a holder for four localized link targets, indexed
-                // 0 to 3. The help items map to them in the order help1, help3, help2, help4,
-                // which is not the enum order.
+                // 0 to 3. The help items map to them in the order WebsiteHelp, WebSiteSupport,
+                // WebsiteVideos, WebsiteAffiliate, which is not the enum order.
                 LinkLabel linkLabel1 = new LinkLabel();
                 linkLabel1.Links.Add(0, 0, ResourceStrings.GetLocalizedString(53035));
                 linkLabel1.Links.Add(1, 0, ResourceStrings.GetLocalizedString(2720));
@@ -574,29 +575,29 @@ namespace TalvoDex
                 linkLabel1.Links.Add(3, 0, ResourceStrings.GetLocalizedString(53151));
                 switch (item)
                 {
-                    case helpItems.help1:
+                    case helpItems.WebsiteHelp:
                         {
                             Process.Start(Convert.ToString(linkLabel1.Links[0].LinkData));
                             break;
                         }
 
-                    case helpItems.help3:
+                    case helpItems.WebSiteSupport:
                         {
                             Process.Start(Convert.ToString(linkLabel1.Links[1].LinkData));
                             break;
                         }
-                    case helpItems.help2:
+                    case helpItems.WebsiteVideos:
                         {
                             Process.Start(Convert.ToString(linkLabel1.Links[2].LinkData));
                             break;
                         }
-                    case helpItems.help4:
+                    case helpItems.WebsiteAffiliate:
                         {
                             Process.Start(Convert.ToString(linkLabel1.Links[3].LinkData));
                             break;
                         }
 
-                    case helpItems.help7:
+                    case helpItems.About:
                         {
                             frmAbout about = new frmAbout();
                             try
@@ -612,7 +613,7 @@ namespace TalvoDex
                             }
                             break;
                         }
-                    case helpItems.help5:
+                    case helpItems.LicenseUnlock:
                         {
                             frmRegistration registration;
                             // The dialog is kept in RegistrationForm while open so other code can
@@ -634,7 +635,7 @@ namespace TalvoDex
                             this.BindDocumentCommands(this.ActiveMdiChild as frmDocument);
                             break;
                         }
-                    case helpItems.help6:
+                    case helpItems.LicenseInfo:
                         {
                             frmLicenseDetails details = new frmLicenseDetails();
                             try
@@ -690,11 +691,11 @@ namespace TalvoDex
             {
                 if (parameter == ResourceStrings.GetLocalizedString(5937))
                 {
-                    Options.Load().Miscellaneous.AutoSpell = ButtonItem88.Checked;
+                    Options.Instance.Miscellaneous.AutoSpell = ButtonItem88.Checked;
                 }
                 else if (parameter == ResourceStrings.GetLocalizedString(7811))
                 {
-                    Options.Load().Miscellaneous.AutoSynonym = ButtonItem92.Checked;
+                    Options.Instance.Miscellaneous.AutoSynonym = ButtonItem92.Checked;
                 }
             }
             this.UpdateTooltip(sender);
@@ -705,7 +706,7 @@ namespace TalvoDex
                 frmDocument document = child as frmDocument;
                 if (document != null)
                 {
-                    document.RefreshHighlighting();
+                    document.SetDirty();
                 }
             }
         }
@@ -738,7 +739,7 @@ namespace TalvoDex
                 // Printer options are copied into the print document before preview. Afterwards
                 // the out overload writes back any margin, paper or orientation changes made in
                 // the preview dialog.
-                printDocument.CopyPageSettings(Options.Load().Printer.MarginTop, Options.Load().Printer.MarginBottom, Options.Load().Printer.MarginLeft, Options.Load().Printer.MarginRight, Options.Load().Printer.PaperSize, Options.Load().Printer.PaperSource, Options.Load().Printer.Landscape);
+                printDocument.CopyPageSettings(Options.Instance.Printer.MarginTop, Options.Instance.Printer.MarginBottom, Options.Instance.Printer.MarginLeft, Options.Instance.Printer.MarginRight, Options.Instance.Printer.PaperSize, Options.Instance.Printer.PaperSource, Options.Instance.Printer.Landscape);
                 printDocument.HeaderText = string.Format(ResourceStrings.GetLocalizedString(53212), document.Text);
                 // The footer holds the date and time when printing starts, in short local format.
                 printDocument.FooterText = string.Format(ResourceStrings.GetLocalizedString(53245), DateTime.Now.ToShortDateString(), DateTime.Now.ToShortTimeString());
@@ -755,7 +756,7 @@ namespace TalvoDex
                         preview.Dispose();
                     }
                 }
-                printDocument.CopyPageSettings(out Options.Load().Printer.MarginTop, out Options.Load().Printer.MarginBottom, out Options.Load().Printer.MarginLeft, out Options.Load().Printer.MarginRight, out Options.Load().Printer.PaperSize, out Options.Load().Printer.PaperSource, out Options.Load().Printer.Landscape);
+                printDocument.CopyPageSettings(out Options.Instance.Printer.MarginTop, out Options.Instance.Printer.MarginBottom, out Options.Instance.Printer.MarginLeft, out Options.Instance.Printer.MarginRight, out Options.Instance.Printer.PaperSize, out Options.Instance.Printer.PaperSource, out Options.Instance.Printer.Landscape);
             }
             finally
             {

@@ -5,9 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using DevComponents.Editors;
-using TalvoDex.Fonts;
 using TalvoDex.Logging;
-using TalvoDex.Settings;
 using TalvoDex.Thesaurus;
 
 namespace TalvoDex
@@ -20,8 +18,8 @@ namespace TalvoDex
          if (objDoc == null) return;
 
          Dictionary<string, float> objWordCounts =
-            DensityMiner.GetPageDensity(objDoc.SpinEditor.Text,
-                                        GlobalValues.Settings.Miscellaneous.DensityMinWordLength);
+            TalvoDex.Spinning.SpinEngine.CalcWordDensity(objDoc.SpinEditor.Text,
+                                        Options.Instance.Miscellaneous.DensityMinWordLength);
 
          List<KeyValuePair<string, Single>> objKeyValuePair =
             Sorting.ConvertToListByValue(objWordCounts);
@@ -37,8 +35,7 @@ namespace TalvoDex
          int i = DataGridView01.Columns.Count;
          if (i > 1)
             DataGridView01.Columns[1].DefaultCellStyle.Format = Strings.DensityFormat;
-         SimpleLogger.Log(this,
-                          LogMessageTypes.Information,
+         AddLogEntry(LogMessageTypes.Information,
                           string.Format(Strings.DensityCalculated, objDoc.Text));
       }
 
@@ -69,7 +66,7 @@ namespace TalvoDex
 
       private void OnResetWorkspaceClicked(object objSender, EventArgs evtArgs)
       {
-         if (GlobalValues.Settings.Miscellaneous.ShowWarnings)
+         if (Options.Instance.Miscellaneous.ShowWarnings)
          {
             frmWarning objWarningFrm = new frmWarning();
             try
@@ -88,15 +85,15 @@ namespace TalvoDex
          // Open documents are refreshed before the settings are returned to their defaults.
          foreach (var objMdiChild in MdiChildren)
             if (objMdiChild as frmDocument != null)
-               Documents.RefreshDocument((frmDocument) objMdiChild);
+               ((frmDocument) objMdiChild).SetDirty();
          // Defaults are written into the shared settings object, so the layouts read on the next
          // lines are the default ones.
-         Settings.SettingsHandler.SetDefaults(GlobalValues.Settings);
-         RibbonControl.QatLayout = GlobalValues.Settings.GUI.QATLayout;
-         DotNetBarManager.LayoutDefinition = GlobalValues.Settings.GUI.BarLayout;
+         Options.Instance.RestoreDefaults();
+         RibbonControl.QatLayout = Options.Instance.GUI.QATLayout;
+         DotNetBarManager.LayoutDefinition = Options.Instance.GUI.BarLayout;
 
          frmDocument objDoc = ActiveMdiChild as frmDocument;
-         if (objDoc != null) SpinEditor.ResetEditorView(objDoc);
+         if (objDoc != null) objDoc.SetZoomFactor();
          // Controls are refreshed last, so ribbon checks, pickers and combos show the defaults
          // just written.
          ApplyOptionsToControls();
@@ -108,14 +105,14 @@ namespace TalvoDex
       /// </summary>
       private void ApplyOptionsToControls()
       {
-         if (GlobalValues.Settings.GUI.HasTint)
-            ThemeManager.SetTintStyles(GlobalValues.Settings.GUI.ColorTint);
+         if (Options.Instance.GUI.HasTint)
+            ThemeManager.SetTintStyles(Options.Instance.GUI.ColorTint);
          else
             ThemeManager.SetTintStyles(Color.Empty);
-         ThemeManager.SetAppStyles(GlobalValues.Settings.GUI.Style);
+         ThemeManager.SetAppStyles(Options.Instance.GUI.Style);
          // Exactly one of the three style buttons is checked. A style outside these three cases
          // leaves their checked state as it was.
-         switch (GlobalValues.Settings.GUI.Style)
+         switch (Options.Instance.GUI.Style)
          {
             case eStyle.Office2010Blue:
                ButtonItem28.Checked = true;
@@ -134,8 +131,8 @@ namespace TalvoDex
                break;
          }
 
-         ButtonItem92.Checked = GlobalValues.Settings.Miscellaneous.AutoSynonym;
-         ButtonItem88.Checked = GlobalValues.Settings.Miscellaneous.AutoSpell;
+         ButtonItem92.Checked = Options.Instance.Miscellaneous.AutoSynonym;
+         ButtonItem88.Checked = Options.Instance.Miscellaneous.AutoSpell;
          UpdateTooltip(ButtonItem92);
          UpdateTooltip(ButtonItem88);
 
@@ -143,27 +140,27 @@ namespace TalvoDex
          // entry leaves the current selection in place.
          foreach (ComboItem objItem in ComboBoxItem01.Items)
          {
-            if (GlobalValues.Settings.Fonts.SelectedEditorFont.Name == objItem.Text)
+            if (Options.Instance.Fonts.EditorFont.Name == objItem.Text)
                ComboBoxItem01.SelectedItem = objItem;
          }
          foreach (ComboItem objItem in ComboBoxItem02.Items)
          {
             // The size is compared as text, so a saved size of 10.5 only matches an entry whose
             // text is exactly "10.5".
-            if (GlobalValues.Settings.Fonts.SelectedEditorFont.Size.ToString() == objItem.Text)
+            if (Options.Instance.Fonts.EditorFont.Size.ToString() == objItem.Text)
                ComboBoxItem02.SelectedItem = objItem;
          }
 
-         ColorPickerDropDown09.SelectedColor = GlobalValues.Settings.Colors.ColorDefault;
-         ColorPickerDropDown02.SelectedColor = GlobalValues.Settings.Colors.ColorPunctuation;
-         ColorPickerDropDown03.SelectedColor = GlobalValues.Settings.Colors.ColorBrackets;
-         ColorPickerDropDown04.SelectedColor = GlobalValues.Settings.Colors.ColorCharacters;
-         ColorPickerDropDown05.SelectedColor = GlobalValues.Settings.Colors.ColorPlaceholders;
-         ColorPickerDropDown06.SelectedColor = GlobalValues.Settings.Colors.ColorConditionals;
-         ColorPickerDropDown07.SelectedColor = GlobalValues.Settings.Colors.ColorMarkup;
-         ColorPickerDropDown08.SelectedColor = GlobalValues.Settings.Colors.ColorPragma;
-         ColorPickerDropDown10.SelectedColor = GlobalValues.Settings.Colors.ColorComment;
-         ColorPickerDropDown11.SelectedColor = GlobalValues.Settings.Colors.ColorCustom;
+         ColorPickerDropDown09.SelectedColor = Options.Instance.Colors.NormalText;
+         ColorPickerDropDown02.SelectedColor = Options.Instance.Colors.NoSynonymFoundText;
+         ColorPickerDropDown03.SelectedColor = Options.Instance.Colors.NoSpellingFoundText;
+         ColorPickerDropDown04.SelectedColor = Options.Instance.Colors.HTMLTagText;
+         ColorPickerDropDown05.SelectedColor = Options.Instance.Colors.SpinLevel1Text;
+         ColorPickerDropDown06.SelectedColor = Options.Instance.Colors.SpinLevel2Text;
+         ColorPickerDropDown07.SelectedColor = Options.Instance.Colors.SpinLevel3Text;
+         ColorPickerDropDown08.SelectedColor = Options.Instance.Colors.SpinLevel4Text;
+         ColorPickerDropDown10.SelectedColor = Options.Instance.Colors.TagText;
+         ColorPickerDropDown11.SelectedColor = Options.Instance.Colors.Protect;
 
          UpdateTooltip(ColorPickerDropDown09);
          UpdateTooltip(ColorPickerDropDown02);
@@ -178,18 +175,18 @@ namespace TalvoDex
 
          foreach (ComboItem objItem in ComboBoxItem03.Items)
          {
-            if (GlobalValues.Settings.Miscellaneous.DensityMinWordLength.ToString() == objItem.Text)
+            if (Options.Instance.Miscellaneous.DensityMinWordLength.ToString() == objItem.Text)
                ComboBoxItem03.SelectedItem = objItem;
          }
 
-         ButtonItem58.Checked = GlobalValues.Settings.Miscellaneous.QuickSynShowQuality;
-         ButtonItem59.Checked = GlobalValues.Settings.Miscellaneous.QuickSynShowFav;
-         ButtonItem60.Checked = GlobalValues.Settings.Miscellaneous.SpinSkipNonSyn;
-         ButtonItem61.Checked = GlobalValues.Settings.Miscellaneous.ShowWarnings;
-         ButtonItem62.Checked = GlobalValues.Settings.Miscellaneous.AutoUpdates;
-         ButtonItem79.Checked = GlobalValues.Settings.Miscellaneous.AutoLearn;
-         ButtonItem116.Checked = GlobalValues.Settings.Miscellaneous.ShowProjectOnForms;
-         ButtonItem119.Checked = GlobalValues.Settings.Colors.DisableColoring;
+         ButtonItem58.Checked = Options.Instance.Miscellaneous.QuickSynShowQuality;
+         ButtonItem59.Checked = Options.Instance.Miscellaneous.QuickSynShowFav;
+         ButtonItem60.Checked = Options.Instance.Miscellaneous.SpinSkipNonSyn;
+         ButtonItem61.Checked = Options.Instance.Miscellaneous.ShowWarnings;
+         ButtonItem62.Checked = Options.Instance.Miscellaneous.AutoUpdates;
+         ButtonItem79.Checked = Options.Instance.Miscellaneous.AutoLearn;
+         ButtonItem116.Checked = Options.Instance.Miscellaneous.ShowProjectOnForms;
+         ButtonItem119.Checked = Options.Instance.Colors.DisableColoring;
 
          UpdateTooltip(ButtonItem58);
          UpdateTooltip(ButtonItem59);
@@ -207,7 +204,7 @@ namespace TalvoDex
          // Every MDI child is cast to frmDocument here, so any other kind of child window would
          // throw.
          foreach (Form objMdiChild in MdiChildren)
-            ((frmDocument) objMdiChild).SpinEditor.EnableHighlights = !GlobalValues.Settings.Colors.DisableColoring;
+            ((frmDocument) objMdiChild).SetDirty();
 
          // The quality list is rebuilt on every call, so the entries are not added twice.
          ComboBoxItem04.Items.Clear();
@@ -221,15 +218,15 @@ namespace TalvoDex
                              eQualityRating.ToString()));
             // The selected entry is the one whose numeric value equals the saved minimum; if none
             // matches, nothing is selected.
-            if ((int)eQualityRating == GlobalValues.Settings.Miscellaneous.MinSpinQuality)
+            if ((int)eQualityRating == Options.Instance.Miscellaneous.MinSpinQuality)
                ComboBoxItem04.SelectedIndex = iIndex;
          }
 
          // The two export commands are enabled only while at least one export location is saved.
-         ButtonItem75.Enabled = (GlobalValues.Settings.Export.ExportLocations.Count > 0);
-         ButtonItem68.Enabled = (GlobalValues.Settings.Export.ExportLocations.Count > 0);
+         ButtonItem75.Enabled = (Options.Instance.Export.Profiles.Count > 0);
+         ButtonItem68.Enabled = (Options.Instance.Export.Profiles.Count > 0);
 
-         Menus.ApplySettingsToolStrip(this);
+         UpdateProjectAndQualityRating();
       }
 
       private void OnColorPicked(object objSender, EventArgs evtArgs)
@@ -246,34 +243,34 @@ namespace TalvoDex
          switch (strControl)
          {
             case Strings.ColorBoxColorDefault:
-               GlobalValues.Settings.Colors.ColorDefault = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.NormalText = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxPunctuation:
-               GlobalValues.Settings.Colors.ColorPunctuation = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.NoSynonymFoundText = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxBrackets:
-               GlobalValues.Settings.Colors.ColorBrackets = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.NoSpellingFoundText = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxCharacters:
-               GlobalValues.Settings.Colors.ColorCharacters = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.HTMLTagText = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxPlaceholders:
-               GlobalValues.Settings.Colors.ColorPlaceholders = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.SpinLevel1Text = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxConditionals:
-               GlobalValues.Settings.Colors.ColorConditionals = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.SpinLevel2Text = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxMarkup:
-               GlobalValues.Settings.Colors.ColorMarkup = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.SpinLevel3Text = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxPragma:
-               GlobalValues.Settings.Colors.ColorPragma = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.SpinLevel4Text = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxComment:
-               GlobalValues.Settings.Colors.ColorComment = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.TagText = cmdDropDown.SelectedColor;
                break;
             case Strings.ColorBoxCustom:
-               GlobalValues.Settings.Colors.ColorCustom = cmdDropDown.SelectedColor;
+               Options.Instance.Colors.Protect = cmdDropDown.SelectedColor;
                break;
          }
          UpdateTooltip(objSender);
@@ -288,7 +285,7 @@ namespace TalvoDex
          // length is kept.
          try
          {
-            GlobalValues.Settings.Miscellaneous.DensityMinWordLength =
+            Options.Instance.Miscellaneous.DensityMinWordLength =
                int.Parse(objBoxItem.SelectedItem.ToString());
          }
          catch
@@ -306,13 +303,13 @@ namespace TalvoDex
             // Changing the family keeps the current size, and changing the size keeps the current
             // family; each replaces the whole Font.
             if (objBoxItem.Name == Strings.FontEditorFonts)
-               GlobalValues.Settings.Fonts.SelectedEditorFont =
+               Options.Instance.Fonts.EditorFont =
                   new Font(objBoxItem.SelectedItem.ToString(),
-                           GlobalValues.Settings.Fonts.SelectedEditorFont.Size);
+                           Options.Instance.Fonts.EditorFont.Size);
 
             else if (objBoxItem.Name == Strings.FontEditorFontsSize)
-               GlobalValues.Settings.Fonts.SelectedEditorFont =
-                  new Font(GlobalValues.Settings.Fonts.SelectedEditorFont.FontFamily,
+               Options.Instance.Fonts.EditorFont =
+                  new Font(Options.Instance.Fonts.EditorFont.FontFamily,
                            int.Parse(objBoxItem.SelectedItem.ToString()));
          }
          catch
@@ -330,13 +327,13 @@ namespace TalvoDex
             // The rating is parsed from the combo's text, which is the enum name given as each
             // item's second argument when the list was built.
             QualityRating eSelectedRating = (QualityRating)Enum.Parse(typeof(QualityRating), objBoxItem.Text);
-            GlobalValues.Settings.Miscellaneous.MinSpinQuality = (int)eSelectedRating;
+            Options.Instance.Miscellaneous.MinSpinQuality = (int)eSelectedRating;
 
             // After the minimum quality changes, the menus and every editor's highlighting are
             // recomputed.
-            Menus.ApplySettingsToolStrip(this);
+            UpdateProjectAndQualityRating();
             foreach (var objChild in MdiChildren)
-               ((frmDocument)objChild).SpinEditor.UpdateHighlights();
+               ((frmDocument)objChild).SetDirty();
          }
          catch
          {
@@ -358,35 +355,35 @@ namespace TalvoDex
          switch (strSetting)
          {
             case Strings.SettingsAutoChecked:
-               GlobalValues.Settings.Miscellaneous.QuickSynShowQuality = bSetting;
+               Options.Instance.Miscellaneous.QuickSynShowQuality = bSetting;
                // The quick-synonym display options refresh the active document straight away; the
                // other toggles take effect without a refresh.
-               Documents.RefreshActiveDocument(this, true);
+               BuildSpinners(true);
                break;
             case Strings.SettingsAutoFavorites:
-               GlobalValues.Settings.Miscellaneous.QuickSynShowFav = bSetting;
-               Documents.RefreshActiveDocument(this, true);
+               Options.Instance.Miscellaneous.QuickSynShowFav = bSetting;
+               BuildSpinners(true);
                break;
             case Strings.SettingsSkipSelectedWords:
-               GlobalValues.Settings.Miscellaneous.SpinSkipNonSyn = bSetting;
+               Options.Instance.Miscellaneous.SpinSkipNonSyn = bSetting;
                break;
             case Strings.SettingsShowWarningsOnClose:
-               GlobalValues.Settings.Miscellaneous.ShowWarnings = bSetting;
+               Options.Instance.Miscellaneous.ShowWarnings = bSetting;
                break;
             case Strings.SettingsAutoUpdate:
-               GlobalValues.Settings.Miscellaneous.AutoUpdates = bSetting;
+               Options.Instance.Miscellaneous.AutoUpdates = bSetting;
                break;
             case Strings.SettingsAutolearn:
-               GlobalValues.Settings.Miscellaneous.AutoLearn = bSetting;
+               Options.Instance.Miscellaneous.AutoLearn = bSetting;
                break;
             case Strings.SettingsShowProject:
-               GlobalValues.Settings.Miscellaneous.ShowProjectOnForms = bSetting;
+               Options.Instance.Miscellaneous.ShowProjectOnForms = bSetting;
                break;
             case Strings.SettingsColoring:
                // The setting stores "disable", so editor highlighting is set to its inverse.
-               GlobalValues.Settings.Colors.DisableColoring = bSetting;
+               Options.Instance.Colors.DisableColoring = bSetting;
                foreach (var objMdiChild in MdiChildren)
-                  ((frmDocument)objMdiChild).SpinEditor.EnableHighlights = !bSetting;
+                  ((frmDocument)objMdiChild).SetDirty();
                break;
             default:
                break;
@@ -443,9 +440,9 @@ namespace TalvoDex
          {
             frmDocument objDoc = objMdiChild as frmDocument;
             if (objDoc == null) continue;
-            Documents.RefreshDocument(objDoc);
+            objDoc.SetDirty();
          }
-         Documents.RefreshActiveDocument(this, true);
+         BuildSpinners(true);
       }
 
       private void OnUpdateCompleted(object objSender, UpdateArgs objArgs)
@@ -456,7 +453,7 @@ namespace TalvoDex
          ProgressBarItem.Visible = false;
 
          SCThesaurus.UpdateStatistics objStats = SCThesaurus.GetUpdateStatistics();
-         SimpleLogger.Log(this, "Updates",
+         AddLogEntry("Updates",
                                 LogMessageTypes.Success,
                                 String.Concat(Strings.UpdateSuccess, objStats.TotalUpdates, Strings.UpdateStats));
       }
@@ -477,7 +474,7 @@ namespace TalvoDex
          objUpdateForm.Location = new Point(rctPosition.Right - objUpdateForm.Width,
                                             rctPosition.Bottom - objUpdateForm.Height);
          objUpdateForm.TopMost = true;
-         SimpleLogger.Log(this, "Updates",
+         AddLogEntry("Updates",
                                 LogMessageTypes.Error,
                                 Strings.UpdateFail);
       }
@@ -501,11 +498,11 @@ namespace TalvoDex
          {
             ButtonItem103.Pulse(10);
          }
-         else if (GlobalValues.Settings.Miscellaneous.AutoUpdates)
+         else if (Options.Instance.Miscellaneous.AutoUpdates)
          {
             // With automatic updates on, the update commands are disabled only once thesaurus data
             // is already present.
-            if (SCThesaurus.CheckHaveData())
+            if (SCThesaurus.IsValidSCThesaurus)
             {
                ButtonItem95.Enabled = false;
                ButtonItem103.Enabled = false;
@@ -525,14 +522,14 @@ namespace TalvoDex
             objUpdateForm.NotifyOnly = true;
             objUpdateForm.TopMost = false;
          }
-         SimpleLogger.Log(this, "Updates",
+         AddLogEntry("Updates",
                                 LogMessageTypes.Information,
                                 Strings.UpdateResult);
       }
 
       private void HideUpdateNotices(object objSender, EventArgs evtArgs)
       {
-         if (SCThesaurus.CheckHaveData())
+         if (SCThesaurus.IsValidSCThesaurus)
          {
             ButtonItem95.Enabled = false;
             ButtonItem103.Enabled = false;
@@ -594,7 +591,7 @@ namespace TalvoDex
          // Documents are refreshed after the protected-word dialog closes, whatever its result.
          foreach (var objMdiChild in MdiChildren)
             if (objMdiChild as frmDocument != null)
-               Documents.RefreshDocument((frmDocument) objMdiChild);
+               ((frmDocument) objMdiChild).SetDirty();
       }
 
       private void OnSearchClicked(object objSender, EventArgs evtArgs)

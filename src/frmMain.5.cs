@@ -23,7 +23,7 @@ namespace TalvoDex
         /// </summary>
         private void ExportWithWarnings(object sender, EventArgs e)
         {
-            bool showWarnings = TalvoDexSettings.Miscellaneous.ShowWarnings;
+            bool showWarnings = Options.Instance.Miscellaneous.ShowWarnings;
             if (showWarnings)
             {
                 frmWarning frmWarning = new frmWarning();
@@ -45,7 +45,7 @@ namespace TalvoDex
             }
             // The current export profile and project are looked up from settings at call time, so
             // changes made in other dialogs take effect on the next export.
-            bool exported = ExportProjectCore.ExportProject(ExportProfiles.Find(TalvoDexSettings.Export), Projects.Find(TalvoDexSettings.Project));
+            bool exported = ExportProjectCore.ExportProject(ExportProfiles.Find(Options.Instance.Export), Projects.Find(Options.Instance.Project));
         }
         private void OpenTaggingExport(object sender, EventArgs e)
         {
@@ -147,7 +147,7 @@ namespace TalvoDex
             // Document commands are rebound with null after the dialog closes, whatever the dialog
             // result was.
             this.BindDocumentCommands(null);
-            ErrorLogger.AddMessage(this, ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Error, ResourceStrings.GetLocalizedString(53743));
+            AddLogEntry(ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Error, ResourceStrings.GetLocalizedString(53743));
         }
         private void HandleExpiredLicense(object sender, EventArgs e)
         {
@@ -168,7 +168,7 @@ namespace TalvoDex
                 }
             }
             this.BindDocumentCommands(null);
-            ErrorLogger.AddMessage(this, ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Error, ResourceStrings.GetLocalizedString(53780));
+            AddLogEntry(ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Error, ResourceStrings.GetLocalizedString(53780));
         }
         /// <summary>
         /// The subscription form is shown modelessly in the bottom-right of the working area and,
@@ -184,7 +184,7 @@ namespace TalvoDex
             Rectangle workingArea = Screen.GetWorkingArea(this);
             frmLicenseSubscription.Location = new Point(workingArea.Width - frmLicenseSubscription.Width, workingArea.Height - frmLicenseSubscription.Height);
             frmLicenseSubscription.Visible = true;
-            ErrorLogger.AddMessage(this, ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Information, ResourceStrings.GetLocalizedString(53811));
+            AddLogEntry(ResourceStrings.GetLocalizedString(52672), LogMessageTypes.Information, ResourceStrings.GetLocalizedString(53811));
         }
         private void OpenExportProfile(object sender, EventArgs e)
         {
@@ -280,7 +280,7 @@ namespace TalvoDex
         private void ClearLog(object sender, EventArgs e)
         {
             DataGridViewX.Rows.Clear();
-            ErrorLogger.Clear();
+            Log.ClearMemoryEntries();
         }
         /// <summary>
         /// Rows are rebuilt from the logger each time; an entry is kept only if the toggle for its
@@ -290,7 +290,7 @@ namespace TalvoDex
         {
             DataGridViewX.SuspendLayout();
             DataGridViewX.Rows.Clear();
-            foreach (LogEntry logEntry in ErrorLogger.GetEntries())
+            foreach (LogEntry logEntry in Log.MemoryEntries)
             {
                 bool show = (ButtonX16.Checked && logEntry.Type == LogMessageTypes.Error)
                     || (ButtonX18.Checked && logEntry.Type == LogMessageTypes.Information)
@@ -302,7 +302,7 @@ namespace TalvoDex
                 DataGridViewRowCollection rows = this.DataGridViewX.Rows;
                 // The value order must match the grid's column order: icon, date, time, message.
                 object[] values = new object[4];
-                values[0] = logEntry.Icon;
+                values[0] = logEntry.MessageTypeIcon;
                 values[1] = logEntry.Date;
                 values[2] = logEntry.Time;
                 values[3] = logEntry.Message;
@@ -329,7 +329,7 @@ namespace TalvoDex
             }
             if (frmDocument != null)
             {
-                MDI.MDI_DragDrop(frmDocument, e);
+                frmDocument.DropData(e);
             }
         }
         /// <summary>
@@ -360,7 +360,7 @@ namespace TalvoDex
             {
                 return;
             }
-            string ignoreVersion = TalvoDexSettings.Miscellaneous.IgnoreVersion;
+            string ignoreVersion = Options.Instance.Miscellaneous.IgnoreVersion;
             // A version the user chose to ignore is matched by exact string, so the raw
             // VersionString is compared here, not the suffixed one used for the numeric test.
             if (!string.IsNullOrEmpty(ignoreVersion) && ignoreVersion == e.Info.VersionString)
@@ -434,7 +434,7 @@ namespace TalvoDex
         /// </summary>
         private void OpenProjectSelect(object sender, EventArgs e)
         {
-            if (!LicenseManager.IsRegistered())
+            if (!LicenseManager.IsRegistered)
             {
                 return;
             }
@@ -498,7 +498,7 @@ namespace TalvoDex
             this.UpdateTooltip(ButtonItem122);
             this.UpdateTooltip(ButtonItem123);
             this.UpdateTooltip(ButtonItem124);
-            EditorBaseApp.CopyActiveXmlTagsToVariableStructure(doc);
+            doc.RefreshView();
         }
 
         /// <summary>
@@ -509,7 +509,7 @@ namespace TalvoDex
         {
             frmDocument activeDocument = this.ActiveMdiChild as frmDocument;
             ButtonItem buttonItem = sender as ButtonItem;
-            RichTextBoxX richTextBoxX = MDI.GetActiveEditor(activeDocument);
+            RichTextBoxX richTextBoxX = activeDocument != null ? activeDocument.ActiveEditor : null;
             if (activeDocument == null || buttonItem == null || (object)richTextBoxX != (object)activeDocument.SpinEditor)
             {
                 return;
@@ -521,11 +521,11 @@ namespace TalvoDex
             if (UI.ShowApplyDialog(this))
             {
                 // The range covers the entire text, from 0 to its length.
-                AppMethod.ApplyStyleToEntireDocument(activeDocument, 0, richTextBoxX.Text.Length);
+                activeDocument.AddMultiSynUnderlines(0, richTextBoxX.Text.Length);
             }
             else
             {
-                AppMethod.ApplyStyleInTaggingQueue(activeDocument);
+                activeDocument.AddSpecialUnderlineToSelection();
             }
             richTextBoxX.Focus();
         }
@@ -542,7 +542,7 @@ namespace TalvoDex
         /// </summary>
         public void BuildSpinners(bool forceUpdate)
         {
-            buildComboBoxValues(this, forceUpdate);
+            buildQuickSpin(forceUpdate);
             LoadSentenceSynonyms(forceUpdate);
             SpinCurrentText(forceUpdate);
             LoadParagraphSynonyms(forceUpdate);
@@ -586,7 +586,7 @@ namespace TalvoDex
             AddParagraphSynonymButton.Enter += new EventHandler(this.SelectParagraphSynonymText);
             ParagraphTextBox.TextChanged += new EventHandler(textBoxParagraphSpin_TextChanged);
             ParagraphTextBox.KeyDown += new KeyEventHandler(this.OnParagraphTextKeyDown);
-            eof.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
+            Command46.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
             Command48.Executed += new EventHandler(this.LookupParagraphSynonyms);
             ListBoxX03.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
             ListBoxX03.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
@@ -594,8 +594,8 @@ namespace TalvoDex
             Command29.Executed += new EventHandler(this.OnSynonymMenuItemApply);
             Command30.Executed += new EventHandler(this.OnSynonymMenuItemClick);
 
-            appCommandNextDelimitedText.Executed += new EventHandler(ClickNext);
-            appCommandPreviousDelimitedText.Executed += new EventHandler(ClickPrevious);
+            appCommandNextDelimitedText.Executed += new EventHandler(NextSentenceButton_Click);
+            appCommandPreviousDelimitedText.Executed += new EventHandler(PreviousSentenceButton_Click);
         }
      }
 }

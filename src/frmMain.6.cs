@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using TalvoDex.Thesaurus;
 using TalvoDex.Controls;
+using TalvoDex.Spinning;
 using TalvoDex.Support;
 
 namespace TalvoDex
@@ -35,7 +36,7 @@ namespace TalvoDex
 				{
 					// SelectionStart is clamped to TextLength so that the Text[num - 1] reads
 					// below stay inside the string.
-					int num = Utils.minInt(frmDocument.SpinEditor.SelectionStart, frmDocument.SpinEditor.TextLength);
+					int num = Math.Min(frmDocument.SpinEditor.SelectionStart, frmDocument.SpinEditor.TextLength);
 					// With a caret and no selection, up to two trailing characters that are
 					// neither letters nor newlines are stepped back over. A cursor sitting just
 					// after "word, " therefore still resolves to "word". The num > 1 check keeps
@@ -44,20 +45,20 @@ namespace TalvoDex
 					if (num > 1 && frmDocument.SpinEditor.SelectionLength == 0)
 					{
 						char c = frmDocument.SpinEditor.Text[num - 1];
-						if (c != '\n' && !Utils.isLetter(frmDocument.SpinEditor.Text[num - 1]))
+						if (c != '\n' && !char.IsLetter(frmDocument.SpinEditor.Text[num - 1]))
 						{
 							num--;
 						}
 						c = frmDocument.SpinEditor.Text[num - 1];
-						if (c != '\n' && !Utils.isLetter(frmDocument.SpinEditor.Text[num - 1]))
+						if (c != '\n' && !char.IsLetter(frmDocument.SpinEditor.Text[num - 1]))
 						{
 							num--;
 						}
 					}
-					TextMarker paragraphCharacterRange = frmDocument.SpinEditor.getParagraphCharacterRange(num, RichTextBoxX.TextDelimiterType.Paragraph);
+					TextMarker paragraphCharacterRange = frmDocument.SpinEditor.FindDelimitedText(num, RichTextBoxX.TextDelimiterType.Paragraph);
 					// The cursor position is passed relative to the paragraph start. Counter01 and
 					// Counter02 come back as the word area inside that paragraph text.
-					strDelimitedTextLcase = Utils.getDelimitedTextLcase(frmDocument.SpinEditor.getTextByMarker(paragraphCharacterRange), num - paragraphCharacterRange.StartPos, frmDocument.SpinEditor.SelectionLength, out this.Counter01, out this.Counter02, out list);
+					strDelimitedTextLcase = SpinEngine.GetCurrentWord(frmDocument.SpinEditor.Substring(paragraphCharacterRange), num - paragraphCharacterRange.StartPos, frmDocument.SpinEditor.SelectionLength, out this.Counter01, out this.Counter02, out list);
 					int num2 = this.Counter01;
 					// A negative Counter01 is left as is, so it keeps its not-found meaning. Only
 					// a found start is moved back into document coordinates. For example,
@@ -90,7 +91,7 @@ namespace TalvoDex
 			string spinTextByAreaLcase = "";
 			if (frmDocument != null)
 			{
-				spinTextByAreaLcase = frmDocument.SpinEditor.getSpinTextByAreaLcase(this.Counter01, this.Counter02);
+				spinTextByAreaLcase = frmDocument.SpinEditor.Substring(this.Counter01, this.Counter02);
 			}
 			if (!flag)
 			{
@@ -103,24 +104,25 @@ namespace TalvoDex
 			this.LastQuickSpinText = spinTextByAreaLcase;
 			// Auto-learn runs before PreviousWords is replaced. The words from the previous build
 			// are stored against the label text, which is still the previous word at this point.
-			// Only combinations that have no user rating yet are added.
-			if (Program.dictManFormOptions.Miscellaneous.AutoLearn && Utils.isSynonymNoun(Utils.getSimpleWord(strDelimitedTextLcase), Utils.getSimpleWord(this.ContextLabel.Text)))
+			// Only combinations that have no user rating yet are added, once the caret has moved on
+			// to another word.
+			if (Options.Instance.Miscellaneous.AutoLearn && strDelimitedTextLcase.ToLower() != this.ContextLabel.Text.ToLower())
 			{
 				List<string> list2 = this.PreviousWords;
 				if (list2 != null && list2.Count > 0)
 				{
 					foreach (string current in this.PreviousWords)
 					{
-						QualityRating learnRating = Utils.getUserLearnRating(this.ContextLabel.Text, current);
+						QualityRating learnRating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, current);
 						if (learnRating == QualityRating.None)
 						{
-							Utils.addLearnedCombination(this.ContextLabel.Text, current);
+							SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, current);
 						}
 					}
 				}
 			}
 			this.PreviousWords = list;
-			string contextName = Utils.getContextName(this.GetDocumentContext(frmDocument), false);
+			string contextName = GetContextName(this.GetDocumentContext(frmDocument), false);
 			if (!string.IsNullOrEmpty(contextName))
 			{
 				// The picture is shown only when a context name exists and IsCancelled is set.
@@ -131,8 +133,8 @@ namespace TalvoDex
 					{
 						this.PictureBox.Visible = true;
 					}
-					string contextWord = Utils.getContextWord(strDelimitedTextLcase, contextName);
-					Image image = Utils.getContextImage(contextWord, 19, 10);
+					string contextWord = GetContextWord(strDelimitedTextLcase, contextName);
+					Image image = GetContextImage(contextWord, 19, 10);
 					this.PictureBox.Width = image.Width;
 					this.PictureBox.Image = image;
 					// The picture width changes here, so the label is moved right after the new
@@ -141,7 +143,7 @@ namespace TalvoDex
 					SuperTooltipInfo superTooltip = this.SuperTooltip.GetSuperTooltip(this.PictureBox);
 					if (superTooltip != null)
 					{
-						string domainName = Utils.getDomainName(contextWord);
+						string domainName = GetDomainName(contextWord);
 						superTooltip.BodyText = string.Concat(new string[]
 						{
 							"Find ",
@@ -172,9 +174,9 @@ namespace TalvoDex
 			this.ListBoxX01.SelectedIndexChanged -= this.HandleListChanged;
 			this.ListBoxX01.BeginUpdate();
 			ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
-			this.ListBoxX01.ShowQuality = Program.dictManFormOptions.Miscellaneous.QuickSynShowQuality;
-			this.ListBoxX01.ShowFavorite = Program.dictManFormOptions.Miscellaneous.QuickSynShowFav;
-			Dictionary<string, QualityRating> srcDict = Utils.GetSourceDictionary(strDelimitedTextLcase);
+			this.ListBoxX01.EnableImage = Options.Instance.Miscellaneous.QuickSynShowQuality;
+			this.ListBoxX01.EnableImage2 = Options.Instance.Miscellaneous.QuickSynShowFav;
+			Dictionary<string, QualityRating> srcDict = SCThesaurus.GetSynonymDetails(strDelimitedTextLcase);
 			this.ListRows = new List<ListBoxXRow>();
 			// Words returned by the text lookup that are not already keys of the source dictionary
 			// are added first, with the user-added icon. Keys are compared after the same
@@ -188,7 +190,7 @@ namespace TalvoDex
 					{
 						foreach (string current3 in srcDict.Keys)
 						{
-							if (Utils.convertTo1stCharUpperForEachWordKeepAbbrs(strDelimitedTextLcase, current3) == current2)
+							if (CaseTools.Map(strDelimitedTextLcase, current3) == current2)
 							{
 								flag2 = true;
 								break;
@@ -204,7 +206,7 @@ namespace TalvoDex
 			if (srcDict != null)
 			{
 				// The flag passed to a row is true for the first dictionary row that follows any
-				// earlier row, and also for the row that follows an empty-key entry. The empty key
+				// earlier row, and also for the row that follows the thesaurus break entry. The break
 				// itself never becomes a row, and the flag is cleared after each row that is
 				// reached.
 				bool flag3 = this.ListRows.Count > 0;
@@ -213,51 +215,51 @@ namespace TalvoDex
 					while (enumerator2.MoveNext())
 					{
 						KeyValuePair<string, QualityRating> current4 = enumerator2.Current;
-						if (current4.Key == "")
+						if (current4.Key == "—")
 						{
 							flag3 = true;
 							continue;
 						}
-						// Entries flagged with UserRating are skipped entirely.
-						if ((current4.Value & QualityRating.UserRating) == QualityRating.UserRating)
+						// Entries flagged as deleted are skipped entirely.
+						if ((current4.Value & QualityRating.Deleted) == QualityRating.Deleted)
 						{
 							continue;
 						}
 						Image image2 = (Image)resources.GetObject("userAddedSyn");
-						// Icon precedence follows the order of these checks: good, bad, offensive,
-						// synonym, antonym, keyword. When none of these bits is set, the
-						// user-added icon stays.
-						if ((current4.Value & QualityRating.RatingGood) == QualityRating.RatingGood)
+						// Icon precedence follows the order of these checks: best, hated, all,
+						// better, good, average. When none of these bits is set, as for the
+						// user's own synonyms, the user-added icon stays.
+						if ((current4.Value & QualityRating.Best) == QualityRating.Best)
 						{
 							image2 = (Image)resources.GetObject("thumbsUpSyn");
 						}
 						else
 						{
-							if ((current4.Value & QualityRating.RatingBad) == QualityRating.RatingBad)
+							if ((current4.Value & QualityRating.Hated) == QualityRating.Hated)
 							{
 								image2 = (Image)resources.GetObject("thumbsDownSyn");
 							}
 							else
 							{
-								if ((current4.Value & QualityRating.RatingOffensive) == QualityRating.RatingOffensive)
+								if ((current4.Value & QualityRating.All) == QualityRating.All)
 								{
 									image2 = (Image)resources.GetObject("offensiveSyn");
 								}
 								else
 								{
-									if ((current4.Value & QualityRating.Synonym) == QualityRating.Synonym)
+									if ((current4.Value & QualityRating.Better) == QualityRating.Better)
 									{
 										image2 = (Image)resources.GetObject("singleArrow");
 									}
 									else
 									{
-										if ((current4.Value & QualityRating.Antonym) == QualityRating.Antonym)
+										if ((current4.Value & QualityRating.Good) == QualityRating.Good)
 										{
 											image2 = (Image)resources.GetObject("doubleArrow");
 										}
 										else
 										{
-											if ((current4.Value & QualityRating.Keyword) == QualityRating.Keyword)
+											if ((current4.Value & QualityRating.Average) == QualityRating.Average)
 											{
 												image2 = (Image)resources.GetObject("keyword");
 											}
@@ -275,11 +277,11 @@ namespace TalvoDex
 						{
 							image3 = (Image)resources.GetObject("bookPencil");
 						}
-						string key = Utils.convertTo1stCharUpperForEachWordKeepAbbrs(strDelimitedTextLcase, current4.Key);
+						string key = CaseTools.Map(strDelimitedTextLcase, current4.Key);
 						bool flag4 = false;
 						foreach (ListBoxXRow current5 in this.ListRows)
 						{
-							if (ListBoxXRow.getRawText(current5) == key)
+							if (current5.Value == key)
 							{
 								flag4 = true;
 								break;
@@ -295,7 +297,8 @@ namespace TalvoDex
 					}
 				}
 			}
-			this.ListBoxX01.SetRows(this.ListRows);
+			this.ListBoxX01.Clear();
+			this.ListBoxX01.Items.AddRange(this.ListRows.ToArray());
 			this.ListBoxX01.EndUpdate();
 			if (list != null)
 			{
@@ -310,7 +313,7 @@ namespace TalvoDex
 						while (enumerator4.MoveNext())
 						{
 							string current6 = enumerator4.Current;
-							if (current6 == ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num3]))
+							if (current6 == ((ListBoxXRow)this.ListBoxX01.Items[num3]).Value)
 							{
 								this.ListBoxX01.SelectedIndex = num3;
 								break;
@@ -343,9 +346,9 @@ namespace TalvoDex
 			}
 			// The Delete key removes the selected alternative from what has been learned for the
 			// current word, going through the confirmation path.
-			if (this.ListBoxX01.SelectedIndex >= 0 && this.ListBoxX01.SelectedIndex < this.ListBoxX01.Items.Count && !string.IsNullOrEmpty(this.ContextLabel.Text) && !string.IsNullOrEmpty(ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex])))
+			if (this.ListBoxX01.SelectedIndex >= 0 && this.ListBoxX01.SelectedIndex < this.ListBoxX01.Items.Count && !string.IsNullOrEmpty(this.ContextLabel.Text) && !string.IsNullOrEmpty(((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex]).Value))
 			{
-				this.ConfirmReplacement(this.ContextLabel.Text, ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex]));
+				this.ConfirmReplacement(this.ContextLabel.Text, ((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex]).Value);
 			}
 		}
 		private void HandleEnterKey(object sender, KeyEventArgs e)
@@ -364,13 +367,13 @@ namespace TalvoDex
 				// If the typed word equals its own capitalised form for the current word, the
 				// simple forms of both words are learned. Otherwise both texts are learned exactly
 				// as shown.
-				if (Utils.convertTo1stCharUpperForEachWordKeepAbbrs(this.ContextLabel.Text, this.FilterTextBox.Text) == this.FilterTextBox.Text)
+				if (CaseTools.Map(this.ContextLabel.Text, this.FilterTextBox.Text) == this.FilterTextBox.Text)
 				{
-					Utils.addLearnedCombination(Utils.getSimpleWord(this.ContextLabel.Text), Utils.getSimpleWord(this.FilterTextBox.Text));
+					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text.ToLower(), this.FilterTextBox.Text.ToLower());
 				}
 				else
 				{
-					Utils.addLearnedCombination(this.ContextLabel.Text, this.FilterTextBox.Text);
+					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, this.FilterTextBox.Text);
 				}
 				frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
 				frmDocument frmDocument2 = frmDocument;
@@ -398,7 +401,7 @@ namespace TalvoDex
 					return;
 				}
 				ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
-				QualityRating rating = Utils.getUserLearnRating(this.ContextLabel.Text, ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num]));
+				QualityRating rating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, ((ListBoxXRow)this.ListBoxX01.Items[num]).Value);
 				if ((rating & QualityRating.Favorite) == QualityRating.Favorite)
 				{
 					this.ButtonItem56.Text = "Add to &Favorites";
@@ -410,7 +413,7 @@ namespace TalvoDex
 					this.ButtonItem56.Image = (Image)resources.GetObject("bookPencil");
 				}
 				this.ButtonItem77.Visible = (rating == QualityRating.None);
-				this.ContextWordItem.Text = ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num]);
+				this.ContextWordItem.Text = ((ListBoxXRow)this.ListBoxX01.Items[num]).Value;
 				this.ButtonItem55.Expanded = false;
 				this.ButtonItem55.Popup(Control.MousePosition);
 			}
@@ -422,17 +425,17 @@ namespace TalvoDex
 			{
 				return;
 			}
-			if (!this.ListBoxX01.ShowQuality)
+			if (!this.ListBoxX01.EnableImage)
 			{
 				return;
 			}
-			int height = this.ListBoxX01.IconSize.Height;
+			int height = this.ListBoxX01.ImageSize.Height;
 			// A click counts as a rating toggle only inside the quality icon column. That column
 			// is the first icon-width when favourites are hidden, and the second when they are
 			// shown. The +1 leaves a one-pixel margin.
-			if ((!this.ListBoxX01.ShowFavorite && e.X < height + 1) || (this.ListBoxX01.ShowFavorite && e.X > height + 1 && e.X < height * 2 + 1))
+			if ((!this.ListBoxX01.EnableImage2 && e.X < height + 1) || (this.ListBoxX01.EnableImage2 && e.X > height + 1 && e.X < height * 2 + 1))
 			{
-				Utils.toggleUserRating(this.ContextLabel.Text, ListBoxXRow.getRawText((ListBoxXRow)this.ListBoxX01.Items[num]));
+				SCThesaurus.ToggleFav(this.ContextLabel.Text, ((ListBoxXRow)this.ListBoxX01.Items[num]).Value);
 			}
 		}
 		private void HandleCommandClick(object sender, EventArgs e)
@@ -452,7 +455,7 @@ namespace TalvoDex
 			{
 				if (text == "btnSetLearnTypeSimilarConcepts")
 				{
-					Utils.toggleUserRating(this.ContextLabel.Text, this.ContextWordItem.Text);
+					SCThesaurus.ToggleFav(this.ContextLabel.Text, this.ContextWordItem.Text);
 					return;
 				}
 				if (text == "btnRemoveLearnedWord")
@@ -462,7 +465,7 @@ namespace TalvoDex
 				}
 				if (text == "btnSetLearnTypeExactWord")
 				{
-					Utils.addLearnedCombination(this.ContextLabel.Text, this.ContextWordItem.Text);
+					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, this.ContextWordItem.Text);
 				}
 			}
 		}
@@ -471,9 +474,9 @@ namespace TalvoDex
 			List<string> list = new List<string>();
 			foreach (ListBoxXRow row in this.ListBoxX01.Items)
 			{
-				list.Add(ListBoxXRow.getRawText(row));
+				list.Add(row.Value);
 			}
-			Utils.saveSynonymOrder(this.ContextLabel.Text, list);
+			SCThesaurus.RateUp(this.ContextLabel.Text, list);
 		}
 		private void UpdateToggleButtons(object sender, EventArgs e)
 		{
@@ -579,7 +582,7 @@ namespace TalvoDex
 			{
 				return;
 			}
-			if (Program.dictManFormOptions.Miscellaneous.ShowWarnings)
+			if (Options.Instance.Miscellaneous.ShowWarnings)
 			{
 				frmWarning frmWarning = new frmWarning();
 				try
@@ -600,7 +603,7 @@ namespace TalvoDex
 					}
 				}
 			}
-			Utils.removeLearnedCombination(strKeyWordText, altStrWord);
+			SCThesaurus.RemoveLocalSynonym(strKeyWordText, altStrWord);
 		}
 		/// <summary>
 		/// An explicit findWord takes priority over the list selection. With neither one, the
@@ -621,6 +624,64 @@ namespace TalvoDex
 				}
 			}
 			return result;
+		}
+		/// <summary>
+		/// Hides a super tooltip that is still showing before the focus moves.
+		/// </summary>
+		private void CloseTooltips()
+		{
+			this.SuperTooltip.HideTooltip();
+		}
+		/// <summary>
+		/// The context of a document is its title, which holds the web address when the document
+		/// came from one.
+		/// </summary>
+		private object GetDocumentContext(frmDocument doc)
+		{
+			if (doc == null)
+			{
+				return null;
+			}
+			return doc.Text;
+		}
+		/// <summary>
+		/// The site name of a context that is a web address, with its path when withPath is set;
+		/// an empty string for any other context.
+		/// </summary>
+		private static string GetContextName(object context, bool withPath)
+		{
+			Uri uri;
+			if (!Uri.TryCreate(context as string, UriKind.Absolute, out uri) || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
+			{
+				return "";
+			}
+			return withPath ? uri.Host + uri.AbsolutePath.TrimEnd('/') : uri.Host;
+		}
+		/// <summary>
+		/// The address of the word on the context site.
+		/// </summary>
+		private static string GetContextWord(string word, string contextName)
+		{
+			return "http://" + contextName + "/" + Uri.EscapeDataString(word);
+		}
+		/// <summary>
+		/// The picture that links to a context address: a blank placeholder of the given size.
+		/// </summary>
+		private static Image GetContextImage(string contextWord, int width, int height)
+		{
+			return new Bitmap(width, height);
+		}
+		/// <summary>
+		/// The site name of an address.
+		/// </summary>
+		private static string GetDomainName(string contextWord)
+		{
+			Uri uri;
+			if (!Uri.TryCreate(contextWord, UriKind.Absolute, out uri))
+			{
+				return "";
+			}
+			return uri.Host;
 		}
 		#endregion
 	}

@@ -34,7 +34,7 @@ namespace TalvoDex {
 				// Synonyms equal to the source word are skipped, so a list holding only that word
 				// gives back the bare text with no braces.
 				if (synonym != text) {
-					spintext = spintext + '|' + LinguisticTools.MatchCase(text, synonym);
+					spintext = spintext + '|' + CaseTools.Map(text, synonym);
 					found = true;
 				}
 			}
@@ -49,7 +49,7 @@ namespace TalvoDex {
 		}
 
 		// replace the context word once or everywhere in the document
-		private void ReplaceAllMatches(frmDocument document, string excludedWord, bool replaceAll, bool singleWord) {
+		private void ReplaceAllMatches(frmDocument document, string findWord, bool replaceAll, bool singleWord) {
 
 			// check document exists
 			if (document == null) {
@@ -63,7 +63,7 @@ namespace TalvoDex {
 			document.SpinEditor.SuspendLayout();
 
 			if (!replaceAll) {
-				ApplySpinResult(document, spinNoun, excludedWord, singleWord);
+				ApplySpinResult(document, spinNoun, findWord, singleWord);
 			} else {
 				TextMarker textMarker = new TextMarker(document.SpinEditor.SelectionStart, 0);
 				int position = 0;
@@ -73,7 +73,7 @@ namespace TalvoDex {
 					position = document.SpinEditor.Find(spinNoun, position, RichTextBoxFinds.WholeWord);
 					if (position > -1 && document.SpinEditor.SelectionLength > 0) {
 						int wordStart, wordLength, replacedLength;
-						List<string> words = StringSplit.SplitText(document.SpinEditor.Text, document.SpinEditor.SelectionStart, -1, false, true, out wordStart, out wordLength);
+						List<string> words = SpinEngine.GetSynsFromSpin(document.SpinEditor.Text, document.SpinEditor.SelectionStart, -1, false, true, out wordStart, out wordLength);
 						// When the word at the match does not equal the noun ignoring case, the
 						// found text is kept as is. Otherwise the noun is recased to the
 						// document's word and its full extent is reselected.
@@ -81,11 +81,11 @@ namespace TalvoDex {
 							spinNoun = document.SpinEditor.SelectedText;
 							replacedLength = spinNoun.Length;
 						} else {
-							spinNoun = LinguisticTools.MatchCase(words[0], spinNoun);
+							spinNoun = CaseTools.Map(words[0], spinNoun);
 							document.SpinEditor.Select(wordStart, wordLength);
 							replacedLength = wordLength;
 						}
-						ApplySpinResult(document, spinNoun, null, singleWord);
+						ApplySpinResult(document, spinNoun, findWord, singleWord);
 
 						// keep the original selection in place
 						if (position >= textMarker.StartPos - 1 && (textMarker.Length == 0 || position == textMarker.StartPos)) {
@@ -99,10 +99,10 @@ namespace TalvoDex {
 					}
 				} while (position > -1 && document.SpinEditor.SelectionLength > 0 && position < document.SpinEditor.Text.Length);
 
-				document.SpinEditor.SelectMarker(textMarker);
+				document.SpinEditor.Select(textMarker);
 			}
 
-			document.RefreshStatus();
+			document.UpdateDocumentChanged(true);
 
 			if (singleWord) {
 				RichTextBoxX editor = document.SpinEditor;
@@ -114,31 +114,41 @@ namespace TalvoDex {
 		}
 
 		// replace the selection with a synonym or a spintax node
-		private void ApplySpinResult(frmDocument document, string nounText, string excludedWord, bool singleWord) {
+		private void ApplySpinResult(frmDocument document, string nounText, string findWord, bool singleWord) {
 			string newArticle = string.Empty;
 			int startSelect = document.SpinEditor.SelectionStart;
 
 			List<string> nouns = GetSelectedSynonyms(ListBoxX01);
-			if (excludedWord != null && nouns != null) {
-				// The word being replaced is dropped from the checked synonyms so it does not come
-				// back as its own option.
-				nouns.Remove(excludedWord);
+			if (!string.IsNullOrEmpty(findWord) && nouns != null) {
+				// A word the user typed comes first among the checked synonyms.
+				nouns.Remove(findWord);
+				nouns.Insert(0, findWord);
 			}
 			if (singleWord) {
 				if (nouns != null && nouns.Count > 0) {
-					// With a single-word replace, the last checked synonym is used; with none
-					// checked, the context word is kept.
-					nounText = nouns[nouns.Count - 1];
+					// With a single-word replace, a typed word is used, else the checked synonym;
+					// with none, the context word is kept.
+					nounText = GetSelectedWord(document, findWord);
 				}
-				newArticle = LinguisticTools.MatchCase(document.SpinEditor.SelectedText, nounText);
+				newArticle = CaseTools.Map(document.SpinEditor.SelectedText, nounText);
 			} else {
 				newArticle = SpinWords(nounText, nouns, true);
 			}
 
 			// inject new spintext and select it
 			document.SpinEditor.SelectedText = newArticle;
-			document.SpinEditor.Colorize(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
+			document.SpinEditor.UpdateDirtyTextRange(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
 			document.SpinEditor.Select(startSelect, newArticle.Length);
+		}
+
+		// the texts of the checked rows of a synonym list
+		private List<string> GetSelectedSynonyms(ListBoxX list) {
+			List<string> synonyms = new List<string>();
+			foreach (object item in list.SelectedItems) {
+				ListBoxXRow row = item as ListBoxXRow;
+				synonyms.Add(row != null ? row.Value : item.ToString());
+			}
+			return synonyms;
 		}
 
 		// build the synonym lists for the current sentence
@@ -152,10 +162,10 @@ namespace TalvoDex {
 			}
 			// try get text line
 			TextMarker line;
-			string sentence = GetDelimitedText(document, out line, RichTextBoxX.TextDelimiterType.Sentence, false);
+			string sentence = GetTextAtCursor(document, out line, RichTextBoxX.TextDelimiterType.Sentence, false);
 
 			// refine line
-			List<string> splitSentence = StringSplit.SplitText(sentence, 0, -1, true, true, out Counter03, out Counter04);
+			List<string> splitSentence = SpinEngine.GetSynsFromSpin(sentence, 0, -1, true, true, out Counter03, out Counter04);
 			string spinSentence = "";
 			if (line.Length > 0) {
 				// If the split result misses more than the last two characters of the sentence,
@@ -196,7 +206,7 @@ namespace TalvoDex {
 			// spin the sentence and collect its parts
 			TextValue03 = spinSentence;
 			SpinRecords = new List<SpinRecord>();
-			SpinEngine.Spin(spinSentence + ResourceStrings.GetLocalizedString(54245), false, false, -1, random, new SpinEngine.SpinContentFound(AddSpunSegments), new SpinEngine.HTMLContentFound(AddUnspunSegment), new SpinEngine.WordContentFound(AddPlainSegment), null);
+			SpinEngine.AnalyseDocumentContent(spinSentence + ResourceStrings.GetLocalizedString(54245), false, false, -1, random, new SpinEngine.SpinContentFound(AddSpunSegments), new SpinEngine.HTMLContentFound(AddUnspunSegment), new SpinEngine.WordContentFound(AddPlainSegment), null);
 
 			SpinCursor cursor = new SpinCursor();
 			cursor.Owner = this;
@@ -231,12 +241,12 @@ namespace TalvoDex {
 								phraseMatch = new Predicate<SpinRecord>(matchState.Matches);
 							}
 							if (!SpinRecords.Exists(phraseMatch)) {
-								List<string> synonyms = LookupSynonyms(matchState.Phrase.ToString());
+								List<string> synonyms = GetSynonymList(matchState.Phrase.ToString());
 								if (synonyms != null) {
 									SpinRecord first = SpinRecords[indexState.Index];
 									// A phrase's length runs from the first word's start to the
 									// end of the last word added.
-									SpinRecords.Add(new SpinRecord(matchState.Phrase.ToString(), wordCount, first.Offset, first.Start, SpinRecords[next].Start - first.Start + SpinRecords[next].Length, first.Depth, null, synonyms));
+									SpinRecords.Add(new SpinRecord(matchState.Phrase.ToString(), wordCount, first.Start, first.Offset, SpinRecords[next].Start - first.Start + SpinRecords[next].Length, first.Depth, null, synonyms));
 								}
 							}
 						}
@@ -330,7 +340,7 @@ namespace TalvoDex {
 						if (control.Name.StartsWith(spinPrefix) && control.Name.IndexOf(spinSeparator) >= 0) {
 							int separatorIndex = control.Name.IndexOf(spinSeparator);
 							int controlColumn = int.Parse(control.Name.Substring(spinPrefix.Length, separatorIndex - spinPrefix.Length));
-							int controlRow = int.Parse(control.Name.Substring(separatorIndex + 1, control.Name.Length - separatorIndex - 1));
+							int controlRow = int.Parse(control.Name.Substring(separatorIndex + spinSeparator.Length, control.Name.Length - separatorIndex - spinSeparator.Length));
 							// Lists in the phrase's row under the later columns it spans are
 							// removed, since the wide list covers them.
 							if (controlRow == row && controlColumn > column && controlColumn < column + record.WordCount) {
@@ -424,7 +434,7 @@ namespace TalvoDex {
 					string name = control.Name;
 					int separatorIndex = name.IndexOf(spinSeparator);
 					int controlColumn = int.Parse(name.Substring(spinPrefix.Length, (separatorIndex >= 0 ? separatorIndex : name.Length) - spinPrefix.Length));
-					int controlRow = int.Parse(separatorIndex >= 0 ? name.Substring(separatorIndex + 1, name.Length - separatorIndex - 1) : ResourceStrings.GetLocalizedString(3715));
+					int controlRow = int.Parse(separatorIndex >= 0 ? name.Substring(separatorIndex + spinSeparator.Length, name.Length - separatorIndex - spinSeparator.Length) : ResourceStrings.GetLocalizedString(3715));
 					// Controls past the last column, or below the last used row in it, are left
 					// over from an earlier sentence. Headers have no separator and take a fixed
 					// localized row value.
@@ -443,7 +453,7 @@ namespace TalvoDex {
 		// record a single word
 		private void AddPlainSegment(StringBuilder text, bool flag, int start, int end, out int skip, int depth) {
 			string word = text.ToString(start, end - start);
-			SpinRecords.Add(new SpinRecord(word, 1, start, start, end - start, depth, null, LookupSynonyms(word)));
+			SpinRecords.Add(new SpinRecord(word, 1, start, start, end - start, depth, null, GetSynonymList(word)));
 			skip = 0;
 		}
 
@@ -454,16 +464,16 @@ namespace TalvoDex {
 			range.Depth = depth;
 			if (end - range.Start > 0) {
 				int optionStart, optionLength;
-				List<string> variants = StringSplit.SplitSpintax(text.ToString(range.Start, end - range.Start), 0, -1, true, out optionStart, out optionLength);
+				List<string> variants = SpinEngine.GetSynsFromSpin(text.ToString(range.Start, end - range.Start), 0, -1, true, out optionStart, out optionLength);
 				if (variants != null) {
 					string firstVariant = variants[0];
-					string phrase = LinguisticTools.Normalize(firstVariant, false);
+					string phrase = SpinEngine.GetOriginalFromSpin(firstVariant, false);
 					// Splitting on an empty char array splits on whitespace, so the word count is
 					// the number of whitespace-separated parts.
 					string[] words = phrase.Split(new char[0]);
 					variants.RemoveAt(0);
 
-					List<string> synonyms = LookupSynonyms(phrase);
+					List<string> synonyms = GetSynonymList(phrase);
 					if (synonyms == null) {
 						synonyms = new List<string>(variants);
 					} else {
@@ -497,7 +507,7 @@ namespace TalvoDex {
 								wordMatch = new Predicate<SpinRecord>(handler.Matches);
 							}
 							if (!SpinRecords.Exists(wordMatch)) {
-								SpinRecords.Add(new SpinRecord(handler.Word, 1, range.Start + runState.Position - range.Depth - 1, range.Start + runState.Position + range.Depth, handler.Word.Length, range.Depth - 1, null, LookupSynonyms(handler.Word)));
+								SpinRecords.Add(new SpinRecord(handler.Word, 1, range.Start + runState.Position - range.Depth - 1, range.Start + runState.Position + range.Depth, handler.Word.Length, range.Depth - 1, null, GetSynonymList(handler.Word)));
 							}
 						}
 					}

@@ -2,6 +2,7 @@ namespace TalvoDex
 {
 	using DevComponents.DotNetBar;
 	using TalvoDex.Controls;
+	using TalvoDex.Spinning;
 	using TalvoDex.Support;
 	using TalvoDex.Thesaurus;
 	using System;
@@ -16,7 +17,7 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || !document.SpinEditor.Visible || !this.PanelDockContainer04.Visible || this.PanelDockContainer04.Controls.Count <= 3)
+			if (document == null || !document.SpinEditor.Visible || !this.PanelDockContainer04.Visible || this.PanelDockContainer04.Controls.Count <= 4)
 			{
 				return;
 			}
@@ -89,7 +90,7 @@ namespace TalvoDex
 				string spinText = document.SpinEditor.Text.Substring(document.SpinEditor.SelectionStart + record.Offset, length);
 				int firstIndex;
 				int lastIndex;
-				List<string> spinList = SpinSyntax.ParseChoices(spinText, 0, -1, true, out firstIndex, out lastIndex);
+				List<string> spinList = SpinEngine.GetSynsFromSpin(spinText, 0, -1, true, out firstIndex, out lastIndex);
 
 				// When the first choice has more than one whitespace-separated word, only that
 				// first choice is kept as the base; a single-word block keeps its whole existing
@@ -111,10 +112,10 @@ namespace TalvoDex
 				choices = "{" + choices + "}";
 			}
 
-			document.SpinEditor.SaveUndoPoint();
-			document.SpinEditor.ReplaceText(choices, document.SpinEditor.SelectionStart + record.Offset, length);
-			document.SetModified();
-			this.UpdateCommandStates(true);
+			document.SpinEditor.InsertUndoMarker();
+			document.SpinEditor.ReplaceAtPosition(choices, document.SpinEditor.SelectionStart + record.Offset, length);
+			document.UpdateDocumentChanged(true);
+			this.BuildSpinners(true);
 		}
 
 		void LoadSentenceSynonyms(bool force)
@@ -128,22 +129,22 @@ namespace TalvoDex
 			string original = null;
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document != null && document.FocussedEditor == document.SpinEditor)
+			if (document != null && document.ActiveEditor == document.SpinEditor)
 			{
 				TextMarker marker;
 				if (document.SpinEditor.SelectionLength == 0)
 				{
-					this.GetDelimitedTextAtCaret(document, out marker, RichTextBoxX.TextDelimiterType.Sentence, true);
+					this.GetTextAtCursor(document, out marker, RichTextBoxX.TextDelimiterType.Sentence, true);
 				}
 				else
 				{
 					marker = new TextMarker(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
 				}
 
-				string text = this.CleanSpinText(document.SpinEditor.GetMarkedText(marker));
+				string text = this.CleanSpinText(document.SpinEditor.Substring(marker));
 				int offset;
-				choices = SpinSyntax.ParseChoices(text, 0, -1, true, true, out offset, out this.Counter06);
-				// ParseChoices returns an offset within the cleaned text, so the marker start is
+				choices = SpinEngine.GetSynsFromSpin(text, 0, -1, true, true, out offset, out this.Counter06);
+				// GetSynsFromSpin returns an offset within the cleaned text, so the marker start is
 				// added to make it an editor position.
 				this.Counter05 = marker.StartPos + offset;
 
@@ -179,7 +180,7 @@ namespace TalvoDex
 
 			// Read before the early return so the comparison below sees the current editor text
 			// for the stored range.
-			string current = document != null ? document.SpinEditor.GetSubstring(this.Counter05, this.Counter06) : "";
+			string current = document != null ? document.SpinEditor.Substring(this.Counter05, this.Counter06) : "";
 
 			if (!enabled)
 			{
@@ -259,9 +260,7 @@ namespace TalvoDex
 			}
 
 			this.replaceTextBox.Text = "";
-			// The stored sentence range is passed with Counter02 as its length, while loading sets
-			// Counter06; the paragraph path uses its own pair.
-			this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter02);
+			this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter06);
 		}
 
 		void LookupSentenceSynonyms(object sender, EventArgs e)
@@ -271,7 +270,7 @@ namespace TalvoDex
 				return;
 			}
 
-			string spun = SynonymEngine.Spin(this.replaceTextBox.Text, false, 0, QualityRating.Best, this.random, SynonymEngine.GetIgnoredWords(AppSettings.Instance.Miscellaneous), this.WordList);
+			string spun = SpinEngine.SpinAll(this.replaceTextBox.Text, false, 0, QualityRating.Best, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.WordList);
 			this.replaceTextBox.Clear();
 			this.replaceTextBox.AppendText(spun);
 			this.replaceTextBox.Select(0, 0);
@@ -345,7 +344,7 @@ namespace TalvoDex
 			if (this.ListBoxX02.SelectedItems.Count > 1)
 			{
 				this.ListBoxX02.ClearSelected();
-				this.ListBoxX02.SelectedIndex = this.ListBoxX02.CaretIndex;
+				this.ListBoxX02.SelectedIndex = this.ListBoxX02.CurrentIndex;
 				return;
 			}
 
@@ -364,7 +363,7 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || !document.SpinEditor.Visible || !this.replaceTextBox.Visible)
+			if (document == null || !document.SpinEditor.Visible || !this.ParagraphTextBox.Visible)
 			{
 				return;
 			}
@@ -372,7 +371,7 @@ namespace TalvoDex
 			if (document.SpinEditor.Focused)
 			{
 				this.StoreEditorSelection();
-				this.replaceTextBox.Focus();
+				this.ParagraphTextBox.Focus();
 				return;
 			}
 
@@ -390,20 +389,20 @@ namespace TalvoDex
 			List<string> choices = null;
 			string original = null;
 
-			if (document != null && document.FocussedEditor == document.SpinEditor)
+			if (document != null && document.ActiveEditor == document.SpinEditor)
 			{
 				TextMarker marker;
 				if (document.SpinEditor.SelectionLength == 0)
 				{
-					this.GetDelimitedTextAtCaret(document, out marker, RichTextBoxX.TextDelimiterType.Paragraph, true);
+					this.GetTextAtCursor(document, out marker, RichTextBoxX.TextDelimiterType.Paragraph, true);
 				}
 				else
 				{
 					marker = new TextMarker(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
 				}
 
-				string text = this.CleanSpinText(document.SpinEditor.GetMarkedText(marker));
-				choices = SpinSyntax.ParseChoices(text, 0, -1, true, true, out this.Counter07, out this.Counter08);
+				string text = this.CleanSpinText(document.SpinEditor.Substring(marker));
+				choices = SpinEngine.GetSynsFromSpin(text, 0, -1, true, true, out this.Counter07, out this.Counter08);
 
 				if (choices != null && this.Counter08 >= text.Length - 2)
 				{
@@ -439,7 +438,7 @@ namespace TalvoDex
 				this.ButtonX22.Enabled = false;
 			}
 
-			string current = document != null ? document.SpinEditor.GetSubstring(this.Counter07, this.Counter08) : "";
+			string current = document != null ? document.SpinEditor.Substring(this.Counter07, this.Counter08) : "";
 
 			if (!enabled)
 			{
@@ -472,7 +471,7 @@ namespace TalvoDex
 			if (this.ListBoxX03.SelectedItems.Count > 1)
 			{
 				this.ListBoxX03.ClearSelected();
-				this.ListBoxX03.SelectedIndex = this.ListBoxX03.CaretIndex;
+				this.ListBoxX03.SelectedIndex = this.ListBoxX03.CurrentIndex;
 				return;
 			}
 
@@ -591,7 +590,7 @@ namespace TalvoDex
 				return;
 			}
 
-			string spun = SynonymEngine.Spin(this.ParagraphTextBox.Text, false, 0, QualityRating.Best, this.random, SynonymEngine.GetIgnoredWords(AppSettings.Instance.Miscellaneous), this.WordList);
+			string spun = SpinEngine.SpinAll(this.ParagraphTextBox.Text, false, 0, QualityRating.Best, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.WordList);
 			this.ParagraphTextBox.Clear();
 			this.ParagraphTextBox.AppendText(spun);
 			this.ParagraphTextBox.Select(0, 0);
@@ -611,7 +610,7 @@ namespace TalvoDex
 			{
 				frmDocument document = this.ActiveMdiChild as frmDocument;
 
-				if (document != null && document.FocussedEditor == document.SpinEditor)
+				if (document != null && document.ActiveEditor == document.SpinEditor)
 				{
 					this.ApplyRatedSynonyms(QualityRating.Best, document);
 				}
@@ -635,7 +634,7 @@ namespace TalvoDex
 			{
 				frmDocument document = this.ActiveMdiChild as frmDocument;
 
-				if (document != null && document.FocussedEditor == document.SpinEditor)
+				if (document != null && document.ActiveEditor == document.SpinEditor)
 				{
 					this.ApplyRatedSynonyms(QualityRating.Favorite, document);
 				}
@@ -655,17 +654,17 @@ namespace TalvoDex
 			// Undo history is cleared first so a single undo point covers the whole-document spin.
 			document.SpinEditor.ClearUndo();
 			document.SpinEditor.Select(0, document.SpinEditor.Text.Length);
-			// Spins the entire text with the given rating; the true and 8 arguments are passed
-			// straight to the engine.
-			string spun = SynonymEngine.Spin(document.SpinEditor.SelectedText, true, 8, rating, this.random, SynonymEngine.GetIgnoredWords(AppSettings.Instance.Miscellaneous), this.WordList);
+			// Spins the entire plain text with the given rating; the 8 is passed straight to the
+			// engine.
+			string spun = SpinEngine.SpinAll(document.SpinEditor.SelectedText, false, 8, rating, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.WordList);
 			document.SpinEditor.HideSelection = false;
-			document.SpinEditor.SaveUndoPoint();
+			document.SpinEditor.InsertUndoMarker();
 			document.SpinEditor.SelectedText = spun;
 			// The caret is moved to the start before re-highlighting so the whole text is not left
 			// selected.
 			document.SpinEditor.Select(0, 0);
-			document.SpinEditor.HighlightSpinSyntax(0, document.SpinEditor.Text.Length);
-			document.SetModified();
+			document.SpinEditor.UpdateDirtyTextRange(0, document.SpinEditor.Text.Length);
+			document.UpdateDocumentChanged(true);
 		}
 
 		void OnSynonymMenuItemClick(object sender, EventArgs e)
@@ -688,7 +687,7 @@ namespace TalvoDex
 				document.SpinEditor.Focus();
 			}
 
-			this.UpdateCommandStates(true);
+			this.BuildSpinners(true);
 		}
 
 		void OnSynonymMenuItemApply(object sender, EventArgs e)
@@ -711,7 +710,7 @@ namespace TalvoDex
 
 				if (list.Name == this.ListBoxX02.Name)
 				{
-					this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter02);
+					this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter06);
 				}
 				else
 				{
@@ -719,7 +718,7 @@ namespace TalvoDex
 				}
 			}
 
-			this.UpdateCommandStates(true);
+			this.BuildSpinners(true);
 		}
 
 		void InsertSynonymChoices(string original, List<string> choices, int startIndex, int length)
@@ -756,12 +755,44 @@ namespace TalvoDex
 			// rewritten block is then reselected and highlighted from there. For example, original
 			// "big" with choices "large" and "huge" gives "{big|large|huge}", 16 characters.
 			int selectionStart = document.SpinEditor.SelectionStart;
-			document.SpinEditor.SaveUndoPoint();
-			document.SpinEditor.ReplaceSelectedText(spinText);
+			document.SpinEditor.InsertUndoMarker();
+			document.SpinEditor.SelectedText = spinText;
 			document.SpinEditor.Select(selectionStart, spinText.Length);
-			document.SpinEditor.HighlightSpinSyntax(selectionStart, spinText.Length);
-			document.SetModified();
-			this.UpdateCommandStates(true);
+			document.SpinEditor.UpdateDirtyTextRange(selectionStart, spinText.Length);
+			document.UpdateDocumentChanged(true);
+			this.BuildSpinners(true);
+		}
+
+		// The editor selection kept while the focus is in a side panel
+		TextMarker StoredSelection = new TextMarker(-1, 0);
+
+		void StoreEditorSelection()
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document != null)
+			{
+				this.StoredSelection = new TextMarker(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
+			}
+		}
+
+		void ResetEditorSelection()
+		{
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+
+			if (document == null || this.StoredSelection.StartPos < 0)
+			{
+				return;
+			}
+
+			document.SpinEditor.Select(this.StoredSelection);
+		}
+
+		// Drops the spin-selection markers from text taken out of the editor, as the engine does
+		// before it parses spins
+		string CleanSpinText(string text)
+		{
+			return text.Replace(SelectSpin.REPLACER_COMPLETE, "").Replace(SelectSpin.REPLACER_OPEN, "").Replace(SelectSpin.REPLACER_CLOSE, "");
 		}
 		#endregion // Shared help
 	}

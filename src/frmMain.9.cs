@@ -5,16 +5,17 @@ using System.Windows.Forms;
 
 using DevComponents.DotNetBar;
 using TalvoDex.Controls;
-using TalvoDex.Data;
-using TalvoDex.Externals;
 using TalvoDex.Logging;
-using TalvoDex.Proxies;
-using TalvoDex.Spinners;
 using TalvoDex.Support;
-using TalvoDex.Utils;
+using TalvoDex.Thesaurus;
 
 namespace TalvoDex {
     public sealed partial class frmMain : DevComponents.DotNetBar.Office2007RibbonForm {
+
+        // The document window that is active, or null
+        private frmDocument CurrentDocument {
+            get { return this.ActiveMdiChild as frmDocument; }
+        }
 
         // Moves the cursor to the start of the previous sentence or word
         private void PreviousSentenceButton_Click(object sender, System.EventArgs e) {
@@ -51,19 +52,19 @@ namespace TalvoDex {
                     break;
                 }
             }
-            TextMarker marker = rtbSpinText.GetTextMarker(offset, wordMode ? RichTextBoxX.TextDelimiterType.Word : RichTextBoxX.TextDelimiterType.Sentence);
+            TextMarker marker = rtbSpinText.FindDelimitedText(offset, wordMode ? RichTextBoxX.TextDelimiterType.Word : RichTextBoxX.TextDelimiterType.Sentence);
             rtbSpinText.Select(marker.StartPos, 0);
             // The reselection below runs after this refresh, and only when erc or era is 0 or
             // more.
-            this.CurrentDocument_SpinEditorTextChanged(this, true);
+            this.BuildSpinners(true);
             if (!wordMode) {
-                if (this.erc >= 0) {
-                    frm.SpinEditor.Select(this.erc, this.erd);
+                if (this.Counter05 >= 0) {
+                    frm.SpinEditor.Select(this.Counter05, this.Counter06);
                 }
             }
             else {
-                if (this.era >= 0) {
-                    frm.SpinEditor.Select(this.era, this.erb);
+                if (this.Counter01 >= 0) {
+                    frm.SpinEditor.Select(this.Counter01, this.Counter02);
                 }
             }
         }
@@ -97,15 +98,15 @@ namespace TalvoDex {
                 }
             }
             rtbSpinText.Select(offset, 0);
-            this.CurrentDocument_SpinEditorTextChanged(this, true);
+            this.BuildSpinners(true);
             if (!wordMode) {
-                if (this.erc >= 0) {
-                    frm.SpinEditor.Select(this.erc, this.erd);
+                if (this.Counter05 >= 0) {
+                    frm.SpinEditor.Select(this.Counter05, this.Counter06);
                 }
             }
             else {
-                if (this.era >= 0) {
-                    frm.SpinEditor.Select(this.era, this.erb);
+                if (this.Counter01 >= 0) {
+                    frm.SpinEditor.Select(this.Counter01, this.Counter02);
                 }
             }
         }
@@ -115,19 +116,19 @@ namespace TalvoDex {
 
             // Initialize variables
             frmDocument frm = this.CurrentDocument as frmDocument;
-            if (frm == null || !RegExX.RegExParse(frm.SpinEditor)) {
+            if (frm == null || frm.SpinEditor.SelectionLength <= 0) {
                 return;
             }
             RichTextBoxX rtbSpinText = frm.SpinEditor;
 
             // Drop a leading blank
-            if (rtbSpinText.SelectionLength > 0 && Spinner.IsBlankChar(rtbSpinText.SelectedText[0])) {
+            if (rtbSpinText.SelectionLength > 0 && char.IsWhiteSpace(rtbSpinText.SelectedText[0])) {
                 rtbSpinText.SelectionStart = rtbSpinText.SelectionStart + 1;
                 rtbSpinText.SelectionLength = rtbSpinText.SelectionLength - 1;
             }
 
             // Drop a trailing blank
-            if (rtbSpinText.SelectionLength > 1 && Spinner.IsBlankChar(rtbSpinText.SelectedText[rtbSpinText.SelectionLength - 1])) {
+            if (rtbSpinText.SelectionLength > 1 && char.IsWhiteSpace(rtbSpinText.SelectedText[rtbSpinText.SelectionLength - 1])) {
                 rtbSpinText.SelectionLength = rtbSpinText.SelectionLength - 1;
             }
         }
@@ -135,7 +136,7 @@ namespace TalvoDex {
         // Trims the selection and limits it to its first line
         private void TrimSelectionToFirstLine() {
             this.TrimSelection();
-            if (this.CurrentDocument == null || !RegExX.RegExParse(this.CurrentDocument.SpinEditor)) {
+            if (this.CurrentDocument == null || this.CurrentDocument.SpinEditor.SelectionLength <= 0) {
                 return;
             }
             if (this.CurrentDocument.SpinEditor.SelectionLength > 0) {
@@ -159,8 +160,8 @@ namespace TalvoDex {
         // Returns the text of every row in the given list
         private List<string> GetRowTexts(ListBoxX listBox) {
             List<string> rowTexts = new List<string>();
-            foreach (ListBoxXRow row in listBox.Rows) {
-                rowTexts.Add(row.Text);
+            foreach (ListBoxXRow row in listBox.Items) {
+                rowTexts.Add(row.Value);
             }
             return rowTexts;
         }
@@ -168,10 +169,10 @@ namespace TalvoDex {
         // Gets the synonyms of the given word without duplicates
         private List<string> GetSynonymList(string word) {
             // May return null. The null is passed on to the caller unchanged.
-            List<string> synonyms = Spinner.GetSynonyms(word, true);
+            List<string> synonyms = SCThesaurus.GetSynonyms(word, true);
             if (synonyms != null) {
                 for (int i = 0; i < synonyms.Count; i++) {
-                    synonyms[i] = Spinner.MatchCase(word, synonyms[i]);
+                    synonyms[i] = CaseTools.Map(word, synonyms[i]);
                     // MatchCase can make two different entries equal. IndexOf finds an earlier
                     // equal entry, so the first one is kept, and i-- rechecks the entry that moves
                     // into the freed slot.
@@ -221,7 +222,7 @@ namespace TalvoDex {
                 }
             }
             // Get the text around the cursor
-            marker = frm.SpinEditor.GetTextMarker(pos, delimiterType);
+            marker = frm.SpinEditor.FindDelimitedText(pos, delimiterType);
             // Pulls a marker that starts past the text back onto the last character.
             if (marker.StartPos != 0 && marker.StartPos >= frm.SpinEditor.TextLength) {
                 marker.StartPos = frm.SpinEditor.TextLength - 1;
@@ -275,17 +276,17 @@ namespace TalvoDex {
             // Make selection markers respect blank characters
             if (marker.Length > 1 && marker.StartPos < frm.SpinEditor.Text.Length) {
                 // Trims only one blank at each end, after the separator and brace trimming above.
-                if (Spinner.IsBlankChar(frm.SpinEditor.Text[marker.StartPos])) {
+                if (char.IsWhiteSpace(frm.SpinEditor.Text[marker.StartPos])) {
                     marker = new TextMarker(marker.StartPos + 1, marker.Length - 1);
                 }
             }
             if (marker.Length > 1 && marker.StartPos + marker.Length < frm.SpinEditor.Text.Length) {
-                if (Spinner.IsBlankChar(frm.SpinEditor.Text[marker.StartPos + marker.Length - 1])) {
+                if (char.IsWhiteSpace(frm.SpinEditor.Text[marker.StartPos + marker.Length - 1])) {
                     marker = new TextMarker(marker.StartPos, marker.Length - 1);
                 }
             }
             // Get text from marker
-            return frm.SpinEditor.GetTextFromMarker(marker);
+            return frm.SpinEditor.Substring(marker);
         }
 
         // Compares key-value pairs by descending value
@@ -296,23 +297,31 @@ namespace TalvoDex {
         }
 
         internal sealed class SpinRecord : IComparable<SpinRecord> {
-            public string Title;
-            public int Major;
-            public int Rank;
+            public string Text;
+            public int WordCount;
+            public int Start;
             public int Offset;
-            public int Minor;
-            public int Weight;
-            public List<string> Tags;
-            public List<string> Keywords;
-            public SpinRecord(string title, int major, int rank, int offset, int minor, int weight, List<string> tags, List<string> keywords) {
-                this.Title = title;
-                this.Major = major;
-                this.Rank = rank;
+            public int Length;
+            public int Depth;
+            public List<string> Variants;
+            public List<string> Synonyms;
+            public SpinRecord(string text, int wordCount, int start, int offset, int length, int depth, List<string> variants, List<string> synonyms) {
+                this.Text = text;
+                this.WordCount = wordCount;
+                this.Start = start;
                 this.Offset = offset;
-                this.Minor = minor;
-                this.Weight = weight;
-                this.Tags = tags;
-                this.Keywords = keywords;
+                this.Length = length;
+                this.Depth = depth;
+                this.Variants = variants;
+                this.Synonyms = synonyms;
+            }
+            // The text as written in the document, before any spin choice
+            public string OriginalText {
+                get { return this.Text; }
+            }
+            // The number of choices of the spin block: the text itself and its spun variants
+            public int ChoiceCount {
+                get { return this.Variants != null ? this.Variants.Count + 1 : 1; }
             }
             public override string ToString() {
                 // The record text starts with the hash code, so it changes whenever GetHashCode
@@ -320,21 +329,21 @@ namespace TalvoDex {
                 string recordString = string.Concat(new string[] {
                     this.GetHashCode().ToString(ResourceStrings.GetLocalizedString(54739)),
                     ResourceStrings.GetLocalizedString(54742),
-                    this.Title,
+                    this.Text,
                     ResourceStrings.GetLocalizedString(54747),
-                    this.Major.ToString(),
+                    this.WordCount.ToString(),
                     ResourceStrings.GetLocalizedString(54754),
-                    this.Rank.ToString(),
+                    this.Start.ToString(),
                     ResourceStrings.GetLocalizedString(1258),
                     this.Offset.ToString(),
                     ResourceStrings.GetLocalizedString(52219),
-                    this.Minor.ToString(),
+                    this.Length.ToString(),
                     ResourceStrings.GetLocalizedString(54759),
-                    this.Weight.ToString(),
+                    this.Depth.ToString(),
                     ResourceStrings.GetLocalizedString(54742)
                 });
-                if (this.Tags != null) {
-                    foreach (string tag in this.Tags) {
+                if (this.Variants != null) {
+                    foreach (string tag in this.Variants) {
                         recordString += tag + ResourceStrings.GetLocalizedString(52219);
                     }
                     // Drops the last character, which works only while the separator from 52219 is
@@ -342,8 +351,8 @@ namespace TalvoDex {
                     recordString = recordString.Substring(0, recordString.Length - 1);
                 }
                 recordString += ResourceStrings.GetLocalizedString(54768);
-                if (this.Keywords != null) {
-                    foreach (string keyWord in this.Keywords) {
+                if (this.Synonyms != null) {
+                    foreach (string keyWord in this.Synonyms) {
                         recordString += keyWord + ResourceStrings.GetLocalizedString(52219);
                     }
                     recordString = recordString.Substring(0, recordString.Length - 1);
@@ -352,31 +361,39 @@ namespace TalvoDex {
                 return recordString;
             }
             public int CompareTo(SpinRecord other) {
-                int orderByRank = this.Rank.CompareTo(other.Rank);
-                // Sorts by Rank, then by Major when ranks are equal. Minor, Weight and Offset do
-                // not affect the order. other must not be null.
-                return orderByRank != 0 ? orderByRank : this.Major.CompareTo(other.Major);
+                int orderByRank = this.Start.CompareTo(other.Start);
+                // Sorts by Start, then by WordCount when starts are equal. Length, Depth and
+                // Offset do not affect the order. other must not be null.
+                return orderByRank != 0 ? orderByRank : this.WordCount.CompareTo(other.WordCount);
             }
             public override int GetHashCode() {
-                // Title must not be null, or this throws. ToString calls GetHashCode, so it
+                // Text must not be null, or this throws. ToString calls GetHashCode, so it
                 // carries the same requirement.
-                int primeHashCode = this.Title.GetHashCode();
-                // Each part is shifted into its own byte: Major << 24, Minor << 16, tag count <<
-                // 8, keyword count in the low byte. For example, Major 1, Minor 2, 3 tags and 4
-                // keywords give 16777216 + 131072 + 768 + 4 = 16909060 (0x01020304). Values above
-                // 255 carry into the next byte, and a large Major wraps silently in unchecked int
-                // arithmetic.
-                int combineMajorAndMinor = (this.Major * 16777216) + (this.Minor * 65536);
-                int combineTagsHash = (this.Tags != null ? (this.Tags.Count * 256) : 0);
-                int combineKeywordsHash = this.Keywords != null ? this.Keywords.Count : 0;
+                int primeHashCode = this.Text.GetHashCode();
+                // Each part is shifted into its own byte: WordCount << 24, Length << 16, variant
+                // count << 8, synonym count in the low byte. For example, WordCount 1, Length 2, 3
+                // variants and 4 synonyms give 16777216 + 131072 + 768 + 4 = 16909060
+                // (0x01020304). Values above 255 carry into the next byte, and a large WordCount
+                // wraps silently in unchecked int arithmetic.
+                int combineMajorAndMinor = (this.WordCount * 16777216) + (this.Length * 65536);
+                int combineTagsHash = (this.Variants != null ? (this.Variants.Count * 256) : 0);
+                int combineKeywordsHash = this.Synonyms != null ? this.Synonyms.Count : 0;
                 return primeHashCode ^ (combineMajorAndMinor + combineTagsHash + combineKeywordsHash);
             }
         }
         private delegate void LogHandler(string logFilename, LogMessageTypes type, string message, bool showInMemoryLog);
 
         private sealed class SpinCursor {
-            public int ActionIndex;
-            public frmMain OwnerForm;
+            public int Index;
+            public frmMain Owner;
+            // A nested record has its counterpart in a shallower record that spans it and whose
+            // text holds its text, so it stands in the first choice of the enclosing spin.
+            public bool Matches(SpinRecord record) {
+                SpinRecord nested = this.Owner.SpinRecords[this.Index];
+                return record.Depth < nested.Depth
+                    && record.Offset <= nested.Offset && nested.Offset + nested.Length <= record.Offset + record.Length
+                    && (" " + record.Text + " ").IndexOf(" " + nested.Text + " ") >= 0;
+            }
         }
         private enum helpItems {
             WebsiteHelp = 0,
@@ -388,24 +405,33 @@ namespace TalvoDex {
             About = 6
         };
         private sealed class SpinIndexState {
-            public int RangeStart;
+            public int Index;
         }
         private sealed class SpinMatchState {
-            public frmMain.SpinIndexState Range;
-            public System.Text.StringBuilder Builder;
-            public frmMain OwnerForm;
+            public frmMain.SpinIndexState IndexState;
+            public System.Text.StringBuilder Phrase;
+            public frmMain Owner;
+            // The phrase is listed when a record with its text starts where its first word does
+            public bool Matches(SpinRecord record) {
+                return record.Text == this.Phrase.ToString() && record.Offset == this.Owner.SpinRecords[this.IndexState.Index].Offset;
+            }
         }
         private sealed class SpinRange {
-            public int SpanStart;
-            public int SpanEnd;
+            public int Start;
+            public int Depth;
         }
         private sealed class SpinRunState {
-            public int IndexValue;
+            public int Position;
         }
         private sealed class SpinHandler {
-            public frmMain.SpinRunState Index;
-            public frmMain.SpinRange Span;
-            public string Text;
+            public frmMain.SpinRunState RunState;
+            public frmMain.SpinRange Range;
+            public string Word;
+            // The word is listed when a record with its text covers the word's place in the text
+            public bool Matches(SpinRecord record) {
+                int position = this.Range.Start + this.RunState.Position + this.Range.Depth;
+                return record.Text == this.Word && record.Offset <= position && position < record.Offset + record.Length;
+            }
         }
     }
 }

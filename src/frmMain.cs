@@ -18,6 +18,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms.VisualStyles;
 using TalvoDex.Thesaurus;
 using DevComponents.Editors;
+using TalvoDex.Properties;
 
 namespace TalvoDex
 {
@@ -452,8 +453,7 @@ namespace TalvoDex
     private PictureBox PictureBox;
 
     /// <summary>
-    /// This is shared by all instances and is set in the constructor. Version below is a separate
-    /// static property and is not assigned here.
+    /// This is shared by all instances and is set in the constructor. Version returns it.
     /// </summary>
     private static SCVersion AppVersion;
 
@@ -493,8 +493,6 @@ namespace TalvoDex
 
     private bool IsButtonsUpdating;
     private bool IsEnabled02;
-
-    public static SCVersion Version { get; set; }
 
     private eStyle DisplayStyle = eStyle.Windows7Blue;
 
@@ -585,6 +583,21 @@ namespace TalvoDex
       // Random is created once per form and seeded from the clock. Creating several in quick
       // succession could give them equal seeds and repeat sequences.
       random = new Random();
+
+      // The saved layouts, window position, style and option states are put back on the window.
+      RibbonControl.QatLayout = Options.Instance.GUI.QATLayout;
+      DotNetBarManager.LayoutDefinition = Options.Instance.GUI.BarLayout;
+      Options.Instance.GUI.RestoreWindowPosition(this);
+      ApplyOptionsToControls();
+      RebuildMenuItems();
+
+      // Commands sent by other processes arrive through the pipe and run on this window's thread.
+      PipeListener = new PipeListener(this, WriteBufferSize, ReadBufferSize, (int)ReadBufferSize, false);
+      foreach (string command in new string[] { Resources.PipeCommandLoad, Resources.PipeCommandSave, Resources.PipeCommandClose, Resources.PipeCommandSpin, Resources.PipeCommandFirst, Resources.PipeCommandSecond, Resources.PipeCommandExit })
+        PipeListener.RegisterCommand(command);
+      PipeListener.CommandReceived += new PipeListener.ListenerEventHandler(HandlePipeCommand);
+
+      SplashScreen.CloseSplashScreen();
     }
 
     #endregion

@@ -5,13 +5,14 @@ using System.Text;
 using System.Windows.Forms;
 using TalvoDex;
 using TalvoDex.Support;
+using TalvoDex.Thesaurus;
 
 #pragma warning disable 1591
 
 namespace TalvoDex
 {
     /// <summary>
-    /// Edits the project list of Settings.CurrentProject. Nothing is stored until Apply or OK runs
+    /// Edits the project list of the options. Nothing is stored until Apply or OK runs
     /// ApplyChanges.
     /// </summary>
     public sealed class frmProjectManage : DevComponents.DotNetBar.Office2007Form
@@ -30,7 +31,7 @@ namespace TalvoDex
         public frmProjectManage()
         {
             InitializeComponent();
-            foreach (ProjectDataOptions current in Project.ProjectList(Settings.CurrentProject.Project))
+            foreach (ProjectDataOptions current in Options.Instance.Project.Projects)
             {
                 int index = this.dataGridView.Rows.Add(current.ProjectGuid.ToString(), current.Name, current.Description, current.Keywords);
                 // The two built-in projects are recognised by localized name. They are made
@@ -288,84 +289,96 @@ namespace TalvoDex
                     : row.Cells[ResourceStrings.GetLocalizedString(1063)].Value.ToString();
                 list.Add(new ProjectDataOptions(guid, name, description, keywords));
 
-                if (Project.ActiveProjectGuid(Settings.CurrentProject.Project) == guid)
+                if (Options.Instance.Project.ActiveProject == guid)
                     resetActiveProject = false;
             }
 
             // If no kept row carries the active project's Guid, the default project becomes active
             // so the active id never points at a removed project.
             if (resetActiveProject)
-                Project.SetActiveProjectGuid(Settings.CurrentProject.Project, Project.DefaultProjectGuid(Settings.CurrentProject.Project));
+                Options.Instance.Project.ActiveProject = Options.Instance.Project.AllProjectGuid;
 
-            // The new list must be stored before the cleanup loops below, because FindDataOptions
+            // The new list must be stored before the cleanup loops below, because GetProjectData
             // decides what to drop by looking up each Guid in the current list.
-            Project.SetProjectList(Settings.CurrentProject.Project, list);
+            Options.Instance.Project.Projects = list;
 
             // After RemoveAt the next item shifts into this index. The index-- makes the loop
-            // recheck that slot instead of skipping it. The five loops below follow the same
+            // recheck that slot instead of skipping it. The loops below follow the same
             // pattern.
-            for (int index = 0; index < Settings.CurrentProject.Export.ExportCollection.Count; index++)
+            for (int index = 0; index < Options.Instance.Export.Tags.Count; index++)
             {
-                if (Project.FindDataOptions(Settings.CurrentProject.Project, Settings.CurrentProject.Export.ExportCollection[index].ProjectGuid) == null)
+                if (Options.Instance.Project.GetProjectData(Options.Instance.Export.Tags[index].ProjectGuid) == null)
                 {
-                    Settings.CurrentProject.Export.ExportCollection.RemoveAt(index);
+                    Options.Instance.Export.Tags.RemoveAt(index);
                     index--;
                 }
             }
 
-            for (int index = 0; index < Settings.CurrentProject.Miscellaneous.RecentProjects.Count; index++)
+            for (int index = 0; index < Options.Instance.Miscellaneous.ProtectedWords.Count; index++)
             {
-                if (Project.FindDataOptions(Settings.CurrentProject.Project, Settings.CurrentProject.Miscellaneous.RecentProjects[index].ProjectGuid) == null)
+                if (Options.Instance.Project.GetProjectData(Options.Instance.Miscellaneous.ProtectedWords[index].ProjectGuid) == null)
                 {
-                    Settings.CurrentProject.Miscellaneous.RecentProjects.RemoveAt(index);
+                    Options.Instance.Miscellaneous.ProtectedWords.RemoveAt(index);
                     index--;
                 }
             }
 
-            for (int index = 0; index < Settings.CurrentProject.Export.FileExports.Count; index++)
+            for (int index = 0; index < Options.Instance.Export.Signatures.Count; index++)
             {
-                if (Project.FindDataOptions(Settings.CurrentProject.Project, Settings.CurrentProject.Export.FileExports[index].ProjectGuid) == null)
+                if (Options.Instance.Project.GetProjectData(Options.Instance.Export.Signatures[index].ProjectGuid) == null)
                 {
-                    Settings.CurrentProject.Export.FileExports.RemoveAt(index);
+                    Options.Instance.Export.Signatures.RemoveAt(index);
                     index--;
                 }
             }
 
-            for (int index = 0; index < Settings.CurrentProject.Export.FtpExports.Count; index++)
+            for (int index = 0; index < Options.Instance.Export.WordpressSites.Count; index++)
             {
-                if (Project.FindDataOptions(Settings.CurrentProject.Project, Settings.CurrentProject.Export.FtpExports[index].ProjectGuid) == null)
+                if (Options.Instance.Project.GetProjectData(Options.Instance.Export.WordpressSites[index].ProjectGuid) == null)
                 {
-                    Settings.CurrentProject.Export.FtpExports.RemoveAt(index);
+                    Options.Instance.Export.WordpressSites.RemoveAt(index);
                     index--;
                 }
             }
 
-            for (int index = 0; index < Settings.CurrentProject.Export.BlogExports.Count; index++)
+            for (int index = 0; index < Options.Instance.Export.WordpressCategories.Count; index++)
             {
-                if (Project.FindDataOptions(Settings.CurrentProject.Project, Settings.CurrentProject.Export.BlogExports[index].ProjectGuid) == null)
+                if (Options.Instance.Project.GetProjectData(Options.Instance.Export.WordpressCategories[index].ProjectGuid) == null)
                 {
-                    Settings.CurrentProject.Export.BlogExports.RemoveAt(index);
+                    Options.Instance.Export.WordpressCategories.RemoveAt(index);
                     index--;
                 }
             }
 
-            for (int index = 0; index < Settings.CurrentProject.Export.ScheduledExports.Count; index++)
+            for (int index = 0; index < Options.Instance.Export.WordpressKeywords.Count; index++)
             {
-                if (Project.FindDataOptions(Settings.CurrentProject.Project, Settings.CurrentProject.Export.ScheduledExports[index].ProjectGuid) == null)
+                if (Options.Instance.Project.GetProjectData(Options.Instance.Export.WordpressKeywords[index].ProjectGuid) == null)
                 {
-                    Settings.CurrentProject.Export.ScheduledExports.RemoveAt(index);
+                    Options.Instance.Export.WordpressKeywords.RemoveAt(index);
                     index--;
+                }
+            }
+
+            foreach (ExportProfileOptions profile in Options.Instance.Export.Profiles)
+            {
+                for (int index = 0; index < profile.ProjectCopies.Count; index++)
+                {
+                    if (Options.Instance.Project.GetProjectData(profile.ProjectCopies[index].ProjectGuid) == null)
+                    {
+                        profile.ProjectCopies.RemoveAt(index);
+                        index--;
+                    }
                 }
             }
 
             // Iterates over a copy of the saved ids, so deleting stored projects does not change
             // the sequence being enumerated.
-            List<string> savedProjects = new List<string>(Project.SavedProjectGuids());
+            List<string> savedProjects = new List<string>(SCThesaurus.Projects);
             foreach (string projectGuid in savedProjects)
             {
                 // Any stored project whose Guid is absent from the new list has its data removed.
-                if (Project.FindDataOptions(Settings.CurrentProject.Project, new Guid(projectGuid)) == null)
-                    Project.DeleteProject(projectGuid);
+                if (Options.Instance.Project.GetProjectData(new Guid(projectGuid)) == null)
+                    SCThesaurus.DeleteProject(projectGuid);
             }
 
             // Only Apply is disabled. The closing warning checks Apply's state, so a
@@ -377,7 +390,7 @@ namespace TalvoDex
         {
             // Unsaved changes only prompt when warnings are enabled in settings. Otherwise the
             // dialog closes and discards them.
-            if (this.buttonApply.Enabled && Settings.CurrentProject.Miscellaneous.ShowWarnings)
+            if (this.buttonApply.Enabled && Options.Instance.Miscellaneous.ShowWarnings)
             {
                 using (frmWarning warning = new frmWarning())
                 {

@@ -18,7 +18,7 @@ namespace TalvoDex
         {
             InitializeComponent();
 
-            var options = SharedFields.Options;
+            var options = Options.Instance;
             ProtectedWordList protectedWords = options.Miscellaneous.ProtectedWords;
 
             if (protectedWords != null)
@@ -26,16 +26,16 @@ namespace TalvoDex
                 foreach (ProtectedWordDataOptions word in protectedWords)
                 {
                     DataGridViewRow row = new DataGridViewRow();
-                    ProjectDataOptions project = options.Project[word.ProjectGuid];
+                    ProjectDataOptions project = options.Project.GetProjectData(word.ProjectGuid);
 
                     if (project == null) {continue;}
 
                     row.CreateCells(grd, word.ProjectGuid.ToString(), project.Name, word.Word);
-                    row.Visible = word.ProjectGuid == options.Project.ActiveProjectGuid ||
-                        word.ProjectGuid == options.Project.DefaultProjectGuid ||
-                        options.Project.ActiveProjectGuid == options.Project.DefaultProjectGuid;
+                    row.Visible = word.ProjectGuid == options.Project.ActiveProject ||
+                        word.ProjectGuid == options.Project.AllProjectGuid ||
+                        options.Project.ActiveProject == options.Project.AllProjectGuid;
 
-                    if (project.ProjectGuid != options.Project.ActiveProjectGuid)
+                    if (project.ProjectGuid != options.Project.ActiveProject)
                     {
                         row.ReadOnly = true;
                         row.DefaultCellStyle.ForeColor = SystemColors.GrayText;
@@ -214,7 +214,7 @@ namespace TalvoDex
                 protectedWords.Add(new ProtectedWordDataOptions(new Guid(projectGuid.ToString()), word.ToString()));
             }
 
-            SharedFields.Options.Miscellaneous.ProtectedWords = protectedWords;
+            Options.Instance.Miscellaneous.ProtectedWords = protectedWords;
             btnApply.Enabled = false;
         }
 
@@ -247,8 +247,8 @@ namespace TalvoDex
 
         private void grd_UserAddedRow(object sender, DataGridViewRowEventArgs e)
         {
-            var projects = SharedFields.Options.Project;
-            ProjectDataOptions project = projects[projects.ActiveProjectGuid];
+            var projects = Options.Instance.Project;
+            ProjectDataOptions project = projects.GetProjectData(projects.ActiveProject);
 
             if (project == null) {return;}
 
@@ -264,7 +264,7 @@ namespace TalvoDex
 
         private void frmProtectedWords_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!btnApply.Enabled || !SharedFields.Options.Miscellaneous.ShowWarnings) {return;}
+            if (!btnApply.Enabled || !Options.Instance.Miscellaneous.ShowWarnings) {return;}
 
             using (frmWarning warning = new frmWarning())
             {

@@ -172,16 +172,16 @@ namespace TalvoDex
 			this.InitializeComponent();
 			// The caller form is kept only as the source passed to the logging calls.
 			frmRegistration.pNonGuiCallerForm = caller;
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, "frmRegistration called", false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, "frmRegistration called", false);
 			try
 			{
 				// The picture is optional. If it cannot be loaded, the failure is logged and the
 				// form still opens.
-				this.pbSadKitty.Image = Image.FromFile(String.Concat(TalvoDexSettings.LogfileDirectory, "\\sad_kitty.png"));
+				this.pbSadKitty.Image = Image.FromFile(String.Concat(Options.Instance.LogfileDirectory, "\\sad_kitty.png"));
 			}
 			catch
 			{
-				LogEvents.Add(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Error, String.Concat("Unable to access the picture file '", TalvoDexSettings.LogfileDirectory, "\\sad_kitty.png'"));
+				frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Error, String.Concat("Unable to access the picture file '", Options.Instance.LogfileDirectory, "\\sad_kitty.png'"), true);
 			}
 			// Validation stays off until the Details page is displayed.
 			this.svrFetchLicense.Enabled = false;
@@ -1033,7 +1033,7 @@ namespace TalvoDex
 			// Cancel ends the whole application, not just this form.
 			Application.Exit();
 			this.svrFetchLicense.Enabled = false;
-			LogEvents.Add(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, "Registration abandoned without completion.");
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, "Registration abandoned without completion.", true);
 		}
 
 		private void wzradFetchLicense_FinishButtonClick(object sender, CancelEventArgs e)
@@ -1069,7 +1069,7 @@ namespace TalvoDex
 				// installed.
 				if ((licenseResult & 1) == 1)
 				{
-					if (ThesaurusManager.IsThesaurusInstalled())
+					if (SCThesaurus.IsValidSCThesaurus)
 					{
 						e.NewPage = this.wzradFetchLicense_Finished;
 					}
@@ -1116,7 +1116,7 @@ namespace TalvoDex
 
 		private void wzradFetchLicense_Start_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(81603), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(81603), false);
 		}
 
 		private void cbxAcceptTerms_CheckedChanged(object sender, EventArgs e)
@@ -1132,7 +1132,7 @@ namespace TalvoDex
 
 		private void wzradFetchLicense_Details_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(81662), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(81662), false);
 			// Validation is switched on only while Details is visible. It is switched off again
 			// when the page is hidden or changed.
 			this.svrFetchLicense.Enabled = true;
@@ -1159,7 +1159,7 @@ namespace TalvoDex
 		{
 			// The key is logged as asterisks of the same length, so only its length appears in the
 			// log.
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, String.Concat(ResourceStrings.GetLocalizedString(81719), new string('*', frmRegistration.pProductKey.Length), ResourceStrings.GetLocalizedString(81790), frmRegistration.pEmailAddress), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, String.Concat(ResourceStrings.GetLocalizedString(81719), new string('*', frmRegistration.pProductKey.Length), ResourceStrings.GetLocalizedString(81790), frmRegistration.pEmailAddress), false);
 		}
 
 		private void ValidateDetails(object sender, EventArgs e)
@@ -1207,7 +1207,7 @@ namespace TalvoDex
 
 		private void wzradFetchLicense_Contacting_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(81811), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(81811), false);
 			// The licence fetch runs on a background worker so the Contacting page stays
 			// responsive. A new worker is created each time this page is shown.
 			BackgroundWorker backgroundWorker = new BackgroundWorker();
@@ -1219,10 +1219,10 @@ namespace TalvoDex
 		private void FetchLicenseWorker_DoWork(object sender, DoWorkEventArgs e)
 		{
 			frmRegistration.pLicenseResult = LicenseManager.FetchLicense(frmRegistration.pProductKey, frmRegistration.pEmailAddress, frmRegistration.pDownloadFallback);
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Debug, String.Concat(new string[] { ResourceStrings.GetLocalizedString(81878), frmRegistration.pLicenseResult.ToString(), ResourceStrings.GetLocalizedString(81965), LicenseManager.StatusMessage, ResourceStrings.GetLocalizedString(892) }), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Debug, String.Concat(new string[] { ResourceStrings.GetLocalizedString(81878), frmRegistration.pLicenseResult.ToString(), ResourceStrings.GetLocalizedString(81965), LicenseManager.StatusMessage, ResourceStrings.GetLocalizedString(892) }), false);
 			if (frmRegistration.pLicenseResult != FetchLicenseResult.Success)
 			{
-				Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Debug, String.Concat(ResourceStrings.GetLocalizedString(81968), (LicenseManager.IsServerReachable() ? ResourceStrings.GetLocalizedString(82068) : ResourceStrings.GetLocalizedString(82055))), false);
+				frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Debug, String.Concat(ResourceStrings.GetLocalizedString(81968), (LicenseManager.IsServerReachable() ? ResourceStrings.GetLocalizedString(82068) : ResourceStrings.GetLocalizedString(82055))), false);
 			}
 		}
 
@@ -1235,13 +1235,13 @@ namespace TalvoDex
 
 		private void wzradFetchLicense_DownloadingThesaurus_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(82081), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, ResourceStrings.GetLocalizedString(82081), false);
 			// Handlers are attached before the download starts so that no early progress,
 			// completion or failure event is missed.
-			ThesaurusManager.DownloadFromVoucherComplete += new DownloadCompleteEventHandler(this.HandleThesaurusDownloadComplete);
-			ThesaurusManager.DownloadFromVoucherFailed += new DownloadFailedEventHandler(this.HandleThesaurusDownloadFailed);
-			ThesaurusManager.DownloadProgress += new ThesaurusDownloadProgressHandler(this.HandleThesaurusDownloadProgress);
-			frmRegistration.pDownloadFailed = !ThesaurusManager.fetchThesaurus();
+			SCThesaurus.DownloadComplete += new DownloadCompleteEventHandler(this.HandleThesaurusDownloadComplete);
+			SCThesaurus.DownloadFailed += new DownloadFailedEventHandler(this.HandleThesaurusDownloadFailed);
+			SCThesaurus.PercentProgress += new ThesaurusDownloadProgressHandler(this.HandleThesaurusDownloadProgress);
+			frmRegistration.pDownloadFailed = !SCThesaurus.GetFullThesaurus();
 			// The download could not even be started, so the wizard moves on at once. The
 			// page-changing handler then sees the flag and routes to the error page.
 			if (frmRegistration.pDownloadFailed)
@@ -1251,7 +1251,7 @@ namespace TalvoDex
 			// The stopwatch starts after fetchThesaurus returns. It is shared with
 			// ThesaurusManager so both measure the same download.
 			frmRegistration.pDownloadTimer = Stopwatch.StartNew();
-			ThesaurusManager.initialDownloadTimer = frmRegistration.pDownloadTimer;
+			SCThesaurus.initialDownloadTimer = frmRegistration.pDownloadTimer;
 		}
 
 		private void HandleThesaurusDownloadProgress(object sender, ProgressArgs e)
@@ -1288,62 +1288,62 @@ namespace TalvoDex
 
 		private void HandleThesaurusDownloadFailed(object sender, UpdateArgs e)
 		{
-			LogEvents.Add(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Error, String.Concat("frmRegistration failed to download thesaurus with exception ", e.Response.Result.ToString(), ResourceStrings.GetLocalizedString(892)));
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Error, String.Concat("frmRegistration failed to download thesaurus with exception ", e.Response.Result.ToString(), ResourceStrings.GetLocalizedString(892)), true);
 			frmRegistration.pDownloadTimer.Stop();
 			frmRegistration.pDownloadFailed = true;
 			// These are static events, so the form detaches its handlers here. Otherwise they
 			// would keep the form referenced and fire again on a later download.
-			ThesaurusManager.DownloadFromVoucherComplete -= new DownloadCompleteEventHandler(this.HandleThesaurusDownloadComplete);
-			ThesaurusManager.DownloadFromVoucherFailed -= new DownloadFailedEventHandler(this.HandleThesaurusDownloadFailed);
-			ThesaurusManager.DownloadProgress -= new ThesaurusDownloadProgressHandler(this.HandleThesaurusDownloadProgress);
+			SCThesaurus.DownloadComplete -= new DownloadCompleteEventHandler(this.HandleThesaurusDownloadComplete);
+			SCThesaurus.DownloadFailed -= new DownloadFailedEventHandler(this.HandleThesaurusDownloadFailed);
+			SCThesaurus.PercentProgress -= new ThesaurusDownloadProgressHandler(this.HandleThesaurusDownloadProgress);
 			this.wzradFetchLicense.NavigateNext();
 		}
 
 		private void HandleThesaurusDownloadComplete(object sender, UpdateArgs e)
 		{
-			LogEvents.Add(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Success, "Thesaurus download complete.");
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Success, "Thesaurus download complete.", true);
 			frmRegistration.pDownloadTimer.Stop();
 			// This detaches the handlers for the same reason as in the failure path, before the
 			// wizard moves on.
-			ThesaurusManager.DownloadFromVoucherComplete -= new DownloadCompleteEventHandler(this.HandleThesaurusDownloadComplete);
-			ThesaurusManager.DownloadFromVoucherFailed -= new DownloadFailedEventHandler(this.HandleThesaurusDownloadFailed);
-			ThesaurusManager.DownloadProgress -= new ThesaurusDownloadProgressHandler(this.HandleThesaurusDownloadProgress);
+			SCThesaurus.DownloadComplete -= new DownloadCompleteEventHandler(this.HandleThesaurusDownloadComplete);
+			SCThesaurus.DownloadFailed -= new DownloadFailedEventHandler(this.HandleThesaurusDownloadFailed);
+			SCThesaurus.PercentProgress -= new ThesaurusDownloadProgressHandler(this.HandleThesaurusDownloadProgress);
 			// On completion the time-left text is cleared and the detail label reports 100%.
 			this.downloadTimeLabel.Text = "";
 			this.downloadDetailLabel.Text = "100% complete";
-			SCThesaurus.UpdateStatistics updateStatistic = ThesaurusManager.DeriveExistingStatistics();
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Information, String.Concat("New statistics: ", updateStatistic.ToString()), false);
+			SCThesaurus.UpdateStatistics updateStatistic = SCThesaurus.GetUpdateStatistics();
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, String.Concat("New statistics: ", updateStatistic.ToString()), false);
 			this.wzradFetchLicense.NavigateNext();
 		}
 
 		private void wzradFetchLicense_Finished_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			LogEvents.Add(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Success, ResourceStrings.GetLocalizedString(82413));
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Success, ResourceStrings.GetLocalizedString(82413), true);
 		}
 
 		private void wzradFetchLicense_ProductKeyError_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82456), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82456), false);
 		}
 
 		private void wzradFetchLicense_ConnectionError_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82553), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82553), false);
 		}
 
 		private void wzradFetchLicense_ReceivingFreeVoucher_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82680), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82680), false);
 		}
 
 		private void wzradFetchLicense_InterimFinished_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82838), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82838), false);
 		}
 
 		private void wzradFetchLicense_DownloadingFullThesaurus_AfterPageDisplayed(object sender, WizardPageChangeEventArgs e)
 		{
-			Log.LogMessage(frmRegistration.pNonGuiCallerForm, "frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82961), false);
+			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Error, ResourceStrings.GetLocalizedString(82961), false);
 		}
 
 		private void ClickFreeVoucherWebsite(object sender, LinkLabelLinkClickedEventArgs e)

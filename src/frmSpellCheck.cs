@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using TalvoDex.Controls;
+using TalvoDex.Spelling;
 using TalvoDex.Support;
 
 namespace TalvoDex
@@ -174,6 +175,7 @@ namespace TalvoDex
             this.btnCancel.Size = new Size(95, 26);
             this.btnCancel.Style = eDotNetBarStyle.StyleManagerControlled;
             this.btnCancel.TabIndex = 9;
+            this.btnCancel.Text = ResourceStrings.GetLocalizedString(5087);
 
             this.grpOptions.CanvasColor = SystemColors.Control;
             this.grpOptions.ColorSchemeStyle = eDotNetBarStyle.Office2007;
@@ -255,13 +257,10 @@ namespace TalvoDex
             this.lstSuggestions.CurrentIndex = -1;
             this.lstSuggestions.DrawMode = DrawMode.OwnerDrawVariable;
             this.lstSuggestions.FormattingEnabled = true;
-            this.lstSuggestions.IconSize = new Size(16, 16);
-            this.lstSuggestions.ImageList = null;
+            this.lstSuggestions.ImageSize = new Size(16, 16);
             this.lstSuggestions.Location = new Point(1, 142);
             this.lstSuggestions.Name = ResourceStrings.GetLocalizedString(60096);
             this.lstSuggestions.ScrollAlwaysVisible = true;
-            this.lstSuggestions.SelectionBackColor = SystemColors.Highlight;
-            this.lstSuggestions.SelectionPadding = 5;
             this.lstSuggestions.Size = new Size(335, 108);
             this.lstSuggestions.TabIndex = 4;
             this.lstSuggestions.DoubleClick += new EventHandler(this.lstSuggestions_DoubleClick);
@@ -313,8 +312,8 @@ namespace TalvoDex
         #region Event Handlers
         private void frmSpellCheck_Load(object sender, System.EventArgs e)
         {
-            chkIgnoreDigits.Checked = Properties.Settings.Default.SpellCheckIgnoreWordsWithDigits;
-            chkIgnoreUpper.Checked = Properties.Settings.Default.SpellCheckIgnoreWordsInAllCaps;
+            chkIgnoreDigits.Checked = SCSpelling.IgnoreWordsWithDigits;
+            chkIgnoreUpper.Checked = SCSpelling.IgnoreWordsInUppercase;
             // Checkbox values are loaded first so that their CheckedChanged handlers write the
             // same values back to the settings before the first word is checked.
             GetSuggestionsAndPopulate();
@@ -338,12 +337,12 @@ namespace TalvoDex
 
         private void chkIgnoreDigits_CheckedChanged(object sender, System.EventArgs e)
         {
-            Properties.Settings.Default.SpellCheckIgnoreWordsWithDigits = chkIgnoreDigits.Checked;
+            SCSpelling.IgnoreWordsWithDigits = chkIgnoreDigits.Checked;
         }
 
         private void chkIgnoreUpper_CheckedChanged(object sender, System.EventArgs e)
         {
-            Properties.Settings.Default.SpellCheckIgnoreWordsInAllCaps = chkIgnoreUpper.Checked;
+            SCSpelling.IgnoreWordsInUppercase = chkIgnoreUpper.Checked;
         }
 
         private void btnIgnore_Click(object sender, System.EventArgs e)
@@ -353,13 +352,13 @@ namespace TalvoDex
 
         private void btnIgnoreAll_Click(object sender, System.EventArgs e)
         {
-            Application.SpellCheck.AddIgnoredWord(wordToCheck);
+            SCSpelling.AddToIgnoreList(wordToCheck);
             GetSuggestionsAndPopulate();
         }
 
         private void btnAddToDict_Click(object sender, System.EventArgs e)
         {
-            Application.SpellCheck.AddWordToUserDictionary(wordToCheck);
+            SCSpelling.AddToUserDictionary(wordToCheck);
             GetSuggestionsAndPopulate();
         }
 
@@ -382,7 +381,11 @@ namespace TalvoDex
                 IDataObject iData = Clipboard.GetDataObject();
                 Clipboard.SetText(replacement);
                 rtbMain.Paste();
-                Clipboard.SetDataObject(iData);
+                // An empty clipboard gives no data object under Mono, and SetDataObject refuses null.
+                if (iData != null)
+                {
+                    Clipboard.SetDataObject(iData);
+                }
 
                 btnUndo.Enabled = true;
                 GetSuggestionsAndPopulate();
@@ -463,15 +466,15 @@ namespace TalvoDex
             }
             lstSuggestions.Items.Clear();
 
-            TextMarker range = rtbMain.SelectWord(startPos, RichTextBoxX.TextDelimiterType.Word);
-            wordToCheck = rtbMain.TextForMarker(range);
+            TextMarker range = rtbMain.FindDelimitedText(startPos, RichTextBoxX.TextDelimiterType.Word);
+            wordToCheck = rtbMain.Substring(range);
 
             List<string> suggestions = null;
             // Moves word by word until GetSuggestions returns non-null, which marks the word as
             // unknown; a null result means the word passes.
             while (startPos < rtbMain.Text.Length)
             {
-                suggestions = Application.SpellCheck.GetSuggestions(wordToCheck);
+                suggestions = SCSpelling.SuggestSpelling(wordToCheck);
                 if (suggestions != null)
                 {
                     break;
@@ -479,8 +482,8 @@ namespace TalvoDex
                 // The next word begins one character after the current word, which skips a single
                 // delimiter.
                 startPos = range.StartPos + range.Length + 1;
-                range = rtbMain.SelectWord(startPos, RichTextBoxX.TextDelimiterType.Word);
-                wordToCheck = rtbMain.TextForMarker(range);
+                range = rtbMain.FindDelimitedText(startPos, RichTextBoxX.TextDelimiterType.Word);
+                wordToCheck = rtbMain.Substring(range);
             }
             // Reaching the end of the text without finding an unknown word disables the list and
             // shows the completion text.
@@ -490,8 +493,8 @@ namespace TalvoDex
                 lstSuggestions.Items.Add(ResourceStrings.GetLocalizedString(60177));
                 return;
             }
-            TextMarker textSurrounding = rtbMain.SelectAroundWord(range, RichTextBoxX.TextDelimiterType.Paragraph);
-            rtbEditText.Text = rtbMain.TextForMarker(textSurrounding);
+            TextMarker textSurrounding = rtbMain.FindDelimitedText(range, RichTextBoxX.TextDelimiterType.Paragraph);
+            rtbEditText.Text = rtbMain.Substring(textSurrounding);
 
             // Clears earlier highlighting first; the selection leaves out the final character.
             rtbEditText.Select(0, rtbEditText.Text.Length - 1);

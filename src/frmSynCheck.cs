@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using TalvoDex.Controls;
 using TalvoDex.Support;
+using TalvoDex.Spinning;
+using TalvoDex.Thesaurus;
 
 namespace TalvoDex
 {
@@ -191,7 +193,7 @@ namespace TalvoDex
 				}
 				text = new StringBuilder().Append(text).Append("}").ToString();
 			}
-			_rtbTextBox.BeginUpdate();
+			_rtbTextBox.InsertUndoMarker();
 			_rtbTextBox.SelectedText = text;
 			loadSynonyms();
 		}
@@ -276,10 +278,10 @@ namespace TalvoDex
 			// loop ends at the first usable word or when no word is left.
 			while (true)
 			{
-				q = _rtbTextBox.Text.GetNextWord(nextpos, 0, out plst);
+				q = SpinEngine.FindNextWordPosition(_rtbTextBox.Text, nextpos, 0, out plst);
 				if (q.Length > 0 && plst != null)
 				{
-					found = plst.Count > 1 || StringUtilities.CanWordify(plst[0]);
+					found = plst.Count > 1 || SCThesaurus.HasSynonym(plst[0]);
 					nextpos = q.StartPos;
 				}
 				if (found || plst == null || q.Length <= 0)
@@ -294,9 +296,9 @@ namespace TalvoDex
 				list_synonyms.Items.Add(ResourceStrings.GetLocalizedString(70049));
 				return;
 			}
-			_rtbTextBox.HighlightWord(q);
-			TextMarker wordForContext = _rtbTextBox.GetWordForContext(q, RichTextBoxX.TextDelimiterType.Paragraph);
-			highlighted_text_box.Text = _rtbTextBox.GetContext(wordForContext);
+			_rtbTextBox.Select(q);
+			TextMarker wordForContext = _rtbTextBox.FindDelimitedText(q, RichTextBoxX.TextDelimiterType.Paragraph);
+			highlighted_text_box.Text = _rtbTextBox.Substring(wordForContext);
 			highlighted_text_box.Select(0, highlighted_text_box.Text.Length - 1);
 			highlighted_text_box.SelectionColor = Color.Black;
 			// The word's offset inside the context, not inside the document.
@@ -314,7 +316,7 @@ namespace TalvoDex
                     list_synonyms.SelectedItems.Add(plst[num4]);
                 }
             }
-            List<string> words = StringUtilities.Wordify(plst[0], true);
+            List<string> words = SCThesaurus.GetSynonyms(plst[0], true);
             if (words != null)
             {
                 foreach (string item in words)
@@ -337,7 +339,7 @@ namespace TalvoDex
 
 		private void btn_Replace_Click(object sender, EventArgs e)
 		{
-			_rtbTextBox.BeginUpdate();
+			_rtbTextBox.InsertUndoMarker();
 			_rtbTextBox.SelectedText = list_synonyms.SelectedItems[0].ToString();
 			loadSynonyms();
 		}

@@ -201,7 +201,6 @@ namespace TalvoDex
 			StreamReader streamReader = null;
             int linesError = 0;
             int linesAdded = 0;
-            _caller.remove_SynonymsBoxTextUpdate();
 			try
 			{
 				FileInfo fileInfo = new FileInfo(file);
@@ -274,7 +273,7 @@ namespace TalvoDex
 			}
 			catch (Exception ex)
 			{
-				this._caller.LogMessage(LogMessageTypes.Error, string.Concat("Failed to parse synonym file. Error: ", ex.Message));
+				this._caller.AddLogEntry(LogMessageTypes.Error, string.Concat("Failed to parse synonym file. Error: ", ex.Message));
 			}
 			finally
 			{
@@ -287,11 +286,11 @@ namespace TalvoDex
                 // are logged; for example, 3 pairs imported in combine mode report 3.
                 if (linesAdded == 0 && linesError > 0)
                 {
-                    _caller.LogMessage(LogMessageTypes.Error, string.Concat(ResourceStrings.GetLocalizedString(69803), linesError, ResourceStrings.GetLocalizedString(69870)));
+                    _caller.AddLogEntry(LogMessageTypes.Error, string.Concat(ResourceStrings.GetLocalizedString(69803), linesError, ResourceStrings.GetLocalizedString(69870)));
                 }
                 else
                 {
-                    _caller.LogMessage(LogMessageTypes.Error, string.Concat(new object[]
+                    _caller.AddLogEntry(LogMessageTypes.Error, string.Concat(new object[]
                     {
                         ResourceStrings.GetLocalizedString(69883),
                         rdo_replacevalues.Checked ? ResourceStrings.GetLocalizedString(4471) : (rdo_combinevalues.Checked ? ResourceStrings.GetLocalizedString(69946) : (rdo_overwritesetting.Checked ? ResourceStrings.GetLocalizedString(69927) : ResourceStrings.GetLocalizedString(69916))),

@@ -47,8 +47,8 @@ namespace TalvoDex
 
 		private void Export(string path)
 		{
-			ExportFormat exportFormat = Frame.CurrentProjectOptions.Export;
-			int numSections = exportFormat.Sections.Count;
+			ExportOptions exportFormat = Options.Instance.Export;
+			int numSections = exportFormat.Tags.Count;
 
 			// Returning here happens before the file is opened, so no file is created or
 			// truncated.
@@ -91,9 +91,9 @@ namespace TalvoDex
 				{
 					for (int section = 0; section < numSections; section++)
 					{
-						ExportSection exportSection = exportFormat.Sections[section];
+						ExportProjectTagOptions exportSection = exportFormat.Tags[section];
 
-						if (exportSection.ProjectGuid != Frame.CurrentProjectOptions.Project.Guid)
+						if (exportSection.ProjectGuid != Options.Instance.Project.ActiveProject)
 						{
 							// This section does not belong to this project.
 

@@ -106,7 +106,7 @@ namespace TalvoDex.Controls
         /// <param name="index">The zero-based index of the item to modify. </param>
         public void SetSeparator(int index)
         {
-            ((ListBoxXRow)Items[index]).SetSeparator(true);
+            ((ListBoxXRow)Items[index]).Separator = true;
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace TalvoDex.Controls
         /// <param name="hasSeparator">true if a separator is displayed below the item; otherwise, false.</param>
         public void SetSeparator(int index, bool hasSeparator)
         {
-            ((ListBoxXRow)Items[index]).SetSeparator(hasSeparator);
+            ((ListBoxXRow)Items[index]).Separator = hasSeparator;
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace TalvoDex.Controls
         /// <param name="img">New image to set.</param>
         public void SetImage(int index, Image img)
         {
-            ((ListBoxXRow)Items[index]).SetImage(img);
+            ((ListBoxXRow)Items[index]).Icon1 = img;
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace TalvoDex.Controls
         /// <param name="img">New image to set.</param>
         public void SetImage2(int index, Image img)
         {
-            ((ListBoxXRow)Items[index]).SetImage2(img);
+            ((ListBoxXRow)Items[index]).Icon2 = img;
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace TalvoDex.Controls
         {
             foreach (ListBoxXRow listBoxXRow in Items)
             {
-                if (listBoxXRow.Text == value)
+                if (listBoxXRow.Value == value)
                 {
                     return true;
                 }
@@ -328,7 +328,7 @@ namespace TalvoDex.Controls
                     // case-insensitive matching was requested. This loop throws if any item is not
                     // a ListBoxXRow, or on a null row text, or on a null value when
                     // case-insensitive.
-                    if (listBoxXRow.Text.ToLower() == value.ToLower())
+                    if (listBoxXRow.Value.ToLower() == value.ToLower())
                     {
                         return true;
                     }
@@ -420,7 +420,7 @@ namespace TalvoDex.Controls
                     }
                     // Rows that are not ListBoxXRow, such as items added directly to Items, never
                     // get separator space.
-                    if (Items[e.Index] is ListBoxXRow && ((ListBoxXRow)Items[e.Index]).HasSeparator)
+                    if (Items[e.Index] is ListBoxXRow && ((ListBoxXRow)Items[e.Index]).Separator)
                     {
                         e.ItemHeight += (_SeparatorWidth + 2);
                     }
@@ -458,7 +458,7 @@ namespace TalvoDex.Controls
                 // bounds. The selection fill and the focus rectangle use only the area below it.
                 int tempTop = e.Bounds.Top;
                 int tempHeight = e.Bounds.Height;
-                if (listBoxXRow != null && listBoxXRow.HasSeparator)
+                if (listBoxXRow != null && listBoxXRow.Separator)
                 {
                     tempTop += _SeparatorWidth + 2;
                     tempHeight -= (_SeparatorWidth + 2);
@@ -495,18 +495,18 @@ namespace TalvoDex.Controls
                 #region Item image
                 if (_EnableImage)
                 {
-                    if (listBoxXRow != null && listBoxXRow.Picture != null)
+                    if (listBoxXRow != null && listBoxXRow.Icon1 != null)
                     {
                         Image image;
                         if (Enabled)
                         {
-                            image = listBoxXRow.Picture;
+                            image = listBoxXRow.Icon1;
                         }
                         else
                         {
                             // A new greyscale bitmap is built on every paint of a disabled row,
                             // pixel by pixel.
-                            image = CreateDisabledImage(listBoxXRow.Picture);
+                            image = CreateDisabledImage(listBoxXRow.Icon1);
                         }
                         // Icons are bottom-aligned, sitting 1 pixel above the row's bottom edge,
                         // so a separator above them does not push them out of the row.
@@ -518,16 +518,16 @@ namespace TalvoDex.Controls
                 }
                 if (_EnableImage2)
                 {
-                    if (listBoxXRow != null && listBoxXRow.Picture2 != null)
+                    if (listBoxXRow != null && listBoxXRow.Icon2 != null)
                     {
                         Image image;
                         if (Enabled)
                         {
-                            image = listBoxXRow.Picture2;
+                            image = listBoxXRow.Icon2;
                         }
                         else
                         {
-                            image = CreateDisabledImage(listBoxXRow.Picture2);
+                            image = CreateDisabledImage(listBoxXRow.Icon2);
                         }
                         int delta;
                         // The second icon shifts right by one column only when the first column is
@@ -546,7 +546,7 @@ namespace TalvoDex.Controls
 
                 #region Item separator
                 int temp = e.Bounds.Top;
-                if (listBoxXRow != null && listBoxXRow.HasSeparator)
+                if (listBoxXRow != null && listBoxXRow.Separator)
                 {
                     using (Pen pen = new Pen(_SeparatorColor, _SeparatorWidth))
                     {
@@ -579,7 +579,7 @@ namespace TalvoDex.Controls
                 string text;
                 if (listBoxXRow != null)
                 {
-                    text = listBoxXRow.Text;
+                    text = listBoxXRow.Value;
                 }
                 else
                 {

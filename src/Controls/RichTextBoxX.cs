@@ -1255,7 +1255,9 @@ namespace TalvoDex.Controls
                     _statWords += 1;
                 }
 
-                while (i < _statCharacters && !Char.IsLetterOrDigit(text[i]))
+                // Runs at least once, so i always moves past the character the word scan stopped
+                // on; a terminator ending in a letter or digit would otherwise never be passed.
+                do
                 {
                     //HTML START TAG
                     if (text[i] == '<')
@@ -1283,7 +1285,7 @@ namespace TalvoDex.Controls
                     }
 
                     i++;
-                }
+                } while (i < _statCharacters && !Char.IsLetterOrDigit(text[i]));
             }
 
             _statisticsDirty = false;
@@ -1319,6 +1321,15 @@ namespace TalvoDex.Controls
             if (startPos + length > Text.Length) length = Text.Length - startPos;
             if (length <= 0 || startPos < 0) return "";
             return Text.Substring(startPos, length);
+        }
+
+        /// <summary>
+        /// The RTF the control starts with, as the designer sets it.
+        /// </summary>
+        public string InitialRtf
+        {
+            get { return Rtf; }
+            set { Rtf = value; }
         }
 
         public TextMarker FindDelimitedText(int startPos, TextDelimiterType TextDelimiterType)

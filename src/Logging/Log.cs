@@ -55,13 +55,11 @@ namespace TalvoDex.Logging {
         /// </summary>
         public Image MessageTypeIcon {
             get {
-                // A ResourceManager is built on every read; the image is looked up by resource
-                // name, and a type without an icon gives null.
-                System.Resources.ResourceManager res = new System.Resources.ResourceManager("TalvoDex.Properties.Resources", typeof(LogEntry).Assembly);
+                // The image comes from the program's resources; a type without an icon gives null.
                 switch (Type) {
-                    case LogMessageTypes.Error: return (Image)res.GetObject("accessories-phantom-line");
-                    case LogMessageTypes.Bug: return (Image)res.GetObject("device-monitor-remote-line");
-                    case LogMessageTypes.Information: return (Image)res.GetObject("notification-message-line");
+                    case LogMessageTypes.Error: return TalvoDex.Properties.Resources.accessories_phantom_line;
+                    case LogMessageTypes.Bug: return TalvoDex.Properties.Resources.device_monitor_remote_line;
+                    case LogMessageTypes.Information: return TalvoDex.Properties.Resources.notification_message_line;
                     default: return null;
                 }
             }
@@ -163,9 +161,9 @@ namespace TalvoDex.Logging {
                 log.AppendChild(xmlMessage);
 
                 if (makeNew) {
-                    // The root element is named after logFilename, so the name must be a valid XML
-                    // element name; otherwise CreateElement throws and the method returns false.
-                    XmlElement entry = doc.CreateElement(logFilename);
+                    // The root element is named after logFilename, encoded where the name is not a
+                    // valid XML element name (one starting with a digit, for example).
+                    XmlElement entry = doc.CreateElement(XmlConvert.EncodeLocalName(logFilename));
                     entry.SetAttribute("lastmodifieddate", le.Date);
                     entry.SetAttribute("lastmodifiedtime", le.Time);
                     XmlNode node = entry.AppendChild(log);
@@ -191,6 +189,7 @@ namespace TalvoDex.Logging {
 
                 // A save failure still leaves the memory entry in place, but the method returns
                 // false.
+                Directory.CreateDirectory(Path.GetDirectoryName(logFile));
                 doc.Save(logFile);
             }
             catch {

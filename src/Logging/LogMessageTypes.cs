@@ -7,7 +7,10 @@ namespace TalvoDex.Logging
     {
         Error,
         Success,
-        Information
+        Information,
+        Warning,
+        Bug,
+        Debug
     }
 
 }

@@ -59,6 +59,10 @@ namespace TalvoDex.Miscellaneous {
 
 			// send the request to Copyscape's server and get the response
 			string copyscapeResponse = SendCopyscapeRequest(ResourceStrings.GetLocalizedString(96326), dict, null);
+			if (copyscapeResponse == null) {
+				copyscapeErrorDescription = ResourceStrings.GetLocalizedString(96407);
+				return -1;
+			}
 
 			// create an XML document and load the XML response
 			XmlDocument copyscapeXmlResponse = new XmlDocument();
@@ -100,6 +104,10 @@ namespace TalvoDex.Miscellaneous {
 
 			// send the request to Copyscape's server and get the response
 			string copyscapeResponse = SendCopyscapeRequest(ResourceStrings.GetLocalizedString(96326), dict, Text);
+			if (copyscapeResponse == null) {
+				copyscapeErrorDescription = ResourceStrings.GetLocalizedString(96407);
+				return null;
+			}
 
 			// create an XML document and load the XML response
 			XmlDocument copyscapeXmlResponse = new XmlDocument();
@@ -150,7 +158,7 @@ namespace TalvoDex.Miscellaneous {
 					result += (result == "" ? ResourceStrings.GetLocalizedString(96559) : ResourceStrings.GetLocalizedString(53027)) + e.Key + ResourceStrings.GetLocalizedString(96562) + e.Value;
 
 			// prepare an HTTP request to the supplied URL
-			HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(FileStreamOpener2.FormatString(url, result));
+			HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(FileStreamOpener2.FormatString(System.Configuration.ConfigurationManager.AppSettings["CopyscapeApiUrl"] ?? url, result));
 
 			// set the request's method
 			httpRequest.Method = ResourceStrings.GetLocalizedString(85040);

@@ -468,6 +468,55 @@ namespace TalvoDex.Spelling
 		private static bool _allowSwearWordSuggestions = false;
 
 		/// <summary>
+		/// Checks one word against the Ignore List and the ignore options, then the loaded dictionary
+		/// (User Dictionary words included).
+		/// </summary>
+		/// <param name="word">A single word.</param>
+		/// <returns>True if the word is spelled correctly or is not to be checked; false if it is unknown.</returns>
+		public static bool IsValid(string word)
+		{
+			// With no dictionary loaded nothing can be judged, so no word is reported.
+			if (_dictionary == null || word == null)
+				return true;
+
+			bool hasLetter = false;
+			bool hasDigit = false;
+			foreach (char c in word)
+			{
+				if (Char.IsLetter(c))
+					hasLetter = true;
+				else if (Char.IsDigit(c))
+					hasDigit = true;
+			}
+			// Numbers, punctuation and empty strings are not words.
+			if (!hasLetter)
+				return true;
+			if (_ignoreWordsWithDigits && hasDigit)
+				return true;
+			if (_ignoreWordsInUppercase && word.ToUpper() == word)
+				return true;
+			if (_ignoreWordList != null && _ignoreWordList.Contains(word))
+				return true;
+
+			// Every status counts: Unknown and Correct are dictionary words, Incorrect the User
+			// Dictionary.
+			if (_dictionary.ContainsKey(word))
+				return true;
+
+			// Case is not held against a word written in lower case, capitalised or all caps: the
+			// editor's highlighting passes every word lower-cased ("i", "paris"), and a sentence
+			// start or a heading capitalises dictionary words ("Table", "TABLE").
+			string lower = word.ToLower();
+			string capitalised = word.Substring(0, 1).ToUpper() + lower.Substring(1);
+			if (word == lower || word == capitalised || word == word.ToUpper())
+			{
+				if (_dictionary.ContainsKey(lower) || _dictionary.ContainsKey(capitalised))
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
 		/// This function is called to obtain one or more valid spelling suggestions for the given word.
 		/// </summary>
 		/// <param name="word">A misspelled word.</param>
@@ -496,7 +545,7 @@ namespace TalvoDex.Spelling
 			// First, generate the candidate words
 			Dictionary<string, bool> strings = new Dictionary<string, bool>();
 			// Value true marks candidates from costlier edits; they are dropped once
-			// MAX_SUGGESTIONS is reached unless MaximizeSuggestions is set.
+			// MAX_SUGGESTIONS is reached unless DontLimitResultSet is set.
 			SuggestSpelling_Gen(word, strings, ((spellOptions & SpellCheckOptions.LooseSuggestions) == SpellCheckOptions.LooseSuggestions));
 
 			// Next, keep only the valid candidates, matching the casing of the misspelled word
@@ -520,7 +569,7 @@ namespace TalvoDex.Spelling
 					suggest = pair.Key;
 				}
 
-				if (pair.Value && temp.Count >= MAX_SUGGESTIONS && (spellOptions & SpellCheckOptions.MaximizeSuggestions) != SpellCheckOptions.MaximizeSuggestions)
+				if (pair.Value && temp.Count >= MAX_SUGGESTIONS && (spellOptions & SpellCheckOptions.DontLimitResultSet) != SpellCheckOptions.DontLimitResultSet)
 					continue;
 				if (!SCSpelling.IsValid(suggest))
 					continue;
@@ -537,7 +586,7 @@ namespace TalvoDex.Spelling
 					temp.Add(suggest);
 			}
 
-			if (temp.Count < MAX_SUGGESTIONS || (spellOptions & SpellCheckOptions.MaximizeSuggestions) == SpellCheckOptions.MaximizeSuggestions)
+			if (temp.Count < MAX_SUGGESTIONS || (spellOptions & SpellCheckOptions.DontLimitResultSet) == SpellCheckOptions.DontLimitResultSet)
 			{
 				// Splits keep at least one character on each side; "abc" tries "a|bc" only.
 				for (int i = 1; i < (word.Length - 1); i++)

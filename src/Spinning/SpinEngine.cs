@@ -40,7 +40,7 @@ namespace TalvoDex.Spinning
         private static QualityRating spinQuality;
         // the spin type used while generating spun content
         private static SpinType sType;
-        private static SCVersion version = new SCVersion(1, 0, 0, 0, Product.CodeName);
+        private static SCVersion version = new SCVersion(1, 0, 0, 0, new TalvoDex.Support.ProductStrings().Caption);
         // tags and their replacements
         private static Dictionary<string, string> dictionary = null;
         private static ProtectedWordList protectedWordList = null;
@@ -539,7 +539,7 @@ namespace TalvoDex.Spinning
                 // Unless deeper spins are wanted, nested spins are flattened before the options
                 // are split.
                 if (includeDeeperSpin) _spinString = spinString;
-                else _spinString = SpinFunctions.FlattenSpin(spinString, false);
+                else _spinString = GetOriginalFromSpin(spinString, false);
                 // i counts the words of the current option as its spaces plus one. j is the brace
                 // depth inside the spin. Separators at j >= 1 belong to a nested spin and stay in
                 // the option.
@@ -694,7 +694,7 @@ namespace TalvoDex.Spinning
                             continue;
                         }
                         // connect them
-                        CustomSyns.Connect(current, s);
+                        SCThesaurus.AddLocalSynonym(current, s);
                         syns_learned++;
                     }
                 }
@@ -895,12 +895,12 @@ namespace TalvoDex.Spinning
                 string following = content.ToString(startPos, minLength);
                 #region Protected Word Replacement
                 // first parse through and check for protected wordage
-                foreach (ProtectedWordDataOptions data in ProjectSettings.Current.Miscellaneous.ProtectedWords)
+                foreach (ProtectedWordDataOptions data in Options.Instance.Miscellaneous.ProtectedWords)
                 {
                     // A protected word applies when it belongs to the current project or to the
                     // global set, or when the current project is the global one. It applies only
                     // if the following text starts with it, ignoring case.
-                    if ((data.ProjectGuid == ProjectSettings.Current.Project.Guid || data.ProjectGuid == ProjectSettings.Current.Project.GlobalGuid || ProjectSettings.Current.Project.Guid == ProjectSettings.Current.Project.GlobalGuid) && data.Word.Length < following.Length && following.ToLower().StartsWith(data.Word.ToLower()))
+                    if ((data.ProjectGuid == Options.Instance.Project.ActiveProject || data.ProjectGuid == Options.Instance.Project.AllProjectGuid || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid) && data.Word.Length < following.Length && following.ToLower().StartsWith(data.Word.ToLower()))
                     {
                         // only protect whole words
                         if (Char.IsWhiteSpace(following, data.Word.Length) || Char.IsPunctuation(following, data.Word.Length))
@@ -933,7 +933,7 @@ namespace TalvoDex.Spinning
             }
             if (replaced_return) return;
 
-            List<string> syns_all = WebService.GetSyns(fcontent, -1, -1, true, spinQuality, true);
+            List<string> syns_all = SCThesaurus.GetSynonyms(fcontent, -1, -1, true, spinQuality, true);
             if (syns_all == null || syns_all.Count == 0) return; // no syns found
 
             string t = "";
@@ -947,7 +947,7 @@ namespace TalvoDex.Spinning
             string finalspin = t + SPIN_START + fcontent;
             foreach (string s in syns_all)
             {
-                finalspin = finalspin + (isRtf && ESCAPED_CHARS.IndexOf(SPIN_SEPARATOR) >= 0 ? "\\" : "") + SPIN_SEPARATOR + SpinFunctions.MatchCase(fcontent, s);
+                finalspin = finalspin + (isRtf && ESCAPED_CHARS.IndexOf(SPIN_SEPARATOR) >= 0 ? "\\" : "") + SPIN_SEPARATOR + CaseTools.Map(fcontent, s);
             }
             string t2 = "";
             if (isRtf && ESCAPED_CHARS.IndexOf(SPIN_END) >= 0)
@@ -978,7 +978,7 @@ namespace TalvoDex.Spinning
             List<string> syns_all = null;
             if (existing != null && existing.Count > 0)
             {
-                syns_all = WebService.GetSyns(existing[0], -1, -1, true, spinQuality, true);
+                syns_all = SCThesaurus.GetSynonyms(existing[0], -1, -1, true, spinQuality, true);
             }
             if (syns_all == null || syns_all.Count == 0)
             {
@@ -1201,9 +1201,9 @@ namespace TalvoDex.Spinning
                     // there are 2 separators, so an index from 0 to 2 is picked.
                     selected = rand.Next(0, separators + 1);
                 }
-                else if (spinType == SpinType.Full && separators > 0)
+                else if (spinType == SpinType.FirstSynonym && separators > 0)
                 {
-                    // The Full type always takes the second option, the first synonym after the
+                    // The FirstSynonym type always takes the second option, the first synonym after the
                     // original.
                     selected = 1;
                 }

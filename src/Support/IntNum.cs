@@ -414,5 +414,306 @@ namespace TalvoDex.Support
         {
             return ToString(10);
         }
+
+        /// <summary>
+        /// Decimal chunks are 19 digits (10^19 still fits a ulong), hex chunks 16 digits (one
+        /// ulong).
+        /// </summary>
+        static BigInteger()
+        {
+            emptyMagnitude = new int[0];
+            Zero = new BigInteger(0, emptyMagnitude, false);
+            One = ValueOf(1UL);
+            Two = ValueOf(2UL);
+            Ten = ValueOf(10UL);
+            MinusOne = new BigInteger(-1, One.magnitude, false);
+            random = new RNGCryptoServiceProvider();
+            topByteMasks = new byte[BitsPerByte];
+            for (int i = 0; i < BitsPerByte; i++)
+            {
+                topByteMasks[i] = (byte)(255 >> i);
+            }
+            bitCounts = new byte[256];
+            for (int i = 1; i < 256; i++)
+            {
+                bitCounts[i] = (byte)(bitCounts[i >> 1] + (i & 1));
+            }
+            decimalChunkLength = 19;
+            decimalRadix = Ten;
+            decimalRadixPower = Ten.Pow(decimalChunkLength);
+            hexChunkLength = 16;
+            hexRadix = ValueOf(16UL);
+            hexRadixPower = hexRadix.Pow(hexChunkLength);
+        }
+
+        internal static BigInteger ValueOf(ulong value)
+        {
+            if (value == 0UL)
+            {
+                return Zero;
+            }
+            return new BigInteger(1, new int[] { (int)(value >> 32), (int)value }, true);
+        }
+
+        /// <summary>
+        /// Big-endian bytes to words, most significant first, with leading zero words dropped.
+        /// </summary>
+        private static int[] MakeMagnitude(byte[] bytes)
+        {
+            int start = 0;
+            while (start < bytes.Length && bytes[start] == 0)
+            {
+                start++;
+            }
+            if (start == bytes.Length)
+            {
+                return emptyMagnitude;
+            }
+            int count = bytes.Length - start;
+            int[] mag = new int[(count + BytesPerInt - 1) / BytesPerInt];
+            int word = mag.Length - 1;
+            int shift = 0;
+            for (int i = bytes.Length - 1; i >= start; i--)
+            {
+                mag[word] |= bytes[i] << shift;
+                shift += BitsPerByte;
+                if (shift == 32)
+                {
+                    shift = 0;
+                    word--;
+                }
+            }
+            return mag;
+        }
+
+        /// <summary>
+        /// The index of the lowest set bit of mag[start..], counted from the least significant
+        /// end; 0 when no bit is set.
+        /// </summary>
+        private static int FindLowestSetBit(int start, int[] mag)
+        {
+            int bits = 0;
+            for (int i = mag.Length - 1; i >= start; i--)
+            {
+                if (mag[i] != 0)
+                {
+                    int word = mag[i];
+                    while ((word & 1) == 0)
+                    {
+                        word >>= 1;
+                        bits++;
+                    }
+                    return bits;
+                }
+                bits += 32;
+            }
+            return 0;
+        }
+
+        private static int CompareMagnitudes(int[] a, int[] b)
+        {
+            if (a.Length != b.Length)
+            {
+                return a.Length < b.Length ? -1 : 1;
+            }
+            for (int i = 0; i < a.Length; i++)
+            {
+                if (a[i] != b[i])
+                {
+                    return (a[i] & UIntMask) < (b[i] & UIntMask) ? -1 : 1;
+                }
+            }
+            return 0;
+        }
+
+        private static int[] AddMagnitudes(int[] a, int[] b)
+        {
+            if (a.Length < b.Length)
+            {
+                int[] swap = a;
+                a = b;
+                b = swap;
+            }
+            int[] sum = new int[a.Length + 1];
+            long carry = 0L;
+            for (int i = 1; i <= a.Length; i++)
+            {
+                long value = (a[a.Length - i] & UIntMask) + carry;
+                if (i <= b.Length)
+                {
+                    value += b[b.Length - i] & UIntMask;
+                }
+                sum[sum.Length - i] = (int)value;
+                carry = value >> 32;
+            }
+            sum[0] = (int)carry;
+            return sum;
+        }
+
+        /// <summary>
+        /// a - b for magnitudes with a at least b.
+        /// </summary>
+        private static int[] SubtractMagnitudes(int[] a, int[] b)
+        {
+            int[] difference = new int[a.Length];
+            long borrow = 0L;
+            for (int i = 1; i <= a.Length; i++)
+            {
+                long value = (a[a.Length - i] & UIntMask) - borrow;
+                if (i <= b.Length)
+                {
+                    value -= b[b.Length - i] & UIntMask;
+                }
+                borrow = value < 0L ? 1L : 0L;
+                difference[difference.Length - i] = (int)value;
+            }
+            return difference;
+        }
+
+        internal BigInteger Add(BigInteger other)
+        {
+            if (other.sign == 0)
+            {
+                return this;
+            }
+            if (sign == 0)
+            {
+                return other;
+            }
+            if (sign == other.sign)
+            {
+                return new BigInteger(sign, AddMagnitudes(magnitude, other.magnitude), true);
+            }
+            int compare = CompareMagnitudes(magnitude, other.magnitude);
+            if (compare == 0)
+            {
+                return Zero;
+            }
+            return compare > 0
+                ? new BigInteger(sign, SubtractMagnitudes(magnitude, other.magnitude), true)
+                : new BigInteger(other.sign, SubtractMagnitudes(other.magnitude, magnitude), true);
+        }
+
+        internal BigInteger Multiply(BigInteger other)
+        {
+            if (sign == 0 || other.sign == 0)
+            {
+                return Zero;
+            }
+            int[] product = new int[magnitude.Length + other.magnitude.Length];
+            for (int i = magnitude.Length - 1; i >= 0; i--)
+            {
+                long carry = 0L;
+                long a = magnitude[i] & UIntMask;
+                int k = i + other.magnitude.Length;
+                for (int j = other.magnitude.Length - 1; j >= 0; j--, k--)
+                {
+                    long value = (long)((ulong)a * (ulong)(other.magnitude[j] & UIntMask) + (ulong)(product[k] & UIntMask) + (ulong)carry);
+                    product[k] = (int)value;
+                    carry = (long)((ulong)value >> 32);
+                }
+                product[k] = (int)carry;
+            }
+            return new BigInteger(sign * other.sign, product, true);
+        }
+
+        /// <summary>
+        /// By repeated squaring; exponent 0 gives One.
+        /// </summary>
+        internal BigInteger Pow(int exponent)
+        {
+            if (exponent < 0)
+            {
+                throw new System.ArgumentException(ResourceStrings.GetLocalizedString(97190));
+            }
+            BigInteger result = One;
+            BigInteger power = this;
+            while (exponent > 0)
+            {
+                if ((exponent & 1) == 1)
+                {
+                    result = result.Multiply(power);
+                }
+                exponent >>= 1;
+                if (exponent > 0)
+                {
+                    power = power.Multiply(power);
+                }
+            }
+            return result;
+        }
+
+        internal BigInteger ShiftLeft(int n)
+        {
+            if (sign == 0 || n == 0)
+            {
+                return this;
+            }
+            int words = n >> 5;
+            int bits = n & 31;
+            int[] shifted = new int[magnitude.Length + words + 1];
+            for (int i = 0; i < magnitude.Length; i++)
+            {
+                long value = (magnitude[i] & UIntMask) << bits;
+                shifted[i] |= (int)(value >> 32);
+                shifted[i + 1] |= (int)value;
+            }
+            return new BigInteger(sign, shifted, true);
+        }
+
+        /// <summary>
+        /// Only radix 10 and radix 16 are written, as the constructor reads them; a negative value
+        /// gets a leading '-'.
+        /// </summary>
+        internal string ToString(int radix)
+        {
+            if (radix != 10 && radix != 16)
+            {
+                throw new System.FormatException(ResourceStrings.GetLocalizedString(97100));
+            }
+            if (sign == 0)
+            {
+                return "0";
+            }
+            System.Text.StringBuilder text = new System.Text.StringBuilder();
+            if (radix == 16)
+            {
+                text.Append(((uint)magnitude[0]).ToString("x", CultureInfo.InvariantCulture));
+                for (int i = 1; i < magnitude.Length; i++)
+                {
+                    text.Append(((uint)magnitude[i]).ToString("x8", CultureInfo.InvariantCulture));
+                }
+            }
+            else
+            {
+                // Short division by 10^9 gives nine decimal digits per step, least significant
+                // first.
+                const uint chunkDivisor = 1000000000U;
+                int[] rest = (int[])magnitude.Clone();
+                System.Collections.Generic.List<string> chunks = new System.Collections.Generic.List<string>();
+                int first = 0;
+                while (first < rest.Length)
+                {
+                    ulong remainder = 0UL;
+                    for (int i = first; i < rest.Length; i++)
+                    {
+                        ulong value = (remainder << 32) | (uint)rest[i];
+                        rest[i] = (int)(uint)(value / chunkDivisor);
+                        remainder = value % chunkDivisor;
+                    }
+                    chunks.Add(remainder.ToString(CultureInfo.InvariantCulture));
+                    while (first < rest.Length && rest[first] == 0)
+                    {
+                        first++;
+                    }
+                }
+                text.Append(chunks[chunks.Count - 1]);
+                for (int i = chunks.Count - 2; i >= 0; i--)
+                {
+                    text.Append(chunks[i].PadLeft(9, '0'));
+                }
+            }
+            return (sign < 0) ? "-" + text.ToString() : text.ToString();
+        }
     }
 }

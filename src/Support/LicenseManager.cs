@@ -244,5 +244,184 @@ namespace TalvoDex.Support
 		}
 
 		private delegate void LicenseCheckCallback();
+
+		/// <summary>
+		/// Finds the main window (events are marshalled to its thread), asks the licence server
+		/// again for the key kept in the user file, if any, and checks the result.
+		/// </summary>
+		public static void Initialize()
+		{
+			foreach (Form form in Application.OpenForms)
+			{
+				if (form is TalvoDex.frmMain)
+				{
+					mainForm = (TalvoDex.frmMain)form;
+				}
+			}
+			isReady = true;
+			string productKey = TalvoDex.SessionManager.Current.ProductKey;
+			string emailAddress = TalvoDex.SessionManager.Current.EmailAddress;
+			if (!String.IsNullOrEmpty(productKey) && !String.IsNullOrEmpty(emailAddress))
+			{
+				FetchLicense(productKey, emailAddress, false);
+			}
+			CheckLicense();
+		}
+
+		/// <summary>
+		/// Runs on the updater's timer: a licence held is confirmed with the licence server again,
+		/// so a key the server now refuses, or a licence past its date, ends the licensed state
+		/// through CheckLicense and its events.
+		/// </summary>
+		public static void Verify()
+		{
+			if (license != null)
+			{
+				FetchLicense(TalvoDex.SessionManager.Current.ProductKey, TalvoDex.SessionManager.Current.EmailAddress, false);
+			}
+			CheckLicense();
+		}
+
+		/// <summary>
+		/// Sets the state the gates read from the licence held now. The flags keep the senses the
+		/// callers give them: isEnabled is true while the restrictions are on (it starts true, and
+		/// the gates return when it is set), isBlocked and isEvaluating are true while a valid
+		/// licence is in force (isBlocked starts false, and the gates go on only when it is set).
+		/// When a licence that was in force stops being so, one event tells why: LicenseFailed
+		/// when the licence is gone or invalid, EvaluationExpired for an evaluation licence past
+		/// its date, AuthenticationExpired for any other licence past its date.
+		/// </summary>
+		public static void CheckLicense()
+		{
+			// The events reach frmMain's handlers, which show dialogs, so the check runs on the
+			// main window's thread.
+			TalvoDex.frmMain form = mainForm;
+			if (form != null && form.InvokeRequired)
+			{
+				form.BeginInvoke(new LicenseCheckCallback(CheckLicense));
+				return;
+			}
+			// While a request to the licence server runs, the licence is being replaced; the next
+			// check reads the result.
+			if (isLocked)
+			{
+				return;
+			}
+			lastCheck = DateTime.Now;
+			bool wasInForce = !isEnabled;
+			bool inForce = IsLicenseValid();
+			isRegistered = license != null && license.__n2b4c342f5433ebe591a1da77();
+			isEnabled = !inForce;
+			isBlocked = inForce;
+			isEvaluating = inForce;
+			TalvoDex.Thesaurus.UserInfo.Instance.IsAuthenticated = inForce;
+			if (wasInForce && !inForce)
+			{
+				if (license == null || !license.__n2b4c342f5433ebe591a1da77())
+				{
+					licenseFailedHandler(null, EventArgs.Empty);
+				}
+				else if (license.dto())
+				{
+					evaluationExpiredHandler(null, EventArgs.Empty);
+				}
+				else
+				{
+					authenticationExpiredHandler(null, EventArgs.Empty);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Sends the key and address to the licence server and keeps what it grants. A refusal
+		/// drops the licence held; a failed connection keeps the licence granted last (until its
+		/// date). The server's text is left in StatusMessage.
+		/// </summary>
+		public static TalvoDex.License.FetchLicenseResult FetchLicense(string productKey, string emailAddress, bool fallback)
+		{
+			TalvoDex.License.FetchLicenseResult result;
+			string terms;
+			string status;
+			isLocked = true;
+			try
+			{
+				result = (TalvoDex.License.FetchLicenseResult)LicenseServerStandIn.LicenseServer.RequestLicense(productKey, emailAddress, fallback, out terms, out status);
+				statusMessage = status;
+				if ((result & TalvoDex.License.FetchLicenseResult.Success) == TalvoDex.License.FetchLicenseResult.Success)
+				{
+					license = backupLicense = new ExpiringLicense(terms);
+					TalvoDex.Thesaurus.UserInfo.Instance.LicenseKey = productKey;
+					TalvoDex.Thesaurus.UserInfo.Instance.Email = emailAddress;
+					TalvoDex.Thesaurus.UserInfo.Store();
+				}
+				else if ((result & TalvoDex.License.FetchLicenseResult.ConnectionError) == TalvoDex.License.FetchLicenseResult.ConnectionError)
+				{
+					license = backupLicense;
+				}
+				else
+				{
+					license = null;
+					backupLicense = null;
+				}
+			}
+			finally
+			{
+				isLocked = false;
+			}
+			return result;
+		}
+
+		public static bool IsServerReachable()
+		{
+			return LicenseServerStandIn.LicenseServer.IsReachable();
+		}
+
+		/// <summary>
+		/// Asks the licence server for the details of a key; its answer is left in StatusMessage.
+		/// </summary>
+		public static void RequestKeyDetails(string productKey)
+		{
+			statusMessage = LicenseServerStandIn.LicenseServer.RequestKeyDetails(productKey);
+		}
+
+		/// <summary>
+		/// True when no licence is held or its date has passed (ExpiryDate is now without one).
+		/// </summary>
+		public static bool IsExpired()
+		{
+			return license == null || ((ExpiringLicense)license).pnz <= DateTime.Now;
+		}
+
+		/// <summary>
+		/// True for an evaluation licence whose period has run out.
+		/// </summary>
+		public static bool IsLimitReached()
+		{
+			return license != null && license.dto() && IsExpired();
+		}
+
+		/// <summary>
+		/// A licence is in force: licensed (see IsLicensed) and not past its date.
+		/// </summary>
+		public static bool IsLicenseValid()
+		{
+			return IsLicensed && !IsExpired();
+		}
+
+		private static void OnAuthenticationExpired(object sender, EventArgs e)
+		{
+			TalvoDex.Thesaurus.UserInfo.Instance.IsAuthenticated = false;
+		}
+
+		private static void OnEvaluationExpired(object sender, EventArgs e)
+		{
+			isEvaluating = false;
+		}
+
+		private static void OnLicenseFailed(object sender, EventArgs e)
+		{
+			license = null;
+			isRegistered = false;
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -20,6 +21,15 @@ namespace TalvoDex.Support
             Assembly entry = ExecutableLocator.GetEntryAssembly();
             Stream stream = Marker222.OpenResource(entry, FileStreamOpener2.FormatString(Marker079.Convert(VersionTextFormatter.Format(entry)), Marker079.Convert(VersionTextFormatter.Format(entry))));
             resourceBytes = StreamHelper.ReadAll(stream);
+        }
+
+        /// <summary>
+        /// Stand-in: the program's own string resource is not here, so each hidden string is its id in
+        /// decimal. Nothing is decoded.
+        /// </summary>
+        internal static string GetLocalizedString(int id)
+        {
+            return id.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

@@ -5,7 +5,6 @@ namespace TalvoDex.Thesaurus
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Text;
-	using TalvoDex.Localization;
 	using TalvoDex.Support;
 
 	public sealed class LocalThes
@@ -82,7 +81,7 @@ namespace TalvoDex.Thesaurus
 		{
 			bool ret;
 			StreamCallbacks.ProjectLineHandler handler = this.AddLineToDictASCII;
-			ret = StreamCallbacks.LoadASCII(filepath, filepath_user, filepath_user_unique, handler);
+			ret = StreamCallbacks.Load(filepath, filepath_user, filepath_user_unique, handler);
 			if (ret == true)
 				this.StoreThes(filepath);
 
@@ -164,10 +163,10 @@ namespace TalvoDex.Thesaurus
 
 		private static bool is_network(string project)
 		{
-			if (Global.Options == null || Global.Options.Project == null)
+			if (Options.Instance == null || Options.Instance.Project == null)
 				return false;
 
-			Guid guid = Global.Options.Project.AllProjectGuid;
+			Guid guid = Options.Instance.Project.AllProjectGuid;
 			if (guid.Equals(Guid.Empty))
 				return false;
 
@@ -179,10 +178,10 @@ namespace TalvoDex.Thesaurus
 
 		public static string GetAllProjectGuidAsString()
 		{
-			if (Global.Options == null || Global.Options.Project == null)
+			if (Options.Instance == null || Options.Instance.Project == null)
 				return string.Empty;
 
-			Guid guid = Global.Options.Project.AllProjectGuid;
+			Guid guid = Options.Instance.Project.AllProjectGuid;
 			if (guid.Equals(Guid.Empty))
 				return string.Empty;
 
@@ -191,10 +190,10 @@ namespace TalvoDex.Thesaurus
 
 		private static bool is_unassigned(string project)
 		{
-			if (Global.Options == null || Global.Options.Project == null)
+			if (Options.Instance == null || Options.Instance.Project == null)
 				return false;
 
-			Guid guid = Global.Options.Project.UnassignedProjectGuid;
+			Guid guid = Options.Instance.Project.UnassignedProjectGuid;
 			if (guid.Equals(Guid.Empty))
 				return false;
 
@@ -206,10 +205,10 @@ namespace TalvoDex.Thesaurus
 
 		public static string GetUnassignedProjectGuidAsString()
 		{
-			if (Global.Options == null || Global.Options.Project == null)
+			if (Options.Instance == null || Options.Instance.Project == null)
 				return string.Empty;
 
-			Guid guid = Global.Options.Project.UnassignedProjectGuid;
+			Guid guid = Options.Instance.Project.UnassignedProjectGuid;
 			if (guid.Equals(Guid.Empty))
 				return string.Empty;
 
@@ -285,12 +284,12 @@ namespace TalvoDex.Thesaurus
 					if (listfav &&
 						excludewords.ContainsKey(dictr_word.Key) &&
 						excludewords[dictr_word.Key].Contains(avaliable.Key) &&
-						(avaliable.Value.Local || avaliable.Value.Favorite))
+						(avaliable.Value.IsLocal || avaliable.Value.IsFav))
 						excludewords[dictr_word.Key].Remove(avaliable.Key);
 
 					// A hated synonym that is already excluded is not counted again, so it doesn't
 					// trigger the removal check below.
-					if (avaliable.Value.Hated &&
+					if (avaliable.Value.IsHated &&
 						(!excludewords.ContainsKey(dictr_word.Key) || !excludewords[dictr_word.Key].Contains(avaliable.Key)))
 					{
 						hatedexists = true;
@@ -299,9 +298,9 @@ namespace TalvoDex.Thesaurus
 						continue;
 					}
 
-					if (!avaliable.Value.Favorite)
+					if (!avaliable.Value.IsFav)
 					{
-						if (!avaliable.Value.Local)
+						if (!avaliable.Value.IsLocal)
 							continue;
 
 						if (minquality > QualityRating.Local)
@@ -376,7 +375,7 @@ namespace TalvoDex.Thesaurus
 			{
 				if (!result.Synonyms.ContainsKey(synonym))
 				{
-					result.Add(synonym, isfav, ishated, islocal);
+					result.AddNewSyn(synonym, isfav, ishated, islocal);
 					return true;
 				}
 			}
@@ -425,9 +424,9 @@ namespace TalvoDex.Thesaurus
 					return false;
 
 				// Marked synonyms are kept, they only lose their local state
-				if (detail.Favorite || detail.Hated)
+				if (detail.IsFav || detail.IsHated)
 				{
-					detail.Local = false;
+					detail.IsLocal = false;
 					continue;
 				}
 
@@ -496,13 +495,13 @@ namespace TalvoDex.Thesaurus
 				{
 					// Favorites are sorted by revision from highest to lowest; the other results
 					// from lowest to highest.
-					return second.Value.Revision.CompareTo(first.Value.Revision);
+					return second.Value.Uses.CompareTo(first.Value.Uses);
 				});
 
 				if (minquality <= QualityRating.Local)
 					sortedresults.Sort(delegate(KeyValuePair<string, LocalSynonymInfo> first, KeyValuePair<string, LocalSynonymInfo> second)
 					{
-						return first.Value.Revision.CompareTo(second.Value.Revision);
+						return first.Value.Uses.CompareTo(second.Value.Uses);
 					});
 
 				returnwords = this.favsresults(sortedfavorites, sortedresults, minquality, maxfavs, maxresults);
@@ -531,11 +530,11 @@ namespace TalvoDex.Thesaurus
 				if (Strings.SingleLine(avaliable.Key).Equals(synonym))
 				{
 					QualityRating info = QualityRating.None;
-					if (avaliable.Value.Hated)
+					if (avaliable.Value.IsHated)
 						info |= QualityRating.Hated;
-					if (avaliable.Value.Favorite)
+					if (avaliable.Value.IsFav)
 						info |= QualityRating.Favorite;
-					if (avaliable.Value.Local)
+					if (avaliable.Value.IsLocal)
 						info |= QualityRating.Local;
 					return info;
 				}
@@ -573,26 +572,26 @@ namespace TalvoDex.Thesaurus
 				// A local or favorite synonym lifts an earlier exclusion
 				if (listfav &&
 					excludedwords.Contains(avaliable.Key) &&
-					(avaliable.Value.Local || avaliable.Value.Favorite))
+					(avaliable.Value.IsLocal || avaliable.Value.IsFav))
 					excludedwords.Remove(avaliable.Key);
 
 				// A synonym that is neither hated nor excluded is collected; otherwise, with
 				// listfav, it is excluded and removed from anything already collected.
-				if (!avaliable.Value.Hated && !excludedwords.Contains(avaliable.Key))
+				if (!avaliable.Value.IsHated && !excludedwords.Contains(avaliable.Key))
 				{
-					if (avaliable.Value.Favorite)
+					if (avaliable.Value.IsFav)
 					{
 						if (favorites.ContainsKey(avaliable.Key))
 							continue;
 
-						favorites[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Revision, true, false, avaliable.Value.Local);
+						favorites[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Uses, true, false, avaliable.Value.IsLocal);
 					}
 					else if (minquality <= QualityRating.Local)
 					{
 						if (results.ContainsKey(avaliable.Key))
 							continue;
 
-						results[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Revision, false, false, avaliable.Value.Local);
+						results[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Uses, false, false, avaliable.Value.IsLocal);
 					}
 					continue;
 				}
@@ -626,7 +625,7 @@ namespace TalvoDex.Thesaurus
 					if (returnwords.ContainsKey(keyvalue.Key))
 						continue;
 
-					if(keyvalue.Value.Local)
+					if(keyvalue.Value.IsLocal)
 						returnwords.Add(keyvalue.Key, QualityRating.Favorite | QualityRating.Local);
 					else
 						returnwords.Add(keyvalue.Key, QualityRating.Favorite);
@@ -670,11 +669,11 @@ namespace TalvoDex.Thesaurus
 					foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in dictr.Synonyms)
 					{
 						QualityRating info = QualityRating.None;
-						if (avaliable.Value.Hated)
+						if (avaliable.Value.IsHated)
 							info |= QualityRating.Hated;
-						if (avaliable.Value.Favorite)
+						if (avaliable.Value.IsFav)
 							info |= QualityRating.Favorite;
-						if (avaliable.Value.Local)
+						if (avaliable.Value.IsLocal)
 							info |= QualityRating.Local;
 						ret.Add(new SynonymDetails(dictr_word.Key, avaliable.Key, network_project, info));
 					}
@@ -690,7 +689,7 @@ namespace TalvoDex.Thesaurus
 				return false;
 			if (!thesaurus[project].TryGetValue(word, out dictr))
 				return false;
-			if (!dictr.IncreaseRating(synonym))
+			if (!dictr.IncrementUses(synonym))
 				return false;
 			return true;
 		}
@@ -727,12 +726,12 @@ namespace TalvoDex.Thesaurus
 			if (!thesaurus[project].TryGetValue(word, out dictr))
 				return true;
 
-			if (!dictr.Favorite(synonym, fav))
+			if (!dictr.MarkFav(synonym, fav))
 			{
 				// A synonym missing from the word is added as a favorite not marked local, and
 				// false is returned.
 				if (fav)
-					dictr.Add(synonym, fav, false, false);
+					dictr.AddNewSyn(synonym, fav, false, false);
 
 				return false;
 			}
@@ -780,10 +779,10 @@ namespace TalvoDex.Thesaurus
 				return false;
 			}
 
-			if (!dictr.Hated(synonym, hated))
+			if (!dictr.MarkHated(synonym, hated))
 			{
 				if (hated)
-					dictr.Add(synonym, false, hated, false);
+					dictr.AddNewSyn(synonym, false, hated, false);
 				
 				return false;
 			}
@@ -989,9 +988,9 @@ namespace TalvoDex.Thesaurus
 				{
 					curword[curvalue] = result.Key;
 					wordvalues += (result.Key.Length * 2) + 1;
-					currevision[curvalue] = result.Value.Revision;
+					currevision[curvalue] = result.Value.Uses;
 					// Bit 0 favorite, bit 1 hated, bit 2 local, the same bits the readers test.
-					curquality[curvalue] = (byte)((result.Value.Favorite ? (byte)1 : (byte)0) + ((result.Value.Hated ? (byte)1 : (byte)0) << 1) + ((result.Value.Local ? (byte)1 : (byte)0) << 2));
+					curquality[curvalue] = (byte)((result.Value.IsFav ? (byte)1 : (byte)0) + ((result.Value.IsHated ? (byte)1 : (byte)0) << 1) + ((result.Value.IsLocal ? (byte)1 : (byte)0) << 2));
 					curvalue++;
 					if (curvalue >= synonymcount)
 						break;

@@ -133,14 +133,14 @@ namespace TalvoDex.Thesaurus
                     thiswordexcludedsyns = new List<string>();
                 }
 
-                foreach (KeyValuePair<string, SynonymInfo> syn in word.Value.GetSynonyms())
+                foreach (KeyValuePair<string, SynonymInfo> syn in word.Value.Synonyms)
                 {
                     // see if this syn is excluded
                     if (thiswordexcludedsyns.Contains(syn.Key))
                         continue;
 
                     // see if this synonym meets the quality of the request
-                    QualityRating thisrating = (QualityRating)syn.Value.Rating;
+                    QualityRating thisrating = (QualityRating)syn.Value.Quality;
                     // Ratings are compared numerically, so quality acts as a minimum.
                     if (thisrating < quality)
                         continue;
@@ -188,20 +188,20 @@ namespace TalvoDex.Thesaurus
             Dictionary<string, QualityRating> sorted = new Dictionary<string, QualityRating>();
 
 
-            foreach (KeyValuePair<string, SynonymInfo> key in result.GetSynonyms())
+            foreach (KeyValuePair<string, SynonymInfo> key in result.Synonyms)
             {
 
                 // Synonyms in includedsyns bypass both the quality threshold and the exclusion
                 // list.
                 if (!includedsyns.Contains(key.Key))
                 {
-                    if (key.Value.Rating < quality)
+                    if (key.Value.Quality < quality)
                         continue;
                     if (excludedsyns.Contains(key.Key))
                         continue;
                 }
 
-                sorted.Add(key.Key, (QualityRating)key.Value.Rating);
+                sorted.Add(key.Key, (QualityRating)key.Value.Quality);
 
                 max++;
                 // The limit counts synonyms in stored order, before sorting, so with OrderBy the
@@ -280,7 +280,7 @@ namespace TalvoDex.Thesaurus
 
 
 
-            return res.GetSynonyms().ContainsKey(synonym);
+            return res.Synonyms.ContainsKey(synonym);
         }
 
         /// <summary>
@@ -299,9 +299,9 @@ namespace TalvoDex.Thesaurus
             if (this.words.TryGetValue(word, out res) == false)
             {
 
-                return QualityRating.None;
+                return existingquality;
             }
-            foreach (KeyValuePair<string, SynonymInfo> syn in res.GetSynonyms())
+            foreach (KeyValuePair<string, SynonymInfo> syn in res.Synonyms)
             {
                 // Synonym keys are compared after cleaning, so differently morphed forms match.
                 if (WordUtil.CleanMorphedWord(syn.Key) != synonym)
@@ -309,7 +309,7 @@ namespace TalvoDex.Thesaurus
 
                 // The rating from this thesaurus is OR-combined with the rating passed in, not
                 // replacing it.
-                QualityRating x = existingquality | (QualityRating)syn.Value.Rating;
+                QualityRating x = existingquality | (QualityRating)syn.Value.Quality;
                 return x;
             }
             // When the word exists but the synonym does not, the incoming rating is returned
@@ -479,7 +479,7 @@ namespace TalvoDex.Thesaurus
             foreach (KeyValuePair<string, TalvoDexThesResult> res in this.words)
             {
                 int diskbyteslength = 0;
-                int numsyns = res.Value.GetSynonyms().Count;
+                int numsyns = res.Value.Synonyms.Count;
                 // The synonym count is capped at 25535 so it fits the two-byte count field written
                 // below.
                 numsyns = numsyns > 25535 ? 25535 : numsyns;
@@ -494,12 +494,12 @@ namespace TalvoDex.Thesaurus
                 int numsynswritten = 0;
                 int thissynslength;
 
-                foreach (KeyValuePair<string, SynonymInfo> syn in res.Value.GetSynonyms())
+                foreach (KeyValuePair<string, SynonymInfo> syn in res.Value.Synonyms)
                 {
                     dictionarysyns[numsynswritten] = syn.Key;
                     linelengthdisk += 1 + syn.Key.Length * 2;
-                    dictionarydetails[numsynswritten] = Convert.ToByte((int)syn.Value.Rating >> 4);
-                    dictionaryowership[numsynswritten] = Convert.ToByte(syn.Value.IsSelfOwned);
+                    dictionarydetails[numsynswritten] = Convert.ToByte((int)syn.Value.Quality >> 4);
+                    dictionaryowership[numsynswritten] = Convert.ToByte(syn.Value.IsDefault);
                     numsynswritten++;
                     // Stops at the cap so the arrays sized by numsyns are not overrun.
                     if (numsynswritten >= numsyns)
@@ -547,10 +547,10 @@ namespace TalvoDex.Thesaurus
 
 
                 // word exists, update the weighting
-                if (this.words[word].GetSynonyms().ContainsKey(synonym))
+                if (this.words[word].Synonyms.ContainsKey(synonym))
                 {
                     // syn exists;
-                    this.words[word].GetSynonyms()[synonym].Rating = quality;
+                    this.words[word].Synonyms[synonym].Quality = quality;
 
                 }
                 else

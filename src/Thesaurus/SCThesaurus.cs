@@ -24,8 +24,8 @@ namespace TalvoDex.Thesaurus
         private static SCVersion version = new SCVersion(majorVersion, minorVersion, buildVersion, revisionVersion, versionDate);
         private static string serviceURL;
         private static string uploadURL;
-        private static string localThesaurusPath = String.Concat(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(89905));
-        private static string thesaurusPath = String.Concat(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(89944));
+        private static string localThesaurusPath = Path.Combine(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(89905));
+        private static string thesaurusPath = Path.Combine(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(89944));
         /// <summary>
         /// Lowercased words that have at least one synonym at the current quality and project.
         /// HasSynonym reads only this cache, so every change to synonyms must keep it in step.
@@ -73,13 +73,59 @@ namespace TalvoDex.Thesaurus
         }
 
         /// <summary>
-        /// The form is used to marshal the Trigger methods onto the UI thread and to create the
-        /// updater in GetFullThesaurus. It must be set before either of them runs.
+        /// The form is used to marshal the Trigger methods onto the UI thread and by the updater.
+        /// The user file is read first, because it names the user's own thesaurus files; then the
+        /// main thesaurus, the user thesaurus and the updater are created.
         /// </summary>
         public static void Initialise(frmMain caller)
         {
             frmMainObj = caller;
+            Directory.CreateDirectory(AppConstants.AppDataFolder);
+            UserInfo.Load();
+            UserInfo.ThesaurusReloadRequired -= ReloadThesaurus;
+            UserInfo.ThesaurusReloadRequired += ReloadThesaurus;
+            thesaurus = new SCThes(thesaurusPath, serviceURL, uploadURL);
+            userthesaurus = new LocalThes(localThesaurusPath);
+            if (updater == null)
+                updater = new SCUpdater(frmMainObj, serviceURL, uploadURL);
         }
+
+        /// <summary>
+        /// Which synonyms of the main thesaurus are kept depends on the user's authentication
+        /// (SCThes reads it while loading), so a change of it loads the main thesaurus again.
+        /// </summary>
+        private static void ReloadThesaurus(object sender, EventArgs e)
+        {
+            thesaurus = new SCThes(thesaurusPath, serviceURL, uploadURL);
+            ChangeQualityAndProject(currentQuality, currentProject);
+        }
+
+        /// <summary>
+        /// Stores the user's synonyms and the choices not yet sent to the server, and stops the
+        /// updater's timer.
+        /// </summary>
+        public static void Close()
+        {
+            if (updater != null)
+                updater.Flush();
+            if (userthesaurus != null)
+                userthesaurus.StoreThes(localThesaurusPath);
+        }
+
+        /// <summary>
+        /// The key and IV (8 characters each) of the main thesaurus file, of the updater's files
+        /// and of the update server's replies. The stand-in server (stubs/ThesaurusServer) uses
+        /// the same pair.
+        /// </summary>
+        public static string[] GetServiceUrls()
+        {
+            return new string[] { "tdxthes1", "tdxsyniv" };
+        }
+
+        /// <summary>
+        /// Time of the first thesaurus download, started by the registration wizard.
+        /// </summary>
+        public static System.Diagnostics.Stopwatch initialDownloadTimer;
 
         /// <summary>
         /// GetWordType and TransformToCase use these names as follows. FirstUpper means the first
@@ -104,7 +150,7 @@ namespace TalvoDex.Thesaurus
             {
                 if (updater == null)
                     return false;
-                if (updater.LastUpdated == null)
+                if (updater.LastUpdatePending == null)
                     return false;
                 return true;
             }
@@ -151,7 +197,7 @@ namespace TalvoDex.Thesaurus
             {
                 if (thesaurus == null)
                     return false;
-                return thesaurus.IsValid();
+                return thesaurus.IsValid;
             }
             set
             {
@@ -174,7 +220,7 @@ namespace TalvoDex.Thesaurus
             {
                 if (userthesaurus == null)
                     return new List<string>();
-                return userthesaurus.GetProjects();
+                return userthesaurus.Projects;
             }
             set
             {
@@ -210,15 +256,15 @@ namespace TalvoDex.Thesaurus
             Dictionary<string, List<string>> userWords = new Dictionary<string, List<string>>();
 
             if (userthesaurus != null)
-                hMainWords = userthesaurus.GetAllWords(quality, project, out userWords);
+                hMainWords = userthesaurus.GetWords(quality, project, out userWords);
             else
                 hMainWords = new Hashtable();
 
-            if (thesaurus != null && thesaurus.IsValid())
+            if (thesaurus != null && thesaurus.IsValid)
             {
                 // The user's word lists are passed in so that the main thesaurus can take them
                 // into account when deciding which words qualify.
-                localTestWords = thesaurus.HasWords(quality, userWords);
+                localTestWords = thesaurus.GetWordsOfQuality(quality, userWords);
 
                 foreach (DictionaryEntry entry in localTestWords)
                 {
@@ -316,7 +362,7 @@ namespace TalvoDex.Thesaurus
             // but the results copy the caller's capitalisation.
             SynonymCaseFlags capsType = GetWordType(word);
             word = word.ToLower();
-            LocalWords = userthesaurus.GetLocalSynonyms(word, project, out userwords, quality, maxfavs, maxresults, OrderBy);
+            LocalWords = userthesaurus.GetSynonyms(word, project, out userwords, quality, maxfavs, maxresults, OrderBy);
             int mainResults;
             // The main thesaurus gets whatever is left of maxresults after the local hits. For
             // example, maxresults 10 with 4 local hits leaves 6. When maxresults is -1, or the
@@ -360,7 +406,7 @@ namespace TalvoDex.Thesaurus
         }
         public static Dictionary<string, QualityRating> GetSynonymDetails(string word, string project)
         {
-            return GetSynonymDetails(word, project, -1, -1);
+            return GetSynonymDetails(word, project, -1, -1, true);
         }
         public static Dictionary<string, QualityRating> GetSynonymDetails(string word, bool dontIncludeBreaks)
         {
@@ -397,7 +443,7 @@ namespace TalvoDex.Thesaurus
             List<string> userwords;
             SynonymCaseFlags capsType = GetWordType(word);
             word = word.ToLower();
-            LocalWords = userthesaurus.GetLocalSynonyms(word, project, out userwords, quality, maxfavs, maxresults, OrderBy);
+            LocalWords = userthesaurus.GetSynonyms(word, project, out userwords, quality, maxfavs, maxresults, OrderBy);
             int mainResults;
             if (maxresults == -1 || (maxresults - LocalWords.Count) < 0)
                 mainResults = -1;
@@ -437,8 +483,8 @@ namespace TalvoDex.Thesaurus
         {
             // The local rating is passed into the main lookup, so the result combines both
             // sources, not just the server rating.
-            QualityRating local = userthesaurus.Rating(word, synonym, project);
-            QualityRating server = thesaurus.Rating(word, synonym, local);
+            QualityRating local = userthesaurus.GetSynonymDetails(word, synonym, project);
+            QualityRating server = thesaurus.GetSynonymDetails(word, synonym, local);
             return server;
         }
         public static bool RateUp(string word, string synonym)
@@ -470,8 +516,8 @@ namespace TalvoDex.Thesaurus
             bool res = userthesaurus.RateUp(lowerWord, synonymPlural, project);
             bool res2 = userthesaurus.RateUp(synonym, word, project);
 
-            updater.RateUp(lowerWord, synonymPlural, ServerCommand.UseWord);
-            updater.RateUp(synonym, word, ServerCommand.UseWord);
+            updater.AddCommand(lowerWord, synonymPlural, ServerCommand.UseWord);
+            updater.AddCommand(synonym, word, ServerCommand.UseWord);
             
             return res;
         }
@@ -492,7 +538,7 @@ namespace TalvoDex.Thesaurus
                 // more than once. Only the forward results count toward the combined result.
                 bool res2 = RateUp(originalSyn, word, project);
             }
-            updater.RateUp(word, synonyms, ServerCommand.UseWord);
+            updater.AddCommand(word, synonyms, ServerCommand.UseWord);
             return res;
         } 
         /// <summary>
@@ -572,9 +618,9 @@ namespace TalvoDex.Thesaurus
             }
 
             if (hated)
-                updater.RateUp(word, synonymPlural, ServerCommand.HateWord);
+                updater.AddCommand(word, synonymPlural, ServerCommand.HateWord);
             else
-                updater.RateUp(word, synonymPlural, ServerCommand.UnHateWord);
+                updater.AddCommand(word, synonymPlural, ServerCommand.UnHateWord);
             if (!suppressCallToUpdateThesaurus)
             {
                 if (ThesaurusUpdated != null)
@@ -648,15 +694,15 @@ namespace TalvoDex.Thesaurus
             {
                 List<string> userwords = GetSynonyms(word, currentProject, -1, -1, false, QualityRating.All, true);
                 if (userwords == null || !userwords.Contains(synonymPlural))
-                    userthesaurus.AddWord(word, synonymPlural, project);
+                    userthesaurus.AddWordToDict(word, synonymPlural, project);
             }
 
             bool res = userthesaurus.MarkFav(word, synonymPlural, project, fav);
 
             if (fav == true)
-                updater.RateUp(word, synonymPlural, ServerCommand.FavWord);
+                updater.AddCommand(word, synonymPlural, ServerCommand.FavWord);
             else
-                updater.RateUp(word, synonymPlural, ServerCommand.UnFavWord);
+                updater.AddCommand(word, synonymPlural, ServerCommand.UnFavWord);
             if (!suppressCallToUpdateThesaurus)
             {
                 if (ThesaurusUpdated != null)
@@ -723,9 +769,9 @@ namespace TalvoDex.Thesaurus
             word = word.ToLower();
             bool res = userthesaurus.ToggleFav(word, synonymPlural, project);
             if (res)
-                updater.RateUp(word, synonymPlural, ServerCommand.FavWord);
+                updater.AddCommand(word, synonymPlural, ServerCommand.FavWord);
             else
-                updater.RateUp(word, synonymPlural, ServerCommand.UnFavWord);
+                updater.AddCommand(word, synonymPlural, ServerCommand.UnFavWord);
 
             if (!suppressCallToUpdateThesaurus)
             {
@@ -787,25 +833,25 @@ namespace TalvoDex.Thesaurus
             if (!LicenseManager.IsBlocked)
                 return false;
             bool res = false;
-            if (!thesaurus.ContainsSynonym(word, synonym))
+            if (!thesaurus.SynExists(word, synonym))
             {
-                res = userthesaurus.AddLocalWord(word, synonym, project, isFav, isHated, true);
+                res = userthesaurus.AddWordToDict(word, synonym, project, isFav, isHated, true);
                 if (res)
                 {
                     if (!hMainWords.ContainsKey(word))
                         hMainWords[word] = true;
 
-                    updater.RateUp(word, synonym, ServerCommand.AddWord);
+                    updater.AddCommand(word, synonym, ServerCommand.AddWord);
                     if (isFav)
-                        updater.RateUp(word, synonym, ServerCommand.FavWord);
+                        updater.AddCommand(word, synonym, ServerCommand.FavWord);
                     if (isHated)
-                        updater.RateUp(word, synonym, ServerCommand.HateWord);
+                        updater.AddCommand(word, synonym, ServerCommand.HateWord);
                 }
             }
             if (!isHated)
             {
-                if (!thesaurus.ContainsSynonym(synonym, word))
-                    userthesaurus.AddLocalWord(synonym, word, project, false, false, true);
+                if (!thesaurus.SynExists(synonym, word))
+                    userthesaurus.AddWordToDict(synonym, word, project, false, false, true);
             }
             if (res)
             {
@@ -818,7 +864,7 @@ namespace TalvoDex.Thesaurus
         {
             if (userthesaurus == null)
                 return new List<SynonymDetails>();
-            return userthesaurus.GetAllLocalSynonyms();
+            return userthesaurus.GetLocalSynonymDetails();
         }
         public static bool RemoveLocalSynonym(string word, string syn)
         {
@@ -848,7 +894,7 @@ namespace TalvoDex.Thesaurus
             word = word.ToLower();
             if (!LicenseManager.IsBlocked)
                 return false;
-            bool res = userthesaurus.RemoveLocalWord(word, syn, project);
+            bool res = userthesaurus.RemoveWord(word, syn, project);
 
             List<string> userwords = GetSynonyms(word, currentProject, -1, -1, false, currentQuality, true);
             if (userwords == null || userwords.Count == 0)
@@ -894,7 +940,7 @@ namespace TalvoDex.Thesaurus
                 return false;
             if (updater == null)
                 return false;
-            return updater.CheckUpdates();
+            return updater.HasUpdates();
         }
 
         /// <summary>
@@ -911,12 +957,12 @@ namespace TalvoDex.Thesaurus
             }
             if (updater == null)
                 return false;
-            return updater.DownloadUpdate();
+            return updater.SelectUpdateMethodAndGet();
         }
 
         /// <summary>
-        /// This is the only place the updater is created. The other update calls return false until
-        /// it exists.
+        /// The updater is created by Initialise; it is created here as well when Initialise has not
+        /// run. The other update calls return false until it exists.
         /// </summary>
         public static bool GetFullThesaurus()
         {
@@ -924,21 +970,21 @@ namespace TalvoDex.Thesaurus
                 return false;
             if (updater == null)
                 updater = new SCUpdater(frmMainObj, serviceURL, uploadURL);
-            return updater.DownloadFullThesaurus();
+            return updater.GetFullThesaurus();
         }
 
         public static void SyncLocalToServer()
         {
             if (updater != null)
             {
-                ServerResult res = updater.HitSynServer();
+                ServerResult res = updater.SyncLocalToServer();
             }
         }
 
         public static void CancelDownload()
         {
             if (updater != null)
-                updater.Abort();
+                updater.CancelDownload();
         }
 
         /// <summary>
@@ -950,16 +996,16 @@ namespace TalvoDex.Thesaurus
         {
             if (LicenseManager.IsBlocked)
                 if (updater != null)
-                    if (updater.ApplyUpdates())
+                    if (updater.GotFullThesaurus)
                     {
                         thesaurus = new SCThes(ThesaurusPath, serviceURL, uploadURL);
                         ChangeQualityRating(currentQuality);
-                        updater.SetVersion();
+                        updater.UpdateComplete();
                         return new UpdateStatistics()
                         {
-                            NewWords = thesaurus.GetTotalWords(),
+                            NewWords = thesaurus.NumSyns,
                             RemovedWords = 0,
-                            TotalUpdates = thesaurus.GetTotalWords()
+                            TotalUpdates = thesaurus.NumSyns
                         };
                     }
                     else
@@ -980,10 +1026,10 @@ namespace TalvoDex.Thesaurus
         /// finally block deletes the update file in every case, so an unreadable file is not
         /// retried on the next call.
         /// </summary>
-        private static UpdateStatistics GetUpdateStatistics()
+        internal static UpdateStatistics GetUpdateStatistics()
         {
             UpdateStatistics stats = new UpdateStatistics();
-            if (updater.LastUpdated == null)
+            if (updater.LastUpdatePending == null)
             {
                 stats.NewWords = null;
                 stats.RemovedWords = null;
@@ -997,7 +1043,7 @@ namespace TalvoDex.Thesaurus
                     ServerUpdate update;
                     // The updater's lock is held while reading the file, so reading does not
                     // overlap the updater's own access to it.
-                    lock (updater.SyncRoot)
+                    lock (updater.UpdateFileLock)
                     {
                         XmlSerializer serializer = new XmlSerializer(typeof(ServerUpdate));
                         TextReader reader = new StreamReader(SCUpdater.UpdateFile);
@@ -1010,7 +1056,7 @@ namespace TalvoDex.Thesaurus
                         reader.Close();
                     }
                     if (update != null && update.Commands.Count > 0)
-                        thesaurus.SetModified(true);
+                        thesaurus.HasBeenUpdated = true;
                     // If the file deserialises to null, this loop throws. The catch turns that
                     // into null statistics and clears the update.
                     stats.TotalUpdates = 0;
@@ -1021,32 +1067,32 @@ namespace TalvoDex.Thesaurus
                         foreach (ServerSyn syn in command.Synonyms)
                         {
                             stats.TotalUpdates++;
-                            if (syn.Rating == 0)
+                            if (syn.Weighting == 0)
                                 stats.RemovedWords++;
                             // Subtraction binds tighter than the shift, so this computes 16 <<
                             // (Rating - 1). Rating 1 gives 16, 2 gives 32, 3 gives 64. For rating
                             // 0, C# masks the shift count -1 to 31, so 16 << 31 overflows to 0.
                             // Removals are therefore applied with a rating of 0.
-                            if (thesaurus.ApplyUpdate(command.Word, syn.Synonym, (QualityRating)(MIN_SHOW_QUALITY << syn.Rating - 1)))
+                            if (thesaurus.UpdateWeighting(command.Word, syn.Syn, (QualityRating)(MIN_SHOW_QUALITY << syn.Weighting - 1)))
                             {
                                 stats.NewWords++;
                                 // The user thesaurus is told only about pairs that the main
                                 // thesaurus reports as applied.
-                                userthesaurus.ApplyServerUpdate(command.Word, syn.Synonym);
+                                userthesaurus.RemoveRedundantWord(command.Word, syn.Syn);
                             }
                         }
                     }
                     // The thesaurus is saved and the version stamped only after every command
                     // applies. An exception part-way through skips both.
-                    thesaurus.Save(thesaurusPath, serviceURL, uploadURL);
-                    updater.SetVersion();
+                    thesaurus.StoreThes(thesaurusPath, serviceURL, uploadURL);
+                    updater.UpdateComplete();
                 }
                 catch
                 {
                     stats.NewWords = null;
                     stats.RemovedWords = null;
                     stats.TotalUpdates = null;
-                    updater.ClearUpdate();
+                    updater.UpdateFailed();
                 }
             }
             finally
@@ -1071,7 +1117,7 @@ namespace TalvoDex.Thesaurus
         {
             if (updater == null)
                 return false;
-            return updater.NumLocalChanges() > 0;
+            return updater.UserUpdateCount() > 0;
         }
         /// <summary>
         /// Examples: "hello" gives None. "Hello world" gives FirstUpper. "Hello World" gives

@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Xml.Serialization;
@@ -7,6 +9,7 @@ using System.Collections.Generic;
 using System.Threading;
 using TalvoDex.Logging;
 using TalvoDex.Support;
+using LicenseManager = TalvoDex.Support.LicenseManager;
 
 namespace TalvoDex.Thesaurus
 {
@@ -20,21 +23,21 @@ namespace TalvoDex.Thesaurus
 		public const int MaxUpdates = 300000;
 
 		private ServerInfo _updateServerInfo;
-		private string _serviceURL = "http://updates.example/";
+		private string _serviceURL = ConfigurationManager.AppSettings["ThesaurusServerUrl"] ?? "http://updates.example/";
 		private string _cryptKey;
 		private string _cryptIV;
 		private frmMain _caller;
 		private readonly object _updateFileLock = new object();
 
 		private static readonly object _fileWriteLock = new object();
-		private string _dataFile = AppConstants.AppDataFolder + "updateData.xml";
+		private string _dataFile = Path.Combine(AppConstants.AppDataFolder, "updateData.xml");
 		private const string _updateCheckURL = "UpdateHandler.ashx?Command=Check";
 		private const string _updateGetFileURL = "UpdateHandler.ashx?Command=Get";
 		private const string _validateGetURL = "UpdateHandler.ashx?Command=Validate";
 		private const string _updateGetFullURL = "UpdateHandler.ashx?Command=GetFull";
 		private const string _updateAddCommand = "UpdateHandler.ashx?Command=Add";
 		private const string _updateCheckVersion = "UpdateHandler.ashx?Command=CheckVersion";
-		public static readonly string UpdateFile = AppConstants.AppDataFolder + "updates.tbl.od";
+		public static readonly string UpdateFile = Path.Combine(AppConstants.AppDataFolder, "updates.tbl.od");
 
 		private AutoResetEvent _autoEvent;
 		private TimerCallback _tcb;
@@ -79,8 +82,8 @@ namespace TalvoDex.Thesaurus
 
 			if (_lastUpdatePending != null)
 			{
-				Utils.CurrentUser.LastUpdate = _lastUpdatePending.Value;
-				Utils.SaveCurrentUser();
+				UserInfo.Instance.LastUpdate = _lastUpdatePending.Value;
+				UserInfo.Store();
 				_lastUpdatePending = null;
 				return true;
 			}
@@ -130,7 +133,7 @@ namespace TalvoDex.Thesaurus
 				if (!_updateRunning && UserUpdateCount() > 0)
 				{
 					if (SyncLocalToServer() == ServerResult.Success)
-						Utils.ClearServerEvents(_updateServerInfo);
+						_updateServerInfo.UploadSuccess();
 				}
 
 				_updateCheckTriggered = false;
@@ -150,7 +153,7 @@ namespace TalvoDex.Thesaurus
 			if (_caller != null && _caller.InvokeRequired)
 				_caller.BeginInvoke(new ServerResponseHandler(OnDownloadUpdateFile), new object[] { response });
 			else
-				Utils.DownloadComplete(response);
+				SCThesaurus.UpdatesAvailable(response);
 		}
 
 		void OnNewVersionAvailable(NewVersionInfo info)
@@ -158,7 +161,7 @@ namespace TalvoDex.Thesaurus
 			if (_caller != null && _caller.InvokeRequired)
 				_caller.BeginInvoke(new NewVersionHandler(OnNewVersionAvailable), new object[] { info });
 			else
-				Utils.VersionCheckComplete(info);
+				SCThesaurus.NewVersionAvailable(info);
 		}
 
 		private void StartAysncDownload()
@@ -224,7 +227,7 @@ namespace TalvoDex.Thesaurus
 		/// <returns></returns>
 		public bool HasUpdates()
 		{
-			UserInfo ui = Utils.CurrentUser;
+			UserInfo ui = UserInfo.Instance;
 			if (ui != null && LicenseManager.IsBlocked && !_updateRunning)
 			{
 				StartAysncDownload();
@@ -292,7 +295,7 @@ namespace TalvoDex.Thesaurus
 				else
 				{
 					if (_caller != null)
-						_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
+						_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
 
 					response.Result = ServerResult.OtherFail;
 				}
@@ -300,7 +303,7 @@ namespace TalvoDex.Thesaurus
 			catch (WebException we)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
 
 				if (we.Status == WebExceptionStatus.ConnectFailure || we.Status == WebExceptionStatus.Timeout)
 					response.Result = ServerResult.ConnectFail;
@@ -310,7 +313,7 @@ namespace TalvoDex.Thesaurus
 			catch (Exception ex)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
 
 				response.Result = ServerResult.OtherFail;
 			}
@@ -325,7 +328,7 @@ namespace TalvoDex.Thesaurus
 			bool resultSuccess = true;
 			try
 			{
-				string serverResponse = StreamCallbacks.HttpGetString(_serviceURL + _updateCheckVersion);
+				string serverResponse = StreamCallbacks.HttpGet(_serviceURL + _updateCheckVersion);
 				string result = StreamCallbacks.Decrypt(serverResponse);
 
 				if (result != null)
@@ -345,13 +348,13 @@ namespace TalvoDex.Thesaurus
 				else
 				{
 					if (_caller != null)
-						_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
+						_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
 				}
 			}
 			catch (Exception ex)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
 
 				info = new NewVersionInfo(false, false, "", "");
 			}
@@ -400,7 +403,8 @@ namespace TalvoDex.Thesaurus
 		{
 			if (e.Cancelled)
 			{
-				Utils.UpdateDownloadFailed(new ServerResponse(ServerResult.None, null));
+				_updateRunning = false;
+				SCThesaurus.MarkDownloadFailed(new ServerResponse(ServerResult.None, null));
 				return;
 			}
 
@@ -409,11 +413,11 @@ namespace TalvoDex.Thesaurus
 
 			if (e.Error != null || response.Result != ServerResult.Success)
 			{
-				Utils.UpdateDownloadFailed(response);
+				SCThesaurus.MarkDownloadFailed(response);
 				return;
 			}
 
-			Utils.UpdateDownloaded(response);
+			SCThesaurus.MarkDownloadComplete(response);
 		}
 
 		/// <summary>
@@ -421,7 +425,7 @@ namespace TalvoDex.Thesaurus
 		/// </summary>
 		void FileDownloadProgress(object sender, ProgressChangedEventArgs e)
 		{
-			Utils.SetDownloadProgress(e.ProgressPercentage);
+			SCThesaurus.UpdateProgress(e.ProgressPercentage);
 		}
 
 		private ServerResponse GetThesaurusUpdates(BackgroundWorker worker, DoWorkEventArgs e)
@@ -445,7 +449,7 @@ namespace TalvoDex.Thesaurus
 					if (copyResult)
 					{
 						response.Result = ServerResult.Success;
-						_lastUpdatePending = Utils.ParseServerTime(parts[1]);
+						_lastUpdatePending = ParseServerTime(parts[1]);
 					}
 
 					_fullThesaurus = false;
@@ -453,7 +457,7 @@ namespace TalvoDex.Thesaurus
 				else
 				{
 					if (_caller != null)
-						_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
+						_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
 
 					response.Result = ServerResult.OtherFail;
 				}
@@ -461,7 +465,7 @@ namespace TalvoDex.Thesaurus
 			catch (WebException we)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
 
 				if (we.Status == WebExceptionStatus.ConnectFailure || we.Status == WebExceptionStatus.Timeout)
 					response.Result = ServerResult.ConnectFail;
@@ -471,7 +475,7 @@ namespace TalvoDex.Thesaurus
 			catch (Exception ex)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
 
 				response.Result = ServerResult.OtherFail;
 			}
@@ -511,7 +515,8 @@ namespace TalvoDex.Thesaurus
 		{
 			if (e.Cancelled)
 			{
-				Utils.UpdateDownloadFailed(new ServerResponse(ServerResult.None, null));
+				_updateRunning = false;
+				SCThesaurus.MarkDownloadFailed(new ServerResponse(ServerResult.None, null));
 				return;
 			}
 
@@ -520,11 +525,11 @@ namespace TalvoDex.Thesaurus
 
 			if (e.Error != null || response.Result != ServerResult.Success)
 			{
-				Utils.UpdateDownloadFailed(response);
+				SCThesaurus.MarkDownloadFailed(response);
 				return;
 			}
 
-			Utils.UpdateDownloaded(response);
+			SCThesaurus.MarkDownloadComplete(response);
 		}
 
 		/// <summary>
@@ -532,7 +537,7 @@ namespace TalvoDex.Thesaurus
 		/// </summary>
 		void FullDownloadProgress(object sender, ProgressChangedEventArgs e)
 		{
-			Utils.SetDownloadProgress(e.ProgressPercentage);
+			SCThesaurus.UpdateProgress(e.ProgressPercentage);
 		}
 
 		private ServerResponse GetFullThesaurusUpdates(BackgroundWorker worker, DoWorkEventArgs e)
@@ -552,7 +557,7 @@ namespace TalvoDex.Thesaurus
 					StreamCallbacks.FileStamp stamp = StreamCallbacks.GetFileStamp(parts[0]);
 					long fileLength = stamp.Length;
 					bool copyResult = StreamCallbacks.HttpGetFile(parts[0],
-						"i15.db", "i15.db", Utils.GetLocalAbsoluteRootPath(),
+						"i15.db", "i15.db", AppConstants.AppDataFolder,
 						_cryptKey, _cryptIV, fileLength, worker, e, _caller);
 
 					if (copyResult)
@@ -560,20 +565,20 @@ namespace TalvoDex.Thesaurus
 						response.Result= ServerResult.Success;
 					}
 
-					_lastUpdatePending = Utils.ParseServerTime(parts[1]);
+					_lastUpdatePending = ParseServerTime(parts[1]);
 					_fullThesaurus = true;
 				}
 				else
 				{
 					response.Result = ServerResult.OtherFail;
 					if (_caller != null)
-						_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
+						_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Encryption result = " + serverResponse);
 				}
 			}
 			catch (WebException we)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
 
 				if (we.Status == WebExceptionStatus.ConnectFailure || we.Status == WebExceptionStatus.Timeout)
 					response.Result = ServerResult.ConnectFail;
@@ -583,7 +588,7 @@ namespace TalvoDex.Thesaurus
 			catch (Exception ex)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
 
 				response.Result = ServerResult.OtherFail;
 			}
@@ -597,7 +602,7 @@ namespace TalvoDex.Thesaurus
 		public ServerResult SyncLocalToServer()
 		{
 			ServerResult result = ServerResult.None;
-			if (_updateServerInfo == null || Utils.CurrentUser == null)
+			if (_updateServerInfo == null || UserInfo.Instance == null)
 			{
 				return result;
 			}
@@ -658,7 +663,7 @@ namespace TalvoDex.Thesaurus
 			catch (WebException we)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Web exception " + we.Message);
 
 				if (we.Status == WebExceptionStatus.ConnectFailure || we.Status == WebExceptionStatus.Timeout)
 					result = ServerResult.ConnectFail;
@@ -669,7 +674,7 @@ namespace TalvoDex.Thesaurus
 			catch (Exception ex)
 			{
 				if (_caller != null)
-					_caller.UserLog("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
+					_caller.AddLogEntry("UpdateTest()", LogMessageTypes.Error, "Exception " + ex.Message);
 
 				result = ServerResult.OtherFail;
 			}
@@ -688,7 +693,7 @@ namespace TalvoDex.Thesaurus
 		{
 			lock (_fileWriteLock)
 			{
-				Utils.AddServerEvent(_updateServerInfo, word, synonym, command);
+				_updateServerInfo.AddCommand(word, synonym, command);
 			}
 		}
 
@@ -696,13 +701,13 @@ namespace TalvoDex.Thesaurus
 		{
 			lock (_fileWriteLock)
 			{
-				Utils.AddServerEvent(_updateServerInfo, word, synonyms, command);
+				_updateServerInfo.AddCommand(word, synonyms, command);
 			}
 		}
 
 		public int UserUpdateCount()
 		{
-			return Utils.GetCommandCount(Utils.GetServerEvents(_updateServerInfo));
+			return _updateServerInfo.NewWords.Count;
 		}
 
 		public void Flush()
@@ -711,7 +716,19 @@ namespace TalvoDex.Thesaurus
 			StopUpdateTimer();
 
 			if(_updateServerInfo != null)
-				Utils.UpdateServerEvents(_updateServerInfo, _dataFile, _cryptKey, _cryptIV);
+				_updateServerInfo.WriteCommands(_dataFile, _cryptKey, _cryptIV);
+		}
+
+		/// <summary>
+		/// Reads the time the server gives with an update ("yyyy-MM-dd HH:mm:ss", UTC); null when
+		/// it is missing or not a time.
+		/// </summary>
+		private static DateTime? ParseServerTime(string text)
+		{
+			DateTime time;
+			if (DateTime.TryParseExact(text, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out time))
+				return time;
+			return null;
 		}
 
 		private delegate void ServerResponseHandler(ServerResponse response);

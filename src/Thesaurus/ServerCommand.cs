@@ -10,7 +10,8 @@ namespace TalvoDex.Thesaurus
         UnHateWord,
         FavWord,
         UnFavWord,
-        UseWord
+        UseWord,
+        NonWord
     }
 
 }

@@ -41,7 +41,7 @@ namespace TalvoDex.Thesaurus
             StreamCallbacks.LineHandler __cRdr = new StreamCallbacks.LineHandler(this.ReadLineToList);
 
             //read in the raw bytes
-            if (StreamCallbacks.UsePlainText(filepath, key, IV, __cRdr))
+            if (StreamCallbacks.LoadFile(filepath, key, IV, __cRdr))
                 _sSummaryFilepath = filepath;
             //the summary file could not be read, so delete it
             else if (File.Exists(filepath))
@@ -200,7 +200,7 @@ namespace TalvoDex.Thesaurus
                 {
                     // The lock covers only the write, not AddCommand, so entries added
                     // concurrently can break the enumeration.
-                    retVal = StreamCallbacks.UsePlainText(filepath, key, IV, __cWr);
+                    retVal = StreamCallbacks.LoadFile(filepath, key, IV, __cWr);
                 }
             }
             else

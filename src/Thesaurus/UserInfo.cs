@@ -13,7 +13,7 @@ namespace TalvoDex.Thesaurus
         private delegate void ReloadCallback();
 
         private static UserInfo me = new UserInfo();
-        private static string filename = AppConstants.AppDataFolder + "user.xml";
+        private static string filename = Path.Combine(AppConstants.AppDataFolder, "user.xml");
 
         private static string name;
         private static string email;
@@ -155,7 +155,7 @@ namespace TalvoDex.Thesaurus
             UserInfo.email = email;
             UserInfo.password = password;
             UserInfo.isAuthenticated = false;
-            UserInfo.version = Updater.getCurrentVersion();
+            UserInfo.version = frmMain.Version;
             UserInfo.machineCode = machineCode;
 
             me = new UserInfo();
@@ -199,7 +199,7 @@ namespace TalvoDex.Thesaurus
                 else
                     me = null;
 
-                version = Updater.getCurrentVersion();
+                version = frmMain.Version;
             }
             catch
             {
@@ -241,7 +241,7 @@ namespace TalvoDex.Thesaurus
             catch (Exception ex)
             {
                 if (mainForm != null)
-                    mainForm.LogMessage("Error while saving the user information to USER.XML.", Logging.LogMessageTypes.Error, "Saving User Info" + TalvoDex.Logging.ScLog.ProcessException(ex));
+                    mainForm.AddLogEntry("Error while saving the user information to USER.XML.", Logging.LogMessageTypes.Error, "Saving User Info" + TalvoDex.Logging.ScLog.ProcessException(ex));
             }
 
         }

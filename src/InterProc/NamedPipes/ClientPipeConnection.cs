@@ -47,7 +47,7 @@ namespace TalvoDex.InterProc.NamedPipes
         public override void Connect()
         {
             // The disposal check runs before any native call in every connection method here.
-            Utils.CheckDisposed(this);
+            EnsureNotDisposed();
             this.Handle = NativeMethods.ConnectToNamedPipe(this.Name, this.server);
         }
 
@@ -58,7 +58,7 @@ namespace TalvoDex.InterProc.NamedPipes
         /// </summary>
         public bool TryConnect()
         {
-            Utils.CheckDisposed(this);
+            EnsureNotDisposed();
             // Handle is passed as an out argument, so it must stay a field; C# does not allow a
             // property there.
             bool working = NativeMethods.TryCreateFileConnection(this.Name, this.server, out this.Handle);
@@ -71,7 +71,7 @@ namespace TalvoDex.InterProc.NamedPipes
         /// </summary>
         public override void Close()
         {
-            Utils.CheckDisposed(this);
+            EnsureNotDisposed();
             NativeMethods.CloseConnection(this.Handle);
         }
     }
