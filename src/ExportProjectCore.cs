@@ -207,7 +207,7 @@ namespace TalvoDex
                     syntax = new List<SpinSyntax>();
                     foreach (SpinSyntax level in profile.Syntax)
                     {
-                        syntax.Add(new SpinSyntax(EscapeRtf(level.OpenSyntax), EscapeRtf(level.SeparatorSyntax), EscapeRtf(level.CloseSyntax)));
+                        syntax.Add(new SpinSyntax(EscapeRtfAfterBackslash(level.OpenSyntax), EscapeRtf(level.SeparatorSyntax), EscapeRtfAfterBackslash(level.CloseSyntax)));
                     }
                 }
             }
@@ -356,7 +356,38 @@ namespace TalvoDex
 
         private static string EscapeRtf(string text)
         {
-            return text == null ? "" : text.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}");
+            StringBuilder escaped = new StringBuilder();
+            foreach (char c in text ?? "")
+            {
+                if (c == '\\' || c == '{' || c == '}')
+                {
+                    escaped.Append('\\').Append(c);
+                }
+                else if (c > 127)
+                {
+                    escaped.Append("\\u").Append((short)c).Append('?');
+                }
+                else
+                {
+                    escaped.Append(c);
+                }
+            }
+            return escaped.ToString();
+        }
+
+        /// <summary>
+        /// In RTF a spin's braces are escaped, and the engine writes the open and close syntax
+        /// after the backslash it keeps: so their first character becomes a hex escape (an empty
+        /// one an optional hyphen, which shows nothing).
+        /// </summary>
+        private static string EscapeRtfAfterBackslash(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return "-";
+            }
+            string first = text[0] < 128 ? "'" + ((int)text[0]).ToString("x2") : "u" + (short)text[0] + "?";
+            return first + EscapeRtf(text.Substring(1));
         }
 
         private static string BaseName(ExportProfileOptions profile)

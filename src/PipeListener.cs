@@ -25,7 +25,7 @@ namespace TalvoDex
         public static string PipeName {
             // The pipe name is the entry assembly's title, so client and server agree only when
             // run from the same executable; throws if no AssemblyTitleAttribute is present.
-            get { return ((AssemblyTitleAttribute)Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false)[0]).Title; }
+            get { return ((AssemblyTitleAttribute)ExecutableLocator.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false)[0]).Title; }
             // The setter ignores its value; the name cannot be changed.
             set { }
         }

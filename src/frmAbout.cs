@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
+using TalvoDex.Support;
 using DevComponents.DotNetBar;
 
 namespace TalvoDex
@@ -16,7 +17,7 @@ namespace TalvoDex
 
         public frmAbout()
         {
-            object[] attributes = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
+            object[] attributes = ExecutableLocator.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
             string product = attributes.Length > 0 ? ((AssemblyTitleAttribute)attributes[0]).Title : Application.ProductName;
             lblProduct = new Label();
             btnOK = new Button();

@@ -566,12 +566,25 @@ namespace TalvoDex
 
             // Searches from the end of the current selection, so repeated calls move forward. When
             // nothing is found and the caret is not already at 0, the search wraps to the start.
-            int position = this.ActiveEditor.Find(searchText, this.ActiveEditor.SelectionStart + this.ActiveEditor.SelectionLength, findOptions);
+            int position = this.FindAndSelect(searchText, this.ActiveEditor.SelectionStart + this.ActiveEditor.SelectionLength, findOptions);
             if (position < 0)
                 if (this.ActiveEditor.SelectionStart > 0)
-                    return (this.ActiveEditor.Find(searchText, 0, findOptions) >= 0);
+                    return (this.FindAndSelect(searchText, 0, findOptions) >= 0);
 
             return position >= 0;
+        }
+
+        /// <summary>
+        /// Finds in the view on show and selects the match, as the framework's RichTextBox.Find
+        /// does; Mono's Find only returns the position.
+        /// </summary>
+        private int FindAndSelect(string searchText, int start, RichTextBoxFinds findOptions) {
+            int position = this.ActiveEditor.Find(searchText, start, findOptions);
+            if (position >= 0) {
+                this.ActiveEditor.Select(position, searchText.Length);
+            }
+
+            return position;
         }
 
         /// <summary>
@@ -599,11 +612,11 @@ namespace TalvoDex
                 RichTextBoxFinds findOptions = RichTextBoxFinds.None;
                 if (matchCase) { findOptions |= RichTextBoxFinds.MatchCase; }
                 if (wholeWords) { findOptions |= RichTextBoxFinds.WholeWord; }
-                int position = this.ActiveEditor.Find(searchText, this.SpinEditor.SelectionStart + this.SpinEditor.SelectionLength, findOptions);
+                int position = this.FindAndSelect(searchText, this.SpinEditor.SelectionStart + this.SpinEditor.SelectionLength, findOptions);
                 if (position < 0) {
                     if (!isWrapped) {
                         isWrapped = true;
-                        position = this.ActiveEditor.Find(searchText, 0, findOptions);
+                        position = this.FindAndSelect(searchText, 0, findOptions);
                     }
                 }
 

@@ -61,7 +61,7 @@ namespace TalvoDex
             // Ensure the title will only be updated if the titleinfo differs
             // from the existing one.
 
-            object[] attributes = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
+            object[] attributes = ExecutableLocator.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
             string productname = ((AssemblyTitleAttribute)attributes[0]).Title;
             string title = productname + " - " + Version.ToString();
             string extended = !string.IsNullOrEmpty(titleInfo) ? " - [" + titleInfo + "]" : "";

@@ -523,7 +523,7 @@ namespace TalvoDex
 
       // The version comes from the entry assembly, not the assembly holding this form. It has four
       // parts: major, minor, build and revision.
-      System.Version version = Assembly.GetEntryAssembly().GetName().Version;
+      System.Version version = ExecutableLocator.GetEntryAssembly().GetName().Version;
       // AppVersion is static, so every frmMain instance overwrites the same value with the same
       // data.
       AppVersion = new SCVersion(version.Major, version.Minor, version.Build, version.Revision, ResourceStrings.GetLocalizedString(54345));

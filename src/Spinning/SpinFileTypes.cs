@@ -21,21 +21,3 @@ namespace TalvoDex.Spinning
         Spin_RTF
     }
 }
-
-namespace TalvoDex.Spinning
-{
-    /// <summary>
-    /// A file type with its display name, read from the Description attribute of its value.
-    /// </summary>
-    public sealed class SpinFileTypeInfo
-    {
-        public SpinFileTypes Type;
-        public string Description;
-
-        public static SpinFileTypeInfo GetInfo(SpinFileTypes type)
-        {
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])typeof(SpinFileTypes).GetField(type.ToString()).GetCustomAttributes(typeof(DescriptionAttribute), false);
-            return new SpinFileTypeInfo { Type = type, Description = attributes.Length > 0 ? attributes[0].Description : type.ToString() };
-        }
-    }
-}

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TalvoDex.Tests
+{
+    /// <summary>
+    /// What the tests share: a settings folder of their own, the one main window of the test run, and
+    /// the licensed state, which only a test sets.
+    /// </summary>
+    internal static class TestSupport
+    {
+        private static frmMain main;
+
+        static TestSupport()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "talvodex-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+            Environment.SetEnvironmentVariable("HOME", home);
+        }
+
+        public static string ConfigFolder
+        {
+            get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData); }
+        }
+
+        /// <summary>The main window, built and shown once, as Program.Main does.</summary>
+        public static frmMain Main
+        {
+            get
+            {
+                if (main == null)
+                {
+                    main = new frmMain();
+                    main.Show();
+                    Application.DoEvents();
+                }
+                return main;
+            }
+        }
+
+        /// <summary>Lets the window's queued work run.</summary>
+        public static void Pump()
+        {
+            for (int i = 0; i < 5; i++)
+                Application.DoEvents();
+        }
+
+        /// <summary>Puts a valid licence in force by setting the licence manager's field, as only a test may.</summary>
+        public static void License(bool licensed)
+        {
+            Type manager = typeof(frmMain).Assembly.GetType("TalvoDex.Support.LicenseManager");
+            Type expiring = typeof(frmMain).Assembly.GetType("TalvoDex.ExpiringLicense");
+            object licence = licensed ? Activator.CreateInstance(expiring, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { "1|1|0|0|2999-01-01" }, null) : null;
+            manager.GetField("license", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, licence);
+            manager.GetField("lastCheck", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, DateTime.MinValue);
+            manager.GetMethod("CheckLicense", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(null, null);
+        }
+    }
+}
