@@ -40,14 +40,14 @@ namespace TalvoDex
     }
 
     /// <summary>
-    /// The RTF colour table of the highlighting and the colour codes that point into it. The colours
+    /// The RTF colours of the highlighting and the colour codes that point into them. The colours
     /// are those of ColorOptions; each code is a \cf control word with its delimiting space.
     /// </summary>
     public static class SyntaxHighlights
     {
         /// <summary>
-        /// The entries of the colour table, in table order. Entry 0 of the table is the automatic
-        /// colour, so Normal is \cf1.
+        /// The entries of the colour table, in table order. Entry 0 is the one the table already had
+        /// (see GetColorTable), so Normal is \cf1.
         /// </summary>
         public enum ColorCommandItem
         {
@@ -80,13 +80,17 @@ namespace TalvoDex
             return GetColor(ColorCommandItem.Level1 + ((level - 1) % 4));
         }
 
+        /// <summary>
+        /// The colour table from its first \blue on, the part StrapBackColors puts in place of the same
+        /// part of the table an RTF already has: it closes entry 0 and adds the highlight colours.
+        /// </summary>
         public static string GetColorTable()
         {
             ColorOptions colors = Options.Instance.Colors;
             Color[] table = new Color[] { colors.NormalText, colors.NoSynonymFoundText, colors.NoSpellingFoundText, colors.HTMLTagText,
                 colors.SpinLevel1Text, colors.SpinLevel2Text, colors.SpinLevel3Text, colors.SpinLevel4Text, colors.TagText, colors.Protect };
 
-            StringBuilder colorTable = new StringBuilder("{\\colortbl ;");
+            StringBuilder colorTable = new StringBuilder("\\blue0;");
             foreach (Color color in table)
             {
                 colorTable.Append("\\red" + color.R.ToString() + "\\green" + color.G.ToString() + "\\blue" + color.B.ToString() + ";");

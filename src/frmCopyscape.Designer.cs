@@ -14,6 +14,10 @@ namespace TalvoDex
 
 		private DevComponents.DotNetBar.ButtonX btnCancel;
 
+		private RadioButton radioButton1;
+
+		private RadioButton radioButton2;
+
 		private DevComponents.DotNetBar.Controls.GroupPanel grpAccount;
 
 		private DevComponents.DotNetBar.LabelX lblCredits;
@@ -80,6 +84,8 @@ namespace TalvoDex
 		/// </summary>
 		private void InitializeComponent()
 		{
+			radioButton1 = new RadioButton();
+			radioButton2 = new RadioButton();
 			rbRandomSpin = new RadioButton();
 			rbCurrentView = new RadioButton();
 			txtApiKey = new DevComponents.DotNetBar.Controls.TextBoxX();
@@ -96,6 +102,22 @@ namespace TalvoDex
 			grpAccount.SuspendLayout();
 			grpSubmission.SuspendLayout();
 			SuspendLayout();
+			radioButton1.AutoSize = true;
+			radioButton1.Location = new System.Drawing.Point(3, 26);
+			radioButton1.Name = "ggi";
+			radioButton1.Size = new System.Drawing.Size(89, 17);
+			radioButton1.TabIndex = 149;
+			radioButton1.TabStop = true;
+			radioButton1.Text = "PressReleaseOrArticle";
+			radioButton1.UseVisualStyleBackColor = true;
+			radioButton2.AutoSize = true;
+			radioButton2.Location = new System.Drawing.Point(3, 3);
+			radioButton2.Name = "ggj";
+			radioButton2.Size = new System.Drawing.Size(85, 17);
+			radioButton2.TabIndex = 148;
+			radioButton2.TabStop = true;
+			radioButton2.Text = "CurrentView";
+			radioButton2.UseVisualStyleBackColor = true;
 			rbRandomSpin.AutoSize = true;
 			rbRandomSpin.Location = new System.Drawing.Point(3, 26);
 			rbRandomSpin.Name = "ggo";

@@ -1136,7 +1136,8 @@ namespace TalvoDex
             if (this.SpinEditor.Focused) {
                 int selectionStart = this.SpinEditor.SelectionStart;
                 try {
-                    this.SpinEditor.Paste(DataFormats.GetFormat(DataFormats.StringFormat));
+                    // Plain text; Mono's control pastes only the Rtf and text formats by name.
+                    this.SpinEditor.Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
                 } catch {
                 }
 

@@ -190,8 +190,10 @@ namespace TalvoDex
         private void exportButton_Click(object e, EventArgs m)
         {
             // The button's DialogResult is Cancel, so the caller sees Cancel here as well. The
-            // settings are still written first.
+            // settings are still written first. Mono closes the dialog (FormClosing) before this
+            // handler runs, so the main window's commands are brought up to date here too.
             this.SaveSettings();
+            Utilities.ApplyTheme(this.mainForm);
             this.Close();
         }
 

@@ -474,6 +474,7 @@ namespace TalvoDex
          objUpdateForm.Location = new Point(rctPosition.Right - objUpdateForm.Width,
                                             rctPosition.Bottom - objUpdateForm.Height);
          objUpdateForm.TopMost = true;
+         objUpdateForm.Visible = true;
          AddLogEntry("Updates",
                                 LogMessageTypes.Error,
                                 Strings.UpdateFail);
@@ -521,10 +522,32 @@ namespace TalvoDex
             // failure notice.
             objUpdateForm.NotifyOnly = true;
             objUpdateForm.TopMost = false;
+            objUpdateForm.Visible = true;
          }
          AddLogEntry("Updates",
                                 LogMessageTypes.Information,
                                 Strings.UpdateResult);
+      }
+
+      private void OnGetUpdatesClicked(object objSender, EventArgs evtArgs)
+      {
+         // Without a main thesaurus the whole of it is downloaded, with the download shown;
+         // otherwise only the updates are fetched.
+         if (SCThesaurus.IsValidSCThesaurus)
+         {
+            SCThesaurus.GetUpdates();
+            return;
+         }
+         if (!SCThesaurus.GetFullThesaurus()) return;
+         frmDownloadThes frmDlg = new frmDownloadThes();
+         try
+         {
+            frmDlg.ShowDialog(this);
+         }
+         finally
+         {
+            frmDlg.Dispose();
+         }
       }
 
       private void HideUpdateNotices(object objSender, EventArgs evtArgs)

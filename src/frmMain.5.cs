@@ -411,6 +411,7 @@ namespace TalvoDex
                     frmProjectNew.Dispose();
                 }
             }
+            UpdateProjectAndQualityRating();
         }
 
         private void OpenProjectManage(object sender, EventArgs e)
@@ -427,6 +428,7 @@ namespace TalvoDex
                     frmProjectManage.Dispose();
                 }
             }
+            UpdateProjectAndQualityRating();
         }
 
         /// <summary>
@@ -450,6 +452,7 @@ namespace TalvoDex
                     frmProjectSelect.Dispose();
                 }
             }
+            UpdateProjectAndQualityRating();
         }
 
         private void Undo(object sender, EventArgs e)

@@ -32,7 +32,8 @@ namespace TalvoDex
 			if (frmDocument != null)
 			{
 				RichTextBoxX spinEditor = frmDocument.SpinEditor;
-				if (spinEditor == frmDocument.ActiveControl)
+				// ActiveEditor, as Mono clears the document's ActiveControl while the focus is in a side panel.
+				if (spinEditor == frmDocument.ActiveEditor)
 				{
 					// SelectionStart is clamped to TextLength so that the Text[num - 1] reads
 					// below stay inside the string.
@@ -41,8 +42,9 @@ namespace TalvoDex
 					// neither letters nor newlines are stepped back over. A cursor sitting just
 					// after "word, " therefore still resolves to "word". The num > 1 check keeps
 					// num - 1 at zero or above for the first read. The second read is not guarded
-					// again, so num may already be 1 when it happens.
-					if (num > 1 && frmDocument.SpinEditor.SelectionLength == 0)
+					// again, so num may already be 1 when it happens. A caret on a letter (at the
+					// start of a word, where the navigation commands put it) keeps that word.
+					if (num > 1 && frmDocument.SpinEditor.SelectionLength == 0 && (num == frmDocument.SpinEditor.TextLength || !char.IsLetter(frmDocument.SpinEditor.Text[num])))
 					{
 						char c = frmDocument.SpinEditor.Text[num - 1];
 						if (c != '\n' && !char.IsLetter(frmDocument.SpinEditor.Text[num - 1]))

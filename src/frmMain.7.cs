@@ -70,7 +70,7 @@ namespace TalvoDex {
 				do {
 					// Find selects each hit, and the loop reads SelectionStart and SelectionLength
 					// from that selection, so the search must run before splitting.
-					position = document.SpinEditor.Find(spinNoun, position, RichTextBoxFinds.WholeWord);
+					position = FindWholeWord(document.SpinEditor, spinNoun, position);
 					if (position > -1 && document.SpinEditor.SelectionLength > 0) {
 						int wordStart, wordLength, replacedLength;
 						List<string> words = SpinEngine.GetSynsFromSpin(document.SpinEditor.Text, document.SpinEditor.SelectionStart, -1, false, true, out wordStart, out wordLength);
@@ -111,6 +111,22 @@ namespace TalvoDex {
 				editor.SelectionStart = editor.SelectionStart + document.SpinEditor.SelectionLength;
 				document.docCommandNext.RaiseClick();
 			}
+		}
+
+		// Finds the next whole word from start and selects it, as the framework's RichTextBox.Find
+		// does with WholeWord; Mono's Find only returns the position, and takes only blanks and
+		// brackets for word breaks (not punctuation or spin syntax).
+		private static int FindWholeWord(RichTextBoxX editor, string word, int start) {
+			int position = start;
+			while (position < editor.TextLength && (position = editor.Find(word, position, RichTextBoxFinds.None)) > -1) {
+				int end = position + word.Length;
+				if ((position == 0 || !char.IsLetterOrDigit(editor.Text[position - 1])) && (end >= editor.TextLength || !char.IsLetterOrDigit(editor.Text[end]))) {
+					editor.Select(position, word.Length);
+					return position;
+				}
+				position++;
+			}
+			return -1;
 		}
 
 		// replace the selection with a synonym or a spintax node
@@ -359,10 +375,10 @@ namespace TalvoDex {
 					ListBoxX list = null;
 					if (PanelDockContainer04.Controls.ContainsKey(listName)) {
 						list = (ListBoxX)PanelDockContainer04.Controls[listName];
-						list.ClearSelected();
 						// The handler is detached while the items and selection change, so
 						// refilling the list does not start a replace.
 						list.SelectedIndexChanged -= ReplaceWordWithSynonym;
+						list.ClearSelected();
 						if (((SpinRecord)list.Tag).GetHashCode() != record.GetHashCode()) {
 							list.Items.Clear();
 							if (record.Synonyms != null) {

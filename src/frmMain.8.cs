@@ -17,7 +17,7 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || !document.SpinEditor.Visible || !this.PanelDockContainer04.Visible || this.PanelDockContainer04.Controls.Count <= 4)
+			if (document == null || !document.SpinEditor.Visible || !this.PanelDockContainer04.Visible || this.PanelDockContainer04.Controls.Count <= 3)
 			{
 				return;
 			}
@@ -25,7 +25,7 @@ namespace TalvoDex
 			if (document.SpinEditor.Focused)
 			{
 				this.StoreEditorSelection();
-				this.PanelDockContainer04.Controls[4].Focus();
+				this.PanelDockContainer04.Controls[3].Focus();
 				return;
 			}
 
@@ -683,7 +683,13 @@ namespace TalvoDex
 			{
 				// Searches forward from the current selection, case-sensitively, for the clicked
 				// item's text.
-				document.SpinEditor.Find(list.Items[(int)source.CommandParameter].ToString(), document.SpinEditor.SelectionStart, RichTextBoxFinds.MatchCase);
+				string text = list.Items[(int)source.CommandParameter].ToString();
+				int position = document.SpinEditor.Find(text, document.SpinEditor.SelectionStart, RichTextBoxFinds.MatchCase);
+				// Mono's Find only returns the position: the hit is selected here.
+				if (position >= 0)
+				{
+					document.SpinEditor.Select(position, text.Length);
+				}
 				document.SpinEditor.Focus();
 			}
 
@@ -763,8 +769,9 @@ namespace TalvoDex
 			this.BuildSpinners(true);
 		}
 
-		// The editor selection kept while the focus is in a side panel
+		// The editor selection kept while the focus is in a side panel, and its document
 		TextMarker StoredSelection = new TextMarker(-1, 0);
+		frmDocument StoredDocument;
 
 		void StoreEditorSelection()
 		{
@@ -773,6 +780,7 @@ namespace TalvoDex
 			if (document != null)
 			{
 				this.StoredSelection = new TextMarker(document.SpinEditor.SelectionStart, document.SpinEditor.SelectionLength);
+				this.StoredDocument = document;
 			}
 		}
 
@@ -780,12 +788,14 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || this.StoredSelection.StartPos < 0)
+			if (document == null || document != this.StoredDocument || this.StoredSelection.StartPos < 0)
 			{
 				return;
 			}
 
 			document.SpinEditor.Select(this.StoredSelection);
+			// Restored once, so a later click does not bring back a selection from long before.
+			this.StoredSelection = new TextMarker(-1, 0);
 		}
 
 		// Drops the spin-selection markers from text taken out of the editor, as the engine does

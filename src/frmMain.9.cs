@@ -196,8 +196,9 @@ namespace TalvoDex {
 
             // Initialize variables
             marker = default(TextMarker);
-            // Returns empty text unless the spin editor has focus.
-            if (frm == null || frm.ActiveControl != frm.SpinEditor) {
+            // Returns empty text unless the spin editor is the document's editor in use (not
+            // ActiveControl, which Mono clears while the focus is in a side panel).
+            if (frm == null || frm.ActiveEditor != frm.SpinEditor) {
                 return string.Empty;
             }
             // Get current text and start position

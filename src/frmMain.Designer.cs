@@ -74,6 +74,7 @@ namespace TalvoDex
       Command49 = NewCommand(null);
       Command50 = NewCommand(CloseDocumentWindows);
       Command51 = NewCommand(UpdateViewModeItems);
+      appCommandApplyUpdates = NewCommand(OnGetUpdatesClicked);
       appCommandNextDelimitedText = NewCommand(null);
       appCommandPreviousDelimitedText = NewCommand(null);
 
@@ -151,13 +152,13 @@ namespace TalvoDex
       AddBar(RibbonPanelHome, RibbonBar02, "Format", ButtonItem22, ButtonItem23, ButtonItem24, ButtonItem18, ButtonItem19, ButtonItem20, ButtonItem21, ButtonItem17, ButtonItem16, ButtonItem25, ButtonItem26);
       ButtonItem88 = NewButton("Auto Spelling", Command11, ResourceStrings.GetLocalizedString(5937)); ButtonItem89 = NewButton("Check Word", null, null); ButtonItem90 = NewButton("Spelling", null, null);
       ButtonItem91 = NewButton("Dictionary", Command15, null); ButtonItem92 = NewButton("Auto Synonyms", Command11, ResourceStrings.GetLocalizedString(7811)); ButtonItem93 = NewButton("Synonym Word", null, null);
-      ButtonItem94 = NewButton("Synonyms", null, null); ButtonItem87 = NewButton("Protected Words", Command17, null); ButtonItem95 = NewButton("Get Updates", null, null);
+      ButtonItem94 = NewButton("Synonyms", null, null); ButtonItem87 = NewButton("Protected Words", Command17, null); ButtonItem95 = NewButton("Get Updates", appCommandApplyUpdates, null);
       ButtonItem88.AutoCheckOnClick = true; ButtonItem92.AutoCheckOnClick = true; ButtonItem95.Enabled = false;
       AddBar(RibbonPanelHome, RibbonBar13, "Proofing", ButtonItem88, ButtonItem89, ButtonItem90, ButtonItem91, ButtonItem92, ButtonItem93, ButtonItem94, ButtonItem87, ButtonItem95);
       ButtonItem99 = NewButton("Favorites", Command24, bool.TrueString); ButtonItem100 = NewButton("Favorites (All)", Command24, bool.FalseString);
       ButtonItem120 = NewButton("Best", Command27, bool.TrueString); ButtonItem121 = NewButton("Best (All)", Command27, bool.FalseString);
       ButtonItem101 = NewButton("Multi Synonyms", Command50, null); ButtonItem102 = NewButton("Spin Document", Command36, false); ButtonItem109 = NewButton("Mark Synonyms", Command44, null);
-      ButtonItem103 = NewButton("Updates", null, null);
+      ButtonItem103 = NewButton("Updates", appCommandApplyUpdates, null);
       ButtonItem101.AutoCheckOnClick = true; ButtonItem103.Enabled = false;
       AddBar(RibbonPanelHome, RibbonBar15, "Spin", ButtonItem99, ButtonItem100, ButtonItem120, ButtonItem121, ButtonItem101, ButtonItem102, ButtonItem109, ButtonItem103);
       ButtonItem96 = NewButton("Editor", null, "SpinEditor"); ButtonItem97 = NewButton("Original", null, "OriginalView"); ButtonItem98 = NewButton("Spun", null, "SpinView");
@@ -166,9 +167,8 @@ namespace TalvoDex
 
       // View tab: editor font, syntax colours, colour style.
       ComboBoxItem01.Name = Strings.FontEditorFonts; ComboBoxItem02.Name = Strings.FontEditorFontsSize; ComboBoxItem03.Name = "ComboBoxItem03"; ComboBoxItem04.Name = "ComboBoxItem04";
-      foreach (string font in new string[] { "Arial", "Book Antiqua", "Calibri", "Cambria", "Comic Sans MS", "Consolas", "Courier New", "Garamond", "Georgia",
-        "Lucida Console", "Lucida Sans", "Microsoft Sans Serif", "Palatino Linotype", "Segoe UI", "Tahoma", "Times New Roman", "Trebuchet MS", "Verdana" })
-        ComboBoxItem01.Items.Add(new ComboItem(font, font));
+      foreach (FontFamily family in FontFamily.Families)
+        ComboBoxItem01.Items.Add(new ComboItem(family.Name, family.Name));
       foreach (int size in new int[] { 8, 9, 10, 11, 12, 14, 16, 18, 20 })
         ComboBoxItem02.Items.Add(new ComboItem(size.ToString(), size.ToString()));
       AddBar(RibbonPanelView, RibbonBar05, "Editor Font", ComboBoxItem01, ComboBoxItem02);

@@ -11,7 +11,7 @@ namespace TalvoDex
     /// </summary>
     public sealed class frmSignatures : Office2007Form
     {
-        private DataGridView grd;
+        private DevComponents.DotNetBar.Controls.DataGridViewX grd;
         private DataGridViewTextBoxColumn colSignatureGuid;
         private DataGridViewTextBoxColumn colProjectGuid;
         private DataGridViewTextBoxColumn colProjectName;
@@ -52,7 +52,7 @@ namespace TalvoDex
 
         private void InitializeComponent()
         {
-            this.grd = new DataGridView();
+            this.grd = new DevComponents.DotNetBar.Controls.DataGridViewX();
             this.colSignatureGuid = new DataGridViewTextBoxColumn();
             this.colProjectGuid = new DataGridViewTextBoxColumn();
             this.colProjectName = new DataGridViewTextBoxColumn();

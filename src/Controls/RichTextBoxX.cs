@@ -911,6 +911,35 @@ namespace TalvoDex.Controls
             }
         }
 
+        /// <summary>
+        /// Mono's RichTextBox raises no TextChanged when Rtf is set, so the cached text and HTML would
+        /// stay those of the text before; it is raised here, as the framework's control does.
+        /// </summary>
+        public new string Rtf
+        {
+            get { return base.Rtf; }
+            set
+            {
+                base.Rtf = value;
+                DropFinalParagraph();
+                OnTextChanged(EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// Mono's RTF reader makes the \par that closes the last line one more line break, which
+        /// RichEdit does not, so text written as RTF and read again would gain a line each time; that
+        /// break is taken off.
+        /// </summary>
+        private void DropFinalParagraph()
+        {
+            if (base.Text.EndsWith("\n", StringComparison.Ordinal))
+            {
+                Select(base.Text.Length - 1, 1);
+                SelectedText = "";
+            }
+        }
+
         public new void Paste()
         {
             if (OnPaste() == true)
@@ -1004,6 +1033,10 @@ namespace TalvoDex.Controls
         public new void LoadFile(string path, RichTextBoxStreamType fileType)
         {
             base.LoadFile(path, fileType);
+            if (fileType == RichTextBoxStreamType.RichText)
+            {
+                DropFinalParagraph();
+            }
             _text = base.Text;
         }
 
@@ -1051,6 +1084,11 @@ namespace TalvoDex.Controls
 
         protected override void OnSelectionChanged(EventArgs e)
         {
+            // While updates are locked the control sends no selection notifications (its event mask
+            // is 0); Mono's control has no event mask, so they are dropped here. Otherwise the
+            // selections made below would come back into this method without end.
+            if (_lockReference > 0) return;
+
             TextMarker selectionInfo = new TextMarker(SelectionStart, SelectionLength);
             // Previous brace highlights are cleared before any new match is computed. Clearing
             // needs Select, which moves the caret, so the user's selection is captured first and

@@ -69,14 +69,14 @@ namespace TalvoDex.Miscellaneous {
 			copyscapeXmlResponse.LoadXml(copyscapeResponse);
 
 			// if the XML response contains an error tag, something went wrong
-			if (copyscapeXmlResponse.GetElementsByTagName(ResourceStrings.GetLocalizedString(96385)).Count > 0) {
-				copyscapeErrorDescription = copyscapeXmlResponse.GetElementsByTagName(ResourceStrings.GetLocalizedString(96385))[0].InnerText;
+			if (copyscapeXmlResponse.GetElementsByTagName(XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96385))).Count > 0) {
+				copyscapeErrorDescription = copyscapeXmlResponse.GetElementsByTagName(XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96385)))[0].InnerText;
 				return -1;
 			}
 
 			// try to convert the response to a number
 			try {
-				return Convert.ToInt32(copyscapeXmlResponse.GetElementsByTagName(ResourceStrings.GetLocalizedString(96396))[0].InnerText);
+				return Convert.ToInt32(copyscapeXmlResponse.GetElementsByTagName(XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96396)))[0].InnerText);
 			} catch {
 				copyscapeErrorDescription = ResourceStrings.GetLocalizedString(96407);
 			}
@@ -114,8 +114,8 @@ namespace TalvoDex.Miscellaneous {
 			copyscapeXmlResponse.LoadXml(copyscapeResponse);
 
 			// if the XML response contains an error tag, something went wrong
-			if (copyscapeXmlResponse.GetElementsByTagName(ResourceStrings.GetLocalizedString(96385)).Count > 0) {
-				copyscapeErrorDescription = copyscapeXmlResponse.GetElementsByTagName(ResourceStrings.GetLocalizedString(96385))[0].InnerText;
+			if (copyscapeXmlResponse.GetElementsByTagName(XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96385))).Count > 0) {
+				copyscapeErrorDescription = copyscapeXmlResponse.GetElementsByTagName(XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96385)))[0].InnerText;
 				return null;
 			}
 			
@@ -124,11 +124,11 @@ namespace TalvoDex.Miscellaneous {
 				// initialise the result list
 				List<CopyscapeResult> searchResult = new List<CopyscapeResult>();
 
-				float textsizesum = Convert.ToSingle(copyscapeXmlResponse.GetElementsByTagName(ResourceStrings.GetLocalizedString(96476))[0].InnerText);
+				float textsizesum = Convert.ToSingle(copyscapeXmlResponse.GetElementsByTagName(XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96476)))[0].InnerText);
 
 				// loop through all of the results, adding them to the result list
-				foreach (XmlNode result in copyscapeXmlResponse.GetElementsByTagName(ResourceStrings.GetLocalizedString(96497)))
-					searchResult.Add(new CopyscapeResult(result[ResourceStrings.GetLocalizedString(96510)].InnerText, result[ResourceStrings.GetLocalizedString(96517)].InnerText, Convert.ToSingle(result[ResourceStrings.GetLocalizedString(96528)].InnerText) / textsizesum));
+				foreach (XmlNode result in copyscapeXmlResponse.GetElementsByTagName(XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96497))))
+					searchResult.Add(new CopyscapeResult(result[XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96510))].InnerText, result[XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96517))].InnerText, Convert.ToSingle(result[XmlConvert.EncodeName(ResourceStrings.GetLocalizedString(96528))].InnerText) / textsizesum));
 
 				// terminate this function and return the result list to the caller
 				return searchResult;

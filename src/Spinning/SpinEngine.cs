@@ -129,9 +129,17 @@ namespace TalvoDex.Spinning
                 // At i2 == 0 this is always set, so an RTF header such as "{\rtf1" starts out as a
                 // control word. A backslash followed by one of ESCAPED_CHARS is a literal
                 // character, not a control word.
-                if ((isRtf && _temp == ESCAPE && !inControlWord && rtfBraces == 1 && i2 < text.Length - 1 && ESCAPED_CHARS.IndexOf(text[i2 + 1]) < 0) || i2 == 0)
+                if ((isRtf && _temp == ESCAPE && (!inControlWord || Char.IsWhiteSpace(text[i2 - 1])) && rtfBraces == 1 && i2 < text.Length - 1 && ESCAPED_CHARS.IndexOf(text[i2 + 1]) < 0) || i2 == 0)
                 {
                     inControlWord = true;
+                    // A control word ends the word before it.
+                    if (isRtf && wcf != null && wordStart >= 0)
+                    {
+                        int endWord;
+                        wcf(text, isRtf, wordStart, i2, out endWord, braceOpen);
+                        i2 += endWord;
+                        wordStart = -1;
+                    }
                 }
                 else if (inControlWord && Char.IsWhiteSpace(text[i2 - 1]))
                 {

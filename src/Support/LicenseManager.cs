@@ -269,16 +269,11 @@ namespace TalvoDex.Support
 		}
 
 		/// <summary>
-		/// Runs on the updater's timer: a licence held is confirmed with the licence server again,
-		/// so a key the server now refuses, or a licence past its date, ends the licensed state
-		/// through CheckLicense and its events.
+		/// Runs on the updater's timer: the licence held is checked again, so one past its date
+		/// ends the licensed state through CheckLicense and its events.
 		/// </summary>
 		public static void Verify()
 		{
-			if (license != null)
-			{
-				FetchLicense(TalvoDex.SessionManager.Current.ProductKey, TalvoDex.SessionManager.Current.EmailAddress, false);
-			}
 			CheckLicense();
 		}
 

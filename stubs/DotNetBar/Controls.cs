@@ -225,6 +225,50 @@ namespace DevComponents.DotNetBar.Controls
     public class DataGridViewX : DataGridView
     {
         public bool HighlightSelectedColumnHeaders { get; set; } = true;
+
+        private static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+        private DataGridViewRow enteredNewRow;
+
+        /// <summary>
+        /// Mono raises UserAddedRow each time the current cell moves onto the row for new entries,
+        /// with that row; Windows Forms raises it once, when the user has begun a new row, with the
+        /// fresh row for new entries below it. Under Mono it is passed on only then: when the row
+        /// entered before has become a row of its own, just above e.Row.
+        /// </summary>
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            if (IsMono)
+            {
+                bool begun = enteredNewRow != null && e.Row.Index > 0 && Rows[e.Row.Index - 1] == enteredNewRow && !enteredNewRow.IsNewRow;
+                enteredNewRow = e.Row;
+                if (!begun) return;
+            }
+            base.OnUserAddedRow(e);
+        }
+
+        /// <summary>
+        /// Mono's grid deletes the selected rows on the Delete key without raising UserDeletingRow:
+        /// it is raised here for each row, as Windows Forms does, and a cancelled row stays.
+        /// </summary>
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            if (IsMono && e.KeyCode == Keys.Delete && AllowUserToDeleteRows && !IsCurrentCellInEditMode && SelectedRows.Count > 0)
+            {
+                DataGridViewRow[] rows = new DataGridViewRow[SelectedRows.Count];
+                SelectedRows.CopyTo(rows, 0);
+                foreach (DataGridViewRow row in rows)
+                {
+                    if (row.IsNewRow) continue;
+                    DataGridViewRowCancelEventArgs args = new DataGridViewRowCancelEventArgs(row);
+                    OnUserDeletingRow(args);
+                    if (args.Cancel) continue;
+                    Rows.Remove(row);
+                    OnUserDeletedRow(new DataGridViewRowEventArgs(row));
+                }
+                return true;
+            }
+            return base.ProcessDataGridViewKey(e);
+        }
     }
 
     /// <summary>A column of whole numbers kept within MinValue..MaxValue.</summary>

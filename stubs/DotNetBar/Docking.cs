@@ -265,8 +265,10 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>A bar that is never shown: it only holds the items used as context menus (ButtonItem.Popup).</summary>
-    public class ContextMenuBar : Bar
+    public class ContextMenuBar : Bar, ISupportInitialize
     {
+        public void BeginInit() { }
+        public void EndInit() { }
         public bool AntiAlias { get; set; }
         public bool Stretch { get; set; }
         public eDotNetBarStyle Style { get; set; }

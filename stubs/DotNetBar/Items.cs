@@ -18,8 +18,9 @@ namespace DevComponents.DotNetBar
         object CommandParameter { get; set; }
     }
 
-    /// <summary>An action shared by several items and buttons; they run it when clicked and show its Checked/Enabled.</summary>
-    public class Command : Component
+    /// <summary>An action shared by several items and buttons; they run it when clicked and show its Checked/Enabled.
+    /// Run from code (Execute) it is its own source, with its own CommandParameter (null unless set).</summary>
+    public class Command : Component, ICommandSource
     {
         private bool enabled = true, isChecked;
         private string text;
@@ -34,6 +35,8 @@ namespace DevComponents.DotNetBar
         public string Text { get => text; set { text = value; StateChanged?.Invoke(this); } }
         public bool Enabled { get => enabled; set { enabled = value; StateChanged?.Invoke(this); } }
         public bool Checked { get => isChecked; set { isChecked = value; CheckedWasSet = true; StateChanged?.Invoke(this); } }
+        public object CommandParameter { get; set; }
+        Command ICommandSource.Command { get => this; set { } }
 
         public event EventHandler Executed;
 
@@ -574,7 +577,8 @@ namespace DevComponents.DotNetBar
                 var color = Palette[i];
                 var cell = new Panel { BackColor = color, BorderStyle = BorderStyle.FixedSingle, Bounds = new Rectangle(2 + i % 8 * 18, 2 + i / 8 * 18, 16, 16) };
                 cell.MouseEnter += (s, e) => ColorPreview?.Invoke(this, new ColorPreviewEventArgs(color));
-                cell.Click += (s, e) => { dd.HideDropDown(); Pick(color); };
+                // The pick comes before the drop-down closes, as handlers of the closing look at what was picked.
+                cell.Click += (s, e) => { Pick(color); dd.HideDropDown(); };
                 grid.Controls.Add(cell);
             }
             dd.DropDownItems.Add(new ToolStripControlHost(grid) { AutoSize = false, Size = grid.Size });

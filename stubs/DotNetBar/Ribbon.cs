@@ -1,7 +1,8 @@
 // Stand-in for the DevComponents.DotNetBar control suite, written for this program (TalvoDex):
 // the ribbon. A RibbonControl is a strip (application button, quick-access items, one button per tab) over
 // the selected tab's RibbonPanel; a RibbonPanel lines up its RibbonBars left to right; a RibbonBar shows its
-// items in a tool strip with its Text as caption underneath.
+// items in a tool strip with its Text as caption underneath, or, when the panel is too narrow for it, one
+// button that drops that tool strip down.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -23,6 +24,20 @@ namespace DevComponents.DotNetBar
             Dock = DockStyle.Top;
             Height = 130;
             Controls.Add(strip);
+            StyleManager.Changed += ApplyStyle;
+            ApplyStyle();
+        }
+
+        private void ApplyStyle()
+        {
+            BackColor = StyleManager.RibbonColor;
+            strip.BackColor = BackColor;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) StyleManager.Changed -= ApplyStyle;
+            base.Dispose(disposing);
         }
 
         /// <summary>Tabs (RibbonTabItem) and any other items shown on the tab strip.</summary>
@@ -165,17 +180,37 @@ namespace DevComponents.DotNetBar
             base.OnControlAdded(e);
         }
 
+        private bool layingOut;
+
+        /// <summary>Bars that do not fit the width are collapsed into a button that drops their items down.</summary>
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
-            int x = 2;
-            foreach (Control c in Controls)
+            if (layingOut) return;
+            layingOut = true;
+            try
             {
-                if (!(c is RibbonBar) || !c.Visible) continue;
-                int w = c.GetPreferredSize(Size.Empty).Width;
-                c.SetBounds(x, 2, w, Math.Max(0, ClientSize.Height - 4));
-                x += w + 2;
+                var bars = new List<RibbonBar>();
+                foreach (Control c in Controls) if (c is RibbonBar bar && bar.Visible) bars.Add(bar);
+                // From the left, each bar is shown whole if it fits beside the others collapsed.
+                int total = 2;
+                foreach (var bar in bars) total += bar.CollapsedWidth + 2;
+                foreach (var bar in bars)
+                {
+                    int more = bar.ExpandedWidth - bar.CollapsedWidth;
+                    bool collapse = ClientSize.Width > 0 && total + more > ClientSize.Width;
+                    if (!collapse) total += more;
+                    bar.Collapsed = collapse;
+                }
+                int x = 2;
+                foreach (var bar in bars)
+                {
+                    int w = bar.GetPreferredSize(Size.Empty).Width;
+                    bar.SetBounds(x, 2, w, Math.Max(0, ClientSize.Height - 4));
+                    x += w + 2;
+                }
             }
+            finally { layingOut = false; }
         }
     }
 
@@ -184,6 +219,10 @@ namespace DevComponents.DotNetBar
     {
         private const int CaptionHeight = 16;
         private readonly ToolStrip strip = ItemStrip.NewStrip();
+        private readonly ToolStrip collapsedStrip = ItemStrip.NewStrip();
+        private readonly ToolStripDropDownButton collapsedButton = new ToolStripDropDownButton();
+        private ToolStripControlHost collapsedHost;
+        private bool collapsed;
 
         public RibbonBar()
         {
@@ -191,6 +230,51 @@ namespace DevComponents.DotNetBar
             Items = new SubItemsCollection(this) { Changed = RebuildItems };
             strip.AutoSize = false;
             Controls.Add(strip);
+            collapsedStrip.Items.Add(collapsedButton);
+            // A click on a button in the dropped-down bar closes the drop-down, as a menu does.
+            strip.ItemClicked += (s, e) => { if (collapsed && !(e.ClickedItem is ToolStripDropDownItem)) collapsedButton.HideDropDown(); };
+        }
+
+        /// <summary>The width the bar takes with its items shown.</summary>
+        internal int ExpandedWidth
+        {
+            get
+            {
+                int tw = TextRenderer.MeasureText(Text ?? "", Font).Width;
+                return Math.Max(ItemStrip.Measure(strip, false).Width, tw) + 6;
+            }
+        }
+
+        /// <summary>The width the bar takes collapsed into one button.</summary>
+        internal int CollapsedWidth => collapsedStrip.GetPreferredSize(Size.Empty).Width + 6;
+
+        /// <summary>When true the bar shows one button, named as the bar, that drops the bar's items down.</summary>
+        internal bool Collapsed
+        {
+            get => collapsed;
+            set
+            {
+                if (collapsed == value) return;
+                collapsed = value;
+                if (value)
+                {
+                    Controls.Remove(strip);
+                    strip.Size = ItemStrip.Measure(strip, false);
+                    if (collapsedHost == null) collapsedHost = new ToolStripControlHost(strip) { AutoSize = false, Margin = Padding.Empty };
+                    collapsedHost.Size = strip.Size;
+                    collapsedButton.DropDownItems.Add(collapsedHost);
+                    Controls.Add(collapsedStrip);
+                }
+                else
+                {
+                    collapsedButton.HideDropDown();
+                    collapsedButton.DropDownItems.Clear();
+                    Controls.Remove(collapsedStrip);
+                    Controls.Add(strip);
+                }
+                PerformLayout();
+                Invalidate();
+            }
         }
 
         public SubItemsCollection Items { get; }
@@ -208,17 +292,17 @@ namespace DevComponents.DotNetBar
         public override Size GetPreferredSize(Size proposedSize)
         {
             var p = ItemStrip.Measure(strip, false);
-            int tw = TextRenderer.MeasureText(Text ?? "", Font).Width;
-            return new Size(Math.Max(p.Width, tw) + 6, p.Height + CaptionHeight + 4);
+            return new Size(collapsed ? CollapsedWidth : ExpandedWidth, p.Height + CaptionHeight + 4);
         }
 
         protected override void OnLayout(LayoutEventArgs e)
         {
             base.OnLayout(e);
-            strip.SetBounds(2, 2, Math.Max(0, Width - 4), Math.Max(0, Height - CaptionHeight - 4));
+            if (collapsed) collapsedStrip.SetBounds(2, 2, Math.Max(0, Width - 4), collapsedStrip.GetPreferredSize(Size.Empty).Height);
+            else strip.SetBounds(2, 2, Math.Max(0, Width - 4), Math.Max(0, Height - CaptionHeight - 4));
         }
 
-        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); Invalidate(); Parent?.PerformLayout(); }
+        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); collapsedButton.Text = Text; Invalidate(); Parent?.PerformLayout(); }
 
         protected override void OnPaint(PaintEventArgs e)
         {

@@ -44,13 +44,29 @@ namespace DevComponents.DotNetBar
         public eColorSchemePart TextColorSchemePart { get; set; }
     }
 
-    /// <summary>Holds the application's colour style and tint.</summary>
+    /// <summary>Holds the application's colour style and tint; the ribbon takes its colour from them.</summary>
     public class StyleManager : Component
     {
+        private static eStyle style = eStyle.Office2010Blue;
+        private static Color tint = Color.Empty;
+
         public StyleManager() { }
         public StyleManager(IContainer container) { container?.Add(this); }
-        public static eStyle Style { get; set; } = eStyle.Office2010Blue;
-        public static Color ColorTint { get; set; } = Color.Empty;
+        public static eStyle Style { get => style; set { style = value; Changed?.Invoke(); } }
+        public static Color ColorTint { get => tint; set { tint = value; Changed?.Invoke(); } }
+
+        internal static event Action Changed;
+
+        /// <summary>The ribbon's colour: a shade of the style, mixed half and half with the tint when there is one.</summary>
+        internal static Color RibbonColor
+        {
+            get
+            {
+                Color c = style == eStyle.Office2010Black ? Color.FromArgb(110, 110, 110)
+                    : style == eStyle.Office2010Silver ? Color.FromArgb(226, 229, 234) : Color.FromArgb(214, 226, 243);
+                return tint.IsEmpty ? c : Color.FromArgb((c.R + tint.R) / 2, (c.G + tint.G) / 2, (c.B + tint.B) / 2);
+            }
+        }
     }
 
     public class SuperTooltipInfo

@@ -94,6 +94,8 @@ namespace DevComponents.DotNetBar
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.ResizeRedraw | ControlStyles.OptimizedDoubleBuffer, true);
             WizardPages = new WizardPageCollection(this);
             Controls.AddRange(new Control[] { back, next, finish, cancel, help });
+            // On the wizard's own colour a disabled button's text looks like an enabled one's.
+            foreach (var b in new[] { back, next, finish, cancel, help }) b.BackColor = SystemColors.Control;
             back.Click += (s, e) => Go(history.Count > 0 ? history.Peek() : null, eWizardPageChangeSource.BackButton);
             next.Click += (s, e) =>
             {

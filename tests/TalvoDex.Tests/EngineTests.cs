@@ -50,6 +50,15 @@ namespace TalvoDex.Tests
         }
 
         [Fact]
+        public void RtfControlWordsAreNotTakenForWords()
+        {
+            var words = new List<string>();
+            SpinEngine.AnalyseDocumentContent("{\\rtf1 one\\par\n\\par two}", true, false, 8, null, null, null,
+                (System.Text.StringBuilder content, bool isRtf, int start, int end, out int modLength, int depth) => { words.Add(content.ToString(start, end - start)); modLength = 0; }, null);
+            Assert.Equal(new[] { "one", "two" }, words.ToArray());
+        }
+
+        [Fact]
         public void CaseMappingFollowsTheModelWord()
         {
             Assert.Equal("Quick", CaseTools.Map("Fast", "quick"));

@@ -1,17 +1,421 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.Editors;
+using TalvoDex.InterProc.NamedPipes;
+using TalvoDex.Logging;
+using TalvoDex.Thesaurus;
 using Xunit;
 
 namespace TalvoDex.Tests
 {
     public class MainWindowTests
     {
+        private const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+        // Job 1: the splash has closed, and the main window shows its ribbon tabs with their bars, the
+        // docked panels and the built-in projects.
         [Fact]
-        public void StartsWithItsRibbonAndTheBuiltInProjects()
+        public void StartsWithItsRibbonPanelsAndTheBuiltInProjects()
         {
             frmMain main = TestSupport.Main;
             Assert.True(main.Visible);
-            Assert.Equal(2, Options.Instance.Project.Projects.Count);
-            Assert.Equal(Options.Instance.Project.UnassignedProjectGuid, Options.Instance.Project.ActiveProject);
+            Assert.Null(typeof(SplashScreen).GetField("splash", Any).GetValue(null));
+
+            RibbonControl ribbon = Field<RibbonControl>("RibbonControl");
+            List<RibbonTabItem> tabs = ribbon.Items.OfType<RibbonTabItem>().Where(t => t.Visible).ToList();
+            Assert.Equal(new[] { "Home", "View", "Tools", "Options" }, tabs.Select(t => t.Text));
+            Assert.All(tabs, t => Assert.NotEmpty(t.Panel.Controls.OfType<RibbonBar>()));
+            Assert.True(Field<Bar>("Bar01").Visible);
+            Assert.Same(Field<Control>("PanelDockContainer05"), Field<DockContainerItem>("DockContainerItem05").Control);
+
+            IEnumerable<string> projects = Options.Instance.Project.Projects.Select(p => p.Name);
+            Assert.Contains(Hidden(1263), projects);
+            Assert.Contains(Hidden(1274), projects);
+        }
+
+        // Job 2: closing stores the options, the QAT and bar layouts, the style and the window, and the
+        // next start puts them back (they are read into the window and stored again from it at its close).
+        // Job 3: the ribbon's toggles, colours, editor font, minimum quality and workspace reset change
+        // their settings and what the settings govern (the open document's font, the quality in use).
+        [Fact]
+        public void RibbonOptionsChangeTheirSettingsAndTheOpenDocument()
+        {
+            frmMain main = TestSupport.Main;
+            TestSupport.License(true);
+            frmDocument document = null;
+            try
+            {
+                Field<ButtonItem>("ButtonItem03").PerformClick();
+                document = (frmDocument)main.ActiveMdiChild;
+
+                ButtonItem autoLearn = Field<ButtonItem>("ButtonItem79");
+                bool learn = Options.Instance.Miscellaneous.AutoLearn;
+                autoLearn.PerformClick();
+                Assert.Equal(!learn, Options.Instance.Miscellaneous.AutoLearn);
+                bool spell = Options.Instance.Miscellaneous.AutoSpell;
+                Field<ButtonItem>("ButtonItem88").PerformClick();
+                Assert.Equal(!spell, Options.Instance.Miscellaneous.AutoSpell);
+
+                Pick(Field<ColorPickerDropDown>("ColorPickerDropDown09"), Color.Purple);
+                Assert.Equal(Color.Purple, Options.Instance.Colors.NormalText);
+
+                ComboBoxItem size = Field<ComboBoxItem>("ComboBoxItem02");
+                size.SelectedItem = size.Items.Cast<ComboItem>().First(i => i.Text == "18");
+                Assert.Equal(18f, Options.Instance.Fonts.EditorFont.Size);
+                Assert.Equal(18f, document.SpinEditor.Font.Size);
+
+                ComboBoxItem quality = Field<ComboBoxItem>("ComboBoxItem04");
+                quality.SelectedIndex = quality.Items.Count - 1;
+                QualityRating rating = (QualityRating)Enum.Parse(typeof(QualityRating), quality.SelectedItem.Text);
+                Assert.Equal((int)rating, Options.Instance.Miscellaneous.MinSpinQuality);
+                Assert.Equal(rating, SCThesaurus.CurrentQuality);
+
+                Options.Instance.Miscellaneous.ShowWarnings = false;
+                Field<ButtonItem>("ButtonItem117").PerformClick();
+                Assert.Equal(learn, Options.Instance.Miscellaneous.AutoLearn);
+                Assert.Equal(learn, autoLearn.Checked);
+                Assert.NotEqual(Color.Purple, Options.Instance.Colors.NormalText);
+                Assert.Equal(Options.Instance.Fonts.EditorFont.Size.ToString(), size.SelectedItem.Text);
+                Assert.Equal(Options.Instance.Fonts.EditorFont.Size, document.SpinEditor.Font.Size);
+                Assert.True(Options.Instance.Miscellaneous.ShowWarnings);
+            }
+            finally
+            {
+                Close(document);
+                Unlicense();
+            }
+        }
+
+        // The theme tint follows the palette while it is open, and stays only when a colour is picked.
+        [Fact]
+        public void TintPreviewStaysOnlyWhenAColourIsPicked()
+        {
+            ColorPickerDropDown tint = Field<ColorPickerDropDown>("ColorPickerDropDown01");
+            Field<RibbonTabItem>("RibbonTabView").Select();
+            try
+            {
+                tint.Expanded = true;
+                Raise(tint, "ColorPreview", new ColorPreviewEventArgs(Color.Red));
+                Assert.Equal(Color.Red, StyleManager.ColorTint);
+                tint.Expanded = false;
+                Assert.True(StyleManager.ColorTint.IsEmpty);
+
+                tint.Expanded = true;
+                Raise(tint, "ColorPreview", new ColorPreviewEventArgs(Color.Green));
+                Pick(tint, Color.Green);
+                tint.Expanded = false;
+                Assert.Equal(Color.Green, StyleManager.ColorTint);
+            }
+            finally
+            {
+                StyleManager.ColorTint = Color.Empty;
+                Field<RibbonTabItem>("RibbonTabHome").Select();
+            }
+        }
+
+        // Job 4: entries show in the log panel's grid as the type toggles allow, Clear empties it, and
+        // entries of a named log go to its file under the app data folder.
+        [Fact]
+        public void LogEntriesShowByTypeAndGoToTheirLogFile()
+        {
+            frmMain main = TestSupport.Main;
+            DataGridView grid = Field<DataGridView>("DataGridViewX");
+            ButtonX warnings = Field<ButtonX>("ButtonX17");
+            Click(Field<ButtonX>("ButtonX15"));
+            main.AddLogEntry("MainWindowTests", LogMessageTypes.Error, "disk full");
+            main.AddLogEntry(LogMessageTypes.Warning, "slow");
+            main.AddLogEntry(LogMessageTypes.Information, "started");
+            Assert.Equal(new[] { "started", "slow", "disk full" }, Messages(grid));
+
+            Click(warnings);
+            try
+            {
+                Assert.Equal(new[] { "started", "disk full" }, Messages(grid));
+            }
+            finally
+            {
+                Click(warnings);
+            }
+            Click(Field<ButtonX>("ButtonX15"));
+            Assert.Empty(Messages(grid));
+            Assert.Empty(Log.MemoryEntries);
+            Assert.Contains("disk full", File.ReadAllText(Path.Combine(TestSupport.ConfigFolder, "TalvoDex", "logs", "MainWindowTests.xml")));
+        }
+
+        // Job 5: the help menu opens About, registration and the licence details; a web link with no
+        // browser to open it changes nothing.
+        [Fact]
+        public void HelpMenuOpensAboutRegistrationAndLicenceDetails()
+        {
+            frmMain main = TestSupport.Main;
+            Field<ButtonItem>("ButtonItem80").PerformClick();
+            Field<ButtonItem>("ButtonItem82").PerformClick();
+            Assert.True(main.Visible);
+            Answer<frmAbout>(() => Field<ButtonItem>("ButtonItem86").PerformClick(), about => Assert.Contains(frmMain.Version.ToString(), Texts(about)));
+            Answer<frmRegistration>(() => Field<ButtonItem>("ButtonItem84").PerformClick(), registration => { });
+            Assert.Null(Field<frmRegistration>("RegistrationForm"));
+            Answer<frmLicenseDetails>(() => Field<ButtonItem>("ButtonItem85").PerformClick(), details => { });
+        }
+
+        // Job 6: only OK on the warning lets the workspace reset (read as DialogResult) and the recent
+        // documents list be cleared (read as Result) go ahead.
+        [Fact]
+        public void OnlyOkOnTheWarningLetsTheResetsGoAhead()
+        {
+            Options.Instance.Miscellaneous.ShowWarnings = true;
+            Options.Instance.Miscellaneous.AutoLearn = true;
+            Call("UpdateMiscellaneousEntry", "notes.txt", "/tmp/notes.txt", true);
+
+            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
+            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
+            Assert.True(Options.Instance.Miscellaneous.AutoLearn);
+            Assert.Equal("notes.txt", Options.Instance.Miscellaneous.FileList[0].Name);
+
+            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
+            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
+            Assert.False(Options.Instance.Miscellaneous.AutoLearn);
+            Assert.Empty(Options.Instance.Miscellaneous.FileList);
+            Assert.False(Field<ButtonItem>("ButtonItem31").Enabled);
+        }
+
+        // The recent documents: one entry per name whatever its case, the latest first, in the menu's
+        // slots; the empty slots are disabled.
+        [Fact]
+        public void RecentDocumentsKeepOneEntryPerNameLatestFirst()
+        {
+            List<NamedTextPair> before = Options.Instance.Miscellaneous.FileList;
+            Options.Instance.Miscellaneous.FileList = new List<NamedTextPair>();
+            try
+            {
+                Call("UpdateMiscellaneousEntry", "a.txt", "/one/a.txt", true);
+                Call("UpdateMiscellaneousEntry", "b.txt", "/one/b.txt", true);
+                Call("UpdateMiscellaneousEntry", "A.TXT", "/two/A.TXT", true);
+                Assert.Equal(new[] { "/two/A.TXT", "/one/b.txt" }, Options.Instance.Miscellaneous.FileList.Select(e => e.Text));
+                Assert.Equal("/two/A.TXT", Field<ButtonItem>("ButtonItem31").CommandParameter);
+                Assert.EndsWith("b.txt", Field<ButtonItem>("ButtonItem32").Text);
+                Assert.False(Field<ButtonItem>("ButtonItem33").Enabled);
+
+                Call("UpdateMiscellaneousEntry", "a.txt", null, false);
+                Assert.Equal(new[] { "b.txt" }, Options.Instance.Miscellaneous.FileList.Select(e => e.Name));
+            }
+            finally
+            {
+                Options.Instance.Miscellaneous.FileList = before;
+                Call("RebuildMenuItems");
+            }
+        }
+
+        // The ribbon's project shows the project chosen in the project dialogs, with no document open.
+        [Fact]
+        public void ProjectChosenInTheDialogShowsOnTheRibbon()
+        {
+            TestSupport.License(true);
+            Guid before = Options.Instance.Project.ActiveProject;
+            try
+            {
+                ProjectDataOptions other = Options.Instance.Project.Projects.First(p => p.ProjectGuid != before);
+                Answer<frmProjectSelect>(() => Field<ButtonItem>("ButtonItem113").PerformClick(), select =>
+                {
+                    Field<ComboBox>(select, "cbProject").SelectedItem = other.Name;
+                    Field<Button>(select, "btnOK").PerformClick();
+                });
+                Assert.Equal(other.ProjectGuid, Options.Instance.Project.ActiveProject);
+                Assert.EndsWith(": " + other.Name, Field<LabelItem>("LabelItem15").Text);
+            }
+            finally
+            {
+                Options.Instance.Project.ActiveProject = before;
+                TestSupport.Main.UpdateProjectAndQualityRating();
+                Unlicense();
+            }
+        }
+
+        // Commands the pipe runs from code reach handlers that read their source's parameter: with no
+        // document open they do nothing, and each command is logged.
+        [Fact]
+        public void PipeCommandsRunTheirCommandsWithNoDocument()
+        {
+            Click(Field<ButtonX>("ButtonX15"));
+            string[] commands = { Constant("SpinFavCommand"), Constant("SpinExportCommand") };
+            foreach (string command in commands)
+                Call("HandlePipeCommand", null, new PipeListener.ListerEventArgs(command, null));
+            Assert.Equal(new[] { commands[1], commands[0] }, Log.MemoryEntries.Select(e => e.Message.Split(' ').Last()));
+            Click(Field<ButtonX>("ButtonX15"));
+        }
+
+        // A failed thesaurus download shows its notice and enables the update buttons to try again.
+        [Fact]
+        public void FailedDownloadShowsItsNoticeAndEnablesTheUpdateButtons()
+        {
+            ButtonItem[] buttons = { Field<ButtonItem>("ButtonItem95"), Field<ButtonItem>("ButtonItem103") };
+            bool[] enabled = buttons.Select(b => b.Enabled).ToArray();
+            try
+            {
+                SCThesaurus.MarkDownloadFailed(new ServerResponse(ServerResult.ConnectFail, null));
+                Assert.Contains(Application.OpenForms.OfType<frmUpdatesFailed>(), f => f.Visible);
+                Assert.All(buttons, b => Assert.True(b.Enabled));
+            }
+            finally
+            {
+                foreach (Form notice in Application.OpenForms.OfType<frmUpdatesFailed>().ToList())
+                    notice.Close();
+                for (int i = 0; i < buttons.Length; i++)
+                    buttons[i].Enabled = enabled[i];
+            }
+        }
+
+        private static T Field<T>(string name)
+        {
+            return Field<T>(TestSupport.Main, name);
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Any).GetValue(owner);
+        }
+
+        private static object Call(string name, params object[] args)
+        {
+            return typeof(frmMain).GetMethod(name, Any).Invoke(TestSupport.Main, args);
+        }
+
+        private static string Hidden(int id)
+        {
+            Type strings = typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings");
+            return (string)strings.GetMethod("GetLocalizedString", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id });
+        }
+
+        /// <summary>A pick in the colour picker's palette.</summary>
+        private static void Pick(ColorPickerDropDown picker, Color color)
+        {
+            typeof(ColorPickerDropDown).GetMethod("Pick", Any).Invoke(picker, new object[] { color });
+        }
+
+        private static void Raise(object source, string name, EventArgs args)
+        {
+            Delegate handlers = (Delegate)source.GetType().GetField(name, Any).GetValue(source);
+            handlers.DynamicInvoke(source, args);
+        }
+
+        private static string Constant(string name)
+        {
+            return (string)typeof(frmMain).Assembly.GetType("TalvoDex.Support.AppConstants").GetField(name, Any).GetValue(null);
+        }
+
+        private static Button Button(Form form, DialogResult result)
+        {
+            return form.Controls.OfType<Button>().First(b => b.DialogResult == result);
+        }
+
+        /// <summary>A click on a panel button, shown or not.</summary>
+        private static void Click(ButtonX button)
+        {
+            typeof(ButtonX).GetMethod("OnClick", Any).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        private static string Texts(Control control)
+        {
+            return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
+        }
+
+        private static string[] Messages(DataGridView grid)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[3].Value).ToArray();
+        }
+
+        private static void Close(frmDocument document)
+        {
+            if (document == null)
+                return;
+            document.UpdateDocumentChanged(false);
+            document.Close();
+            TestSupport.Pump();
+        }
+
+        /// <summary>Runs open, which shows a TForm as a dialog, lets answer act on it, and closes it if still open.</summary>
+        private static void Answer<TForm>(Action open, Action<TForm> answer, bool mustOpen = true) where TForm : Form
+        {
+            Exception error = null;
+            bool seen = false;
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                TForm form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible);
+                if (form == null || seen)
+                    return;
+                seen = true;
+                timer.Stop();
+                try { answer(form); }
+                catch (Exception ex) { error = ex; }
+                if (!form.IsDisposed && form.Visible)
+                    form.Close();
+            };
+            timer.Start();
+            try { open(); }
+            finally { timer.Dispose(); }
+            if (error != null)
+                throw new Exception("in " + typeof(TForm).Name, error);
+            Assert.True(seen || !mustOpen, typeof(TForm).Name + " did not open");
+        }
+
+        /// <summary>Ends the licence a test put in force; the notice the main window shows for it is closed.</summary>
+        private static void Unlicense()
+        {
+            Answer<frmLicenseExpired>(() => TestSupport.License(false), notice => { }, false);
+        }
+
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "talvodex-main-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>
+        /// Starts the program in a process of its own (settings in home, its pipe in pipes), waits for its
+        /// pipe, and closes it with the pipe's exit command, as another program would.
+        /// </summary>
+        private static void StartAndClose(string home, string pipes)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(frmMain).Assembly.Location + "\"")
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            start.EnvironmentVariables["HOME"] = home;
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = home;
+            start.EnvironmentVariables["TMPDIR"] = pipes;
+            string title = typeof(frmMain).Assembly.GetCustomAttribute<AssemblyTitleAttribute>().Title;
+            StringBuilder output = new StringBuilder();
+            using (Process program = Process.Start(start))
+            {
+                program.OutputDataReceived += (s, e) => output.AppendLine(e.Data);
+                program.ErrorDataReceived += (s, e) => output.AppendLine(e.Data);
+                program.BeginOutputReadLine();
+                program.BeginErrorReadLine();
+                try
+                {
+                    ClientPipeConnection pipe = new ClientPipeConnection(Path.Combine(pipes, "CoreFxPipe_" + title));
+                    Stopwatch waited = Stopwatch.StartNew();
+                    while (!pipe.TryConnect())
+                        Assert.True(waited.Elapsed.TotalSeconds < 60 && !program.HasExited, "the program's pipe did not open: " + output);
+                    pipe.WriteString(Constant("AppCloseCommand"));
+                    pipe.Close();
+                    Assert.True(program.WaitForExit(30000), "the program did not close");
+                }
+                finally
+                {
+                    if (!program.HasExited)
+                        program.Kill();
+                }
+            }
         }
     }
 }

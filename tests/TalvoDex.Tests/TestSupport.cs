@@ -51,7 +51,7 @@ namespace TalvoDex.Tests
                 Application.DoEvents();
         }
 
-        /// <summary>Puts a valid licence in force by setting the licence manager's field, as only a test may.</summary>
+        /// <summary>Puts a valid licence in force, or takes it away, by setting the licence manager's fields, as only a test may.</summary>
         public static void License(bool licensed)
         {
             Type manager = typeof(frmMain).Assembly.GetType("TalvoDex.Support.LicenseManager");
@@ -59,6 +59,9 @@ namespace TalvoDex.Tests
             object licence = licensed ? Activator.CreateInstance(expiring, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { "1|1|0|0|2999-01-01" }, null) : null;
             manager.GetField("license", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, licence);
             manager.GetField("lastCheck", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, DateTime.MinValue);
+            // The state is switched without passing through a licence that ends, so no licence event
+            // (and its dialog) follows.
+            manager.GetField("isEnabled", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, !licensed);
             manager.GetMethod("CheckLicense", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(null, null);
         }
     }

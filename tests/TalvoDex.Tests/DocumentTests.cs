@@ -1,0 +1,402 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using TalvoDex.Controls;
+using TalvoDex.Support;
+using TalvoDex.Thesaurus;
+using Xunit;
+
+namespace TalvoDex.Tests
+{
+    /// <summary>
+    /// The document windows, driven through the main window's ribbon commands. Under Mono the
+    /// highlighting of plain text cannot find its colour table (see the issue note), so each job but
+    /// the highlighting runs with colouring switched off, as the program's own option does.
+    /// </summary>
+    public class DocumentTests
+    {
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+        const string Text1 = "The fast dog runs {big|large}. A cat sleeps.\nSecond line here.";
+
+        static T Field<T>(string name) { return (T)typeof(frmMain).GetField(name, Any).GetValue(TestSupport.Main); }
+        static T Member<T>(object owner, string name) { return (T)owner.GetType().GetField(name, Any).GetValue(owner); }
+        static void Run(string command) { Field<ButtonItem>(command).Command.Execute(); TestSupport.Pump(); }
+        static frmDocument Active { get { return (frmDocument)TestSupport.Main.ActiveMdiChild; } }
+
+        static string Folder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "talvodex-documents-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>Waits, pumping the window's work, for the given time.</summary>
+        static void Wait(int milliseconds)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Answers the next modal window (message box or dialog) once it shows: the action may fill it
+        /// in, then it closes with the result.
+        /// </summary>
+        static void Answer(DialogResult result, Action<Form> fill = null)
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                timer.Dispose();
+                if (fill != null)
+                    fill(dialog);
+                dialog.DialogResult = result;
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// A licensed run on a new document holding the given text; every document is closed
+        /// afterwards and the options put back.
+        /// </summary>
+        static void WithDocument(string text, Action<frmDocument> job, bool colouring = false)
+        {
+            frmMain main = TestSupport.Main;
+            bool disabled = Options.Instance.Colors.DisableColoring;
+            TestSupport.License(true);
+            try
+            {
+                Options.Instance.Colors.DisableColoring = !colouring;
+                Run("ButtonItem03");
+                frmDocument doc = Active;
+                doc.SpinEditor.Focus();
+                doc.SpinEditor.Text = text;
+                doc.SpinEditor.Select(0, 0);
+                TestSupport.Pump();
+                job(doc);
+            }
+            finally
+            {
+                foreach (frmDocument open in main.MdiChildren.OfType<frmDocument>())
+                {
+                    open.UpdateDocumentChanged(false);
+                    open.Close();
+                }
+                TestSupport.Pump();
+                Options.Instance.Colors.DisableColoring = disabled;
+                TestSupport.License(false);
+            }
+        }
+
+        // 1. New document
+
+        [Fact]
+        public void NewOpensAnUntitledDocumentOnlyWhenLicensed()
+        {
+            frmMain main = TestSupport.Main;
+            Run("ButtonItem03");
+            Assert.Empty(main.MdiChildren);
+
+            WithDocument("", doc =>
+            {
+                Assert.Equal("52953", doc.Text);
+                Assert.True(doc.SpinEditor.Visible);
+                Assert.Equal("", doc.FileName);
+            });
+        }
+
+        // 2. Open, the recent-files menu, reopening a saved spin file
+
+        [Fact]
+        public void AFileOfAnotherTypeIsRefused()
+        {
+            string other = Path.Combine(Folder(), "notes.doc");
+            File.WriteAllText(other, "x");
+            WithDocument("", doc =>
+            {
+                Answer(DialogResult.OK);
+                Assert.False(doc.OpenFile(other));
+                Assert.Equal("", doc.FileName);
+            });
+        }
+
+        // 3. Save, save all, close with the save prompt
+
+        [Fact]
+        public void SaveAndSaveAllWriteWhatReopensAsTheSameText()
+        {
+            string folder = Folder();
+            string rtf = Path.Combine(folder, "doc.rtf");
+            string txt = Path.Combine(folder, "doc.txt");
+            WithDocument(Text1, doc =>
+            {
+                doc.FileName = rtf;
+                doc.UpdateDocumentChanged(true);
+                Field<ButtonItem>("ButtonItem49").PerformClick();
+                TestSupport.Pump();
+                Assert.False(doc.DocumentChanged);
+
+                File.WriteAllText(txt, "");
+                TestSupport.Main.LoadFile(txt);
+                TestSupport.Pump();
+                Active.SpinEditor.Text = "Plain {one|two} text.";
+                Field<ButtonItem>("ButtonItem50").PerformClick();
+                TestSupport.Pump();
+
+                Assert.Equal("Plain {one|two} text.", File.ReadAllText(txt));
+                RichTextBoxX reader = new RichTextBoxX();
+                reader.LoadFile(rtf, RichTextBoxStreamType.RichText);
+                Assert.Equal(Text1, reader.Text);
+                reader.Dispose();
+            });
+        }
+
+        [Fact]
+        public void ClosingAChangedDocumentAsksToSave()
+        {
+            string txt = Path.Combine(Folder(), "close.txt");
+            File.WriteAllText(txt, "Old text.");
+            WithDocument("", doc =>
+            {
+                TestSupport.Main.LoadFile(txt);
+                TestSupport.Pump();
+                frmDocument opened = Active;
+                opened.SpinEditor.Text = "New text.";
+                Assert.True(opened.DocumentChanged);
+
+                Answer(DialogResult.Cancel);
+                opened.Close();
+                TestSupport.Pump();
+                Assert.False(opened.IsDisposed);
+
+                Answer(DialogResult.No);
+                opened.Close();
+                TestSupport.Pump();
+                Assert.True(opened.IsDisposed);
+                Assert.Equal("Old text.", File.ReadAllText(txt));
+
+                TestSupport.Main.LoadFile(txt);
+                TestSupport.Pump();
+                opened = Active;
+                opened.SpinEditor.Text = "Saved text.";
+                Answer(DialogResult.Yes);
+                opened.Close();
+                TestSupport.Pump();
+                Assert.Equal("Saved text.", File.ReadAllText(txt));
+            });
+        }
+
+        // 4. Edit and format through the document commands
+
+        [Fact]
+        public void TheHyperlinkDialogWrapsTheSelection()
+        {
+            WithDocument(Text1, doc =>
+            {
+                doc.SpinEditor.Select(doc.SpinEditor.Text.IndexOf("cat"), 3);
+                Answer(DialogResult.OK, dialog => Member<TextBox>(dialog, "txtAddress").Text = "http://example.com/cat");
+                Run("ButtonItem106");
+                Assert.Contains("A <a href=\"http://example.com/cat\">cat</a> sleeps.", doc.SpinEditor.Text);
+            });
+        }
+
+        // 5. Highlighting, statistics, zoom
+
+        [Fact]
+        public void StatusBarShowsTheCountsAndTheSliderZooms()
+        {
+            float zoom = Options.Instance.GUI.ZoomFactor;
+            WithDocument(Text1, doc =>
+            {
+                doc.SpinEditor.Select(5, 0);
+                Wait(1000);
+                Assert.Equal("Line: 00001 Position: 00005", Field<LabelItem>("LabelItem03").Text);
+                RichTextBoxX.Statistics counts = doc.SpinEditor.TextStatistics;
+                Assert.Equal(counts.Words + " words - " + counts.Sentences + " sentences - " + counts.Paragraphs + " paragraphs", Field<LabelItem>("LabelItem04").Text);
+
+                try
+                {
+                    Field<SliderItem>("SliderItem").Value = 150;
+                    Assert.Equal(3.0f, Options.Instance.GUI.ZoomFactor);
+                    Assert.Equal(3.0f, doc.SpinEditor.ZoomFactor);
+                }
+                finally
+                {
+                    Field<SliderItem>("SliderItem").Value = 100;
+                    Options.Instance.GUI.ZoomFactor = zoom;
+                }
+            });
+        }
+
+        [Fact]
+        public void SpinGroupsAreColouredInRichTextThatHasColours()
+        {
+            string rtf = Path.Combine(Folder(), "coloured.rtf");
+            File.WriteAllText(rtf, "{\\rtf1\\ansi{\\fonttbl{\\f0 Arial;}}{\\colortbl ;\\red255\\green0\\blue0;}\\f0 Some \\cf1 red\\cf0  text \\{a|b\\}.\\par}");
+            WithDocument("", doc =>
+            {
+                Assert.True(doc.OpenFile(rtf));
+                RichTextBoxX editor = doc.SpinEditor;
+                editor.Select(editor.Text.IndexOf('{'), 1);
+                Assert.Equal(Options.Instance.Colors.SpinLevel1Text.ToArgb(), editor.SelectionColor.ToArgb());
+                // The colour the file gave a word is taken off.
+                editor.Select(editor.Text.IndexOf("red"), 1);
+                Assert.NotEqual(Color.Red.ToArgb(), editor.SelectionColor.ToArgb());
+            }, true);
+        }
+
+        // 6. View modes
+
+        [Fact]
+        public void TheViewsShowTheOriginalAndASpunCopyAsHtml()
+        {
+            WithDocument(Text1, doc =>
+            {
+                ButtonItem rawHtml = Field<ButtonItem>("ButtonItem123");
+                rawHtml.Checked = true;
+                try
+                {
+                    Field<ButtonItem>("ButtonItem52").PerformClick();
+                    Assert.Equal(DocumentViewModes.OriginalView, TestSupport.Main.SelectedViewMode);
+                    Assert.NotSame(doc.SpinEditor, doc.ActiveEditor);
+                    Assert.Equal("<P>The fast dog runs big. A cat sleeps.</P>\n<P>Second line here.</P>", doc.ActiveEditor.Text);
+
+                    Field<ButtonItem>("ButtonItem53").PerformClick();
+                    Assert.Matches("^<P>The fast dog runs (big|large)\\. A cat sleeps\\.</P>\n<P>Second line here\\.</P>$", doc.ActiveEditor.Text);
+                }
+                finally
+                {
+                    rawHtml.Checked = false;
+                    Field<ButtonItem>("ButtonItem51").PerformClick();
+                }
+                Assert.Same(doc.SpinEditor, doc.ActiveEditor);
+                Assert.True(doc.SpinEditor.Visible);
+            });
+        }
+
+        // 7. Find and replace
+
+        [Fact]
+        public void FindAndReplaceDialogsWorkOnTheDocument()
+        {
+            WithDocument(Text1, doc =>
+            {
+                Run("ButtonItem104");
+                Form search = Member<Form>(TestSupport.Main, "SearchForm");
+                Member<TextBox>(search, "txtSearch").Text = "cat";
+                Member<Button>(search, "btnFind").PerformClick();
+                Assert.Equal("cat", doc.SpinEditor.SelectedText);
+
+                Run("ButtonItem105");
+                frmReplace replace = Member<frmReplace>(TestSupport.Main, "ReplaceForm");
+                replace.SetSearchText("line");
+                Member<TextBox>(replace, "txtReplace").Text = "row";
+                Member<Button>(replace, "btnReplaceAll").PerformClick();
+                Assert.Equal(Text1.Replace("line", "row"), doc.SpinEditor.Text);
+                replace.Close();
+            });
+        }
+
+        // 8. Print preview and print (to the configured printer; see the README)
+
+        [Fact]
+        public void PrintPreviewPagesTheDocumentAndPrintsIt()
+        {
+            string text = string.Join("\n", Enumerable.Range(1, 150).Select(i => "Line " + i + " of a {long|lengthy} text."));
+            WithDocument(text, doc =>
+            {
+                int previewPages = 0;
+                int printedPages = 0;
+                Answer(DialogResult.None, preview =>
+                {
+                    Wait(1000);
+                    previewPages = (int)preview.Controls.Cast<Control>().First(c => c is PrintPreviewControl).GetType().GetProperty("PageCount").GetValue(preview.Controls.Cast<Control>().First(c => c is PrintPreviewControl), null);
+                    System.Drawing.Printing.PrintDocument document = (System.Drawing.Printing.PrintDocument)preview.GetType().GetProperty("Document").GetValue(preview, null);
+                    document.PrintPage += delegate { printedPages++; };
+                    Answer(DialogResult.OK);
+                    ((ToolStrip)preview.Controls.Cast<Control>().First(c => c is ToolStrip)).Items[0].PerformClick();
+                    preview.Close();
+                });
+                Run("ButtonItem06");
+                Assert.True(previewPages > 1);
+                Assert.True(printedPages > 1);
+            });
+        }
+
+        // 9. Drop a file or text
+
+        [Fact]
+        public void DroppedTextGoesInAtTheCaretAndADroppedFileOpens()
+        {
+            string txt = Path.Combine(Folder(), "dropped.txt");
+            File.WriteAllText(txt, "From a dropped file.");
+            WithDocument(Text1, doc =>
+            {
+                MethodInfo drop = typeof(frmMain).GetMethod("HandleDragDrop", Any);
+                drop.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new DragEventArgs(new DataObject(DataFormats.StringFormat, "Dropped "), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
+                Assert.Equal("Dropped " + Text1, doc.SpinEditor.Text);
+
+                drop.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { txt }), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
+                TestSupport.Pump();
+                Assert.Equal(2, TestSupport.Main.MdiChildren.Length);
+                Assert.Equal("From a dropped file.", Active.SpinEditor.Text);
+            });
+        }
+
+        // 10. The right-click menu and Ctrl+Alt+arrows
+
+        [Fact]
+        public void CtrlAltArrowsMoveBetweenSpinGroups()
+        {
+            const string text = "Zq {bq|cq} Xv {eq|fq} Wy.";
+            bool skip = Options.Instance.Miscellaneous.SpinSkipNonSyn;
+            Options.Instance.Miscellaneous.SpinSkipNonSyn = true;
+            try
+            {
+                WithDocument(text, doc =>
+                {
+                    MethodInfo keyDown = typeof(frmMain).GetMethod("HandleEditorKeyDown", Any);
+                    keyDown.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new KeyEventArgs(Keys.Control | Keys.Alt | Keys.Right) });
+                    Assert.Equal(text.IndexOf('{'), doc.SpinEditor.SelectionStart);
+                    keyDown.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new KeyEventArgs(Keys.Control | Keys.Alt | Keys.Right) });
+                    Assert.Equal(text.LastIndexOf('{'), doc.SpinEditor.SelectionStart);
+                    keyDown.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new KeyEventArgs(Keys.Control | Keys.Alt | Keys.Left) });
+                    Assert.Equal(text.IndexOf('{'), doc.SpinEditor.SelectionStart);
+                });
+            }
+            finally
+            {
+                Options.Instance.Miscellaneous.SpinSkipNonSyn = skip;
+            }
+        }
+
+        // 11. Document properties and information
+
+        [Fact]
+        public void PropertiesAndInformationShowTheDocument()
+        {
+            WithDocument(Text1, doc =>
+            {
+                string caption = null;
+                Answer(DialogResult.OK, box => caption = box.Text);
+                Run("ButtonItem08");
+                Assert.Equal("Document Properties", caption);
+
+                Answer(DialogResult.OK, box => caption = box.Text);
+                Run("ButtonItem73");
+                Assert.Equal("Document Information", caption);
+            });
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Windows.Forms;
+using DevComponents.DotNetBar;
+using DevComponents.DotNetBar.Controls;
+using TalvoDex.Logging;
+using Xunit;
+
+namespace TalvoDex.Tests
+{
+    /// <summary>
+    /// The licence (issue 11): the check at start and on the updater's timer, the registration wizard and
+    /// the licence details from the Help menu, and the licence events reaching the main window. The licence
+    /// server's stand-in refuses every key, so a licence in force comes only from TestSupport.License.
+    /// </summary>
+    public class LicenseTests
+    {
+        internal const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+        internal static readonly Type Manager = typeof(frmMain).Assembly.GetType("TalvoDex.Support.LicenseManager");
+
+        internal static T Get<T>(object owner, string name) { return (T)owner.GetType().GetField(name, Any).GetValue(owner); }
+        internal static T Main<T>(string name) { return Get<T>(TestSupport.Main, name); }
+        internal static bool State(string property) { return (bool)Manager.GetProperty(property, Any).GetValue(null, null); }
+        internal static string Hidden(int id) { return (string)typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings").GetMethod("GetLocalizedString", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id }); }
+        /// <summary>Whether the message was logged since the log held mark entries (the newest come first).</summary>
+        static bool Logged(int mark, string message) { return Log.MemoryEntries.Take(Log.MemoryEntries.Count - mark).Any(entry => entry.Message == message); }
+
+        /// <summary>Puts a licence with these terms in the licence manager, as the server would have granted it.</summary>
+        static void Hold(string terms)
+        {
+            object licence = Activator.CreateInstance(typeof(frmMain).Assembly.GetType("TalvoDex.ExpiringLicense"), Any, null, new object[] { terms }, null);
+            Manager.GetField("license", Any).SetValue(null, licence);
+        }
+
+        /// <summary>Ends the licence held; the main window's notice that follows is closed.</summary>
+        internal static void Unlicense() { WhileOpen<frmLicenseExpired>(() => TestSupport.License(false), form => { }, false); }
+
+        /// <summary>Runs open (which may show a modal form of type T), uses the form once it shows, then closes it.</summary>
+        internal static void WhileOpen<T>(Action open, Action<T> use, bool mustOpen = true) where T : Form
+        {
+            ExceptionDispatchInfo failure = null;
+            bool seen = false;
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
+                if (form == null || seen) return;
+                seen = true;
+                timer.Stop();
+                try { use(form); } catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
+                if (!form.IsDisposed) form.Close();
+            };
+            timer.Start();
+            try { open(); TestSupport.Pump(); }
+            finally { timer.Dispose(); }
+            if (failure != null) failure.Throw();
+            if (mustOpen) Assert.True(seen, typeof(T).Name + " did not open");
+        }
+
+        internal static void Until(Func<bool> done, int seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!done() && DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
+        }
+
+        internal static WizardPage Page(Wizard wizard) { return wizard.WizardPages.FirstOrDefault(page => page.Visible); }
+        internal static Button WizardButton(Wizard wizard, string text) { return wizard.Controls.OfType<Button>().First(button => button.Text == text); }
+        internal static void Press(Wizard wizard, string text) { WizardButton(wizard, text).PerformClick(); TestSupport.Pump(); }
+
+        [Fact]
+        public void RegistersFromTheHelpMenuLandsOnTheKeyErrorPageAndCancelQuits()
+        {
+            frmMain main = TestSupport.Main;
+            bool exitAsked = false;
+            int mark = Log.MemoryEntries.Count;
+            // Cancel ends the whole program: the main window refuses here, so the test run goes on.
+            FormClosingEventHandler keepOpen = (sender, e) => { if (e.CloseReason == CloseReason.ApplicationExitCall) { exitAsked = true; e.Cancel = true; } };
+            object loaded = typeof(frmMain).GetField("IsLoaded", Any).GetValue(main);
+            main.FormClosing += keepOpen;
+            try
+            {
+                WhileOpen<frmRegistration>(() => Main<ButtonItem>("ButtonItem84").PerformClick(), form =>
+                {
+                    Wizard wizard = Get<Wizard>(form, "wzradFetchLicense");
+                    Assert.False(WizardButton(wizard, "Next >").Enabled);
+                    Get<CheckBoxX>(form, "cbxAcceptTerms").Checked = true;
+                    Press(wizard, "Next >");
+                    Assert.Same(Get<WizardPage>(form, "wzradFetchLicense_Details"), Page(wizard));
+
+                    Get<TextBoxX>(form, "tbxProductKey").Text = "ABCD-1234";
+                    Get<TextBoxX>(form, "tbxEmailAddress").Text = Hidden(80328);
+                    Get<TextBoxX>(form, "tbxConfirmEmailAddress").Text = Hidden(80328);
+                    Assert.False(WizardButton(wizard, "Next >").Enabled);
+                    // Only text matching the hidden patterns (here their ids) passes the validators.
+                    Get<TextBoxX>(form, "tbxProductKey").Text = Hidden(79968);
+                    Assert.True(WizardButton(wizard, "Next >").Enabled);
+
+                    Press(wizard, "Next >");
+                    WizardPage keyError = Get<WizardPage>(form, "wzradFetchLicense_ProductKeyError");
+                    Until(() => Page(wizard) == keyError, 15);
+                    Assert.Same(keyError, Page(wizard));
+                    Assert.False(State("IsLicensed"));
+
+                    Press(wizard, "Cancel");
+                    Assert.True(exitAsked);
+                    Assert.True(Logged(mark, "Registration abandoned without completion."));
+                });
+            }
+            finally
+            {
+                main.FormClosing -= keepOpen;
+                typeof(frmMain).GetField("IsLoaded", Any).SetValue(main, loaded);
+            }
+            Assert.False(main.IsDisposed);
+        }
+
+        [Fact]
+        public void ShowsTheLicenceDetailsFromTheHelpMenu()
+        {
+            frmLicenseDetails shown = null;
+            WhileOpen<frmLicenseDetails>(() => Main<ButtonItem>("ButtonItem85").PerformClick(), form =>
+            {
+                shown = form;
+                Assert.True(Get<CheckBoxX>(form, "chkEnabled").Checked);
+                Assert.False(Get<CheckBoxX>(form, "chkLicensed").Checked);
+                Assert.False(Get<CheckBoxX>(form, "chkBlocked").Checked);
+                Assert.False(Get<CheckBoxX>(form, "chkEvaluating").Checked);
+                Assert.Equal("", Get<LabelX>(form, "lblUser").Text);
+                // No licence is loaded, so IsActivated reports true and the expiry text (now) shows.
+                Assert.True(Get<CheckBoxX>(form, "chkActivated").Checked);
+                Assert.StartsWith(Hidden(849), Get<LabelX>(form, "lblExpiry").Text);
+                // The boxes are read-only: a click is turned back.
+                Get<CheckBoxX>(form, "chkLicensed").Checked = true;
+                Assert.False(Get<CheckBoxX>(form, "chkLicensed").Checked);
+            });
+            Assert.True(shown.IsDisposed);
+        }
+
+    }
+}
