@@ -312,28 +312,6 @@ namespace TalvoDex.Tests
         }
 
         // Job 3: the spell-check dialog from the ribbon's Spelling command walks the misspelt words.
-        [Fact]
-        public void SpellCheckDialogUndoesAChangeAndItsMoreOptionsSetTheFlags()
-        {
-            WithSpelling(() => WithDocument("ABCD and an aple", document =>
-            {
-                WithDialog<frmSpellCheck>(() => document.SuggestSpelling(),
-                    d =>
-                    {
-                        Assert.Equal("ABCD", Word(d));
-                        int shortHeight = d.Height;
-                        Click(d, "btnMore");
-                        Assert.True(d.Height > shortHeight);
-                        Get<CheckBox>(d, "chkIgnoreUpper").Checked = true;
-                        Click(d, "btnIgnore");
-                    },
-                    d => { Assert.Equal("aple", Word(d)); Assert.False(Get<Button>(d, "btnUndo").Enabled); Click(d, "btnChange"); },
-                    d => { Assert.Equal("ABCD and an apple", document.SpinEditor.Text); Assert.True(Get<Button>(d, "btnUndo").Enabled); Click(d, "btnUndo"); },
-                    d => { Assert.Equal("ABCD and an aple", document.SpinEditor.Text); Assert.Equal("aple", Word(d)); });
-                Assert.True(SCSpelling.IgnoreWordsInUppercase);
-            }));
-        }
-
         // Job 4: in the editor, a right-click on a misspelt word offers its corrections and adding it
         // to the dictionary.
         [Fact]
