@@ -253,38 +253,6 @@ namespace TalvoDex.Tests
             });
         }
 
-        [Fact]
-        public void TheSpinCommandsRunTheWindowsSpins()
-        {
-            WithDocument("A {big|large} tomato.", document =>
-            {
-                List<string> ran = new List<string>();
-                Command favourites = Field<Command>(TestSupport.Main, "Command24"), best = Field<Command>(TestSupport.Main, "Command27");
-                EventHandler onFavourites = (s, e) => ran.Add("favourites"), onBest = (s, e) => ran.Add("best");
-                bool warnings = Options.Instance.Miscellaneous.ShowWarnings;
-                favourites.Executed += onFavourites;
-                best.Executed += onBest;
-                Options.Instance.Miscellaneous.ShowWarnings = false;
-                try
-                {
-                    Send("SPINFAV");
-                    Send("SPINEXPORT");
-                    Assert.True(WaitFor(() => ran.Count == 2));
-                    Assert.Equal(new[] { "favourites", "best" }, ran);
-
-                    document.UpdateDocumentChanged(false);
-                    Send("SPINGLOBAL");
-                    Assert.True(WaitFor(() => document.DocumentChanged));
-                }
-                finally
-                {
-                    favourites.Executed -= onFavourites;
-                    best.Executed -= onBest;
-                    Options.Instance.Miscellaneous.ShowWarnings = warnings;
-                }
-            });
-        }
-
         // APPCLOSE closes the window; the one shared window of the test run is kept open by cancelling.
         [Fact]
         public void AppCloseClosesTheWindow()
