@@ -191,7 +191,9 @@ namespace TalvoDex
                 work.Rtf = rtf;
                 if (!string.IsNullOrEmpty(signature))
                 {
-                    work.AppendText("\n" + signature);
+                    // Mono reads the \par that ends the last line as one more line break: the
+                    // signature then goes on that empty line, as it goes on a new one elsewhere.
+                    work.AppendText((work.Text.EndsWith("\n") ? "" : "\n") + signature);
                 }
                 source = isRtf ? work.Rtf : work.Text;
             }

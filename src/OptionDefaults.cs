@@ -20,15 +20,15 @@ namespace TalvoDex
     }
 
     /// <summary>
-    /// Default layouts of the bars and the quick access toolbar; empty keeps the layout the
-    /// window is built with.
+    /// Default layouts of the bars and the quick access toolbar: the layout the main window is
+    /// built with, in the control suite stand-in's layout format.
     /// </summary>
     internal static class Res
     {
         internal static class Strings
         {
-            internal const string DefaultBarLayout = "";
-            internal const string DefaultQATLayout = "";
+            internal const string DefaultBarLayout = "bars:Bar01=1,0,0;Bar02=1,0,-1;Bar03=1,1,0;Bar04=1,0,0";
+            internal const string DefaultQATLayout = "qat:ButtonItem01,ButtonItem48,ButtonItem02,ButtonItem15";
         }
     }
 }

@@ -124,11 +124,10 @@ namespace TalvoDex
         public void ClearContextMenu()
         {
             // i is decremented after RemoveAt so the item that shifts into the freed slot is still
-            // checked. Without this, two separator items next to each other would leave one
-            // behind.
+            // checked. The menu's own items stay; those a document added at the last right-click go.
             for (int i = 0; i < popupDocsMenu.SubItems.Count; i++)
             {
-                if (popupDocsMenu.SubItems[i].Name == "btnSpinRebuildSeparator")
+                if (popupDocsMenu.SubItems[i].Name == "btnSpinRebuildSeparator" || Array.IndexOf(new DevComponents.DotNetBar.BaseItem[] { LabelItem02, ButtonItem47, ButtonItem12, ButtonItem13, ButtonItem14 }, popupDocsMenu.SubItems[i]) < 0)
                 {
                     popupDocsMenu.SubItems.RemoveAt(i);
                     i--;
@@ -240,9 +239,8 @@ namespace TalvoDex
                 return false;
 
             document.FileName = SaveFileDialog.FileName;
-            // Only the file name is set and the document marked modified here. No file is written
-            // in this method, even though a success entry is logged.
-            document.UpdateDocumentChanged(true);
+            // The file is written under the new name, and the window takes that name.
+            document.SaveFile(true);
             UpdateMiscellaneousEntry(document.Text, document.FileName, true);
 
             AddLogEntry(LogMessageTypes.Success, Resources.TextSaveSucceeded + document.FileName);

@@ -109,7 +109,8 @@ namespace TalvoDex
             // Finds the lowest free number for a default title by formatting the localized pattern
             // with 1, 2, 3 and so on. If windows with numbers 1 and 3 exist, the new one gets 2.
             // The scan runs after Show, so the new window is already among MdiChildren. It is
-            // skipped only if its own Text does not yet match a candidate title.
+            // skipped only if its own Text does not yet match a candidate title. A pattern without
+            // a number in it gives one title only, and the scan stops at once.
             int fileNumber = 0;
             bool exists;
             do
@@ -124,7 +125,7 @@ namespace TalvoDex
                     }
                 }
             }
-            while (exists);
+            while (exists && ResourceStrings.GetLocalizedString(52953).Contains("{0}"));
 
             // The title is applied only after the free number is found. Show is passed the
             // same owner and random source as the constructor.

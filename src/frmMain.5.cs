@@ -564,7 +564,7 @@ namespace TalvoDex
             ButtonX01.Enter += new EventHandler(this.ReplaceSelection);
             ApplyButton.Enter += new EventHandler(this.ReplaceSelection);
             FilterTextBox.Enter += new EventHandler(this.ReplaceSelection);
-            ListBoxX01.MouseMove += new MouseEventHandler(this.HandleListMouseHover);
+            ListBoxX01.MouseClick += new MouseEventHandler(this.HandleListMouseHover);
             ListBoxX01.MouseDown += new MouseEventHandler(this.ShowRowContextMenu);
             ListBoxX01.KeyDown += new KeyEventHandler(this.HandleListKeyDown);
             ButtonX06.Click += new EventHandler(this.UpdateToggleButtons);

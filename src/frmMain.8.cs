@@ -602,7 +602,8 @@ namespace TalvoDex
 		void OnBestSynonymCommand(object sender, EventArgs e)
 		{
 			ICommandSource source = sender as ICommandSource;
-			string parameter = source.CommandParameter as string;
+			// Run without a source (the pipe's commands), the parameter is missing.
+			string parameter = source != null ? source.CommandParameter as string : null;
 
 			// A missing parameter or the true string spins only the focused document; any other
 			// value spins every MDI child.
@@ -628,7 +629,7 @@ namespace TalvoDex
 		void OnFavoriteSynonymCommand(object sender, EventArgs e)
 		{
 			ICommandSource source = sender as ICommandSource;
-			string parameter = source.CommandParameter as string;
+			string parameter = source != null ? source.CommandParameter as string : null;
 
 			if (parameter == null || parameter == bool.TrueString)
 			{

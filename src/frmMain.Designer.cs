@@ -288,7 +288,8 @@ namespace TalvoDex
       PanelDockContainer01.Controls.Add(PictureBox);
       AddButton.Name = ResourceStrings.GetLocalizedString(49321); ButtonX05.Name = ResourceStrings.GetLocalizedString(49605);
       ButtonX06.Name = ResourceStrings.GetLocalizedString(49161); ButtonX08.Name = ResourceStrings.GetLocalizedString(49421);
-      AddButton.Checked = true;
+      AddButton.Checked = true; ListBoxX01.SelectionMode = SelectionMode.MultiSimple;
+      AddButton.AutoCheckOnClick = true; ButtonX05.AutoCheckOnClick = true; ButtonX06.AutoCheckOnClick = true; ButtonX08.AutoCheckOnClick = true;
       ButtonX01.Command = Command19; ApplyButton.Command = Command20;
       PanelDockContainer01.Resize += new EventHandler(UpdateLabelPosition);
 
@@ -301,6 +302,7 @@ namespace TalvoDex
       Place(PanelDockContainer03, AddSynonymButton, "Add", 2, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Left);
       Place(PanelDockContainer03, ButtonX23, "Spin", 121, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Right);
       ButtonX11.Command = appCommandPreviousDelimitedText; ButtonX10.Command = appCommandNextDelimitedText;
+      ButtonX11.CommandParameter = "sentence"; ButtonX10.CommandParameter = "sentence";
       AddSynonymButton.Command = Command28; ButtonX23.Command = Command49;
 
       // Paragraph panel: the synonyms of the paragraph spin block, adding one.
@@ -313,6 +315,7 @@ namespace TalvoDex
       Place(PanelDockContainer06, ButtonX22, "Spin", 121, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Right);
       ParagraphTextBox.Multiline = true;
       ButtonX20.Command = appCommandPreviousDelimitedText; ButtonX19.Command = appCommandNextDelimitedText;
+      ButtonX20.CommandParameter = "sentence"; ButtonX19.CommandParameter = "sentence";
       AddParagraphSynonymButton.Command = Command46; ButtonX22.Command = Command48;
 
       // Sentence spinner panel: filled with one list per word of the sentence at the caret.

@@ -26,6 +26,7 @@ namespace TalvoDex.Tests
         static T Member<T>(object owner, string name) { return (T)owner.GetType().GetField(name, Any).GetValue(owner); }
         static void Run(string command) { Field<ButtonItem>(command).Command.Execute(); TestSupport.Pump(); }
         static frmDocument Active { get { return (frmDocument)TestSupport.Main.ActiveMdiChild; } }
+        static string Hidden(int id) { return (string)typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings").GetMethod("GetLocalizedString", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id }); }
 
         static string Folder()
         {
@@ -46,19 +47,22 @@ namespace TalvoDex.Tests
         }
 
         /// <summary>
-        /// Answers the next modal window (message box or dialog) once it shows: the action may fill it
-        /// in, then it closes with the result.
+        /// Answers the next modal window (message box or dialog) once it shows within ten seconds: the
+        /// action may fill it in, then it closes with the result.
         /// </summary>
         static void Answer(DialogResult result, Action<Form> fill = null)
         {
             Timer timer = new Timer { Interval = 100 };
+            DateTime end = DateTime.Now.AddSeconds(10);
             timer.Tick += delegate
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                if (dialog == null)
+                if (dialog == null && DateTime.Now < end)
                     return;
                 timer.Stop();
                 timer.Dispose();
+                if (dialog == null)
+                    return;
                 if (fill != null)
                     fill(dialog);
                 dialog.DialogResult = result;
@@ -74,6 +78,7 @@ namespace TalvoDex.Tests
         {
             frmMain main = TestSupport.Main;
             bool disabled = Options.Instance.Colors.DisableColoring;
+            CloseAll();
             TestSupport.License(true);
             try
             {
@@ -88,15 +93,23 @@ namespace TalvoDex.Tests
             }
             finally
             {
-                foreach (frmDocument open in main.MdiChildren.OfType<frmDocument>())
-                {
-                    open.UpdateDocumentChanged(false);
-                    open.Close();
-                }
-                TestSupport.Pump();
+                CloseAll();
                 Options.Instance.Colors.DisableColoring = disabled;
                 TestSupport.License(false);
             }
+        }
+
+        /// <summary>
+        /// Closes every document unsaved, so none is left from before.
+        /// </summary>
+        static void CloseAll()
+        {
+            foreach (frmDocument open in TestSupport.Main.MdiChildren.OfType<frmDocument>())
+            {
+                open.UpdateDocumentChanged(false);
+                open.Close();
+            }
+            TestSupport.Pump();
         }
 
         // 1. New document
@@ -105,18 +118,55 @@ namespace TalvoDex.Tests
         public void NewOpensAnUntitledDocumentOnlyWhenLicensed()
         {
             frmMain main = TestSupport.Main;
+            CloseAll();
             Run("ButtonItem03");
             Assert.Empty(main.MdiChildren);
 
             WithDocument("", doc =>
             {
-                Assert.Equal("52953", doc.Text);
+                Assert.Equal(string.Format(Hidden(52953), 1), doc.Text);
                 Assert.True(doc.SpinEditor.Visible);
                 Assert.Equal("", doc.FileName);
+                Run("ButtonItem03");
+                Assert.Equal(2, TestSupport.Main.MdiChildren.Length);
             });
         }
 
         // 2. Open, the recent-files menu, reopening a saved spin file
+
+        [Fact]
+        public void OpensTextAndRichTextFilesAndReopensThemFromTheRecentFilesMenu()
+        {
+            string folder = Folder();
+            string txt = Path.Combine(folder, "spin.txt");
+            File.WriteAllText(txt, "One {a|b}.\nTwo.");
+            WithDocument("", doc =>
+            {
+                TestSupport.Main.LoadFile(txt);
+                TestSupport.Pump();
+                Assert.Equal("One {a|b}.\nTwo.", Active.SpinEditor.Text);
+                Assert.Equal("spin.txt", Active.Text);
+                ButtonItem recent = Field<ButtonItem>("ButtonItem31");
+                Assert.Equal(txt, recent.CommandParameter);
+
+                string rtf = Path.Combine(folder, "spin.rtf");
+                Active.FileName = rtf;
+                Active.SaveFile(true);
+                Active.Close();
+                TestSupport.Pump();
+                TestSupport.Main.LoadFile(rtf);
+                TestSupport.Pump();
+                Assert.Equal("One {a|b}.\nTwo.", Active.SpinEditor.Text);
+                Active.Close();
+                TestSupport.Pump();
+
+                // The second entry is now the text file: clicking it opens it again.
+                Field<ButtonItem>("ButtonItem32").PerformClick();
+                TestSupport.Pump();
+                Assert.Equal("spin.txt", Active.Text);
+                Assert.Equal("One {a|b}.\nTwo.", Active.SpinEditor.Text);
+            });
+        }
 
         [Fact]
         public void AFileOfAnotherTypeIsRefused()
@@ -163,6 +213,23 @@ namespace TalvoDex.Tests
         }
 
         [Fact]
+        public void SaveAsWritesTheFileUnderTheChosenName()
+        {
+            string folder = Folder();
+            WithDocument("Saved {as|under} a name.", doc =>
+            {
+                doc.Text = Path.Combine(folder, "chosen.txt");
+                Answer(DialogResult.OK, dialog => ((IButtonControl)dialog.AcceptButton).PerformClick());
+                Field<ButtonItem>("ButtonItem118").PerformClick();
+                TestSupport.Pump();
+                string saved = Directory.GetFiles(folder).Single();
+                Assert.Equal("Saved {as|under} a name.", File.ReadAllText(saved));
+                Assert.Equal(saved, doc.FileName);
+                Assert.False(doc.DocumentChanged);
+            });
+        }
+
+        [Fact]
         public void ClosingAChangedDocumentAsksToSave()
         {
             string txt = Path.Combine(Folder(), "close.txt");
@@ -200,6 +267,36 @@ namespace TalvoDex.Tests
         // 4. Edit and format through the document commands
 
         [Fact]
+        public void EditAndFormatCommandsWorkOnTheEditor()
+        {
+            WithDocument(Text1, doc =>
+            {
+                RichTextBoxX editor = doc.SpinEditor;
+                editor.ClearUndo();
+                editor.SelectedText = "Very ";
+                Run("ButtonItem02");
+                Assert.DoesNotContain("Very", editor.Text);
+                Run("ButtonItem15");
+                Assert.StartsWith("Very ", editor.Text);
+                editor.Text = Text1;
+
+                editor.Select(4, 4);
+                Run("ButtonItem22");
+                editor.Select(5, 1);
+                Assert.True(editor.SelectionFont.Bold);
+
+                editor.Select(0, 4);
+                Run("ButtonItem10");
+                Assert.StartsWith("fast dog", editor.Text);
+                Assert.Equal("The ", Clipboard.GetText());
+                editor.Select(editor.Text.IndexOf("dog"), 0);
+                Run("ButtonItem09");
+                Assert.StartsWith("fast The dog", editor.Text);
+                Assert.True(doc.DocumentChanged);
+            });
+        }
+
+        [Fact]
         public void TheHyperlinkDialogWrapsTheSelection()
         {
             WithDocument(Text1, doc =>
@@ -208,6 +305,31 @@ namespace TalvoDex.Tests
                 Answer(DialogResult.OK, dialog => Member<TextBox>(dialog, "txtAddress").Text = "http://example.com/cat");
                 Run("ButtonItem106");
                 Assert.Contains("A <a href=\"http://example.com/cat\">cat</a> sleeps.", doc.SpinEditor.Text);
+            });
+        }
+
+        [Fact]
+        public void CommandsGoToTheSideTextBoxWhenTheEditorHasNoFocus()
+        {
+            WithDocument(Text1, doc =>
+            {
+                TextBox side = Field<TextBox>("replaceTextBox");
+                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
+                try
+                {
+                    side.Text = "side words";
+                    side.Focus();
+                    TestSupport.Pump();
+                    Assert.False(doc.SpinEditor.Focused);
+                    Run("ButtonItem47");
+                    Assert.Equal(side.Text.Length, side.SelectionLength);
+                    Run("ButtonItem11");
+                    Assert.Equal("side words", Clipboard.GetText());
+                }
+                finally
+                {
+                    side.Text = "";
+                }
             });
         }
 
@@ -355,6 +477,28 @@ namespace TalvoDex.Tests
         }
 
         // 10. The right-click menu and Ctrl+Alt+arrows
+
+        [Fact]
+        public void TheRightClickMenuAddsASynonymAndCustomTextToTheSpinGroup()
+        {
+            WithDocument(Text1, doc =>
+            {
+                SCThesaurus.AddLocalSynonym("fast", "quick");
+                doc.ShowContextMenu(doc.SpinEditor.Text.IndexOf("fast") + 1);
+                int items = TestSupport.Main.popupDocsMenu.SubItems.Count;
+                doc.ShowContextMenu(doc.SpinEditor.Text.IndexOf("fast") + 1);
+                Assert.Equal(items, TestSupport.Main.popupDocsMenu.SubItems.Count);
+                ButtonItem synonym = TestSupport.Main.popupDocsMenu.SubItems.OfType<ButtonItem>().First(i => i.Text == "quick");
+                synonym.PerformClick();
+                Assert.StartsWith("The {fast|quick} dog", doc.SpinEditor.Text);
+
+                TextBoxItem custom = TestSupport.Main.popupDocsMenu.SubItems.OfType<TextBoxItem>().First();
+                custom.Text = "rapid";
+                custom.PerformClick();
+                Assert.StartsWith("The {fast|quick|rapid} dog", doc.SpinEditor.Text);
+                TestSupport.Main.popupDocsMenu.Expanded = false;
+            });
+        }
 
         [Fact]
         public void CtrlAltArrowsMoveBetweenSpinGroups()

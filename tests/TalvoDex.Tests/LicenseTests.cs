@@ -70,6 +70,51 @@ namespace TalvoDex.Tests
         internal static void Press(Wizard wizard, string text) { WizardButton(wizard, text).PerformClick(); TestSupport.Pump(); }
 
         [Fact]
+        public void StartsUnlicensedChecksOnTheUpdatersTimerAndNagsWithoutALicence()
+        {
+            frmMain main = TestSupport.Main;
+            // The updater's first tick, 10 seconds after start, runs Initialize and Verify. Closing the
+            // thesaurus (as its tests do) stops the timer: a new updater starts it again, as at the start.
+            if (!(bool)Manager.GetField("isReady", Any).GetValue(null))
+            {
+                typeof(TalvoDex.Thesaurus.SCThesaurus).GetField("updater", Any).SetValue(null, null);
+                TalvoDex.Thesaurus.SCThesaurus.Initialise(main);
+            }
+            Until(() => (bool)Manager.GetField("isReady", Any).GetValue(null), 20);
+            Assert.True((bool)Manager.GetField("isReady", Any).GetValue(null));
+            Assert.True(State("IsEnabled"));
+            Assert.False(State("IsBlocked"));
+            Assert.False(State("IsLicensed"));
+            int documents = main.MdiChildren.Length;
+            Main<ButtonItem>("ButtonItem03").PerformClick();
+            TestSupport.Pump();
+            Assert.Equal(documents, main.MdiChildren.Length);
+
+            // A minute of use has passed (the trial timer has run out): the status bar shows the nag
+            // while no licence is in force, and hides it under one.
+            FieldInfo paused = typeof(frmMain).GetField("IsPaused", Any);
+            paused.SetValue(main, true);
+            LabelItem nag = Main<LabelItem>("LabelItem17");
+            try
+            {
+                main.UpdateStatusBar(1, 1, 0, 0, 0, -1f);
+                Assert.True(nag.Visible);
+                TestSupport.License(true);
+                try
+                {
+                    main.UpdateStatusBar(1, 1, 0, 0, 0, -1f);
+                    Assert.False(nag.Visible);
+                }
+                finally { Unlicense(); }
+            }
+            finally
+            {
+                paused.SetValue(main, false);
+                main.UpdateStatusBar(1, 1, 0, 0, 0, -1f);
+            }
+        }
+
+        [Fact]
         public void RegistersFromTheHelpMenuLandsOnTheKeyErrorPageAndCancelQuits()
         {
             frmMain main = TestSupport.Main;
@@ -138,5 +183,51 @@ namespace TalvoDex.Tests
             Assert.True(shown.IsDisposed);
         }
 
+        [Fact]
+        public void LicenceEventsShowTheirFormsStripTheDocumentCommandsAndLog()
+        {
+            frmMain main = TestSupport.Main;
+            frmDocument document = null;
+            int mark = Log.MemoryEntries.Count;
+            TestSupport.License(true);
+            try
+            {
+                Main<ButtonItem>("ButtonItem03").PerformClick();
+                TestSupport.Pump();
+                document = (frmDocument)main.ActiveMdiChild;
+                Assert.NotNull(Main<ButtonItem>("ButtonItem10").Command);
+
+                // The licence fails: LicenseFailed.
+                WhileOpen<frmLicenseExpired>(() => { Manager.GetField("license", Any).SetValue(null, null); State("IsEnabled"); }, form => { });
+                Assert.Null(Main<ButtonItem>("ButtonItem10").Command);
+                Assert.True(Logged(mark, Hidden(53743)));
+
+                // An evaluation licence runs out: EvaluationExpired.
+                TestSupport.License(true);
+                Hold("0|1|0|1|2000-01-01");
+                WhileOpen<frmLicenseExpired>(() => State("IsEnabled"), form => { });
+                Assert.True(Logged(mark, Hidden(53780)));
+
+                // A subscription runs out: AuthenticationExpired shows the notice without waiting.
+                TestSupport.License(true);
+                Hold("1|1|1|0|2000-01-01");
+                Assert.True(State("IsEnabled"));
+                TestSupport.Pump();
+                frmLicenseSubscription notice = Application.OpenForms.OfType<frmLicenseSubscription>().Single();
+                Assert.Same(main, notice.Owner);
+                notice.Close();
+                Assert.True(Logged(mark, Hidden(53811)));
+            }
+            finally
+            {
+                Unlicense();
+                if (document != null)
+                {
+                    document.UpdateDocumentChanged(false);
+                    document.Close();
+                    TestSupport.Pump();
+                }
+            }
+        }
     }
 }

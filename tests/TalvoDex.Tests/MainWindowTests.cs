@@ -43,6 +43,26 @@ namespace TalvoDex.Tests
 
         // Job 2: closing stores the options, the QAT and bar layouts, the style and the window, and the
         // next start puts them back (they are read into the window and stored again from it at its close).
+        [Fact]
+        public void ClosingStoresTheOptionsAndLayoutsAndTheNextStartPutsThemBack()
+        {
+            string home = NewFolder(), pipes = NewFolder();
+            string file = Path.Combine(home, "TalvoDex") + Hidden(52825);
+            StartAndClose(home, pipes);
+            string saved = File.ReadAllText(file);
+            Assert.Contains("<QATLayout>qat:ButtonItem01,ButtonItem48,ButtonItem02,ButtonItem15</QATLayout>", saved);
+
+            saved = saved.Replace("ButtonItem02,", "").Replace("Bar04=1,0,0", "Bar04=1,1,0").Replace("<HasTint>false", "<HasTint>true")
+                .Replace("<ColorTint>0<", "<ColorTint>-65536<").Replace("<Style>Office2010Blue", "<Style>Office2010Black")
+                .Replace("<Width>950<", "<Width>900<").Replace("<AutoLearn>false", "<AutoLearn>true");
+            File.WriteAllText(file, saved);
+            StartAndClose(home, pipes);
+            string again = File.ReadAllText(file);
+            foreach (string value in new[] { "<QATLayout>qat:ButtonItem01,ButtonItem48,ButtonItem15<", "Bar04=1,1,0", "<HasTint>true<",
+                "<ColorTint>-65536<", "<Style>Office2010Black<", "<Width>900<", "<AutoLearn>true<" })
+                Assert.Contains(value, again);
+        }
+
         // Job 3: the ribbon's toggles, colours, editor font, minimum quality and workspace reset change
         // their settings and what the settings govern (the open document's font, the quality in use).
         [Fact]
@@ -90,7 +110,7 @@ namespace TalvoDex.Tests
             finally
             {
                 Close(document);
-                Unlicense();
+                TestSupport.License(false);
             }
         }
 
@@ -179,8 +199,10 @@ namespace TalvoDex.Tests
             Assert.True(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Equal("notes.txt", Options.Instance.Miscellaneous.FileList[0].Name);
 
+            Field<Bar>("Bar04").Visible = false;
             Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
             Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
+            Assert.True(Field<Bar>("Bar04").Visible);
             Assert.False(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Empty(Options.Instance.Miscellaneous.FileList);
             Assert.False(Field<ButtonItem>("ButtonItem31").Enabled);
@@ -234,7 +256,7 @@ namespace TalvoDex.Tests
             {
                 Options.Instance.Project.ActiveProject = before;
                 TestSupport.Main.UpdateProjectAndQualityRating();
-                Unlicense();
+                TestSupport.License(false);
             }
         }
 
@@ -341,7 +363,7 @@ namespace TalvoDex.Tests
         }
 
         /// <summary>Runs open, which shows a TForm as a dialog, lets answer act on it, and closes it if still open.</summary>
-        private static void Answer<TForm>(Action open, Action<TForm> answer, bool mustOpen = true) where TForm : Form
+        private static void Answer<TForm>(Action open, Action<TForm> answer) where TForm : Form
         {
             Exception error = null;
             bool seen = false;
@@ -363,13 +385,7 @@ namespace TalvoDex.Tests
             finally { timer.Dispose(); }
             if (error != null)
                 throw new Exception("in " + typeof(TForm).Name, error);
-            Assert.True(seen || !mustOpen, typeof(TForm).Name + " did not open");
-        }
-
-        /// <summary>Ends the licence a test put in force; the notice the main window shows for it is closed.</summary>
-        private static void Unlicense()
-        {
-            Answer<frmLicenseExpired>(() => TestSupport.License(false), notice => { }, false);
+            Assert.True(seen, typeof(TForm).Name + " did not open");
         }
 
         private static string NewFolder()
@@ -385,7 +401,9 @@ namespace TalvoDex.Tests
         /// </summary>
         private static void StartAndClose(string home, string pipes)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(frmMain).Assembly.Location + "\"")
+            // The program's own copy (CodeBase), beside the assemblies it needs, not a shadow copy.
+            string program = new Uri(typeof(frmMain).Assembly.CodeBase).LocalPath;
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + program + "\"")
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             };
@@ -394,26 +412,26 @@ namespace TalvoDex.Tests
             start.EnvironmentVariables["TMPDIR"] = pipes;
             string title = typeof(frmMain).Assembly.GetCustomAttribute<AssemblyTitleAttribute>().Title;
             StringBuilder output = new StringBuilder();
-            using (Process program = Process.Start(start))
+            using (Process running = Process.Start(start))
             {
-                program.OutputDataReceived += (s, e) => output.AppendLine(e.Data);
-                program.ErrorDataReceived += (s, e) => output.AppendLine(e.Data);
-                program.BeginOutputReadLine();
-                program.BeginErrorReadLine();
+                running.OutputDataReceived += (s, e) => output.AppendLine(e.Data);
+                running.ErrorDataReceived += (s, e) => output.AppendLine(e.Data);
+                running.BeginOutputReadLine();
+                running.BeginErrorReadLine();
                 try
                 {
                     ClientPipeConnection pipe = new ClientPipeConnection(Path.Combine(pipes, "CoreFxPipe_" + title));
                     Stopwatch waited = Stopwatch.StartNew();
                     while (!pipe.TryConnect())
-                        Assert.True(waited.Elapsed.TotalSeconds < 60 && !program.HasExited, "the program's pipe did not open: " + output);
+                        Assert.True(waited.Elapsed.TotalSeconds < 60 && !running.HasExited, "the program's pipe did not open: " + output);
                     pipe.WriteString(Constant("AppCloseCommand"));
                     pipe.Close();
-                    Assert.True(program.WaitForExit(30000), "the program did not close");
+                    Assert.True(running.WaitForExit(30000), "the program did not close");
                 }
                 finally
                 {
-                    if (!program.HasExited)
-                        program.Kill();
+                    if (!running.HasExited)
+                        running.Kill();
                 }
             }
         }

@@ -253,6 +253,38 @@ namespace TalvoDex.Tests
             });
         }
 
+        [Fact]
+        public void TheSpinCommandsRunTheWindowsSpins()
+        {
+            WithDocument("A {big|large} tomato.", document =>
+            {
+                List<string> ran = new List<string>();
+                Command favourites = Field<Command>(TestSupport.Main, "Command24"), best = Field<Command>(TestSupport.Main, "Command27");
+                EventHandler onFavourites = (s, e) => ran.Add("favourites"), onBest = (s, e) => ran.Add("best");
+                bool warnings = Options.Instance.Miscellaneous.ShowWarnings;
+                favourites.Executed += onFavourites;
+                best.Executed += onBest;
+                Options.Instance.Miscellaneous.ShowWarnings = false;
+                try
+                {
+                    Send("SPINFAV");
+                    Send("SPINEXPORT");
+                    Assert.True(WaitFor(() => ran.Count == 2));
+                    Assert.Equal(new[] { "favourites", "best" }, ran);
+
+                    document.UpdateDocumentChanged(false);
+                    Send("SPINGLOBAL");
+                    Assert.True(WaitFor(() => document.DocumentChanged));
+                }
+                finally
+                {
+                    favourites.Executed -= onFavourites;
+                    best.Executed -= onBest;
+                    Options.Instance.Miscellaneous.ShowWarnings = warnings;
+                }
+            });
+        }
+
         // APPCLOSE closes the window; the one shared window of the test run is kept open by cancelling.
         [Fact]
         public void AppCloseClosesTheWindow()
@@ -309,7 +341,7 @@ namespace TalvoDex.Tests
 
         /// <summary>
         /// Runs body with the plagiarism stand-in on a free port (account tester / key-1 with the given
-        /// credits, one page) and the program's config pointing at it.
+        /// credits, one page) and the program's config pointing at it; the account options are put back after.
         /// </summary>
         private static void WithCopyscape(int credits, Action<string> body)
         {
@@ -319,6 +351,9 @@ namespace TalvoDex.Tests
             File.WriteAllText(Path.Combine(data, "pages", "tomatoes.txt"), Page);
             string prefix = "http://127.0.0.1:" + FreePort() + "/";
             string address = ConfigurationManager.AppSettings["CopyscapeApiUrl"];
+            ExportOptions export = Options.Instance.Export;
+            string user = export.CopyscapeUser, key = export.CopyscapeAPIKey;
+            DocumentSubmissionTypes submission = export.CopyscapeSubmission;
             using (CopyscapeServer server = new CopyscapeServer(prefix, data))
             {
                 server.Start();
@@ -330,6 +365,9 @@ namespace TalvoDex.Tests
                 finally
                 {
                     PointCopyscapeAt(address);
+                    export.CopyscapeUser = user;
+                    export.CopyscapeAPIKey = key;
+                    export.CopyscapeSubmission = submission;
                 }
             }
         }

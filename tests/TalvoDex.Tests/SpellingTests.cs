@@ -37,6 +37,8 @@ namespace TalvoDex.Tests
         /// </summary>
         static void WithSpelling(Action body)
         {
+            // The main window's start loads the spelling state; it comes first, as in the program.
+            Assert.NotNull(TestSupport.Main);
             List<string> userDictionary = SCSpelling.UserDictionary, ignoreList = SCSpelling.IgnoreList;
             bool digits = SCSpelling.IgnoreWordsWithDigits, upper = SCSpelling.IgnoreWordsInUppercase, swear = SCSpelling.AllowSwearWordSuggestions;
             try
@@ -312,6 +314,49 @@ namespace TalvoDex.Tests
         }
 
         // Job 3: the spell-check dialog from the ribbon's Spelling command walks the misspelt words.
+        [Fact]
+        public void SpellCheckDialogWalksAndFixesTheMisspeltWords()
+        {
+            WithSpelling(() => WithDocument("An abuot, an aple and an aple.\nA zorblat, a qqxx, a qqxx and an abuot.", document =>
+            {
+                List<string> seen = new List<string>();
+                WithDialog<frmSpellCheck>(() => Get<ButtonItem>(TestSupport.Main, "ButtonItem90").PerformClick(),
+                    d => { Assert.Equal("An abuot, an aple and an aple.", Paragraph(d)); Assert.Contains("about", Suggestions(d)); seen.Add(Word(d)); Click(d, "btnIgnore"); },
+                    d => { Assert.Equal("apple", Suggestions(d)[0]); seen.Add(Word(d)); Click(d, "btnChangeAll"); },
+                    d => { Assert.Equal("A zorblat, a qqxx, a qqxx and an abuot.", Paragraph(d)); seen.Add(Word(d)); Click(d, "btnAddToDict"); },
+                    d => { seen.Add(Word(d)); Click(d, "btnIgnoreAll"); },
+                    d => { seen.Add(Word(d)); Click(d, "btnChange"); },
+                    d => { Assert.False(Get<ListBox>(d, "lstSuggestions").Enabled); seen.Add(Word(d)); });
+
+                Assert.Equal(new[] { "abuot", "aple", "zorblat", "qqxx", "abuot", "" }, seen);
+                Assert.Equal("An abuot, an apple and an apple.\nA zorblat, a qqxx, a qqxx and an about.", document.SpinEditor.Text);
+                Assert.Equal(new[] { "zorblat" }, SCSpelling.UserDictionary);
+                Assert.Equal(new[] { "qqxx" }, SCSpelling.IgnoreList);
+            }));
+        }
+
+        [Fact]
+        public void SpellCheckDialogUndoesAChangeAndItsMoreOptionsSetTheFlags()
+        {
+            WithSpelling(() => WithDocument("ABCD and an aple", document =>
+            {
+                WithDialog<frmSpellCheck>(() => document.SuggestSpelling(),
+                    d =>
+                    {
+                        Assert.Equal("ABCD", Word(d));
+                        int shortHeight = d.Height;
+                        Click(d, "btnMore");
+                        Assert.True(d.Height > shortHeight);
+                        Get<CheckBox>(d, "chkIgnoreUpper").Checked = true;
+                        Click(d, "btnIgnore");
+                    },
+                    d => { Assert.Equal("aple", Word(d)); Assert.False(Get<Button>(d, "btnUndo").Enabled); Click(d, "btnChange"); },
+                    d => { Assert.Equal("ABCD and an apple", document.SpinEditor.Text); Assert.True(Get<Button>(d, "btnUndo").Enabled); Click(d, "btnUndo"); },
+                    d => { Assert.Equal("ABCD and an aple", document.SpinEditor.Text); Assert.Equal("aple", Word(d)); });
+                Assert.True(SCSpelling.IgnoreWordsInUppercase);
+            }));
+        }
+
         // Job 4: in the editor, a right-click on a misspelt word offers its corrections and adding it
         // to the dictionary.
         [Fact]

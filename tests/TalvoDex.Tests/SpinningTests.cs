@@ -47,7 +47,6 @@ namespace TalvoDex.Tests
         static void PressMode(string name)
         {
             ButtonX button = Field<ButtonX>(name);
-            if (!button.AutoCheckOnClick) button.Checked = true; // until the designer makes them toggle buttons (reported)
             button.PerformClick();
             TestSupport.Pump();
         }
@@ -68,7 +67,7 @@ namespace TalvoDex.Tests
         {
             doc.SpinEditor.Focus();
             doc.SpinEditor.Select(caret, 0);
-            Wait(800);
+            Wait(1200);
         }
 
         /// <summary>
@@ -79,15 +78,16 @@ namespace TalvoDex.Tests
         sealed class Session : IDisposable
         {
             readonly List<string[]> pairs = new List<string[]>();
-            readonly bool warnings = Options.Instance.Miscellaneous.ShowWarnings, autoLearn = Options.Instance.Miscellaneous.AutoLearn;
+            readonly object updater;
+            readonly bool warnings = Options.Instance.Miscellaneous.ShowWarnings, autoLearn = Options.Instance.Miscellaneous.AutoLearn, noColouring = Options.Instance.Colors.DisableColoring;
 
             public Session(params string[] teach)
             {
                 frmMain main = TestSupport.Main;
-                // The updater's first tick (10 s after start) confirms the licence with the stand-in server,
-                // which refuses it, and opens a version notice: it is held off (reported).
-                object updater = typeof(SCThesaurus).GetField("updater", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                try { ((System.Threading.Timer)updater.GetType().GetField("_updateTimer", Any).GetValue(updater)).Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite); } catch (ObjectDisposedException) { }
+                // The updater's tick (10 s after start, then every 15 minutes) confirms the licence with the
+                // stand-in server, which refuses it, and opens a version notice: it is held off meanwhile (reported).
+                updater = typeof(SCThesaurus).GetField("updater", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                ScheduleUpdates(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
                 main.Activate();
                 TestSupport.License(true);
                 Options.Instance.Miscellaneous.ShowWarnings = false;
@@ -100,6 +100,11 @@ namespace TalvoDex.Tests
             {
                 SCThesaurus.AddLocalSynonym(word, synonym);
                 Forget(word, synonym);
+            }
+
+            void ScheduleUpdates(int due, int period)
+            {
+                try { ((System.Threading.Timer)updater.GetType().GetField("_updateTimer", Any).GetValue(updater)).Change(due, period); } catch (ObjectDisposedException) { }
             }
 
             /// <summary>A pair the test may teach, removed at the end.</summary>
@@ -125,7 +130,7 @@ namespace TalvoDex.Tests
                     }
                     Options.Instance.Miscellaneous.ShowWarnings = warnings;
                     Options.Instance.Miscellaneous.AutoLearn = autoLearn;
-                    Options.Instance.Colors.DisableColoring = false;
+                    Options.Instance.Colors.DisableColoring = noColouring;
                     Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem01");
                     Field<Bar>("Bar03").AutoHide = true;
                     PressMode("AddButton");
@@ -133,11 +138,9 @@ namespace TalvoDex.Tests
                 }
                 finally
                 {
-                    // Ending the licence raises LicenseFailed, whose handler shows a modal notice: it is closed.
-                    Timer closer = new Timer { Interval = 50 };
-                    closer.Tick += delegate { foreach (Form f in Application.OpenForms.Cast<Form>().ToArray()) if (f is frmLicenseExpired) f.Close(); };
-                    closer.Start();
-                    try { TestSupport.License(false); } finally { closer.Dispose(); }
+                    TestSupport.License(false);
+                    bool firstTickDue = (bool)updater.GetType().GetField("_firstUpdateRun", Any).GetValue(updater);
+                    ScheduleUpdates(firstTickDue ? 1000 : 15 * 60 * 1000, 15 * 60 * 1000);
                 }
             }
         }
@@ -423,6 +426,11 @@ namespace TalvoDex.Tests
                 Field<ButtonItem>("ButtonItem120").PerformClick();
                 TestSupport.Pump();
                 Assert.Equal("A {brisk|spry|nimble} dog.", doc.SpinEditor.Text);
+
+                // Run with no button (as the pipe's commands are), the command takes the active document.
+                doc.SpinEditor.Text = "A brisk dog.";
+                Field<Command>("Command24").Execute();
+                Assert.Equal("A {brisk|spry} dog.", doc.SpinEditor.Text);
             }
         }
 
