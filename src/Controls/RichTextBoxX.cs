@@ -1935,12 +1935,14 @@ namespace TalvoDex.Controls
                 rtfClipboard.Rtf = Rtf;
                 rtfClipboard.LockWindowUpdate();
 
-                int size = rtfClipboard.Text.Length;
+                string text = rtfClipboard.Text;
+                int size = text.Length;
                 for (int i = 0; i < size; i++)
                 {
                     rtfClipboard.Select(i, 1);
 
-                    char selectedChar = rtfClipboard.SelectedText[0];
+                    // The character is read from the text: Mono selects nothing of an empty line.
+                    char selectedChar = text[i];
 
                     FormatStyle sampleStyle = rtfClipboard.GetFormatAtCursor();
 

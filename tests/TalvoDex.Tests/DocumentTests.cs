@@ -383,7 +383,7 @@ namespace TalvoDex.Tests
         [Fact]
         public void TheViewsShowTheOriginalAndASpunCopyAsHtml()
         {
-            WithDocument(Text1, doc =>
+            WithDocument(Text1.Replace("\n", "\n\n"), doc =>
             {
                 ButtonItem rawHtml = Field<ButtonItem>("ButtonItem123");
                 rawHtml.Checked = true;
@@ -392,10 +392,10 @@ namespace TalvoDex.Tests
                     Field<ButtonItem>("ButtonItem52").PerformClick();
                     Assert.Equal(DocumentViewModes.OriginalView, TestSupport.Main.SelectedViewMode);
                     Assert.NotSame(doc.SpinEditor, doc.ActiveEditor);
-                    Assert.Equal("<P>The fast dog runs big. A cat sleeps.</P>\n<P>Second line here.</P>", doc.ActiveEditor.Text);
+                    Assert.Equal("<P>The fast dog runs big. A cat sleeps.</P>\n\n<P>Second line here.</P>", doc.ActiveEditor.Text);
 
                     Field<ButtonItem>("ButtonItem53").PerformClick();
-                    Assert.Matches("^<P>The fast dog runs (big|large)\\. A cat sleeps\\.</P>\n<P>Second line here\\.</P>$", doc.ActiveEditor.Text);
+                    Assert.Matches("^<P>The fast dog runs (big|large)\\. A cat sleeps\\.</P>\n\n<P>Second line here\\.</P>$", doc.ActiveEditor.Text);
                 }
                 finally
                 {
