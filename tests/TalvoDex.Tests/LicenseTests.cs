@@ -73,8 +73,8 @@ namespace TalvoDex.Tests
         public void StartsUnlicensedChecksOnTheUpdatersTimerAndNagsWithoutALicence()
         {
             frmMain main = TestSupport.Main;
-            // The updater's first tick, 10 seconds after start, runs Initialize and Verify. Closing the
-            // thesaurus (as its tests do) stops the timer: a new updater starts it again, as at the start.
+            // The updater's first tick, 10 seconds after start, runs Initialize and Verify. The tests hold
+            // the timer of the shared window (TestSupport): a new updater starts it again, as at the start.
             if (!(bool)Manager.GetField("isReady", Any).GetValue(null))
             {
                 typeof(TalvoDex.Thesaurus.SCThesaurus).GetField("updater", Any).SetValue(null, null);

@@ -78,16 +78,11 @@ namespace TalvoDex.Tests
         sealed class Session : IDisposable
         {
             readonly List<string[]> pairs = new List<string[]>();
-            readonly object updater;
             readonly bool warnings = Options.Instance.Miscellaneous.ShowWarnings, autoLearn = Options.Instance.Miscellaneous.AutoLearn, noColouring = Options.Instance.Colors.DisableColoring;
 
             public Session(params string[] teach)
             {
                 frmMain main = TestSupport.Main;
-                // The updater's tick (10 s after start, then every 15 minutes) confirms the licence with the
-                // stand-in server, which refuses it, and opens a version notice: it is held off meanwhile (reported).
-                updater = typeof(SCThesaurus).GetField("updater", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-                ScheduleUpdates(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
                 main.Activate();
                 TestSupport.License(true);
                 Options.Instance.Miscellaneous.ShowWarnings = false;
@@ -100,11 +95,6 @@ namespace TalvoDex.Tests
             {
                 SCThesaurus.AddLocalSynonym(word, synonym);
                 Forget(word, synonym);
-            }
-
-            void ScheduleUpdates(int due, int period)
-            {
-                try { ((System.Threading.Timer)updater.GetType().GetField("_updateTimer", Any).GetValue(updater)).Change(due, period); } catch (ObjectDisposedException) { }
             }
 
             /// <summary>A pair the test may teach, removed at the end.</summary>
@@ -139,8 +129,6 @@ namespace TalvoDex.Tests
                 finally
                 {
                     TestSupport.License(false);
-                    bool firstTickDue = (bool)updater.GetType().GetField("_firstUpdateRun", Any).GetValue(updater);
-                    ScheduleUpdates(firstTickDue ? 1000 : 15 * 60 * 1000, 15 * 60 * 1000);
                 }
             }
         }

@@ -39,6 +39,10 @@ namespace TalvoDex.Tests
                     main = new frmMain();
                     main.Show();
                     Application.DoEvents();
+                    // The updater's timer (first tick 10 s after the start) checks the licence and asks the
+                    // server in the middle of other tests: it is held; the test of that tick starts a new one.
+                    object updater = typeof(TalvoDex.Thesaurus.SCThesaurus).GetField("updater", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+                    ((System.Threading.Timer)updater.GetType().GetField("_updateTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(updater)).Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
                 }
                 return main;
             }
