@@ -195,7 +195,9 @@ namespace DevComponents.DotNetBar
                     var c = item.Control;
                     if (c == null) continue;
                     if (c.Parent != content) content.Controls.Add(c);
-                    c.Dock = DockStyle.Fill;
+                    // Only the shown control fills the area: Mono would squeeze a hidden one to nothing and lose its
+                    // anchored layout.
+                    c.Dock = item == selected ? DockStyle.Fill : DockStyle.None;
                     c.Visible = item == selected;
                 }
                 title.Text = selected != null ? selected.Text : Text;
@@ -256,8 +258,8 @@ namespace DevComponents.DotNetBar
             base.OnLayout(e);
             if (!DockMode) { strip.SetBounds(0, 0, Width, Height); return; }
             if (Collapsed) { collapsed.SetBounds(0, 0, Width, Height); return; }
-            int ch = caption.GetPreferredSize(Size.Empty).Height, th = tabs.Visible ? tabs.GetPreferredSize(Size.Empty).Height : 0;
-            caption.AutoSize = tabs.AutoSize = false;
+            int ch = caption.GetPreferredSize(Size.Empty).Height, th = tabs.Items.Count > 1 ? tabs.Items[0].GetPreferredSize(Size.Empty).Height + tabs.Padding.Vertical + 2 : 0;
+            caption.AutoSize = false;
             caption.SetBounds(0, 0, Width, ch);
             tabs.SetBounds(0, Height - th, Width, th);
             content.SetBounds(0, ch, Width, Math.Max(0, Height - ch - th));
