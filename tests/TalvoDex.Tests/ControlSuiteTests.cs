@@ -5,6 +5,7 @@ using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using TalvoDex.Controls;
 using Xunit;
+using static TalvoDex.Tests.TestSupport;
 using static TalvoDex.Tests.LicenseTests;
 
 namespace TalvoDex.Tests
@@ -70,12 +71,12 @@ namespace TalvoDex.Tests
                     if (e.NewPage == contacting) backOnContact = WizardButton(wizard, "< Back").Enabled;
                 };
                 Press(wizard, "Next >");
-                Until(() => shown.Count == 2, 15);
+                WaitFor(() => shown.Count == 2);
                 Assert.Equal(new[] { contacting, keyError }, shown);
                 Assert.Equal(false, backOnContact);
                 Assert.False(WizardButton(wizard, "Finish").Enabled);
                 Press(wizard, "< Back");
-                Until(() => shown.Count == 4, 15);
+                WaitFor(() => shown.Count == 4);
                 Assert.Equal(new[] { contacting, keyError, contacting, keyError }, shown);
             }
             finally { form.Close(); }
@@ -147,7 +148,7 @@ namespace TalvoDex.Tests
             }
             finally
             {
-                Unlicense();
+                TestSupport.License(false);
                 if (document != null)
                 {
                     document.UpdateDocumentChanged(false);

@@ -9,6 +9,7 @@ using TalvoDex.Controls;
 using TalvoDex.Support;
 using TalvoDex.Thesaurus;
 using Xunit;
+using static TalvoDex.Tests.TestSupport;
 
 namespace TalvoDex.Tests
 {
@@ -26,7 +27,6 @@ namespace TalvoDex.Tests
         static T Member<T>(object owner, string name) { return (T)owner.GetType().GetField(name, Any).GetValue(owner); }
         static void Run(string command) { Field<ButtonItem>(command).Command.Execute(); TestSupport.Pump(); }
         static frmDocument Active { get { return (frmDocument)TestSupport.Main.ActiveMdiChild; } }
-        static string Hidden(int id) { return (string)typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings").GetMethod("GetLocalizedString", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id }); }
 
         static string Folder()
         {

@@ -1,12 +1,12 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
 using TalvoDex.Logging;
 using Xunit;
+using static TalvoDex.Tests.TestSupport;
 
 namespace TalvoDex.Tests
 {
@@ -23,7 +23,6 @@ namespace TalvoDex.Tests
         internal static T Get<T>(object owner, string name) { return (T)owner.GetType().GetField(name, Any).GetValue(owner); }
         internal static T Main<T>(string name) { return Get<T>(TestSupport.Main, name); }
         internal static bool State(string property) { return (bool)Manager.GetProperty(property, Any).GetValue(null, null); }
-        internal static string Hidden(int id) { return (string)typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings").GetMethod("GetLocalizedString", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id }); }
         /// <summary>Whether the message was logged since the log held mark entries (the newest come first).</summary>
         static bool Logged(int mark, string message) { return Log.MemoryEntries.Take(Log.MemoryEntries.Count - mark).Any(entry => entry.Message == message); }
 
@@ -32,37 +31,6 @@ namespace TalvoDex.Tests
         {
             object licence = Activator.CreateInstance(typeof(frmMain).Assembly.GetType("TalvoDex.ExpiringLicense"), Any, null, new object[] { terms }, null);
             Manager.GetField("license", Any).SetValue(null, licence);
-        }
-
-        /// <summary>Ends the licence held; the main window's notice that follows is closed.</summary>
-        internal static void Unlicense() { WhileOpen<frmLicenseExpired>(() => TestSupport.License(false), form => { }, false); }
-
-        /// <summary>Runs open (which may show a modal form of type T), uses the form once it shows, then closes it.</summary>
-        internal static void WhileOpen<T>(Action open, Action<T> use, bool mustOpen = true) where T : Form
-        {
-            ExceptionDispatchInfo failure = null;
-            bool seen = false;
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += delegate
-            {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault();
-                if (form == null || seen) return;
-                seen = true;
-                timer.Stop();
-                try { use(form); } catch (Exception e) { failure = ExceptionDispatchInfo.Capture(e); }
-                if (!form.IsDisposed) form.Close();
-            };
-            timer.Start();
-            try { open(); TestSupport.Pump(); }
-            finally { timer.Dispose(); }
-            if (failure != null) failure.Throw();
-            if (mustOpen) Assert.True(seen, typeof(T).Name + " did not open");
-        }
-
-        internal static void Until(Func<bool> done, int seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!done() && DateTime.Now < end) { Application.DoEvents(); System.Threading.Thread.Sleep(20); }
         }
 
         internal static WizardPage Page(Wizard wizard) { return wizard.WizardPages.FirstOrDefault(page => page.Visible); }
@@ -80,7 +48,7 @@ namespace TalvoDex.Tests
                 typeof(TalvoDex.Thesaurus.SCThesaurus).GetField("updater", Any).SetValue(null, null);
                 TalvoDex.Thesaurus.SCThesaurus.Initialise(main);
             }
-            Until(() => (bool)Manager.GetField("isReady", Any).GetValue(null), 20);
+            WaitFor(() => (bool)Manager.GetField("isReady", Any).GetValue(null));
             Assert.True((bool)Manager.GetField("isReady", Any).GetValue(null));
             Assert.True(State("IsEnabled"));
             Assert.False(State("IsBlocked"));
@@ -105,7 +73,7 @@ namespace TalvoDex.Tests
                     main.UpdateStatusBar(1, 1, 0, 0, 0, -1f);
                     Assert.False(nag.Visible);
                 }
-                finally { Unlicense(); }
+                finally { TestSupport.License(false); }
             }
             finally
             {
@@ -144,7 +112,7 @@ namespace TalvoDex.Tests
 
                     Press(wizard, "Next >");
                     WizardPage keyError = Get<WizardPage>(form, "wzradFetchLicense_ProductKeyError");
-                    Until(() => Page(wizard) == keyError, 15);
+                    WaitFor(() => Page(wizard) == keyError);
                     Assert.Same(keyError, Page(wizard));
                     Assert.False(State("IsLicensed"));
 
@@ -220,7 +188,7 @@ namespace TalvoDex.Tests
             }
             finally
             {
-                Unlicense();
+                TestSupport.License(false);
                 if (document != null)
                 {
                     document.UpdateDocumentChanged(false);

@@ -13,6 +13,7 @@ using TalvoDex.InterProc.NamedPipes;
 using TalvoDex.Logging;
 using TalvoDex.Thesaurus;
 using Xunit;
+using static TalvoDex.Tests.TestSupport;
 
 namespace TalvoDex.Tests
 {
@@ -179,10 +180,10 @@ namespace TalvoDex.Tests
             Field<ButtonItem>("ButtonItem80").PerformClick();
             Field<ButtonItem>("ButtonItem82").PerformClick();
             Assert.True(main.Visible);
-            Answer<frmAbout>(() => Field<ButtonItem>("ButtonItem86").PerformClick(), about => Assert.Contains(frmMain.Version.ToString(), Texts(about)));
-            Answer<frmRegistration>(() => Field<ButtonItem>("ButtonItem84").PerformClick(), registration => { });
+            WhileOpen<frmAbout>(() => Field<ButtonItem>("ButtonItem86").PerformClick(), about => Assert.Contains(frmMain.Version.ToString(), Texts(about)));
+            WhileOpen<frmRegistration>(() => Field<ButtonItem>("ButtonItem84").PerformClick(), registration => { });
             Assert.Null(Field<frmRegistration>("RegistrationForm"));
-            Answer<frmLicenseDetails>(() => Field<ButtonItem>("ButtonItem85").PerformClick(), details => { });
+            WhileOpen<frmLicenseDetails>(() => Field<ButtonItem>("ButtonItem85").PerformClick(), details => { });
         }
 
         // Job 6: only OK on the warning lets the workspace reset (read as DialogResult) and the recent
@@ -194,14 +195,14 @@ namespace TalvoDex.Tests
             Options.Instance.Miscellaneous.AutoLearn = true;
             Call("UpdateMiscellaneousEntry", "notes.txt", "/tmp/notes.txt", true);
 
-            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
-            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
             Assert.True(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Equal("notes.txt", Options.Instance.Miscellaneous.FileList[0].Name);
 
             Field<Bar>("Bar04").Visible = false;
-            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
-            Answer<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
             Assert.True(Field<Bar>("Bar04").Visible);
             Assert.False(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Empty(Options.Instance.Miscellaneous.FileList);
@@ -244,7 +245,7 @@ namespace TalvoDex.Tests
             try
             {
                 ProjectDataOptions other = Options.Instance.Project.Projects.First(p => p.ProjectGuid != before);
-                Answer<frmProjectSelect>(() => Field<ButtonItem>("ButtonItem113").PerformClick(), select =>
+                WhileOpen<frmProjectSelect>(() => Field<ButtonItem>("ButtonItem113").PerformClick(), select =>
                 {
                     Field<ComboBox>(select, "cbProject").SelectedItem = other.Name;
                     Field<Button>(select, "btnOK").PerformClick();
@@ -309,12 +310,6 @@ namespace TalvoDex.Tests
             return typeof(frmMain).GetMethod(name, Any).Invoke(TestSupport.Main, args);
         }
 
-        private static string Hidden(int id)
-        {
-            Type strings = typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings");
-            return (string)strings.GetMethod("GetLocalizedString", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id });
-        }
-
         /// <summary>A pick in the colour picker's palette.</summary>
         private static void Pick(ColorPickerDropDown picker, Color color)
         {
@@ -360,32 +355,6 @@ namespace TalvoDex.Tests
             document.UpdateDocumentChanged(false);
             document.Close();
             TestSupport.Pump();
-        }
-
-        /// <summary>Runs open, which shows a TForm as a dialog, lets answer act on it, and closes it if still open.</summary>
-        private static void Answer<TForm>(Action open, Action<TForm> answer) where TForm : Form
-        {
-            Exception error = null;
-            bool seen = false;
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                TForm form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible);
-                if (form == null || seen)
-                    return;
-                seen = true;
-                timer.Stop();
-                try { answer(form); }
-                catch (Exception ex) { error = ex; }
-                if (!form.IsDisposed && form.Visible)
-                    form.Close();
-            };
-            timer.Start();
-            try { open(); }
-            finally { timer.Dispose(); }
-            if (error != null)
-                throw new Exception("in " + typeof(TForm).Name, error);
-            Assert.True(seen, typeof(TForm).Name + " did not open");
         }
 
         private static string NewFolder()

@@ -16,6 +16,7 @@ using TalvoDex.InterProc.NamedPipes;
 using TalvoDex.Logging;
 using TalvoDex.Miscellaneous;
 using Xunit;
+using static TalvoDex.Tests.TestSupport;
 
 namespace TalvoDex.Tests
 {
@@ -471,8 +472,7 @@ namespace TalvoDex.Tests
 
         /// <summary>
         /// Runs body with a licence in force and the documents' colouring off (it fails under Mono,
-        /// RichTextBoxX's area); switching the licence off makes the window show the licence notice,
-        /// which is closed.
+        /// RichTextBoxX's area).
         /// </summary>
         private static void Licensed(Action body)
         {
@@ -486,7 +486,7 @@ namespace TalvoDex.Tests
             }
             finally
             {
-                WhileOpen<frmLicenseExpired>(() => TestSupport.License(false), form => { }, false);
+                TestSupport.License(false);
                 Options.Instance.Colors.DisableColoring = disableColoring;
             }
         }
@@ -508,45 +508,6 @@ namespace TalvoDex.Tests
         private static object Call(object owner, string method, params object[] args)
         {
             return owner.GetType().GetMethod(method, Any).Invoke(owner, args);
-        }
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                    return false;
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
-        /// <summary>Runs open, which shows a TForm as a dialog, acts on the form once it shows and closes it.</summary>
-        private static void WhileOpen<TForm>(Action open, Action<TForm> act, bool mustOpen = true) where TForm : Form
-        {
-            Exception error = null;
-            bool seen = false;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                TForm form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible);
-                if (form == null || seen)
-                    return;
-                seen = true;
-                timer.Stop();
-                try { act(form); }
-                catch (Exception ex) { error = ex; }
-                if (!form.IsDisposed && form.Visible)
-                    form.Close();
-            };
-            timer.Start();
-            try { open(); }
-            finally { timer.Stop(); timer.Dispose(); }
-            if (error != null)
-                throw new Exception(typeof(TForm).Name + ": " + error.Message, error);
-            Assert.True(seen || !mustOpen, typeof(TForm).Name + " did not open");
         }
 
         #endregion

@@ -9,6 +9,7 @@ using DevComponents.DotNetBar.Controls;
 using TalvoDex.Controls;
 using TalvoDex.Thesaurus;
 using Xunit;
+using static TalvoDex.Tests.TestSupport;
 
 namespace TalvoDex.Tests
 {
@@ -22,7 +23,6 @@ namespace TalvoDex.Tests
 
         static T Field<T>(string name) { return (T)typeof(frmMain).GetField(name, Any).GetValue(TestSupport.Main); }
         static object Call(string name, params object[] args) { return typeof(frmMain).GetMethod(name, Any).Invoke(TestSupport.Main, args); }
-        static string Hidden(int id) { return (string)typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings").GetMethod("GetLocalizedString", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id }); }
         static void Raise(Control control, string method, EventArgs e) { typeof(Control).GetMethod(method, Any).Invoke(control, new object[] { e }); TestSupport.Pump(); }
 
         static ListBoxX QuickList { get { return Field<ListBoxX>("ListBoxX01"); } }

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -53,6 +56,53 @@ namespace TalvoDex.Tests
         {
             for (int i = 0; i < 5; i++)
                 Application.DoEvents();
+        }
+
+        /// <summary>A hidden string as the program's stand-in for ResourceStrings gives it.</summary>
+        public static string Hidden(int id)
+        {
+            Type strings = typeof(frmMain).Assembly.GetType("TalvoDex.Support.ResourceStrings");
+            return (string)strings.GetMethod("GetLocalizedString", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id });
+        }
+
+        /// <summary>Lets the window's work run until the condition holds, 20 seconds at most; whether it holds.</summary>
+        public static bool WaitFor(Func<bool> condition)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    return false;
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        /// <summary>Runs open, which may show a TForm as a dialog, acts on the form once it shows, and closes it if still open.</summary>
+        public static void WhileOpen<TForm>(Action open, Action<TForm> act, bool mustOpen = true) where TForm : Form
+        {
+            Exception error = null;
+            bool seen = false;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                TForm form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible);
+                if (form == null || seen)
+                    return;
+                seen = true;
+                timer.Stop();
+                try { act(form); }
+                catch (Exception ex) { error = ex; }
+                if (!form.IsDisposed && form.Visible)
+                    form.Close();
+            };
+            timer.Start();
+            try { open(); Pump(); }
+            finally { timer.Stop(); timer.Dispose(); }
+            if (error != null)
+                ExceptionDispatchInfo.Capture(error).Throw();
+            Assert.True(seen || !mustOpen, typeof(TForm).Name + " did not open");
         }
 
         /// <summary>Puts a valid licence in force, or takes it away, by setting the licence manager's fields, as only a test may.</summary>

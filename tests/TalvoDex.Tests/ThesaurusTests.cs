@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using TalvoDex.Thesaurus;
 using Xunit;
+using static TalvoDex.Tests.TestSupport;
 
 namespace TalvoDex.Tests
 {
@@ -379,7 +380,7 @@ namespace TalvoDex.Tests
             finally
             {
                 UserInfo.Instance.LicenseKey = key;
-                WhileOpen<frmLicenseExpired>(() => TestSupport.License(false), form => { }, false);
+                TestSupport.License(false);
                 // The thesaurus is left as a new settings folder has it: no files, nothing loaded.
                 SCThesaurus.Close();
                 string folder = Path.GetDirectoryName(SCThesaurus.ThesaurusPath);
@@ -496,45 +497,6 @@ namespace TalvoDex.Tests
         private static T Field<T>(object owner, string name)
         {
             return (T)owner.GetType().GetField(name, Any).GetValue(owner);
-        }
-
-        private static bool WaitFor(Func<bool> condition)
-        {
-            DateTime end = DateTime.Now.AddSeconds(20);
-            while (!condition())
-            {
-                if (DateTime.Now > end)
-                    return false;
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return true;
-        }
-
-        /// <summary>Runs open, which shows a TForm as a dialog, acts on the form once it shows and closes it.</summary>
-        private static void WhileOpen<TForm>(Action open, Action<TForm> act, bool mustOpen = true) where TForm : Form
-        {
-            Exception error = null;
-            bool seen = false;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                TForm form = Application.OpenForms.OfType<TForm>().FirstOrDefault(f => f.Visible);
-                if (form == null || seen)
-                    return;
-                seen = true;
-                timer.Stop();
-                try { act(form); }
-                catch (Exception ex) { error = ex; }
-                if (!form.IsDisposed && form.Visible)
-                    form.Close();
-            };
-            timer.Start();
-            try { open(); }
-            finally { timer.Stop(); timer.Dispose(); }
-            if (error != null)
-                throw new Exception(typeof(TForm).Name + ": " + error.Message, error);
-            Assert.True(seen || !mustOpen, typeof(TForm).Name + " did not open");
         }
 
         #endregion
