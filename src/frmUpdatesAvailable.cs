@@ -9,9 +9,10 @@ namespace TalvoDex
 {
     /// <summary>
     /// Notice that thesaurus updates are available (frmMain.OnUpdateCheckFinished). It offers to
-    /// download them, unless it only notifies (NotifyOnly).
+    /// download them, unless it only notifies (NotifyOnly). frmUpdatesFailed is the same notice with
+    /// another message.
     /// </summary>
-    public sealed class frmUpdatesAvailable : Office2007Form
+    public class frmUpdatesAvailable : Office2007Form
     {
         private IContainer components;
         private LabelX lblMessage;
@@ -21,10 +22,17 @@ namespace TalvoDex
         private frmMain _caller;
         private bool _notifyOnly;
 
-        public frmUpdatesAvailable(frmMain caller)
+        public frmUpdatesAvailable(frmMain caller) : this(caller, "Thesaurus updates are available.", "Download")
+        {
+        }
+
+        protected frmUpdatesAvailable(frmMain caller, string message, string download)
         {
             InitializeComponent();
             _caller = caller;
+            lblMessage.Text = message;
+            btnDownload.Text = download;
+            Name = GetType().Name;
         }
 
         /// <summary>
@@ -58,12 +66,10 @@ namespace TalvoDex
             lblMessage.Location = new Point(12, 12);
             lblMessage.Name = "lblMessage";
             lblMessage.Size = new Size(256, 36);
-            lblMessage.Text = "Thesaurus updates are available.";
             lblMessage.WordWrap = true;
             btnDownload.Location = new Point(112, 56);
             btnDownload.Name = "btnDownload";
             btnDownload.Size = new Size(75, 23);
-            btnDownload.Text = "Download";
             btnDownload.Click += btnDownload_Click;
             btnClose.Location = new Point(193, 56);
             btnClose.Name = "btnClose";
@@ -75,7 +81,6 @@ namespace TalvoDex
             Controls.Add(btnDownload);
             Controls.Add(btnClose);
             FormBorderStyle = FormBorderStyle.FixedToolWindow;
-            Name = "frmUpdatesAvailable";
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.Manual;
             Text = "Thesaurus Updates";

@@ -91,7 +91,7 @@ namespace TalvoDex.Tests
                 try
                 {
                     Assert.True(SCThesaurus.CheckUpdates());
-                    Assert.True(WaitFor(() => Application.OpenForms.OfType<frmUpdatesAvailable>().Any(f => f.Visible)));
+                    Assert.True(WaitFor(() => Application.OpenForms.OfType<frmUpdatesAvailable>().Any(f => f.Visible && !(f is frmUpdatesFailed))));
                     Assert.True(Field<ButtonItem>(TestSupport.Main, "ButtonItem103").Enabled);
 
                     Field<ButtonItem>(TestSupport.Main, "ButtonItem103").PerformClick();
@@ -347,7 +347,7 @@ namespace TalvoDex.Tests
                     Assert.True(SCThesaurus.GetUpdates());
                     Assert.True(WaitFor(() => Application.OpenForms.OfType<frmUpdatesFailed>().Any(f => f.Visible)));
                     File.WriteAllText(updates, "<ServerUpdate><Command word=\"big\"><synonym syn=\"vast\" weighting=\"2\"/></Command></ServerUpdate>");
-                    Field<Button>(Application.OpenForms.OfType<frmUpdatesFailed>().First(), "btnRetry").PerformClick();
+                    Application.OpenForms.OfType<frmUpdatesFailed>().First().Controls.OfType<Button>().First(button => button.Text == "Retry").PerformClick();
                     Assert.True(WaitFor(() => done != null));
                 }
                 finally
