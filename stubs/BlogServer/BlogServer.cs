@@ -10,28 +10,21 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Threading;
 using System.Xml;
 
 namespace BlogServerStandIn
 {
-    public sealed class BlogServer : IDisposable
+    public sealed class BlogServer : StandInServers.HttpStandIn
     {
-        private readonly HttpListener listener = new HttpListener();
         private readonly string dataFolder;
         private readonly List<BlogPost> posts = new List<BlogPost>();
-        private Thread thread;
 
         /// <param name="prefix">Where to listen, e.g. http://127.0.0.1:47812/ (must end with /).</param>
         /// <param name="dataFolder">Holds users.txt; the posts go to its posts/ folder.</param>
-        public BlogServer(string prefix, string dataFolder)
+        public BlogServer(string prefix, string dataFolder) : base(prefix)
         {
             this.dataFolder = dataFolder;
-            listener.Prefixes.Add(prefix);
         }
-
-        /// <summary>Each line is written here (the console when run as a program).</summary>
-        public TextWriter Log { get; set; } = TextWriter.Null;
 
         /// <summary>The posts accepted since the start, oldest first.</summary>
         public IList<BlogPost> Posts
@@ -43,67 +36,7 @@ namespace BlogServerStandIn
             }
         }
 
-        public void Start()
-        {
-            listener.Start();
-            thread = new Thread(Serve) { IsBackground = true, Name = "BlogServer" };
-            thread.Start();
-        }
-
-        public void Stop()
-        {
-            if (listener.IsListening)
-                listener.Stop();
-            listener.Close();
-        }
-
-        public void Dispose()
-        {
-            Stop();
-        }
-
-        private void Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                catch (InvalidOperationException)
-                {
-                    return;
-                }
-
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception e)
-                {
-                    Log.WriteLine("error: " + e.Message);
-                    try
-                    {
-                        context.Response.StatusCode = 500;
-                        context.Response.Close();
-                    }
-                    catch
-                    {
-                    }
-                }
-            }
-        }
-
-        private void Handle(HttpListenerContext context)
+        protected override void Handle(HttpListenerContext context)
         {
             if (context.Request.HttpMethod != "POST")
             {

@@ -17,12 +17,11 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Xml;
 
 namespace CopyscapeServerStandIn
 {
-    public sealed class CopyscapeServer : IDisposable
+    public sealed class CopyscapeServer : StandInServers.HttpStandIn
     {
         // What the client puts between the address and the first parameter, between two parameters,
         // and between a parameter's name and its value.
@@ -52,85 +51,19 @@ namespace CopyscapeServerStandIn
 
         private static readonly string[] ParameterNames = { UserParameter, KeyParameter, OperationParameter, SearchOptionParameter };
 
-        private readonly HttpListener listener = new HttpListener();
         private readonly string prefix;
         private readonly string dataFolder;
         private readonly object accountsLock = new object();
-        private Thread thread;
 
         /// <param name="prefix">Where to listen, e.g. http://127.0.0.1:47811/ (must end with /).</param>
         /// <param name="dataFolder">Holds accounts.txt and pages/.</param>
-        public CopyscapeServer(string prefix, string dataFolder)
+        public CopyscapeServer(string prefix, string dataFolder) : base(prefix)
         {
             this.prefix = prefix;
             this.dataFolder = dataFolder;
-            listener.Prefixes.Add(prefix);
         }
 
-        /// <summary>Each line is written here (the console when run as a program).</summary>
-        public TextWriter Log { get; set; } = TextWriter.Null;
-
-        public void Start()
-        {
-            listener.Start();
-            thread = new Thread(Serve) { IsBackground = true, Name = "CopyscapeServer" };
-            thread.Start();
-        }
-
-        public void Stop()
-        {
-            if (listener.IsListening)
-                listener.Stop();
-            listener.Close();
-        }
-
-        public void Dispose()
-        {
-            Stop();
-        }
-
-        private void Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-                catch (ObjectDisposedException)
-                {
-                    return;
-                }
-                catch (InvalidOperationException)
-                {
-                    return;
-                }
-
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception e)
-                {
-                    Log.WriteLine("error: " + e.Message);
-                    try
-                    {
-                        context.Response.StatusCode = 500;
-                        context.Response.Close();
-                    }
-                    catch
-                    {
-                    }
-                }
-            }
-        }
-
-        private void Handle(HttpListenerContext context)
+        protected override void Handle(HttpListenerContext context)
         {
             HttpListenerRequest request = context.Request;
             string path = Uri.UnescapeDataString(request.RawUrl);
