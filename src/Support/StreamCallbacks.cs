@@ -108,56 +108,24 @@ namespace TalvoDex.Support
         /// </summary>
         public static bool LoadFile(string filepath, string key, string IV, LineHandler handler)
         {
-            try
+            return ReadEncrypted(filepath, key, IV, delegate(Stream cs)
             {
-                if (!File.Exists(filepath))
-                    return false;
-                using (DESCryptoServiceProvider provider = CreateProvider(key, IV))
-                using (FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read))
-                using (CryptoStream cs = new CryptoStream(fs, provider.CreateDecryptor(), CryptoStreamMode.Read))
-                {
-                    byte[] line;
-                    while ((line = ReadRecord(cs)) != null)
-                        handler(line);
-                }
-                return true;
-            }
-            catch
-            {
-                return false;
-            }
+                byte[] line;
+                while ((line = ReadRecord(cs)) != null)
+                    handler(line);
+            });
         }
 
         /// <summary>
-        /// Writes the lines the producer gives to the encrypted file, replacing it. The file is
-        /// written beside the target first, so a failure leaves the old file in place.
+        /// Writes the lines the producer gives to the encrypted file, replacing it.
         /// </summary>
         public static bool LoadFile(string filepath, string key, string IV, LineProducer producer)
         {
-            string temp = filepath + ".tmp";
-            try
+            return WriteEncrypted(filepath, key, IV, delegate(Stream cs)
             {
-                string folder = Path.GetDirectoryName(filepath);
-                if (!String.IsNullOrEmpty(folder))
-                    Directory.CreateDirectory(folder);
-                using (DESCryptoServiceProvider provider = CreateProvider(key, IV))
-                using (FileStream fs = new FileStream(temp, FileMode.Create, FileAccess.Write))
-                using (CryptoStream cs = new CryptoStream(fs, provider.CreateEncryptor(), CryptoStreamMode.Write))
-                {
-                    foreach (byte[] line in producer())
-                        WriteRecord(cs, line);
-                }
-                if (File.Exists(filepath))
-                    File.Delete(filepath);
-                File.Move(temp, filepath);
-                return true;
-            }
-            catch
-            {
-                if (File.Exists(temp))
-                    File.Delete(temp);
-                return false;
-            }
+                foreach (byte[] line in producer())
+                    WriteRecord(cs, line);
+            });
         }
 
         /// <summary>
@@ -166,6 +134,51 @@ namespace TalvoDex.Support
         /// </summary>
         public static bool Load(string filepath, string key, string IV, ProjectLineHandler handler)
         {
+            return ReadEncrypted(filepath, key, IV, delegate(Stream cs)
+            {
+                byte[] name;
+                while ((name = ReadRecord(cs)) != null)
+                {
+                    string project = Encoding.UTF8.GetString(name);
+                    byte[] count = ReadRecord(cs);
+                    if (count == null || count.Length != 4)
+                        throw new InvalidDataException();
+                    int lines = (count[0] << 24) | (count[1] << 16) | (count[2] << 8) | count[3];
+                    for (int i = 0; i < lines; i++)
+                    {
+                        byte[] line = ReadRecord(cs);
+                        if (line == null)
+                            throw new EndOfStreamException();
+                        handler(line, project);
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// Writes every project the list names, with its lines, to the encrypted project file.
+        /// </summary>
+        public static void Save(string filepath, string key, string IV, WordCountProducer projects, ProjectLineProducer lines)
+        {
+            WriteEncrypted(filepath, key, IV, delegate(Stream cs)
+            {
+                foreach (KeyValuePair<string, int> project in projects())
+                {
+                    List<byte[]> projectLines = new List<byte[]>(lines(project.Key));
+                    WriteRecord(cs, Encoding.UTF8.GetBytes(project.Key));
+                    WriteRecord(cs, CountBytes(projectLines.Count));
+                    foreach (byte[] line in projectLines)
+                        WriteRecord(cs, line);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Decrypts the file and reads it through read. False when the file is missing or the
+        /// reading fails.
+        /// </summary>
+        private static bool ReadEncrypted(string filepath, string key, string IV, Action<Stream> read)
+        {
             try
             {
                 if (!File.Exists(filepath))
@@ -173,24 +186,7 @@ namespace TalvoDex.Support
                 using (DESCryptoServiceProvider provider = CreateProvider(key, IV))
                 using (FileStream fs = new FileStream(filepath, FileMode.Open, FileAccess.Read))
                 using (CryptoStream cs = new CryptoStream(fs, provider.CreateDecryptor(), CryptoStreamMode.Read))
-                {
-                    byte[] name;
-                    while ((name = ReadRecord(cs)) != null)
-                    {
-                        string project = Encoding.UTF8.GetString(name);
-                        byte[] count = ReadRecord(cs);
-                        if (count == null || count.Length != 4)
-                            throw new InvalidDataException();
-                        int lines = (count[0] << 24) | (count[1] << 16) | (count[2] << 8) | count[3];
-                        for (int i = 0; i < lines; i++)
-                        {
-                            byte[] line = ReadRecord(cs);
-                            if (line == null)
-                                throw new EndOfStreamException();
-                            handler(line, project);
-                        }
-                    }
-                }
+                    read(cs);
                 return true;
             }
             catch
@@ -200,9 +196,10 @@ namespace TalvoDex.Support
         }
 
         /// <summary>
-        /// Writes every project the list names, with its lines, to the encrypted project file.
+        /// Writes the file encrypted through write, replacing it. The file is written beside the
+        /// target first, so a failure leaves the old file in place.
         /// </summary>
-        public static void Save(string filepath, string key, string IV, WordCountProducer projects, ProjectLineProducer lines)
+        private static bool WriteEncrypted(string filepath, string key, string IV, Action<Stream> write)
         {
             string temp = filepath + ".tmp";
             try
@@ -213,24 +210,17 @@ namespace TalvoDex.Support
                 using (DESCryptoServiceProvider provider = CreateProvider(key, IV))
                 using (FileStream fs = new FileStream(temp, FileMode.Create, FileAccess.Write))
                 using (CryptoStream cs = new CryptoStream(fs, provider.CreateEncryptor(), CryptoStreamMode.Write))
-                {
-                    foreach (KeyValuePair<string, int> project in projects())
-                    {
-                        List<byte[]> projectLines = new List<byte[]>(lines(project.Key));
-                        WriteRecord(cs, Encoding.UTF8.GetBytes(project.Key));
-                        WriteRecord(cs, CountBytes(projectLines.Count));
-                        foreach (byte[] line in projectLines)
-                            WriteRecord(cs, line);
-                    }
-                }
+                    write(cs);
                 if (File.Exists(filepath))
                     File.Delete(filepath);
                 File.Move(temp, filepath);
+                return true;
             }
             catch
             {
                 if (File.Exists(temp))
                     File.Delete(temp);
+                return false;
             }
         }
 
