@@ -186,7 +186,7 @@ namespace TalvoDex
             bool isSpin = fileType == SpinFileTypes.Spin_PlainText || fileType == SpinFileTypes.Spin_HTML || fileType == SpinFileTypes.Spin_RTF;
 
             string source;
-            using (RichTextBox work = new RichTextBox())
+            using (RichTextBoxX work = new RichTextBoxX())
             {
                 work.Rtf = rtf;
                 if (!string.IsNullOrEmpty(signature))

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using TalvoDex.Support;
 
@@ -917,13 +918,82 @@ namespace TalvoDex.Controls
         /// </summary>
         public new string Rtf
         {
-            get { return base.Rtf; }
+            get { return EscapeTextBraces(base.Rtf); }
             set
             {
                 base.Rtf = value;
                 DropFinalParagraph();
                 OnTextChanged(EventArgs.Empty);
             }
+        }
+
+        /// <summary>
+        /// Mono ends the RTF of a selection with a \par more than it has line breaks, as it ends
+        /// the whole text's, but not where the selection ends at the start of a line; there one is
+        /// added, so that the RTF is read back the same way. Mono also inserts RTF of several lines
+        /// wrongly (the lines after the first go below the selection's line, which is not split):
+        /// the lines are inserted one at a time, from the last, each with its own RTF.
+        /// </summary>
+        public new string SelectedRtf
+        {
+            get
+            {
+                string rtf = EscapeTextBraces(base.SelectedRtf);
+                int pars = Regex.Matches(rtf, @"(?<=(^|[^\\])(\\\\)*)\\par(?![a-z])").Count;
+                return pars > SelectedText.Split('\n').Length - 1 ? rtf : rtf.Insert(rtf.LastIndexOf('}'), @"\par");
+            }
+            set
+            {
+                using (RichTextBoxX lines = new RichTextBoxX { WordWrap = false })
+                {
+                    lines.Rtf = value;
+                    int start = SelectionStart, at = lines.TextLength;
+                    base.SelectedText = "";
+                    string[] text = lines.Text.Split('\n');
+                    for (int i = text.Length - 1; i >= 0; i--)
+                    {
+                        at -= text[i].Length;
+                        Select(start, 0);
+                        if (text[i].Length > 0)
+                        {
+                            lines.Select(at, text[i].Length);
+                            string rtf = lines.SelectedRtf;
+                            base.SelectedRtf = rtf.Remove(rtf.LastIndexOf(@"\par"), 4);
+                            Select(start, 0);
+                        }
+                        if (i > 0)
+                        {
+                            base.SelectedText = "\n";
+                            at--;
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Mono's RichTextBox escapes \, { and } in each run of text only over the run's length before
+        /// escaping, so the last braces of a run can be written bare and, read back, open or close an
+        /// RTF group. Its text, from \pard to the closing brace of the document, holds no group of its
+        /// own, so every brace there is text and gets its backslash.
+        /// </summary>
+        private static string EscapeTextBraces(string rtf)
+        {
+            StringBuilder escaped = new StringBuilder(rtf);
+            int end = rtf.LastIndexOf('}');
+            for (int i = Math.Max(rtf.IndexOf(@"\pard"), 0); i < end; i++)
+            {
+                if (escaped[i] == '\\')
+                {
+                    i++;
+                }
+                else if (escaped[i] == '{' || escaped[i] == '}')
+                {
+                    escaped.Insert(i++, '\\');
+                    end++;
+                }
+            }
+            return escaped.ToString();
         }
 
         /// <summary>
@@ -1046,6 +1116,24 @@ namespace TalvoDex.Controls
             _text = base.Text;
         }
 
+        /// <summary>
+        /// Mono saves RTF with the bare braces that the Rtf property escapes, and plain text as the
+        /// wrapped lines of the display: the control's own RTF or text lines are written instead.
+        /// </summary>
+        public new void SaveFile(string path, RichTextBoxStreamType fileType)
+        {
+            System.IO.File.WriteAllText(path, fileType == RichTextBoxStreamType.PlainText ? Text : Rtf);
+        }
+
+        /// <summary>
+        /// Mono's Select places some selections wrongly when the control already has one and the
+        /// text wraps; the caret is put first and the selection drawn from it.
+        /// </summary>
+        public new void Select(int start, int length)
+        {
+            base.Select(start, 0);
+            SelectionLength = length;
+        }
 
         public new void Cut()
         {
@@ -1617,7 +1705,8 @@ namespace TalvoDex.Controls
                     _stateParseString[i + 2] == 'f')
                 {
                     tagStart = i;
-                    backSlashStart = markupStart;
+                    // Markup closes at whitespace, so a \cf word after whitespace is not inside it.
+                    backSlashStart = markupStart && !Char.IsWhiteSpace(_stateParseString[i - 1]);
                     continue;
                 }
 
@@ -1724,6 +1813,20 @@ namespace TalvoDex.Controls
             // If the RTF already has a color table entry starting at "\blue", the whole group up
             // to the next '}' is replaced. Otherwise the table is inserted at the anchor.
             int bPos = sbParseString.ToString().IndexOf(@"\blue");
+            int fontTable = sbParseString.ToString().IndexOf(@"{\fonttbl");
+            if (bPos < 0 && fontTable >= 0)
+            {
+                // Mono writes no color table while all the text has the default color: a table of
+                // one entry is put after the font table, where RTF has it, for the branch below.
+                int depth = 0;
+                do
+                {
+                    depth += sbParseString[fontTable] == '{' ? 1 : sbParseString[fontTable] == '}' ? -1 : 0;
+                    fontTable++;
+                } while (depth > 0);
+                sbParseString.Insert(fontTable, @"{\colortbl \red0\green0\blue0;}");
+                bPos = sbParseString.ToString().IndexOf(@"\blue");
+            }
             if (bPos >= 0)
             {
                 int bPosEnd = sbParseString.ToString().IndexOf('}', bPos);

@@ -261,8 +261,10 @@ namespace TalvoDex.Spinning
                     if (wcf != null)
                     {
                         // Words are not collected inside links, HTML or tags. They are collected
-                        // inside spins only when findWordsInSpin is set.
-                        if (wordStart < 0 && (braceOpen == 0 || findWordsInSpin) && uriOpen < 0 && htmlOpen < 0 && tagOpen < 0 && CustomSpinChars.SpinWord(_temp))
+                        // inside spins only when findWordsInSpin is set. A word starts at the
+                        // character now at i2, which a callback above may have moved on past the
+                        // markup it inserted.
+                        if (wordStart < 0 && (braceOpen == 0 || findWordsInSpin) && uriOpen < 0 && htmlOpen < 0 && tagOpen < 0 && CustomSpinChars.SpinWord(text[i2]))
                         {
                             wordStart = i2;
                         }

@@ -14,9 +14,8 @@ using static TalvoDex.Tests.TestSupport;
 namespace TalvoDex.Tests
 {
     /// <summary>
-    /// The document windows, driven through the main window's ribbon commands. Under Mono the
-    /// highlighting of plain text cannot find its colour table (see the issue note), so each job but
-    /// the highlighting runs with colouring switched off, as the program's own option does.
+    /// The document windows, driven through the main window's ribbon commands, with the options a
+    /// user has (colouring on).
     /// </summary>
     public class DocumentTests
     {
@@ -72,17 +71,15 @@ namespace TalvoDex.Tests
 
         /// <summary>
         /// A licensed run on a new document holding the given text; every document is closed
-        /// afterwards and the options put back.
+        /// afterwards.
         /// </summary>
-        static void WithDocument(string text, Action<frmDocument> job, bool colouring = false)
+        static void WithDocument(string text, Action<frmDocument> job)
         {
             frmMain main = TestSupport.Main;
-            bool disabled = Options.Instance.Colors.DisableColoring;
             CloseAll();
             TestSupport.License(true);
             try
             {
-                Options.Instance.Colors.DisableColoring = !colouring;
                 Run("ButtonItem03");
                 frmDocument doc = Active;
                 doc.SpinEditor.Focus();
@@ -94,7 +91,6 @@ namespace TalvoDex.Tests
             finally
             {
                 CloseAll();
-                Options.Instance.Colors.DisableColoring = disabled;
                 TestSupport.License(false);
             }
         }
@@ -375,7 +371,31 @@ namespace TalvoDex.Tests
                 // The colour the file gave a word is taken off.
                 editor.Select(editor.Text.IndexOf("red"), 1);
                 Assert.NotEqual(Color.Red.ToArgb(), editor.SelectionColor.ToArgb());
-            }, true);
+            });
+        }
+
+        [Fact]
+        public void TypedTextIsColouredAndKeptAndTheOriginalViewResolvesIt()
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", Any);
+            WithDocument("", doc =>
+            {
+                RichTextBoxX editor = doc.SpinEditor;
+                // Keys as the editor receives them, with a pause for the colouring pass after an
+                // open group at the end of a line and after the first line.
+                foreach (string typed in new[] { "The {quick|fast} fox {ju", "mps|leaps}.\r", "In {May|June} we go." })
+                {
+                    foreach (char key in typed)
+                        wndProc.Invoke(editor, new object[] { Message.Create(editor.Handle, 0x102, (IntPtr)key, IntPtr.Zero) });
+                    Wait(1000);
+                }
+                Assert.Equal("The {quick|fast} fox {jumps|leaps}.\nIn {May|June} we go.", editor.Text);
+                editor.Select(editor.Text.IndexOf("{May"), 1);
+                Assert.Equal(Options.Instance.Colors.SpinLevel1Text.ToArgb(), editor.SelectionColor.ToArgb());
+
+                Field<ButtonItem>("ButtonItem52").PerformClick();
+                Assert.Equal("The quick fox jumps.\nIn May we go.", doc.ActiveEditor.Text.TrimEnd('\n'));
+            });
         }
 
         // 6. View modes

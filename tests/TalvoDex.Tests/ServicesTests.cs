@@ -471,14 +471,11 @@ namespace TalvoDex.Tests
         }
 
         /// <summary>
-        /// Runs body with a licence in force and the documents' colouring off (it fails under Mono,
-        /// RichTextBoxX's area).
+        /// Runs body with a licence in force.
         /// </summary>
         private static void Licensed(Action body)
         {
             TestSupport.Main.ToString();
-            bool disableColoring = Options.Instance.Colors.DisableColoring;
-            Options.Instance.Colors.DisableColoring = true;
             TestSupport.License(true);
             try
             {
@@ -487,7 +484,6 @@ namespace TalvoDex.Tests
             finally
             {
                 TestSupport.License(false);
-                Options.Instance.Colors.DisableColoring = disableColoring;
             }
         }
 

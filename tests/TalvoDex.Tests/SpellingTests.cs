@@ -132,14 +132,11 @@ namespace TalvoDex.Tests
         }
 
         /// <summary>
-        /// Runs body over a new document with a licence in force. Colouring is switched off meanwhile:
-        /// the editor's colouring pass fails under Mono (RichTextBoxX, another area) and runs on a timer.
+        /// Runs body over a new document with a licence in force.
         /// </summary>
         static void WithDocument(string text, Action<frmDocument> body)
         {
             TestSupport.License(true);
-            bool disableColoring = Options.Instance.Colors.DisableColoring;
-            Options.Instance.Colors.DisableColoring = true;
             frmDocument document = null;
             try
             {
@@ -150,7 +147,6 @@ namespace TalvoDex.Tests
             {
                 if (document != null)
                     CloseDocument(document);
-                Options.Instance.Colors.DisableColoring = disableColoring;
                 TestSupport.License(false);
             }
         }

@@ -71,14 +71,14 @@ namespace TalvoDex.Tests
         }
 
         /// <summary>
-        /// The licensed state with the user's own synonyms, warnings off (they are modal), colouring off (it
-        /// fails under Mono for now) and the quick-spin panel shown; everything is put back and the
+        /// The licensed state with the user's own synonyms, warnings off (they are modal) and the
+        /// quick-spin panel shown; everything is put back and the
         /// documents closed at the end.
         /// </summary>
         sealed class Session : IDisposable
         {
             readonly List<string[]> pairs = new List<string[]>();
-            readonly bool warnings = Options.Instance.Miscellaneous.ShowWarnings, autoLearn = Options.Instance.Miscellaneous.AutoLearn, noColouring = Options.Instance.Colors.DisableColoring;
+            readonly bool warnings = Options.Instance.Miscellaneous.ShowWarnings, autoLearn = Options.Instance.Miscellaneous.AutoLearn;
 
             public Session(params string[] teach)
             {
@@ -86,7 +86,6 @@ namespace TalvoDex.Tests
                 main.Activate();
                 TestSupport.License(true);
                 Options.Instance.Miscellaneous.ShowWarnings = false;
-                Options.Instance.Colors.DisableColoring = true;
                 foreach (string pair in teach)
                     Teach(pair.Split('=')[0], pair.Split('=')[1]);
             }
@@ -120,7 +119,6 @@ namespace TalvoDex.Tests
                     }
                     Options.Instance.Miscellaneous.ShowWarnings = warnings;
                     Options.Instance.Miscellaneous.AutoLearn = autoLearn;
-                    Options.Instance.Colors.DisableColoring = noColouring;
                     Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem01");
                     Field<Bar>("Bar03").AutoHide = true;
                     PressMode("AddButton");
