@@ -452,7 +452,7 @@ namespace TalvoDex
          if (RegistrationForm != null) return;
          ProgressBarItem.Visible = false;
 
-         SCThesaurus.UpdateStatistics objStats = SCThesaurus.GetUpdateStatistics();
+         SCThesaurus.UpdateStatistics objStats = SCThesaurus.ApplyUpdates();
          AddLogEntry("Updates",
                                 LogMessageTypes.Success,
                                 String.Concat(Strings.UpdateSuccess, objStats.TotalUpdates, Strings.UpdateStats));

@@ -1311,7 +1311,7 @@ namespace TalvoDex
 			// On completion the time-left text is cleared and the detail label reports 100%.
 			this.downloadTimeLabel.Text = "";
 			this.downloadDetailLabel.Text = "100% complete";
-			SCThesaurus.UpdateStatistics updateStatistic = SCThesaurus.GetUpdateStatistics();
+			SCThesaurus.UpdateStatistics updateStatistic = SCThesaurus.ApplyUpdates();
 			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, String.Concat("New statistics: ", updateStatistic.ToString()), false);
 			this.wzradFetchLicense.NavigateNext();
 		}

@@ -1026,7 +1026,7 @@ namespace TalvoDex.Thesaurus
         /// finally block deletes the update file in every case, so an unreadable file is not
         /// retried on the next call.
         /// </summary>
-        internal static UpdateStatistics GetUpdateStatistics()
+        private static UpdateStatistics GetUpdateStatistics()
         {
             UpdateStatistics stats = new UpdateStatistics();
             if (updater.LastUpdatePending == null)

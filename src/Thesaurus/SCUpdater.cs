@@ -557,7 +557,7 @@ namespace TalvoDex.Thesaurus
 					StreamCallbacks.FileStamp stamp = StreamCallbacks.GetFileStamp(parts[0]);
 					long fileLength = stamp.Length;
 					bool copyResult = StreamCallbacks.HttpGetFile(parts[0],
-						"i15.db", "i15.db", AppConstants.AppDataFolder,
+						"i15.db", Path.GetFileName(SCThesaurus.ThesaurusPath), AppConstants.AppDataFolder,
 						_cryptKey, _cryptIV, fileLength, worker, e, _caller);
 
 					if (copyResult)

@@ -119,8 +119,6 @@ namespace TalvoDex.Tests
                 File.Delete(SCThesaurus.ThesaurusPath);
                 Restart();
                 File.WriteAllText(Path.Combine(Server(), "thesaurus.txt"), "fast,quick:8,rapid\nbig,large\n");
-                string installed = Path.Combine(Path.GetDirectoryName(SCThesaurus.ThesaurusPath), "i15.db");
-                File.Delete(installed);
                 string shown = null;
                 int progress = -1;
                 WhileOpen<frmDownloadThes>(() => Field<Command>(TestSupport.Main, "appCommandApplyUpdates").Execute(), form =>
@@ -131,11 +129,9 @@ namespace TalvoDex.Tests
                 });
                 Assert.Equal("Download complete", shown);
                 Assert.Equal(100, progress);
-                // Installed under the name the updater gives it; the program loads its main
-                // thesaurus from the hidden name 89944 (see the note).
-                SCThes thesaurus = new SCThes(installed, Keys[0], Keys[1]);
-                Assert.True(thesaurus.IsValid);
-                Assert.Equal(QualityRating.Better, thesaurus.GetSynonymDetails("fast", "quick"));
+                Assert.Equal(QualityRating.Better, SCThesaurus.GetSingleSynonymDetails("fast", "quick"));
+                Restart();
+                Assert.Equal(QualityRating.Better, SCThesaurus.GetSingleSynonymDetails("fast", "quick"));
             });
         }
 
@@ -385,7 +381,7 @@ namespace TalvoDex.Tests
                 SCThesaurus.Close();
                 string folder = Path.GetDirectoryName(SCThesaurus.ThesaurusPath);
                 foreach (string file in new[] { SCThesaurus.ThesaurusPath, SCThesaurus.LocalThesaurusPath, SCThesaurus.LocalThesaurusPath + "96299",
-                    SCUpdater.UpdateFile, Path.Combine(folder, "i15.db"), Path.Combine(folder, "updateData.xml"), Path.Combine(folder, "user.xml") })
+                    SCUpdater.UpdateFile, Path.Combine(folder, "updateData.xml"), Path.Combine(folder, "user.xml") })
                     File.Delete(file);
                 SCThesaurus.Initialise(TestSupport.Main);
                 SetQuality((QualityRating)quality);
