@@ -1,7 +1,9 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -413,6 +415,7 @@ namespace TalvoDex.Controls
         private int _eventMask = -1;
         private bool _textCacheDirty = true;
         private bool _isStylizing;
+        private int _stylizeUndoCount;
         private bool _keydown;
         private bool _documentChanged;
         private bool _htmlCacheDirty = true;
@@ -1150,11 +1153,75 @@ namespace TalvoDex.Controls
                 // steps.
                 while (CanUndo && UndoActionName == PARAGRAPH_DELIMITERS)
                 {
-                    base.Undo();
+                    UndoStep();
                 }
             }
 
-            base.Undo();
+            UndoStep();
+        }
+
+        /// <summary>
+        /// Mono's control undoes a step wrongly: it takes back one character more than an inserted
+        /// string, and puts a deleted string back short of its last character where a line follows.
+        /// Here its records of the step (down to the start of a user action, or typing) are undone
+        /// by selecting and replacing, with its recording held off, and go to its redo list as its
+        /// own undo puts them. A control without those records undoes as it does.
+        /// </summary>
+        private void UndoStep()
+        {
+            object document = MonoDocument;
+            object undo = document == null ? null : MonoField(document, "undo");
+            if (undo == null)
+            {
+                base.Undo();
+                return;
+            }
+
+            Stack actions = (Stack)MonoField(undo, "undo_actions"), redo = (Stack)MonoField(undo, "redo_actions");
+            MonoField(undo, "locked", true);
+            while (actions.Count > 0)
+            {
+                object action = actions.Pop();
+                redo.Push(action);
+                string type = MonoField(action, "type").ToString();
+                object data = MonoField(action, "data");
+                if (type == "InsertString" || type == "Typing" || type == "DeleteString")
+                {
+                    object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { MonoField(action, "line_no") });
+                    int index = (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, MonoField(action, "pos") });
+                    string deleted = "";
+                    for (object part = type == "DeleteString" ? data : null; part != null; part = MonoField(part, "right"))
+                    {
+                        deleted += MonoField(part, "text");
+                    }
+                    Select(index, type == "DeleteString" ? 0 : data.ToString().Length);
+                    base.SelectedText = deleted;
+                }
+                if (type == "UserActionBegin" || type == "Typing")
+                {
+                    break;
+                }
+            }
+            MonoField(undo, "locked", false);
+        }
+
+        /// <summary>
+        /// The text of Mono's control, with its undo records, or null where the framework's control
+        /// has none.
+        /// </summary>
+        private object MonoDocument
+        {
+            get { return typeof(TextBoxBase).GetField("document", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(this); }
+        }
+
+        private static object MonoField(object owner, string name, object value = null)
+        {
+            FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+            if (value != null)
+            {
+                field.SetValue(owner, value);
+            }
+            return field.GetValue(owner);
         }
 
         public new void Redo()
@@ -1649,6 +1716,7 @@ namespace TalvoDex.Controls
             LockWindowUpdate();
             _isStylizing = true;
             _bakedInMarker = new TextMarker(SelectionStart, SelectionLength);
+            _stylizeUndoCount = MonoDocument == null ? 0 : ((Stack)MonoField(MonoField(MonoDocument, "undo"), "undo_actions")).Count;
 
             // Get bounds of old text
             Select(startPos, length);
@@ -1794,6 +1862,13 @@ namespace TalvoDex.Controls
             if (_stateParseString.ToString() != SelectedRtf)
             {
                 SelectedRtf = _stateParseString.ToString();
+            }
+            // Mono records the rewriting of the text as edits, which Undo would replay over the
+            // text: they are taken off its undo steps.
+            Stack undoActions = MonoDocument == null ? null : (Stack)MonoField(MonoField(MonoDocument, "undo"), "undo_actions");
+            while (undoActions != null && undoActions.Count > _stylizeUndoCount)
+            {
+                undoActions.Pop();
             }
 
             // tear-down

@@ -185,7 +185,10 @@ namespace TalvoDex.Tests
             string folder = Folder();
             string rtf = Path.Combine(folder, "doc.rtf");
             string txt = Path.Combine(folder, "doc.txt");
-            WithDocument(Text1, doc =>
+            // Mono writes the last braces of a run this long bare, and a long line wrapped.
+            const string braces = "Light the {lantern|lamp}. A {red|blue} {x|y} {z|w}.\nSecond line here.";
+            string wrapped = string.Concat(Enumerable.Repeat("Plain {one|two} text. ", 20));
+            WithDocument(braces, doc =>
             {
                 doc.FileName = rtf;
                 doc.UpdateDocumentChanged(true);
@@ -196,14 +199,15 @@ namespace TalvoDex.Tests
                 File.WriteAllText(txt, "");
                 TestSupport.Main.LoadFile(txt);
                 TestSupport.Pump();
-                Active.SpinEditor.Text = "Plain {one|two} text.";
+                Active.SpinEditor.Text = wrapped;
+                doc.Activate();
                 Field<ButtonItem>("ButtonItem50").PerformClick();
                 TestSupport.Pump();
 
-                Assert.Equal("Plain {one|two} text.", File.ReadAllText(txt));
+                Assert.Equal(wrapped, File.ReadAllText(txt));
                 RichTextBoxX reader = new RichTextBoxX();
                 reader.LoadFile(rtf, RichTextBoxStreamType.RichText);
-                Assert.Equal(Text1, reader.Text);
+                Assert.Equal(braces, reader.Text);
                 reader.Dispose();
             });
         }
@@ -446,6 +450,8 @@ namespace TalvoDex.Tests
                 Member<TextBox>(replace, "txtReplace").Text = "row";
                 Member<Button>(replace, "btnReplaceAll").PerformClick();
                 Assert.Equal(Text1.Replace("line", "row"), doc.SpinEditor.Text);
+                doc.SpinEditor.Undo();
+                Assert.Equal(Text1, doc.SpinEditor.Text);
                 replace.Close();
             });
         }

@@ -358,14 +358,14 @@ namespace TalvoDex.Tests
         [Fact]
         public void RightClickOnAMisspeltWordFixesItOrAddsItToTheDictionary()
         {
-            WithSpelling(() => WithDocument("The animal was abuot to act. A zorblat.", document =>
+            WithSpelling(() => WithDocument("The {big|large} animal was abuot to {act|go}. A zorblat.", document =>
             {
                 ButtonItem menu = Get<ButtonItem>(TestSupport.Main, "popupDocsMenu");
-                document.ShowContextMenu(17);
+                document.ShowContextMenu(29);
                 menu.SubItems.OfType<ButtonItem>().First(item => item.Text == "about").PerformClick();
-                Assert.Equal("The animal was about to act. A zorblat.", document.SpinEditor.Text);
+                Assert.Equal("The {big|large} animal was about to {act|go}. A zorblat.", document.SpinEditor.Text);
 
-                document.ShowContextMenu(33);
+                document.ShowContextMenu(50);
                 // Code 3 of the document's popup command is the add to the user dictionary.
                 menu.SubItems.OfType<ButtonItem>().First(item => Convert.ToString(item.CommandParameter).StartsWith("3") && Convert.ToString(item.CommandParameter).Contains("zorblat")).PerformClick();
                 Assert.True(SCSpelling.IsValid("zorblat"));

@@ -230,13 +230,14 @@ namespace TalvoDex.Tests
                         click("btn_ignore");
                         click("btn_Replace");
                         Assert.Equal("The dog ran to a hound and a cat.", doc.SpinEditor.Text.TrimEnd());
-                        // Mono's RichTextBox undoes a replacement only in part, so only the return
-                        // of the check to the top is looked at.
                         click("btn_Undo");
+                        Assert.Equal("The dog ran to a dog and a cat.", doc.SpinEditor.Text.TrimEnd());
                         click("btn_add");
                     });
                     Assert.Equal(new[] { "4:hound", "17:hound", "22:70049", "4:hound" }, seen.Take(4));
                     Assert.StartsWith("The {dog|hound} ran", doc.SpinEditor.Text);
+                    doc.SpinEditor.Undo();
+                    Assert.Equal("The dog ran to a dog and a cat.", doc.SpinEditor.Text.TrimEnd());
                 }
                 finally
                 {
