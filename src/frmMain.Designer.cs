@@ -365,7 +365,7 @@ namespace TalvoDex
       KeyPreview = true;
       ClientSize = new Size(950, 700);
       Name = "frmMain";
-      StartPosition = FormStartPosition.CenterScreen;
+      StartPosition = FormStartPosition.Manual;
       Text = Application.ProductName;
 
       KeyDown += new KeyEventHandler(HandleEditorKeyDown);

@@ -88,10 +88,12 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    /// <summary>Tabs for the MDI children of the form it sits on; a click activates the child.</summary>
+    /// <summary>Tabs for the MDI children of the form it sits on; a click activates the child, and the close button
+    /// closes the active one.</summary>
     public class TabStrip : Control
     {
         private readonly ToolStrip strip = ItemStrip.NewStrip();
+        private readonly ToolStripButton close = new ToolStripButton("x") { Alignment = ToolStripItemAlignment.Right, ToolTipText = "Close" };
         private Form mdi;
 
         public TabStrip()
@@ -99,6 +101,7 @@ namespace DevComponents.DotNetBar
             strip.AutoSize = false;
             strip.Dock = DockStyle.Fill;
             Controls.Add(strip);
+            close.Click += (s, e) => mdi?.ActiveMdiChild?.Close();
         }
 
         protected override Size DefaultSize => new Size(300, 26);
@@ -127,6 +130,7 @@ namespace DevComponents.DotNetBar
                 child.FormClosed += ChildChanged;
                 strip.Items.Add(tab);
             }
+            if (strip.Items.Count > 0) strip.Items.Add(close);
         }
 
         private void ChildChanged(object sender, EventArgs e)

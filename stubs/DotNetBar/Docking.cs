@@ -118,6 +118,8 @@ namespace DevComponents.DotNetBar
         {
             Items = new SubItemsCollection(this) { Changed = RebuildItems };
             strip.AutoSize = false;
+            // Tabs that do not fit the width are reached through the overflow button.
+            tabs.CanOverflow = true;
             caption.Items.Add(title);
             var close = new ToolStripButton("x") { Alignment = ToolStripItemAlignment.Right, ToolTipText = "Close" };
             close.Click += (s, e) => Visible = false;
@@ -130,6 +132,13 @@ namespace DevComponents.DotNetBar
         }
 
         public SubItemsCollection Items { get; }
+
+        /// <summary>The bar's items (and the menus they made) are disposed with it.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) foreach (var item in Items) item.Dispose();
+            base.Dispose(disposing);
+        }
 
         /// <summary>Shrinks a docked window to a strip of buttons at its edge.</summary>
         public bool AutoHide { get => autoHide; set { autoHide = value; popped = false; Relayout(); } }
@@ -207,7 +216,7 @@ namespace DevComponents.DotNetBar
                 foreach (var item in items)
                 {
                     var tab = new ToolStripButton(item.Text) { Checked = item == selected };
-                    tab.Click += (s, e) => SelectedDockContainerItem = item;
+                    tab.Click += (s, e) => { tabs.OverflowButton.HideDropDown(); SelectedDockContainerItem = item; };
                     tabs.Items.Add(tab);
                     var show = upright ? new ToolStripButton(null, UprightText(item.Text)) { ImageScaling = ToolStripItemImageScaling.None, ToolTipText = item.Text }
                         : new ToolStripButton(item.Text);

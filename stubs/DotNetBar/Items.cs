@@ -279,7 +279,8 @@ namespace DevComponents.DotNetBar
             {
                 popup = new ContextMenuStrip();
                 popup.Opened += (s, e) => OnExpandChange();
-                popup.Closed += (s, e) => OnExpandChange();
+                // A menu that took the keyboard (a text box in it) gives it back to the window of its bar.
+                popup.Closed += (s, e) => { if (popup.ContainsFocus) (Parent as Control)?.FindForm()?.Activate(); OnExpandChange(); };
             }
             ItemStrip.Fill(popup.Items, SubItems, true);
             popup.Show(screenPoint);
@@ -387,9 +388,14 @@ namespace DevComponents.DotNetBar
         public TextBoxItem() : this("") { }
         public TextBoxItem(string name) : base(name, "")
         {
-            host = new ToolStripControlHost(box) { AutoSize = false, Size = new Size(box.Width, box.PreferredHeight) };
+            host = new StripHost(box) { AutoSize = false, Size = new Size(box.Width, box.PreferredHeight) };
             box.Click += (s, e) => PerformClick();
-            box.KeyDown += (s, e) => KeyDown?.Invoke(this, e);
+            box.KeyDown += (s, e) =>
+            {
+                KeyDown?.Invoke(this, e);
+                // Return (the text taken) and Escape close the menu the box is in, as a menu item does.
+                if ((e.KeyCode == Keys.Return || e.KeyCode == Keys.Escape) && host.Owner is ToolStripDropDown menu) menu.Close(ToolStripDropDownCloseReason.ItemClicked);
+            };
         }
 
         public override string Text { get => box.Text; set => box.Text = value ?? ""; }
@@ -432,7 +438,7 @@ namespace DevComponents.DotNetBar
             var panel = new FixedPanel { Height = 22, Width = 160 };
             panel.Controls.Add(caption);
             panel.Controls.Add(track);
-            host = new ToolStripControlHost(panel) { AutoSize = false, Size = panel.Size };
+            host = new StripHost(panel) { AutoSize = false, Size = panel.Size };
             caption.Click += (s, e) => PerformClick();
             track.ValueChanged += (s, e) => ValueChanged?.Invoke(this, EventArgs.Empty);
         }
@@ -475,7 +481,7 @@ namespace DevComponents.DotNetBar
         }
 
         protected override bool ClickFromStrip => false;
-        protected override ToolStripItem CreateStripItem(bool menu) => host ?? (host = new ToolStripControlHost(control ?? new Panel { Size = new Size(1, 1) }));
+        protected override ToolStripItem CreateStripItem(bool menu) => host ?? (host = new StripHost(control ?? new Panel { Size = new Size(1, 1) }));
     }
 
     /// <summary>Groups items in a row or column inside a bar; in menus its items are listed in place.</summary>
@@ -506,7 +512,7 @@ namespace DevComponents.DotNetBar
             inner = ItemStrip.NewStrip(LayoutOrientation == eOrientation.Vertical);
             inner.AutoSize = false;
             FillInner();
-            return new ToolStripControlHost(inner) { Margin = Padding.Empty, AutoSize = false, Size = inner.Size };
+            return new StripHost(inner) { Margin = Padding.Empty, AutoSize = false, Size = inner.Size };
         }
 
         protected override void OnSubItemsChanged() => FillInner();
@@ -520,6 +526,14 @@ namespace DevComponents.DotNetBar
             inner.Size = ItemStrip.Measure(inner, LayoutOrientation == eOrientation.Vertical);
             if (Strip != null) Strip.Size = inner.Size;
         }
+    }
+
+    /// <summary>Hosts a control in a tool strip. Mono's host disposes its control even when finalized, on the finalizer
+    /// thread; this one only when disposed.</summary>
+    internal class StripHost : ToolStripControlHost
+    {
+        public StripHost(Control control) : base(control) { }
+        protected override void Dispose(bool disposing) { if (disposing) base.Dispose(disposing); }
     }
 
     /// <summary>A panel that wants exactly its size when hosted in a tool strip.</summary>
@@ -581,7 +595,7 @@ namespace DevComponents.DotNetBar
                 cell.Click += (s, e) => { Pick(color); dd.HideDropDown(); };
                 grid.Controls.Add(cell);
             }
-            dd.DropDownItems.Add(new ToolStripControlHost(grid) { AutoSize = false, Size = grid.Size });
+            dd.DropDownItems.Add(new StripHost(grid) { AutoSize = false, Size = grid.Size });
             var more = new ToolStripMenuItem("More Colors...");
             more.Click += (s, e) =>
             {

@@ -142,7 +142,12 @@ namespace DevComponents.DotNetBar
 
         protected override void OnClick(EventArgs e) { Select(); base.OnClick(e); }
 
-        protected override void SyncStrip(ToolStripItem strip) { if (strip is ToolStripButton b) b.Checked = Checked; }
+        /// <summary>The tab strip is laid out again, as Mono places a tab that is shown again only then.</summary>
+        protected override void SyncStrip(ToolStripItem strip)
+        {
+            if (strip is ToolStripButton b) b.Checked = Checked;
+            strip.Owner?.PerformLayout();
+        }
     }
 
     /// <summary>A set of tabs shown or hidden together.</summary>
@@ -221,7 +226,7 @@ namespace DevComponents.DotNetBar
         private readonly ToolStrip strip = ItemStrip.NewStrip();
         private readonly ToolStrip collapsedStrip = ItemStrip.NewStrip();
         private readonly ToolStripDropDownButton collapsedButton = new ToolStripDropDownButton();
-        private ToolStripControlHost collapsedHost;
+        private StripHost collapsedHost;
         private bool collapsed;
 
         public RibbonBar()
@@ -260,7 +265,7 @@ namespace DevComponents.DotNetBar
                 {
                     Controls.Remove(strip);
                     strip.Size = ItemStrip.Measure(strip, false);
-                    if (collapsedHost == null) collapsedHost = new ToolStripControlHost(strip) { AutoSize = false, Margin = Padding.Empty };
+                    if (collapsedHost == null) collapsedHost = new StripHost(strip) { AutoSize = false, Margin = Padding.Empty };
                     collapsedHost.Size = strip.Size;
                     collapsedButton.DropDownItems.Add(collapsedHost);
                     Controls.Add(collapsedStrip);
@@ -303,6 +308,13 @@ namespace DevComponents.DotNetBar
         }
 
         protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); collapsedButton.Text = Text; Invalidate(); Parent?.PerformLayout(); }
+
+        /// <summary>The strip and host that are not among the bar's controls are disposed with it.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing) { collapsedHost?.Dispose(); strip.Dispose(); collapsedStrip.Dispose(); }
+            base.Dispose(disposing);
+        }
 
         protected override void OnPaint(PaintEventArgs e)
         {

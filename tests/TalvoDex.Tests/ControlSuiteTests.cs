@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
@@ -117,6 +118,36 @@ namespace TalvoDex.Tests
                 Assert.Equal(plain, key.BackColor);
             }
             finally { form.Close(); }
+        }
+
+        // The close button of the document tabs closes the active document, through its own Close.
+        [Fact]
+        public void TheDocumentTabsCloseButtonClosesTheActiveDocument()
+        {
+            frmMain main = TestSupport.Main;
+            TestSupport.License(true);
+            try
+            {
+                Main<ButtonItem>("ButtonItem03").PerformClick();
+                Main<ButtonItem>("ButtonItem03").PerformClick();
+                TestSupport.Pump();
+                Form active = main.ActiveMdiChild;
+                ToolStrip tabs = Get<ToolStrip>(Main<TabStrip>("TabStrip"), "strip");
+                tabs.Items.Cast<ToolStripItem>().First(item => item.ToolTipText == "Close").PerformClick();
+                TestSupport.Pump();
+                Assert.True(active.IsDisposed);
+                Assert.Single(main.MdiChildren);
+            }
+            finally
+            {
+                TestSupport.License(false);
+                foreach (frmDocument document in main.MdiChildren)
+                {
+                    document.UpdateDocumentChanged(false);
+                    document.Close();
+                }
+                TestSupport.Pump();
+            }
         }
 
         [Fact]

@@ -386,12 +386,16 @@ namespace TalvoDex.Tests
             WithDocument(Text1.Replace("\n", "\n\n"), doc =>
             {
                 ButtonItem rawHtml = Field<ButtonItem>("ButtonItem123");
-                rawHtml.Checked = true;
                 try
                 {
                     Field<ButtonItem>("ButtonItem52").PerformClick();
                     Assert.Equal(DocumentViewModes.OriginalView, TestSupport.Main.SelectedViewMode);
                     Assert.NotSame(doc.SpinEditor, doc.ActiveEditor);
+                    // The Preview tab shows on the ribbon; its HTML button shows the view as HTML.
+                    RibbonTabItem preview = Field<RibbonTabItem>("RibbonTabItem05");
+                    Assert.Equal(ToolStripItemPlacement.Main, ((ToolStripItem)typeof(BaseItem).GetField("Strip", Any).GetValue(preview)).Placement);
+                    preview.PerformClick();
+                    rawHtml.PerformClick();
                     Assert.Equal("<P>The fast dog runs big. A cat sleeps.</P>\n\n<P>Second line here.</P>", doc.ActiveEditor.Text);
 
                     Field<ButtonItem>("ButtonItem53").PerformClick();
@@ -492,11 +496,13 @@ namespace TalvoDex.Tests
                 synonym.PerformClick();
                 Assert.StartsWith("The {fast|quick} dog", doc.SpinEditor.Text);
 
+                // Return in the custom-text box takes the text and closes the menu.
                 TextBoxItem custom = TestSupport.Main.popupDocsMenu.SubItems.OfType<TextBoxItem>().First();
                 custom.Text = "rapid";
-                custom.PerformClick();
+                Assert.True(TestSupport.Main.popupDocsMenu.Expanded);
+                typeof(Control).GetMethod("OnKeyDown", Any).Invoke(typeof(TextBoxItem).GetField("box", Any).GetValue(custom), new object[] { new KeyEventArgs(Keys.Return) });
                 Assert.StartsWith("The {fast|quick|rapid} dog", doc.SpinEditor.Text);
-                TestSupport.Main.popupDocsMenu.Expanded = false;
+                Assert.False(TestSupport.Main.popupDocsMenu.Expanded);
             });
         }
 

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using DevComponents.Editors;
@@ -56,11 +57,12 @@ namespace TalvoDex.Tests
             saved = saved.Replace("ButtonItem02,", "").Replace("Bar04=1,0,0", "Bar04=1,1,0").Replace("<HasTint>false", "<HasTint>true")
                 .Replace("<ColorTint>0<", "<ColorTint>-65536<").Replace("<Style>Office2010Blue", "<Style>Office2010Black")
                 .Replace("<Width>950<", "<Width>900<").Replace("<AutoLearn>false", "<AutoLearn>true");
+            saved = Regex.Replace(Regex.Replace(saved, "<X>-?[0-9]+<", "<X>60<"), "<Y>-?[0-9]+<", "<Y>40<");
             File.WriteAllText(file, saved);
             StartAndClose(home, pipes);
             string again = File.ReadAllText(file);
             foreach (string value in new[] { "<QATLayout>qat:ButtonItem01,ButtonItem48,ButtonItem15<", "Bar04=1,1,0", "<HasTint>true<",
-                "<ColorTint>-65536<", "<Style>Office2010Black<", "<Width>900<", "<AutoLearn>true<" })
+                "<ColorTint>-65536<", "<Style>Office2010Black<", "<Width>900<", "<X>60<", "<Y>40<", "<AutoLearn>true<" })
                 Assert.Contains(value, again);
         }
 
@@ -393,9 +395,13 @@ namespace TalvoDex.Tests
                     Stopwatch waited = Stopwatch.StartNew();
                     while (!pipe.TryConnect())
                         Assert.True(waited.Elapsed.TotalSeconds < 60 && !running.HasExited, "the program's pipe did not open: " + output);
+                    // The window is shown and laid out before it is closed, as a user would find it.
+                    System.Threading.Thread.Sleep(2000);
                     pipe.WriteString(Constant("AppCloseCommand"));
                     pipe.Close();
                     Assert.True(running.WaitForExit(30000), "the program did not close");
+                    running.WaitForExit();
+                    Assert.True(running.ExitCode == 0, "the program ended with " + running.ExitCode + ": " + output);
                 }
                 finally
                 {

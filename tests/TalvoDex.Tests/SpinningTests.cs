@@ -262,15 +262,19 @@ namespace TalvoDex.Tests
             }
         }
 
-        // Job 3: a synonym picked in the sentence panel spins that word; a sentence alternative typed in
-        // the synonyms panel makes the sentence a spin, and the list menu removes it again.
+        // Job 3: a synonym picked in the sentence panel (reached by its tab) spins that word; a sentence
+        // alternative typed in the synonyms panel makes the sentence a spin, and the list menu removes it again.
         [Fact]
         public void TheSentencePanelsSpinWordsAndWholeSentences()
         {
             using (new Session("brisk=nimble", "brisk=spry"))
             {
                 frmDocument doc = NewDocument("A brisk bird. The cat naps.", 4);
-                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem04");
+                // The bar is too narrow for its three tabs: the Sentence tab is reached through the overflow.
+                ToolStrip tabs = (ToolStrip)typeof(Bar).GetField("tabs", Any).GetValue(Field<Bar>("Bar01"));
+                ToolStripItem sentence = tabs.Items.Cast<ToolStripItem>().First(t => t.Text == "Sentence");
+                Assert.True(sentence.Placement == ToolStripItemPlacement.Main ? sentence.Bounds.Right <= tabs.Width : tabs.OverflowButton.Visible, "the Sentence tab is out of reach");
+                sentence.PerformClick();
                 TestSupport.Pump();
                 Panel panel = Field<Panel>("PanelDockContainer04");
                 ListBox brisk = (ListBox)panel.Controls[Hidden(54248) + 1 + Hidden(54267) + 0];
