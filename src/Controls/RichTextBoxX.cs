@@ -1214,6 +1214,11 @@ namespace TalvoDex.Controls
             get { return typeof(TextBoxBase).GetField("document", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(this); }
         }
 
+        private Stack MonoUndoActions
+        {
+            get { return MonoDocument == null ? null : (Stack)MonoField(MonoField(MonoDocument, "undo"), "undo_actions"); }
+        }
+
         private static object MonoField(object owner, string name, object value = null)
         {
             FieldInfo field = owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
@@ -1716,7 +1721,7 @@ namespace TalvoDex.Controls
             LockWindowUpdate();
             _isStylizing = true;
             _bakedInMarker = new TextMarker(SelectionStart, SelectionLength);
-            _stylizeUndoCount = MonoDocument == null ? 0 : ((Stack)MonoField(MonoField(MonoDocument, "undo"), "undo_actions")).Count;
+            _stylizeUndoCount = MonoUndoActions == null ? 0 : MonoUndoActions.Count;
 
             // Get bounds of old text
             Select(startPos, length);
@@ -1865,7 +1870,7 @@ namespace TalvoDex.Controls
             }
             // Mono records the rewriting of the text as edits, which Undo would replay over the
             // text: they are taken off its undo steps.
-            Stack undoActions = MonoDocument == null ? null : (Stack)MonoField(MonoField(MonoDocument, "undo"), "undo_actions");
+            Stack undoActions = MonoUndoActions;
             while (undoActions != null && undoActions.Count > _stylizeUndoCount)
             {
                 undoActions.Pop();
