@@ -74,6 +74,21 @@ namespace TalvoDex.Support
             this.position = 0;
         }
 
+        /// <summary>
+        /// Mono's preview draws each page on a bitmap of the paper's portrait size, so a landscape
+        /// page is previewed on the paper turned, in its own orientation.
+        /// </summary>
+        protected override void OnQueryPageSettings(QueryPageSettingsEventArgs e)
+        {
+            base.OnQueryPageSettings(e);
+            PageSettings page = e.PageSettings;
+            if (page.Landscape && this.PrintController.IsPreview)
+            {
+                page.PaperSize = new PaperSize(page.PaperSize.PaperName, page.PaperSize.Height, page.PaperSize.Width);
+                page.Landscape = false;
+            }
+        }
+
         protected override void OnPrintPage(PrintPageEventArgs e)
         {
             base.OnPrintPage(e);
@@ -86,21 +101,32 @@ namespace TalvoDex.Support
             Rectangle area = e.MarginBounds;
             Font font = this.editor.Font;
             float lineHeight = font.GetHeight(graphics);
+            // Mono's printer graphics draws text in points but lays out and clips it in hundredths
+            // of an inch, so text for a printer is scaled to points and not clipped. The graphics
+            // serves every page, so the scale is set afresh.
+            StringFormatFlags noClip = 0;
+            if (Type.GetType("Mono.Runtime") != null && !this.PrintController.IsPreview)
+            {
+                graphics.ResetTransform();
+                graphics.ScaleTransform(0.72f, 0.72f);
+                noClip = StringFormatFlags.NoClip;
+            }
 
             using (Brush brush = new SolidBrush(Color.Black))
+            using (StringFormat line = new StringFormat(StringFormatFlags.NoWrap | noClip))
             {
                 if (!string.IsNullOrEmpty(this.HeaderText))
                 {
-                    graphics.DrawString(this.HeaderText, font, brush, new RectangleF(area.Left, area.Top - 2 * lineHeight, area.Width, lineHeight));
+                    graphics.DrawString(this.HeaderText, font, brush, new RectangleF(area.Left, area.Top - 2 * lineHeight, area.Width, lineHeight), line);
                 }
                 if (!string.IsNullOrEmpty(this.FooterText))
                 {
-                    graphics.DrawString(this.FooterText, font, brush, new RectangleF(area.Left, area.Bottom + lineHeight, area.Width, lineHeight));
+                    graphics.DrawString(this.FooterText, font, brush, new RectangleF(area.Left, area.Bottom + lineHeight, area.Width, lineHeight), line);
                 }
 
                 // LineLimit keeps a line that would be cut at the bottom for the next page, so
                 // charactersFitted ends on a whole line.
-                using (StringFormat format = new StringFormat(StringFormatFlags.LineLimit))
+                using (StringFormat format = new StringFormat(StringFormatFlags.LineLimit | noClip))
                 {
                     string rest = this.text.Substring(this.position);
                     int charactersFitted;

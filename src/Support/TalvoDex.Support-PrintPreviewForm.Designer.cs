@@ -215,6 +215,8 @@ namespace TalvoDex.Support
                 dialog.UseEXDialog = true;
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
+                    // Mono's preview control leaves its preview controller on the document.
+                    this.Document.PrintController = new StandardPrintController();
                     this.Document.Print();
                 }
             }

@@ -470,18 +470,30 @@ namespace TalvoDex.Tests
             {
                 int previewPages = 0;
                 int printedPages = 0;
+                bool landscapeFits = true;
                 Answer(DialogResult.None, preview =>
                 {
-                    Wait(1000);
-                    previewPages = (int)preview.Controls.Cast<Control>().First(c => c is PrintPreviewControl).GetType().GetProperty("PageCount").GetValue(preview.Controls.Cast<Control>().First(c => c is PrintPreviewControl), null);
+                    PrintPreviewControl control = (PrintPreviewControl)preview.Controls.Cast<Control>().First(c => c is PrintPreviewControl);
                     System.Drawing.Printing.PrintDocument document = (System.Drawing.Printing.PrintDocument)preview.GetType().GetProperty("Document").GetValue(preview, null);
-                    document.PrintPage += delegate { printedPages++; };
+                    document.PrintPage += (sender, e) =>
+                    {
+                        if (!document.PrintController.IsPreview)
+                            printedPages++;
+                        else
+                            landscapeFits &= e.PageBounds.Width > e.PageBounds.Height && e.MarginBounds.Right <= e.Graphics.VisibleClipBounds.Right;
+                    };
+                    control.InvalidatePreview();
+                    Wait(1000);
+                    previewPages = (int)control.GetType().GetProperty("PageCount").GetValue(control, null);
                     Answer(DialogResult.OK);
                     ((ToolStrip)preview.Controls.Cast<Control>().First(c => c is ToolStrip)).Items[0].PerformClick();
                     preview.Close();
                 });
+                Options.Instance.Printer.Landscape = true;
                 Run("ButtonItem06");
+                Options.Instance.Printer.Landscape = false;
                 Assert.True(previewPages > 1);
+                Assert.True(landscapeFits);
                 Assert.True(printedPages > 1);
             });
         }
