@@ -170,7 +170,7 @@ namespace TalvoDex
 		public frmRegistration(frmMain caller)
 		{
 			this.InitializeComponent();
-			// The caller form is kept only as the source passed to the logging calls.
+			// The caller form is kept as the source passed to the logging calls, and is closed on Cancel.
 			frmRegistration.pNonGuiCallerForm = caller;
 			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, "frmRegistration called", false);
 			try
@@ -1030,8 +1030,11 @@ namespace TalvoDex
 
 		private void wzradFetchLicense_CancelButtonClick(object sender, CancelEventArgs e)
 		{
-			// Cancel ends the whole application, not just this form.
-			Application.Exit();
+			// Cancel ends the whole application, not just this form: the wizard closes, then the main
+			// window closes through its own close path. Under Mono, Application.Exit() inside this
+			// modal wizard would end only the wizard's loop and raise no FormClosed.
+			this.Close();
+			frmRegistration.pNonGuiCallerForm.BeginInvoke(new MethodInvoker(frmRegistration.pNonGuiCallerForm.Close));
 			this.svrFetchLicense.Enabled = false;
 			frmRegistration.pNonGuiCallerForm.AddLogEntry("frmRegistration", LogMessageTypes.Information, "Registration abandoned without completion.", true);
 		}

@@ -88,9 +88,12 @@ namespace TalvoDex.Tests
             frmMain main = TestSupport.Main;
             bool exitAsked = false;
             int mark = Log.MemoryEntries.Count;
-            // Cancel ends the whole program: the main window refuses here, so the test run goes on.
-            FormClosingEventHandler keepOpen = (sender, e) => { if (e.CloseReason == CloseReason.ApplicationExitCall) { exitAsked = true; e.Cancel = true; } };
+            // Cancel ends the whole program: the main window closes once the wizard is gone, and refuses
+            // here, so the test run goes on.
+            FormClosingEventHandler keepOpen = (sender, e) => { exitAsked = !Application.OpenForms.OfType<frmRegistration>().Any(f => f.Visible); e.Cancel = true; };
             object loaded = typeof(frmMain).GetField("IsLoaded", Any).GetValue(main);
+            foreach (frmDocument open in main.MdiChildren.OfType<frmDocument>())
+                open.UpdateDocumentChanged(false);
             main.FormClosing += keepOpen;
             try
             {
@@ -117,9 +120,9 @@ namespace TalvoDex.Tests
                     Assert.False(State("IsLicensed"));
 
                     Press(wizard, "Cancel");
-                    Assert.True(exitAsked);
                     Assert.True(Logged(mark, "Registration abandoned without completion."));
                 });
+                Assert.True(exitAsked);
             }
             finally
             {
