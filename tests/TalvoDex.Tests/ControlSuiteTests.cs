@@ -141,12 +141,7 @@ namespace TalvoDex.Tests
             finally
             {
                 TestSupport.License(false);
-                foreach (frmDocument document in main.MdiChildren)
-                {
-                    document.UpdateDocumentChanged(false);
-                    document.Close();
-                }
-                TestSupport.Pump();
+                CloseDocuments();
             }
         }
 
@@ -180,12 +175,7 @@ namespace TalvoDex.Tests
             finally
             {
                 TestSupport.License(false);
-                if (document != null)
-                {
-                    document.UpdateDocumentChanged(false);
-                    document.Close();
-                    TestSupport.Pump();
-                }
+                CloseUnsaved(document);
             }
         }
     }

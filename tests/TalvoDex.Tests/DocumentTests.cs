@@ -76,7 +76,7 @@ namespace TalvoDex.Tests
         static void WithDocument(string text, Action<frmDocument> job)
         {
             frmMain main = TestSupport.Main;
-            CloseAll();
+            CloseDocuments();
             TestSupport.License(true);
             try
             {
@@ -90,22 +90,9 @@ namespace TalvoDex.Tests
             }
             finally
             {
-                CloseAll();
+                CloseDocuments();
                 TestSupport.License(false);
             }
-        }
-
-        /// <summary>
-        /// Closes every document unsaved, so none is left from before.
-        /// </summary>
-        static void CloseAll()
-        {
-            foreach (frmDocument open in TestSupport.Main.MdiChildren.OfType<frmDocument>())
-            {
-                open.UpdateDocumentChanged(false);
-                open.Close();
-            }
-            TestSupport.Pump();
         }
 
         // 1. New document
@@ -114,7 +101,7 @@ namespace TalvoDex.Tests
         public void NewOpensAnUntitledDocumentOnlyWhenLicensed()
         {
             frmMain main = TestSupport.Main;
-            CloseAll();
+            CloseDocuments();
             Run("ButtonItem03");
             Assert.Empty(main.MdiChildren);
 

@@ -92,8 +92,7 @@ namespace TalvoDex.Tests
             // here, so the test run goes on.
             FormClosingEventHandler keepOpen = (sender, e) => { exitAsked = !Application.OpenForms.OfType<frmRegistration>().Any(f => f.Visible); e.Cancel = true; };
             object loaded = typeof(frmMain).GetField("IsLoaded", Any).GetValue(main);
-            foreach (frmDocument open in main.MdiChildren.OfType<frmDocument>())
-                open.UpdateDocumentChanged(false);
+            CloseDocuments();
             main.FormClosing += keepOpen;
             try
             {
@@ -192,12 +191,7 @@ namespace TalvoDex.Tests
             finally
             {
                 TestSupport.License(false);
-                if (document != null)
-                {
-                    document.UpdateDocumentChanged(false);
-                    document.Close();
-                    TestSupport.Pump();
-                }
+                CloseUnsaved(document);
             }
         }
     }

@@ -112,7 +112,7 @@ namespace TalvoDex.Tests
             }
             finally
             {
-                Close(document);
+                CloseUnsaved(document);
                 TestSupport.License(false);
             }
         }
@@ -348,15 +348,6 @@ namespace TalvoDex.Tests
         private static string[] Messages(DataGridView grid)
         {
             return grid.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[3].Value).ToArray();
-        }
-
-        private static void Close(frmDocument document)
-        {
-            if (document == null)
-                return;
-            document.UpdateDocumentChanged(false);
-            document.Close();
-            TestSupport.Pump();
         }
 
         private static string NewFolder()

@@ -235,7 +235,7 @@ namespace TalvoDex.Tests
                 finally
                 {
                     if (!document.IsDisposed)
-                        CloseDocument(document);
+                        CloseUnsaved(document);
                 }
             });
         }
@@ -458,16 +458,9 @@ namespace TalvoDex.Tests
                 finally
                 {
                     if (document != null && !document.IsDisposed)
-                        CloseDocument(document);
+                        CloseUnsaved(document);
                 }
             });
-        }
-
-        private static void CloseDocument(frmDocument document)
-        {
-            document.UpdateDocumentChanged(false);
-            document.Close();
-            TestSupport.Pump();
         }
 
         /// <summary>

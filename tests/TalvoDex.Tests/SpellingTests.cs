@@ -124,13 +124,6 @@ namespace TalvoDex.Tests
             return document;
         }
 
-        static void CloseDocument(frmDocument document)
-        {
-            document.UpdateDocumentChanged(false);
-            document.Close();
-            TestSupport.Pump();
-        }
-
         /// <summary>
         /// Runs body over a new document with a licence in force.
         /// </summary>
@@ -146,7 +139,7 @@ namespace TalvoDex.Tests
             finally
             {
                 if (document != null)
-                    CloseDocument(document);
+                    TestSupport.CloseUnsaved(document);
                 TestSupport.License(false);
             }
         }

@@ -106,12 +106,7 @@ namespace TalvoDex.Tests
             {
                 try
                 {
-                    foreach (Form child in TestSupport.Main.MdiChildren)
-                    {
-                        frmDocument doc = child as frmDocument;
-                        if (doc != null) doc.UpdateDocumentChanged(false);
-                        child.Close();
-                    }
+                    CloseDocuments();
                     foreach (string[] pair in pairs)
                     {
                         SCThesaurus.RemoveLocalSynonym(pair[0], pair[1]);

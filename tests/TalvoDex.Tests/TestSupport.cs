@@ -58,6 +58,23 @@ namespace TalvoDex.Tests
                 Application.DoEvents();
         }
 
+        /// <summary>Closes the document unsaved (no document: nothing) and lets the window settle.</summary>
+        public static void CloseUnsaved(frmDocument document)
+        {
+            if (document == null)
+                return;
+            document.UpdateDocumentChanged(false);
+            document.Close();
+            Pump();
+        }
+
+        /// <summary>Closes every document unsaved, so none is left from before.</summary>
+        public static void CloseDocuments()
+        {
+            foreach (frmDocument document in Main.MdiChildren.OfType<frmDocument>())
+                CloseUnsaved(document);
+        }
+
         /// <summary>A hidden string as the program's stand-in for ResourceStrings gives it.</summary>
         public static string Hidden(int id)
         {

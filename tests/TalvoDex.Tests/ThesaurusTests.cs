@@ -241,9 +241,7 @@ namespace TalvoDex.Tests
                 }
                 finally
                 {
-                    doc.UpdateDocumentChanged(false);
-                    doc.Close();
-                    TestSupport.Pump();
+                    CloseUnsaved(doc);
                 }
             });
         }
