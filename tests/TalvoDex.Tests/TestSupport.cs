@@ -32,11 +32,13 @@ namespace TalvoDex.Tests
             get { return Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData); }
         }
 
-        /// <summary>The main window, built and shown once, as Program.Main does.</summary>
+        /// <summary>The main window, built and shown once, as Program.Main does; work started in a test reports back on its thread, as under Application.Run, not on xunit's.</summary>
         public static frmMain Main
         {
             get
             {
+                if (!(SynchronizationContext.Current is WindowsFormsSynchronizationContext))
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 if (main == null)
                 {
                     main = new frmMain();
