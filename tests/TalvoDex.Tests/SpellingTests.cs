@@ -138,8 +138,7 @@ namespace TalvoDex.Tests
             }
             finally
             {
-                if (document != null)
-                    TestSupport.CloseUnsaved(document);
+                TestSupport.CloseUnsaved(document);
                 TestSupport.License(false);
             }
         }
