@@ -933,46 +933,51 @@ namespace TalvoDex.Controls
         /// <summary>
         /// Mono ends the RTF of a selection with a \par more than it has line breaks, as it ends
         /// the whole text's, but not where the selection ends at the start of a line; there one is
-        /// added, so that the RTF is read back the same way. Mono also inserts RTF of several lines
-        /// wrongly (the lines after the first go below the selection's line, which is not split):
-        /// the lines are inserted one at a time, from the last, each with its own RTF.
+        /// added, so that the RTF is read back the same way. Mono inserts RTF of several lines
+        /// wrongly (the lines after the first go below the selection's line, which is not split),
+        /// and text it reads in at the end of a line takes the place of a last run of one character,
+        /// which gets the format of the run before it: the RTF is read in as one line, each \par
+        /// held by a stand-in character, before a line break put after the caret; then the
+        /// stand-ins become line breaks, bar one that ends the RTF, and the line break goes.
         /// </summary>
         public new string SelectedRtf
         {
             get
             {
                 string rtf = EscapeTextBraces(base.SelectedRtf);
-                int pars = Regex.Matches(rtf, @"(?<=(^|[^\\])(\\\\)*)\\par(?![a-z])").Count;
+                int pars = ParagraphEnd.Matches(rtf).Count;
                 return pars > SelectedText.Split('\n').Length - 1 ? rtf : rtf.Insert(rtf.LastIndexOf('}'), @"\par");
             }
             set
             {
-                using (RichTextBoxX lines = new RichTextBoxX { WordWrap = false })
+                int start = SelectionStart;
+                base.SelectedText = "";
+                base.SelectedText = "\n";
+                Select(start, 0);
+                int length = base.Text.Length;
+                base.SelectedRtf = ParagraphEnd.Replace(value, @"\'01");
+                length = base.Text.Length - length;
+                string text = base.Text.Substring(start, length);
+                Select(start + length, 1);
+                base.SelectedText = "";
+                for (int i = length - 1; i >= 0; i--)
                 {
-                    lines.Rtf = value;
-                    int start = SelectionStart, at = lines.TextLength;
-                    base.SelectedText = "";
-                    string[] text = lines.Text.Split('\n');
-                    for (int i = text.Length - 1; i >= 0; i--)
+                    if (text[i] == '\u0001')
                     {
-                        at -= text[i].Length;
-                        Select(start, 0);
-                        if (text[i].Length > 0)
-                        {
-                            lines.Select(at, text[i].Length);
-                            string rtf = lines.SelectedRtf;
-                            base.SelectedRtf = rtf.Remove(rtf.LastIndexOf(@"\par"), 4);
-                            Select(start, 0);
-                        }
-                        if (i > 0)
+                        // The line break goes in before the stand-in, not at the end of a line.
+                        Select(start + i, 0);
+                        if (i < length - 1)
                         {
                             base.SelectedText = "\n";
-                            at--;
                         }
+                        Select(SelectionStart, 1);
+                        base.SelectedText = "";
                     }
                 }
             }
         }
+
+        private static readonly Regex ParagraphEnd = new Regex(@"(?<=(^|[^\\])(\\\\)*)\\par(?![a-z]) ?");
 
         /// <summary>
         /// Mono's RichTextBox escapes \, { and } in each run of text only over the run's length before
@@ -1819,12 +1824,20 @@ namespace TalvoDex.Controls
                     continue;
                 }
 
+                // An escaped character is text: it ends markup and does not start any.
+                if (c == '\\' && i < _stateParseString.Length - 1 && IsRtfSymbol(_stateParseString[i + 1]))
+                {
+                    markupStart = false;
+                    i++;
+                    continue;
+                }
+
                 // check for markup start
                 if ((c == '\\' || c == '{') &&
                     markupStart == false &&
                     tagStart < 0 &&
                     i < _stateParseString.Length - 1 &&
-                    RTF_METACHARS.IndexOf(_stateParseString[i + 1]) < 0)
+                    !IsRtfSymbol(_stateParseString[i + 1]))
                 {
                     markupStart = true;
                     continue;
@@ -1849,6 +1862,15 @@ namespace TalvoDex.Controls
             }
 
             return parseStringLength - _stateParseString.Length;
+        }
+
+        /// <summary>
+        /// Whether a backslash before c escapes it rather than starting markup: RTF's control
+        /// symbols are a backslash and any character but a letter (\{ \} \\ \' ...).
+        /// </summary>
+        private static bool IsRtfSymbol(char c)
+        {
+            return RTF_METACHARS.IndexOf(c) >= 0 || !Char.IsLetter(c);
         }
 
         public void StylizeCommit()

@@ -373,16 +373,24 @@ namespace TalvoDex.Tests
             {
                 RichTextBoxX editor = doc.SpinEditor;
                 // Keys as the editor receives them, with a pause for the colouring pass after an
-                // open group at the end of a line and after the first line.
-                foreach (string typed in new[] { "The {quick|fast} fox {ju", "mps|leaps}.\r", "In {May|June} we go." })
+                // open group at the end of a line, after closing braces and after the first line.
+                foreach (string typed in new[] { "The {quick|fast} fox {ju", "mps|leaps}", ".\r", "In {May|{June|July}}", " we", " go." })
                 {
                     foreach (char key in typed)
                         wndProc.Invoke(editor, new object[] { Message.Create(editor.Handle, 0x102, (IntPtr)key, IntPtr.Zero) });
                     Wait(1000);
                 }
-                Assert.Equal("The {quick|fast} fox {jumps|leaps}.\nIn {May|June} we go.", editor.Text);
-                editor.Select(editor.Text.IndexOf("{May"), 1);
-                Assert.Equal(Options.Instance.Colors.SpinLevel1Text.ToArgb(), editor.SelectionColor.ToArgb());
+                string text = "The {quick|fast} fox {jumps|leaps}.\nIn {May|{June|July}} we go.";
+                Assert.Equal(text, editor.Text);
+                Assert.Equal(text.Length, editor.SelectionStart);
+                // Each colour run starts and ends at its braces.
+                Func<int, int> colour = at => { editor.Select(at, 1); return editor.SelectionColor.ToArgb(); };
+                int level1 = Options.Instance.Colors.SpinLevel1Text.ToArgb();
+                Assert.Equal(level1, colour(text.IndexOf("{May")));
+                Assert.Equal(Options.Instance.Colors.SpinLevel2Text.ToArgb(), colour(text.IndexOf("July}") + 4));
+                Assert.Equal(level1, colour(text.IndexOf("}} we") + 1));
+                Assert.NotEqual(level1, colour(text.IndexOf("}} we") + 2));
+                Assert.NotEqual(level1, colour(text.IndexOf("}.") + 1));
 
                 Field<ButtonItem>("ButtonItem52").PerformClick();
                 Assert.Equal("The quick fox jumps.\nIn May we go.", doc.ActiveEditor.Text.TrimEnd('\n'));
