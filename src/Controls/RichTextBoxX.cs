@@ -917,15 +917,21 @@ namespace TalvoDex.Controls
 
         /// <summary>
         /// Mono's RichTextBox raises no TextChanged when Rtf is set, so the cached text and HTML would
-        /// stay those of the text before; it is raised here, as the framework's control does.
+        /// stay those of the text before; it is raised here, as the framework's control does. Mono
+        /// gives all the text the control's font and colour when its handle is made, so the handle
+        /// is made first, and the RTF is read in as SelectedRtf reads it.
         /// </summary>
         public new string Rtf
         {
             get { return EscapeTextBraces(base.Rtf); }
             set
             {
-                base.Rtf = value;
-                DropFinalParagraph();
+                if (!IsHandleCreated)
+                {
+                    CreateHandle();
+                }
+                SelectAll();
+                SelectedRtf = value;
                 OnTextChanged(EventArgs.Empty);
             }
         }
@@ -937,8 +943,8 @@ namespace TalvoDex.Controls
         /// wrongly (the lines after the first go below the selection's line, which is not split),
         /// and text it reads in at the end of a line takes the place of a last run of one character,
         /// which gets the format of the run before it: the RTF is read in as one line, each \par
-        /// held by a stand-in character, before a line break put after the caret; then the
-        /// stand-ins become line breaks, bar one that ends the RTF, and the line break goes.
+        /// held by a stand-in character, before a line break put after the caret; then the line
+        /// break goes and the stand-ins become line breaks.
         /// </summary>
         public new string SelectedRtf
         {
@@ -955,7 +961,8 @@ namespace TalvoDex.Controls
                 base.SelectedText = "\n";
                 Select(start, 0);
                 int length = base.Text.Length;
-                base.SelectedRtf = ParagraphEnd.Replace(value, @"\'01");
+                // The \par that ends the RTF is no line break.
+                base.SelectedRtf = Regex.Replace(ParagraphEnd.Replace(value, @"\'01"), @"\\'01(?=\s*}[\s\0]*$)", "");
                 length = base.Text.Length - length;
                 string text = base.Text.Substring(start, length);
                 Select(start + length, 1);
@@ -966,11 +973,8 @@ namespace TalvoDex.Controls
                     {
                         // The line break goes in before the stand-in, not at the end of a line.
                         Select(start + i, 0);
-                        if (i < length - 1)
-                        {
-                            base.SelectedText = "\n";
-                        }
-                        Select(SelectionStart, 1);
+                        base.SelectedText = "\n";
+                        Select(start + i + 1, 1);
                         base.SelectedText = "";
                     }
                 }
@@ -1002,20 +1006,6 @@ namespace TalvoDex.Controls
                 }
             }
             return escaped.ToString();
-        }
-
-        /// <summary>
-        /// Mono's RTF reader makes the \par that closes the last line one more line break, which
-        /// RichEdit does not, so text written as RTF and read again would gain a line each time; that
-        /// break is taken off.
-        /// </summary>
-        private void DropFinalParagraph()
-        {
-            if (base.Text.EndsWith("\n", StringComparison.Ordinal))
-            {
-                Select(base.Text.Length - 1, 1);
-                SelectedText = "";
-            }
         }
 
         public new void Paste()
@@ -1110,10 +1100,14 @@ namespace TalvoDex.Controls
 
         public new void LoadFile(string path, RichTextBoxStreamType fileType)
         {
-            base.LoadFile(path, fileType);
             if (fileType == RichTextBoxStreamType.RichText)
             {
-                DropFinalParagraph();
+                // Read as the Rtf property reads it, a byte above 127 as RTF also writes it (\'hh).
+                Rtf = string.Concat(System.IO.File.ReadAllBytes(path).Select(b => b < 128 ? ((char)b).ToString() : @"\'" + b.ToString("x2")));
+            }
+            else
+            {
+                base.LoadFile(path, fileType);
             }
             _text = base.Text;
         }

@@ -177,6 +177,12 @@ namespace TalvoDex.Tests
             string wrapped = string.Concat(Enumerable.Repeat("Plain {one|two} text. ", 20));
             WithDocument(braces, doc =>
             {
+                // The user's formatting is saved, a word of one letter too, and the highlight
+                // colours are not.
+                doc.SpinEditor.Select(0, 5);
+                doc.SpinEditor.SelectionFont = new Font(doc.SpinEditor.SelectionFont, FontStyle.Bold);
+                doc.SpinEditor.Select(braces.IndexOf(" A ") + 1, 1);
+                doc.SpinEditor.SelectionFont = new Font(doc.SpinEditor.SelectionFont, FontStyle.Italic);
                 doc.FileName = rtf;
                 doc.UpdateDocumentChanged(true);
                 Field<ButtonItem>("ButtonItem49").PerformClick();
@@ -195,6 +201,11 @@ namespace TalvoDex.Tests
                 RichTextBoxX reader = new RichTextBoxX();
                 reader.LoadFile(rtf, RichTextBoxStreamType.RichText);
                 Assert.Equal(braces, reader.Text);
+                reader.Select(1, 4);
+                Assert.True(reader.SelectionFont.Bold);
+                reader.Select(braces.IndexOf(" A ") + 1, 1);
+                Assert.True(reader.SelectionFont.Italic);
+                Assert.DoesNotContain(@"\cf", File.ReadAllText(rtf));
                 reader.Dispose();
             });
         }
