@@ -206,7 +206,9 @@ namespace TalvoDex
             this.htmlEditor.Size = new global::System.Drawing.Size(114, 20);
             this.htmlEditor.TabIndex = 3;
             this.htmlEditor.Visible = false;
-            this.seEditor.Anchor = global::System.Windows.Forms.AnchorStyles.Top | global::System.Windows.Forms.AnchorStyles.Bottom | global::System.Windows.Forms.AnchorStyles.Left | global::System.Windows.Forms.AnchorStyles.Right;
+            // The views are docked: Mono does not lay out a hidden anchored control again when the
+            // window grows.
+            this.seEditor.Dock = global::System.Windows.Forms.DockStyle.Fill;
             this.seEditor.AcceptsTab = true;
             this.seEditor.AutoWordSelection = true;
             this.seEditor.BorderStyle = global::System.Windows.Forms.BorderStyle.None;
@@ -224,7 +226,7 @@ namespace TalvoDex
             this.seEditor.TabIndex = 2;
             this.seEditor.Text = "";
             this.seEditor.Visible = false;
-            this.suEditor.Anchor = global::System.Windows.Forms.AnchorStyles.Top | global::System.Windows.Forms.AnchorStyles.Bottom | global::System.Windows.Forms.AnchorStyles.Left | global::System.Windows.Forms.AnchorStyles.Right;
+            this.suEditor.Dock = global::System.Windows.Forms.DockStyle.Fill;
             this.suEditor.AcceptsTab = true;
             this.suEditor.AutoWordSelection = true;
             this.suEditor.BorderStyle = global::System.Windows.Forms.BorderStyle.None;

@@ -828,6 +828,20 @@ namespace TalvoDex.Controls
             SendMessage(new HandleRef(this, Handle), EM_SETTYPOGRAPHYOPTIONS, TO_ADVANCEDTYPOGRAPHY, TO_ADVANCEDTYPOGRAPHY);
         }
 
+        /// <summary>
+        /// Mono does not move the window of a control made before it had a parent into the
+        /// parent's window while the control is hidden: that window is let go, to be made again
+        /// in the parent.
+        /// </summary>
+        protected override void OnParentChanged(EventArgs e)
+        {
+            if (IsHandleCreated)
+            {
+                DestroyHandle();
+            }
+            base.OnParentChanged(e);
+        }
+
         protected override void OnTextChanged(EventArgs e)
         {
             // Cache invalidation and the TextChanged event are suppressed during a stylize pass.

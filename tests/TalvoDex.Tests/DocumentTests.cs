@@ -421,6 +421,7 @@ namespace TalvoDex.Tests
                     Field<ButtonItem>("ButtonItem52").PerformClick();
                     Assert.Equal(DocumentViewModes.OriginalView, TestSupport.Main.SelectedViewMode);
                     Assert.NotSame(doc.SpinEditor, doc.ActiveEditor);
+                    Assert.Equal(doc.ClientSize, doc.ActiveEditor.Size);
                     // The Preview tab shows on the ribbon; its HTML button shows the view as HTML.
                     RibbonTabItem preview = Field<RibbonTabItem>("RibbonTabItem05");
                     Assert.Equal(ToolStripItemPlacement.Main, ((ToolStripItem)typeof(BaseItem).GetField("Strip", Any).GetValue(preview)).Placement);
