@@ -153,13 +153,13 @@ namespace TalvoDex
       ButtonItem88 = NewButton("Auto Spelling", Command11, ResourceStrings.GetLocalizedString(5937)); ButtonItem89 = NewButton("Check Word", null, null); ButtonItem90 = NewButton("Spelling", null, null);
       ButtonItem91 = NewButton("Dictionary", Command15, null); ButtonItem92 = NewButton("Auto Synonyms", Command11, ResourceStrings.GetLocalizedString(7811)); ButtonItem93 = NewButton("Synonym Word", null, null);
       ButtonItem94 = NewButton("Synonyms", null, null); ButtonItem87 = NewButton("Protected Words", Command17, null); ButtonItem95 = NewButton("Get Updates", appCommandApplyUpdates, null);
-      ButtonItem88.AutoCheckOnClick = true; ButtonItem92.AutoCheckOnClick = true; ButtonItem95.Enabled = false;
+      ButtonItem88.AutoCheckOnClick = true; ButtonItem92.AutoCheckOnClick = true;
       AddBar(RibbonPanelHome, RibbonBar13, "Proofing", ButtonItem88, ButtonItem89, ButtonItem90, ButtonItem91, ButtonItem92, ButtonItem93, ButtonItem94, ButtonItem87, ButtonItem95);
       ButtonItem99 = NewButton("Favorites", Command24, bool.TrueString); ButtonItem100 = NewButton("Favorites (All)", Command24, bool.FalseString);
       ButtonItem120 = NewButton("Best", Command27, bool.TrueString); ButtonItem121 = NewButton("Best (All)", Command27, bool.FalseString);
       ButtonItem101 = NewButton("Multi Synonyms", Command50, null); ButtonItem102 = NewButton("Spin Document", Command36, false); ButtonItem109 = NewButton("Mark Synonyms", Command44, null);
       ButtonItem103 = NewButton("Updates", appCommandApplyUpdates, null);
-      ButtonItem101.AutoCheckOnClick = true; ButtonItem103.Enabled = false;
+      ButtonItem101.AutoCheckOnClick = true;
       AddBar(RibbonPanelHome, RibbonBar15, "Spin", ButtonItem99, ButtonItem100, ButtonItem120, ButtonItem121, ButtonItem101, ButtonItem102, ButtonItem109, ButtonItem103);
       ButtonItem96 = NewButton("Editor", null, "SpinEditor"); ButtonItem97 = NewButton("Original", null, "OriginalView"); ButtonItem98 = NewButton("Spun", null, "SpinView");
       ButtonItem96.Checked = true;

@@ -121,6 +121,8 @@ namespace TalvoDex.Tests
                 File.WriteAllText(Path.Combine(Server(), "thesaurus.txt"), "fast,quick:8,rapid\nbig,large\n");
                 string shown = null;
                 int progress = -1;
+                // A new user, with the default options and no main thesaurus, can click Get Updates.
+                Assert.True(TestSupport.UpdatesAtStart && Options.Instance.Miscellaneous.AutoUpdates);
                 WhileOpen<frmDownloadThes>(() => Field<Command>(TestSupport.Main, "appCommandApplyUpdates").Execute(), form =>
                 {
                     WaitFor(() => Field<Control>(form, "btnCancel").Text == "Close");
@@ -480,13 +482,14 @@ namespace TalvoDex.Tests
             return (SCUpdater)typeof(SCThesaurus).GetField("updater", Any).GetValue(null);
         }
 
-        /// <summary>The update notices closed and the update commands off, as the main window starts.</summary>
+        /// <summary>The update notices closed and the update commands on, as the main window starts;
+        /// a main thesaurus, once loaded, turns them off.</summary>
         private static void CloseNotices()
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f is frmUpdatesAvailable || f is frmUpdatesFailed).ToList())
                 form.Close();
-            Field<ButtonItem>(TestSupport.Main, "ButtonItem95").Enabled = false;
-            Field<ButtonItem>(TestSupport.Main, "ButtonItem103").Enabled = false;
+            Field<ButtonItem>(TestSupport.Main, "ButtonItem95").Enabled = true;
+            Field<ButtonItem>(TestSupport.Main, "ButtonItem103").Enabled = true;
         }
 
         private static T Field<T>(object owner, string name)
