@@ -871,6 +871,12 @@ namespace TalvoDex.Controls
             {
                 UpdateDirtyTextRange(SelectionStart, 1);
             }
+            // Mono's control takes Ctrl+Z to its own undo, which Undo mends.
+            else if (e.Control && key == Keys.Z)
+            {
+                Undo();
+                e.Handled = true;
+            }
 
             base.OnKeyDown(e);
         }
@@ -1162,47 +1168,70 @@ namespace TalvoDex.Controls
 
         /// <summary>
         /// Mono's control undoes a step wrongly: it takes back one character more than an inserted
-        /// string, and puts a deleted string back short of its last character where a line follows.
-        /// Here its records of the step (down to the start of a user action, or typing) are undone
-        /// by selecting and replacing, with its recording held off, and go to its redo list as its
-        /// own undo puts them. A control without those records undoes as it does.
+        /// string, and puts a deleted string back short of its last character where a line follows;
+        /// its redo puts records back at lines and positions that no longer fit the text.
+        /// Here its records of the step (down to the start of a user action, or typing with the
+        /// selection it was typed over) are undone, or with redo done again, by selecting and
+        /// replacing, with its recording and the selection notifications held off, and go to its
+        /// other list as its own undo and redo put them. A control without those records undoes
+        /// and redoes as it does.
         /// </summary>
-        private void UndoStep()
+        private void UndoStep(bool redo = false)
         {
             object document = MonoDocument;
             object undo = document == null ? null : MonoField(document, "undo");
             if (undo == null)
             {
-                base.Undo();
+                if (redo) base.Redo(); else base.Undo();
                 return;
             }
 
-            Stack actions = (Stack)MonoField(undo, "undo_actions"), redo = (Stack)MonoField(undo, "redo_actions");
+            Stack actions = (Stack)MonoField(undo, redo ? "redo_actions" : "undo_actions"), done = (Stack)MonoField(undo, redo ? "undo_actions" : "redo_actions");
             MonoField(undo, "locked", true);
-            while (actions.Count > 0)
+            LockWindowUpdate();
+            try
             {
-                object action = actions.Pop();
-                redo.Push(action);
-                string type = MonoField(action, "type").ToString();
-                object data = MonoField(action, "data");
-                if (type == "InsertString" || type == "Typing" || type == "DeleteString")
+                string last = null;
+                while (actions.Count > 0)
                 {
-                    object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { MonoField(action, "line_no") });
-                    int index = (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, MonoField(action, "pos") });
-                    string deleted = "";
-                    for (object part = type == "DeleteString" ? data : null; part != null; part = MonoField(part, "right"))
+                    object action = actions.Pop();
+                    done.Push(action);
+                    string type = MonoField(action, "type").ToString();
+                    object data = MonoField(action, "data");
+                    if (type == "InsertString" || type == "Typing" || type == "DeleteString")
                     {
-                        deleted += MonoField(part, "text");
+                        object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { MonoField(action, "line_no") });
+                        int index = (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, MonoField(action, "pos") });
+                        string deleted = "";
+                        for (object part = type == "DeleteString" ? data : null; part != null; part = MonoField(part, "right"))
+                        {
+                            deleted += MonoField(part, "text");
+                        }
+                        string inserted = type == "DeleteString" ? "" : data.ToString();
+                        Select(index, (redo ? deleted : inserted).Length);
+                        base.SelectedText = redo ? inserted : deleted;
                     }
-                    Select(index, type == "DeleteString" ? 0 : data.ToString().Length);
-                    base.SelectedText = deleted;
+                    // Steps part below the start of a user action, and below typing or the
+                    // selection it was typed over; redo stops where undo stopped.
+                    object[] rest = actions.ToArray();
+                    string next = rest.Length > 0 ? MonoField(rest[0], "type").ToString() : null;
+                    string below = redo ? type : next, above = redo ? next : type, over = redo ? (rest.Length > 1 ? MonoField(rest[1], "type").ToString() : null) : last;
+                    if (above == "UserActionBegin" || above == "Typing" && below != "DeleteString" || above == "DeleteString" && over == "Typing")
+                    {
+                        break;
+                    }
+                    last = type;
                 }
-                if (type == "UserActionBegin" || type == "Typing")
-                {
-                    break;
-                }
+                // Mono keeps the length of the selection replaced last, which its selection's font
+                // reads past the text.
+                SelectionLength = 0;
             }
-            MonoField(undo, "locked", false);
+            finally
+            {
+                MonoField(undo, "locked", false);
+                UnlockWindowUpdate(false);
+            }
+            OnSelectionChanged(EventArgs.Empty);
         }
 
         /// <summary>
@@ -1231,13 +1260,13 @@ namespace TalvoDex.Controls
 
         public new void Redo()
         {
-            base.Redo();
+            UndoStep(true);
 
             if (_documentChanged)
             {
                 while (CanRedo && RedoActionName == PARAGRAPH_DELIMITERS)
                 {
-                    base.Redo();
+                    UndoStep(true);
                 }
             }
         }
