@@ -443,6 +443,8 @@ namespace TalvoDex.Tests
                 Assert.Equal(Text1.Replace("line", "row"), doc.SpinEditor.Text);
                 doc.SpinEditor.Undo();
                 Assert.Equal(Text1, doc.SpinEditor.Text);
+                doc.SpinEditor.Redo();
+                Assert.Equal(Text1.Replace("line", "row"), doc.SpinEditor.Text);
                 replace.Close();
             });
         }
