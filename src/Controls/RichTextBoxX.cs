@@ -891,6 +891,14 @@ namespace TalvoDex.Controls
                 Undo();
                 e.Handled = true;
             }
+            // Mono's control pastes Ctrl+V and Shift+Insert itself, past WM_PASTE and the paste
+            // event, and records no undo step of the rich text it pastes: they paste as the
+            // document's Paste command does.
+            else if (e.Control && key == Keys.V || e.Shift && key == Keys.Insert)
+            {
+                Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
+                e.Handled = true;
+            }
 
             base.OnKeyDown(e);
         }
@@ -1221,6 +1229,7 @@ namespace TalvoDex.Controls
                             deleted += MonoField(part, "text");
                         }
                         string inserted = type == "DeleteString" ? "" : data.ToString();
+                        DropEmptyTags(document);
                         Select(index, (redo ? deleted : inserted).Length);
                         base.SelectedText = redo ? inserted : deleted;
                     }
@@ -1237,7 +1246,8 @@ namespace TalvoDex.Controls
                 }
                 // Mono keeps the length of the selection replaced last, which its selection's font
                 // reads past the text.
-                SelectionLength = 0;
+                DropEmptyTags(document);
+                Select(SelectionStart, 0);
             }
             finally
             {
@@ -1245,6 +1255,22 @@ namespace TalvoDex.Controls
                 UnlockWindowUpdate(false);
             }
             OnSelectionChanged(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Mono leaves a tag of no text where a replacement took all of a tag's text at the end of a
+        /// line, and a later replacement there moves a tag past the line's end, which it then fails
+        /// to draw: the tags of no text are taken off, as Mono's own tidying of a line does, here
+        /// also at the end of the last line, so the caret is to be put again after it.
+        /// </summary>
+        private static void DropEmptyTags(object document)
+        {
+            MethodInfo getLine = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic);
+            for (int i = (int)document.GetType().GetProperty("Lines", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(document, null); i > 0; i--)
+            {
+                object line = getLine.Invoke(document, new object[] { i });
+                line.GetType().GetMethod("Streamline", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(line, new object[] { 0 });
+            }
         }
 
         /// <summary>
@@ -1926,6 +1952,10 @@ namespace TalvoDex.Controls
             if (_stateParseString.ToString() != SelectedRtf)
             {
                 SelectedRtf = _stateParseString.ToString();
+                if (MonoDocument != null)
+                {
+                    DropEmptyTags(MonoDocument);
+                }
             }
             // Mono records the rewriting of the text as edits, which Undo would replay over the
             // text: they are taken off its undo steps.

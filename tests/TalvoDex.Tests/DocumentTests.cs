@@ -291,6 +291,18 @@ namespace TalvoDex.Tests
                 Run("ButtonItem09");
                 Assert.StartsWith("fast The dog", editor.Text);
                 Assert.True(doc.DocumentChanged);
+
+                // The last word typed over, after a colouring pass, comes back with Undo and goes
+                // again with Redo, and the editor still draws.
+                editor.Select(editor.Text.IndexOf("here."), 5);
+                typeof(Control).GetMethod("WndProc", Any).Invoke(editor, new object[] { Message.Create(editor.Handle, 0x102, (IntPtr)'Q', IntPtr.Zero) });
+                Wait(1000);
+                Run("ButtonItem02");
+                Assert.EndsWith("line here.", editor.Text);
+                Run("ButtonItem15");
+                Assert.EndsWith("line Q", editor.Text);
+                editor.CreateGraphics().Dispose();
+                typeof(Control).GetMethod("OnPaint", Any).Invoke(editor, new object[] { new PaintEventArgs(editor.CreateGraphics(), editor.ClientRectangle) });
             });
         }
 
