@@ -301,7 +301,6 @@ namespace TalvoDex.Tests
                 Assert.EndsWith("line here.", editor.Text);
                 Run("ButtonItem15");
                 Assert.EndsWith("line Q", editor.Text);
-                editor.CreateGraphics().Dispose();
                 typeof(Control).GetMethod("OnPaint", Any).Invoke(editor, new object[] { new PaintEventArgs(editor.CreateGraphics(), editor.ClientRectangle) });
             });
         }
