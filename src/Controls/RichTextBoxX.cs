@@ -1266,10 +1266,10 @@ namespace TalvoDex.Controls
         private static void DropEmptyTags(object document)
         {
             MethodInfo getLine = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo streamline = getLine.ReturnType.GetMethod("Streamline", BindingFlags.Instance | BindingFlags.NonPublic);
             for (int i = (int)document.GetType().GetProperty("Lines", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(document, null); i > 0; i--)
             {
-                object line = getLine.Invoke(document, new object[] { i });
-                line.GetType().GetMethod("Streamline", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(line, new object[] { 0 });
+                streamline.Invoke(getLine.Invoke(document, new object[] { i }), new object[] { 0 });
             }
         }
 
