@@ -872,6 +872,10 @@ namespace TalvoDex.Controls
             {
                 UpdateDirtyTextRange(SelectionStart, 1);
             }
+            if (!Char.IsControl(e.KeyChar) || e.KeyChar == '\r')
+            {
+                RecordTyping(e.KeyChar == '\r');
+            }
 
             base.OnKeyPress(e);
         }
@@ -1221,8 +1225,7 @@ namespace TalvoDex.Controls
                     object data = MonoField(action, "data");
                     if (type == "InsertString" || type == "Typing" || type == "DeleteString")
                     {
-                        object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { MonoField(action, "line_no") });
-                        int index = (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, MonoField(action, "pos") });
+                        int index = MonoIndex(document, action);
                         string deleted = "";
                         for (object part = type == "DeleteString" ? data : null; part != null; part = MonoField(part, "right"))
                         {
@@ -1255,6 +1258,48 @@ namespace TalvoDex.Controls
                 UnlockWindowUpdate(false);
             }
             OnSelectionChanged(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Mono adds each typed character to the typing step on top of its undo steps, wherever the
+        /// caret is, and records no line break typed: a typing step is begun where the caret is not
+        /// at the end of the one on top, and a line break typed goes into it.
+        /// </summary>
+        private void RecordTyping(bool lineBreak)
+        {
+            object document = MonoDocument;
+            object undo = document == null ? null : MonoField(document, "undo");
+            if (undo == null || SelectionLength > 0 || (bool)MonoField(undo, "locked"))
+            {
+                return;
+            }
+            Stack actions = (Stack)MonoField(undo, "undo_actions");
+            object typing = actions.Count > 0 ? actions.Peek() : null;
+            if (typing == null || MonoField(typing, "type").ToString() != "Typing" || MonoIndex(document, typing) + MonoField(typing, "data").ToString().Length != SelectionStart)
+            {
+                object[] at = { SelectionStart, null, null, 0 };
+                document.GetType().GetMethod("CharIndexToLineTag", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, at);
+                // A new step is a typing step (the first of Mono's step types).
+                typing = Activator.CreateInstance(undo.GetType().GetNestedType("Action", BindingFlags.NonPublic), true);
+                MonoField(typing, "data", new StringBuilder());
+                MonoField(typing, "line_no", MonoField(at[1], "line_no"));
+                MonoField(typing, "pos", at[3]);
+                actions.Push(typing);
+                ((Stack)MonoField(undo, "redo_actions")).Clear();
+            }
+            if (lineBreak)
+            {
+                ((StringBuilder)MonoField(typing, "data")).Append('\n');
+            }
+        }
+
+        /// <summary>
+        /// Where in the text one of Mono's undo records stands.
+        /// </summary>
+        private static int MonoIndex(object document, object action)
+        {
+            object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { MonoField(action, "line_no") });
+            return (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, MonoField(action, "pos") });
         }
 
         /// <summary>

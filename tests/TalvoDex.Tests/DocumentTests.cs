@@ -413,6 +413,11 @@ namespace TalvoDex.Tests
                 Assert.Equal(level1, colour(text.IndexOf("}} we") + 1));
                 Assert.NotEqual(level1, colour(text.IndexOf("}} we") + 2));
                 Assert.NotEqual(level1, colour(text.IndexOf("}.") + 1));
+                // The typing, line break and all, is undone and redone whole.
+                editor.Undo();
+                Assert.Equal("", editor.Text);
+                editor.Redo();
+                Assert.Equal(text, editor.Text);
 
                 Field<ButtonItem>("ButtonItem52").PerformClick();
                 Assert.Equal("The quick fox jumps.\nIn May we go.", doc.ActiveEditor.Text.TrimEnd('\n'));
