@@ -1169,6 +1169,16 @@ namespace TalvoDex.Controls
             SelectionLength = length;
         }
 
+        /// <summary>
+        /// Mono counts one character more than is selected for each line end or wrap that a
+        /// selection runs over; the selected text has the selection's length.
+        /// </summary>
+        public override int SelectionLength
+        {
+            get { return SelectedText.Length; }
+            set { base.SelectionLength = value; }
+        }
+
         public new void Cut()
         {
             base.Cut();
