@@ -889,10 +889,15 @@ namespace TalvoDex.Controls
             {
                 UpdateDirtyTextRange(SelectionStart, 1);
             }
-            // Mono's control takes Ctrl+Z to its own undo, which Undo mends.
+            // Mono's control takes Ctrl+Z to its own undo, which Undo mends, and Ctrl+Y to nothing.
             else if (e.Control && key == Keys.Z)
             {
                 Undo();
+                e.Handled = true;
+            }
+            else if (e.Control && key == Keys.Y)
+            {
+                Redo();
                 e.Handled = true;
             }
             // Mono's control pastes Ctrl+V and Shift+Insert itself, past WM_PASTE and the paste
@@ -1244,7 +1249,8 @@ namespace TalvoDex.Controls
                         string inserted = type == "DeleteString" ? "" : data.ToString();
                         DropEmptyTags(document);
                         Select(index, (redo ? deleted : inserted).Length);
-                        base.SelectedText = redo ? inserted : deleted;
+                        string text = redo ? inserted : deleted;
+                        ReplaceKeepingFormat(text, () => base.SelectedText = text);
                     }
                     // Steps part below the start of a user action, and below typing or the
                     // selection it was typed over; redo stops where undo stopped.
@@ -1301,6 +1307,57 @@ namespace TalvoDex.Controls
             {
                 ((StringBuilder)MonoField(typing, "data")).Append('\n');
             }
+        }
+
+        /// <summary>
+        /// Mono gives text put in over a selection the format of the character before it, and puts
+        /// the last run of a line, where it is no longer than the text taken out, into the run
+        /// before it: the fonts and colours of the lines that the selection is on are put back
+        /// after replace puts text in its place, those of the selection where the text is the same.
+        /// </summary>
+        private void ReplaceKeepingFormat(string text, Action replace)
+        {
+            object document = MonoDocument;
+            int start = SelectionStart, end = start + SelectionLength, shift = text.Length - SelectionLength;
+            bool same = text == SelectedText;
+            List<object[]> runs = new List<object[]>();
+            if (document != null)
+            {
+                object[] first = { start, null, null, 0 }, last = { end, null, null, 0 };
+                MethodInfo lineOf = document.GetType().GetMethod("CharIndexToLineTag", BindingFlags.Instance | BindingFlags.NonPublic);
+                lineOf.Invoke(document, first);
+                lineOf.Invoke(document, last);
+                for (int number = (int)MonoField(first[1], "line_no"); number <= (int)MonoField(last[1], "line_no"); number++)
+                {
+                    object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new object[] { number });
+                    int lineStart = (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, 0 });
+                    int lineEnd = lineStart + (int)line.GetType().GetMethod("TextLengthWithoutEnding", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(line, null);
+                    for (object tag = MonoField(line, "tags"); tag != null; tag = MonoField(tag, "next"))
+                    {
+                        int tagStart = lineStart + (int)MonoField(tag, "start") - 1;
+                        runs.Add(new object[] { tagStart, Math.Min((int)tag.GetType().GetProperty("Length").GetValue(tag, null), lineEnd - tagStart), MonoField(tag, "font"), MonoField(tag, "color") });
+                    }
+                }
+            }
+            replace();
+            TextMarker after = new TextMarker(SelectionStart, SelectionLength);
+            LockWindowUpdate();
+            foreach (object[] run in runs)
+            {
+                int index = (int)run[0], length = (int)run[1];
+                if (length > 0 && (same || index + length <= start || index >= end))
+                {
+                    Select(index >= end ? index + shift : index, length);
+                    SelectionFont = (System.Drawing.Font)run[2];
+                    SelectionColor = (System.Drawing.Color)run[3];
+                }
+            }
+            if (document != null)
+            {
+                DropEmptyTags(document);
+            }
+            Select(after);
+            UnlockWindowUpdate(false);
         }
 
         /// <summary>
@@ -2100,7 +2157,7 @@ namespace TalvoDex.Controls
             try
             {
                 Clipboard.SetText(SelectedText);
-                base.Paste();
+                ReplaceKeepingFormat(SelectedText, () => base.Paste());
             }
             catch { }
 

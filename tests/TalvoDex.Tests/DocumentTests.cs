@@ -278,10 +278,15 @@ namespace TalvoDex.Tests
                 Assert.StartsWith("Very ", editor.Text);
                 editor.Text = Text1;
 
-                editor.Select(4, 4);
+                // Bold and then Italic on a word leave both, and the full stop at the line's end plain.
+                int word = editor.Text.IndexOf("sleeps");
+                editor.Select(word, 6);
                 Run("ButtonItem22");
-                editor.Select(5, 1);
-                Assert.True(editor.SelectionFont.Bold);
+                Run("ButtonItem23");
+                editor.Select(word + 1, 1);
+                Assert.Equal(FontStyle.Bold | FontStyle.Italic, editor.SelectionFont.Style);
+                editor.Select(word + 6, 1);
+                Assert.Equal(FontStyle.Regular, editor.SelectionFont.Style);
 
                 editor.Select(0, 4);
                 Run("ButtonItem10");
