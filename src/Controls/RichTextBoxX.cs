@@ -1311,9 +1311,9 @@ namespace TalvoDex.Controls
 
         /// <summary>
         /// Mono gives text put in over a selection the format of the character before it, and puts
-        /// the last run of a line, where it is no longer than the text taken out, into the run
-        /// before it: the fonts and colours of the lines that the selection is on are put back
-        /// after replace puts text in its place, those of the selection where the text is the same.
+        /// the last run of the line where the selection ends, where it is no longer than the text
+        /// taken out, into the run before it: after replace puts text in its place, the font and
+        /// colour of that run are put back, and those of the selection where the text is the same.
         /// </summary>
         private void ReplaceKeepingFormat(string text, Action replace)
         {
@@ -1334,23 +1334,22 @@ namespace TalvoDex.Controls
                     int lineEnd = lineStart + (int)line.GetType().GetMethod("TextLengthWithoutEnding", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(line, null);
                     for (object tag = MonoField(line, "tags"); tag != null; tag = MonoField(tag, "next"))
                     {
-                        int tagStart = lineStart + (int)MonoField(tag, "start") - 1;
-                        runs.Add(new object[] { tagStart, Math.Min((int)tag.GetType().GetProperty("Length").GetValue(tag, null), lineEnd - tagStart), MonoField(tag, "font"), MonoField(tag, "color") });
+                        int tagStart = lineStart + (int)MonoField(tag, "start") - 1, length = Math.Min((int)tag.GetType().GetProperty("Length").GetValue(tag, null), lineEnd - tagStart);
+                        if (line == last[1] && MonoField(tag, "next") == null && tagStart >= end || same && tagStart < end && tagStart + length > start)
+                        {
+                            runs.Add(new object[] { tagStart + shift, length, MonoField(tag, "font"), MonoField(tag, "color") });
+                        }
                     }
                 }
             }
             replace();
             TextMarker after = new TextMarker(SelectionStart, SelectionLength);
             LockWindowUpdate();
-            foreach (object[] run in runs)
+            foreach (object[] run in runs.Where(run => (int)run[1] > 0))
             {
-                int index = (int)run[0], length = (int)run[1];
-                if (length > 0 && (same || index + length <= start || index >= end))
-                {
-                    Select(index >= end ? index + shift : index, length);
-                    SelectionFont = (System.Drawing.Font)run[2];
-                    SelectionColor = (System.Drawing.Color)run[3];
-                }
+                Select((int)run[0], (int)run[1]);
+                SelectionFont = (System.Drawing.Font)run[2];
+                SelectionColor = (System.Drawing.Color)run[3];
             }
             if (document != null)
             {
