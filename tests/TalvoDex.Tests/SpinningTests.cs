@@ -300,6 +300,28 @@ namespace TalvoDex.Tests
             }
         }
 
+        // Issue 33: in a window so narrow that a sentence wraps, its alternative takes exactly that
+        // sentence and keeps the group after it.
+        [Fact]
+        public void AWrappedSentenceTakesExactlyItsText()
+        {
+            using (new Session())
+            {
+                frmDocument doc = NewDocument("Hi. The red car {drives|moves} over the bridge. {A dog ran.|A hound ran.}", 8);
+                doc.WindowState = FormWindowState.Normal;
+                doc.Width = 240;
+                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
+                MoveCaret(doc, 8);
+                Assert.True(doc.SpinEditor.GetLineFromCharIndex(46) > doc.SpinEditor.GetLineFromCharIndex(4), "the sentence does not wrap");
+                TextBoxX box = Field<TextBoxX>("replaceTextBox");
+                box.Focus();
+                box.Text = "A red auto crosses the bridge.";
+                Field<ButtonX>("AddSynonymButton").PerformClick();
+                TestSupport.Pump();
+                Assert.Equal("Hi. {The red car {drives|moves} over the bridge.|A red auto crosses the bridge.} {A dog ran.|A hound ran.}", doc.SpinEditor.Text);
+            }
+        }
+
         // Ctrl+T takes the paragraph into its panel, where an alternative is added with Enter; Ctrl+D
         // moves into the sentence panel.
         [Fact]
