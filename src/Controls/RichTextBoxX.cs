@@ -1179,6 +1179,28 @@ namespace TalvoDex.Controls
             set { base.SelectionLength = value; }
         }
 
+        /// <summary>
+        /// Mono also gives the font to the character after a selection that ends on another of its
+        /// lines than it starts (past a line end or wrap): the selection short of its last
+        /// character is given it then, which Mono carries to that character; the selection
+        /// notifications are held off meanwhile.
+        /// </summary>
+        public new System.Drawing.Font SelectionFont
+        {
+            get { return base.SelectionFont; }
+            set
+            {
+                int start = SelectionStart, length = SelectionLength;
+                object document = MonoDocument;
+                bool over = document != null && length > 1 && MonoField(MonoField(document, "selection_start"), "line") != MonoField(MonoField(document, "selection_end"), "line");
+                LockWindowUpdate();
+                if (over) Select(start, length - 1);
+                base.SelectionFont = value;
+                if (over) Select(start, length);
+                UnlockWindowUpdate(false);
+            }
+        }
+
         public new void Cut()
         {
             base.Cut();
