@@ -1335,7 +1335,8 @@ namespace TalvoDex.Controls
         /// Mono gives text put in over a selection the format of the character before it, and puts
         /// the last run of the line where the selection ends, where it is no longer than the text
         /// taken out, into the run before it: after replace puts text in its place, the font and
-        /// colour of that run are put back, and those of the selection where the text is the same.
+        /// colour of that run are put back, and those of the selection where the text is the same;
+        /// also where Mono's caret, left past a line that the text put in wraps, throws after it.
         /// </summary>
         private void ReplaceKeepingFormat(string text, Action replace)
         {
@@ -1364,21 +1365,27 @@ namespace TalvoDex.Controls
                     }
                 }
             }
-            replace();
-            TextMarker after = new TextMarker(SelectionStart, SelectionLength);
-            LockWindowUpdate();
-            foreach (object[] run in runs.Where(run => (int)run[1] > 0))
+            try
             {
-                Select((int)run[0], (int)run[1]);
-                SelectionFont = (System.Drawing.Font)run[2];
-                SelectionColor = (System.Drawing.Color)run[3];
+                replace();
             }
-            if (document != null)
+            finally
             {
-                DropEmptyTags(document);
+                TextMarker after = new TextMarker(SelectionStart, SelectionLength);
+                LockWindowUpdate();
+                foreach (object[] run in runs.Where(run => (int)run[1] > 0))
+                {
+                    Select((int)run[0], (int)run[1]);
+                    SelectionFont = (System.Drawing.Font)run[2];
+                    SelectionColor = (System.Drawing.Color)run[3];
+                }
+                if (document != null)
+                {
+                    DropEmptyTags(document);
+                }
+                Select(after);
+                UnlockWindowUpdate(false);
             }
-            Select(after);
-            UnlockWindowUpdate(false);
         }
 
         /// <summary>
