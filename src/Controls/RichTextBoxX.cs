@@ -1188,11 +1188,23 @@ namespace TalvoDex.Controls
         /// Mono also gives the font to the character after a selection that ends on another of its
         /// lines than it starts (past a line end or wrap): the selection short of its last
         /// character is given it then, which Mono carries to that character; the selection
-        /// notifications are held off meanwhile.
+        /// notifications are held off meanwhile. Mono reads no font of a selection of runs in
+        /// other styles, or over lines; as the framework's control does, it is then the font of
+        /// the first run in the styles that all the runs have, or none where their fonts differ.
         /// </summary>
         public new System.Drawing.Font SelectionFont
         {
-            get { return base.SelectionFont; }
+            get
+            {
+                int start = SelectionStart, end = start + SelectionLength;
+                List<object[]> runs = MonoRuns(start, end).Where(run => (int)run[1] > 0 && (int)run[0] < end && (int)run[0] + (int)run[1] > start).ToList();
+                if (runs.Count < 2)
+                {
+                    return base.SelectionFont;
+                }
+                System.Drawing.Font font = (System.Drawing.Font)runs[0][2];
+                return runs.Any(run => ((System.Drawing.Font)run[2]).Name != font.Name) ? null : new System.Drawing.Font(font, runs.Aggregate(font.Style, (style, run) => style & ((System.Drawing.Font)run[2]).Style));
+            }
             set
             {
                 int start = SelectionStart, length = SelectionLength;
@@ -1335,14 +1347,48 @@ namespace TalvoDex.Controls
         /// Mono gives text put in over a selection the format of the character before it, and puts
         /// the last run of the line where the selection ends, where it is no longer than the text
         /// taken out, into the run before it: after replace puts text in its place, the font and
-        /// colour of that run are put back, and those of the selection where the text is the same;
-        /// also where Mono's caret, left past a line that the text put in wraps, throws after it.
+        /// colour of that run are put back, and where the text is the same those of the selection
+        /// and of the run after it, into which a run that ends a line is also given; also where
+        /// Mono's caret, left past a line that the text put in wraps, throws after it.
         /// </summary>
         private void ReplaceKeepingFormat(string text, Action replace)
         {
             object document = MonoDocument;
             int start = SelectionStart, end = start + SelectionLength, shift = text.Length - SelectionLength;
             bool same = text == SelectedText;
+            List<object[]> runs = MonoRuns(start, end).Where(run => (bool)run[4] && (int)run[0] >= end || same && (int)run[0] <= end && (int)run[0] + (int)run[1] > start).ToList();
+            try
+            {
+                replace();
+            }
+            finally
+            {
+                TextMarker after = new TextMarker(SelectionStart, SelectionLength);
+                LockWindowUpdate();
+                foreach (object[] run in runs.Where(run => (int)run[1] > 0))
+                {
+                    Select((int)run[0] + shift, (int)run[1]);
+                    SelectionFont = (System.Drawing.Font)run[2];
+                    SelectionColor = (System.Drawing.Color)run[3];
+                }
+                if (document != null)
+                {
+                    DropEmptyTags(document);
+                }
+                Select(after);
+                UnlockWindowUpdate(false);
+            }
+        }
+
+        /// <summary>
+        /// The runs of text on Mono's lines from the one with the character at start to the one
+        /// with the character at end: where each starts, its length short of the line's end, its
+        /// font and colour, and whether it is the last of the line at end. None where the
+        /// framework's control has no such lines.
+        /// </summary>
+        private List<object[]> MonoRuns(int start, int end)
+        {
+            object document = MonoDocument;
             List<object[]> runs = new List<object[]>();
             if (document != null)
             {
@@ -1357,35 +1403,12 @@ namespace TalvoDex.Controls
                     int lineEnd = lineStart + (int)line.GetType().GetMethod("TextLengthWithoutEnding", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(line, null);
                     for (object tag = MonoField(line, "tags"); tag != null; tag = MonoField(tag, "next"))
                     {
-                        int tagStart = lineStart + (int)MonoField(tag, "start") - 1, length = Math.Min((int)tag.GetType().GetProperty("Length").GetValue(tag, null), lineEnd - tagStart);
-                        if (line == last[1] && MonoField(tag, "next") == null && tagStart >= end || same && tagStart < end && tagStart + length > start)
-                        {
-                            runs.Add(new object[] { tagStart + shift, length, MonoField(tag, "font"), MonoField(tag, "color") });
-                        }
+                        int tagStart = lineStart + (int)MonoField(tag, "start") - 1;
+                        runs.Add(new object[] { tagStart, Math.Min((int)tag.GetType().GetProperty("Length").GetValue(tag, null), lineEnd - tagStart), MonoField(tag, "font"), MonoField(tag, "color"), line == last[1] && MonoField(tag, "next") == null });
                     }
                 }
             }
-            try
-            {
-                replace();
-            }
-            finally
-            {
-                TextMarker after = new TextMarker(SelectionStart, SelectionLength);
-                LockWindowUpdate();
-                foreach (object[] run in runs.Where(run => (int)run[1] > 0))
-                {
-                    Select((int)run[0], (int)run[1]);
-                    SelectionFont = (System.Drawing.Font)run[2];
-                    SelectionColor = (System.Drawing.Color)run[3];
-                }
-                if (document != null)
-                {
-                    DropEmptyTags(document);
-                }
-                Select(after);
-                UnlockWindowUpdate(false);
-            }
+            return runs;
         }
 
         /// <summary>

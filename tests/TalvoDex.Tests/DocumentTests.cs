@@ -287,6 +287,11 @@ namespace TalvoDex.Tests
                 Assert.Equal(FontStyle.Bold | FontStyle.Italic, editor.SelectionFont.Style);
                 editor.Select(word + 6, 1);
                 Assert.Equal(FontStyle.Regular, editor.SelectionFont.Style);
+                // Bold on words in other styles makes them all bold.
+                editor.Select(word - 4, 10);
+                Run("ButtonItem22");
+                editor.Select(word - 4, 3);
+                Assert.True(editor.SelectionFont.Bold);
 
                 editor.Select(0, 4);
                 Run("ButtonItem10");
