@@ -1344,19 +1344,33 @@ namespace TalvoDex.Controls
         }
 
         /// <summary>
-        /// Mono gives text put in over a selection the format of the character before it, and puts
-        /// the last run of the line where the selection ends, where it is no longer than the text
-        /// taken out, into the run before it: after replace puts text in its place, the font and
-        /// colour of that run are put back, and where the text is the same those of the selection
-        /// and of the run after it, into which a run that ends a line is also given; also where
-        /// Mono's caret, left past a line that the text put in wraps, throws after it.
+        /// Mono gives text put in over a selection the format of the character before it, or at the
+        /// end of a line that of the run before a last run of one character, which it also gives
+        /// that character; and it puts the last run of the line where the selection ends, where it
+        /// is no longer than the text taken out, into the run before it. After replace puts text in
+        /// its place, the font and colour of that last run are put back, and where the text is the
+        /// same those of the selection and of the run after it, into which a run that ends a line
+        /// is also given; otherwise the text put in gets those of the character before it. Also
+        /// where Mono's caret, left past a line that the text put in wraps, throws after it.
         /// </summary>
         private void ReplaceKeepingFormat(string text, Action replace)
         {
             object document = MonoDocument;
             int start = SelectionStart, end = start + SelectionLength, shift = text.Length - SelectionLength;
             bool same = text == SelectedText;
-            List<object[]> runs = MonoRuns(start, end).Where(run => (bool)run[4] && (int)run[0] >= end || same && (int)run[0] <= end && (int)run[0] + (int)run[1] > start).ToList();
+            List<object[]> runs = new List<object[]>();
+            foreach (object[] run in MonoRuns(start, end))
+            {
+                int index = (int)run[0], length = (int)run[1];
+                if (same ? index <= end && index + length > start : index < start && index + length >= start)
+                {
+                    runs.Add(new[] { index, same ? length : start - index + text.Length, run[2], run[3] });
+                }
+                else if ((bool)run[4] && index >= end)
+                {
+                    runs.Add(new[] { index + shift, length, run[2], run[3] });
+                }
+            }
             try
             {
                 replace();
@@ -1367,7 +1381,7 @@ namespace TalvoDex.Controls
                 LockWindowUpdate();
                 foreach (object[] run in runs.Where(run => (int)run[1] > 0))
                 {
-                    Select((int)run[0] + shift, (int)run[1]);
+                    Select((int)run[0], (int)run[1]);
                     SelectionFont = (System.Drawing.Font)run[2];
                     SelectionColor = (System.Drawing.Color)run[3];
                 }
