@@ -1413,7 +1413,7 @@ namespace TalvoDex.Controls
                 for (int number = (int)MonoField(first[1], "line_no"); number <= (int)MonoField(last[1], "line_no"); number++)
                 {
                     object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new object[] { number });
-                    int lineStart = (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, 0 });
+                    int lineStart = MonoIndex(document, line, 0);
                     int lineEnd = lineStart + (int)line.GetType().GetMethod("TextLengthWithoutEnding", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(line, null);
                     for (object tag = MonoField(line, "tags"); tag != null; tag = MonoField(tag, "next"))
                     {
@@ -1431,7 +1431,15 @@ namespace TalvoDex.Controls
         private static int MonoIndex(object document, object action)
         {
             object line = document.GetType().GetMethod("GetLine", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { MonoField(action, "line_no") });
-            return (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, MonoField(action, "pos") });
+            return MonoIndex(document, line, MonoField(action, "pos"));
+        }
+
+        /// <summary>
+        /// Where in the text a position on one of Mono's lines stands.
+        /// </summary>
+        private static int MonoIndex(object document, object line, object pos)
+        {
+            return (int)document.GetType().GetMethod("LineTagToCharIndex", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new[] { line, pos });
         }
 
         /// <summary>

@@ -281,11 +281,7 @@ namespace TalvoDex.Tests
                 Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
                 MoveCaret(doc, 25);
                 Assert.Equal("The cat naps.", Field<Label>("Label02").Text);
-                TextBoxX box = Field<TextBoxX>("replaceTextBox");
-                box.Focus();
-                box.Text = "The cat sleeps.";
-                Field<ButtonX>("AddSynonymButton").PerformClick();
-                TestSupport.Pump();
+                AddSentenceAlternative("The cat sleeps.");
                 Assert.Equal("A {brisk|spry} bird. {The cat naps.|The cat sleeps.}", doc.SpinEditor.Text);
                 Assert.True(Field<ListBoxX>("ListBoxX02").Enabled);
 
@@ -300,7 +296,17 @@ namespace TalvoDex.Tests
             }
         }
 
-        // Issue 33: in a window so narrow that a sentence wraps, its alternative takes exactly that
+        // The alternative typed in the synonyms panel's box and added.
+        static void AddSentenceAlternative(string text)
+        {
+            TextBoxX box = Field<TextBoxX>("replaceTextBox");
+            box.Focus();
+            box.Text = text;
+            Field<ButtonX>("AddSynonymButton").PerformClick();
+            TestSupport.Pump();
+        }
+
+        // In a window so narrow that a sentence wraps, its alternative takes exactly that
         // sentence and keeps the group after it.
         [Fact]
         public void AWrappedSentenceTakesExactlyItsText()
@@ -313,11 +319,7 @@ namespace TalvoDex.Tests
                 Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
                 MoveCaret(doc, 8);
                 Assert.True(doc.SpinEditor.GetLineFromCharIndex(46) > doc.SpinEditor.GetLineFromCharIndex(4), "the sentence does not wrap");
-                TextBoxX box = Field<TextBoxX>("replaceTextBox");
-                box.Focus();
-                box.Text = "A red auto crosses the bridge.";
-                Field<ButtonX>("AddSynonymButton").PerformClick();
-                TestSupport.Pump();
+                AddSentenceAlternative("A red auto crosses the bridge.");
                 Assert.Equal("Hi. {The red car {drives|moves} over the bridge.|A red auto crosses the bridge.} {A dog ran.|A hound ran.}", doc.SpinEditor.Text);
             }
         }
