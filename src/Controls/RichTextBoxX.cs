@@ -1379,6 +1379,8 @@ namespace TalvoDex.Controls
             {
                 TextMarker after = new TextMarker(SelectionStart, SelectionLength);
                 LockWindowUpdate();
+                // Mono lays out the lines again for each font and colour set, unless told to wait.
+                document?.GetType().GetMethod("SuspendRecalc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, null);
                 foreach (object[] run in runs.Where(run => (int)run[1] > 0))
                 {
                     Select((int)run[0], (int)run[1]);
@@ -1387,6 +1389,7 @@ namespace TalvoDex.Controls
                 }
                 if (document != null)
                 {
+                    document.GetType().GetMethod("ResumeRecalc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(document, new object[] { true });
                     DropEmptyTags(document);
                 }
                 Select(after);
