@@ -1286,12 +1286,12 @@ namespace TalvoDex.Controls
                         string text = redo ? inserted : deleted;
                         ReplaceKeepingFormat(text, () => base.SelectedText = text);
                     }
-                    // Steps part below the start of a user action, and below typing or the
-                    // selection it was typed over; redo stops where undo stopped.
+                    // Steps part below the start of a user action, below typing, and below a
+                    // selection deleted, or typed over, outside of one; redo stops where undo stopped.
                     object[] rest = actions.ToArray();
                     string next = rest.Length > 0 ? MonoField(rest[0], "type").ToString() : null;
                     string below = redo ? type : next, above = redo ? next : type, over = redo ? (rest.Length > 1 ? MonoField(rest[1], "type").ToString() : null) : last;
-                    if (above == "UserActionBegin" || above == "Typing" && below != "DeleteString" || above == "DeleteString" && over == "Typing")
+                    if (above == "UserActionBegin" || above == "Typing" && below != "DeleteString" || above == "DeleteString" && over != "InsertString" && over != "UserActionEnd")
                     {
                         break;
                     }

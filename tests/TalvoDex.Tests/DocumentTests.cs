@@ -423,14 +423,24 @@ namespace TalvoDex.Tests
                 Assert.Equal(level1, colour(text.IndexOf("}} we") + 1));
                 Assert.NotEqual(level1, colour(text.IndexOf("}} we") + 2));
                 Assert.NotEqual(level1, colour(text.IndexOf("}.") + 1));
-                // The typing, line break and all, is undone and redone whole.
+                // A selection deleted with the Delete key, and the typing, line break and all, are
+                // each undone and redone whole.
+                editor.Select(text.IndexOf(" we"), 3);
+                wndProc.Invoke(editor, new object[] { Message.Create(editor.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero) });
+                Wait(1000);
+                string deleted = text.Replace(" we", "");
+                Assert.Equal(deleted, editor.Text);
+                editor.Undo();
+                Assert.Equal(text, editor.Text);
                 editor.Undo();
                 Assert.Equal("", editor.Text);
                 editor.Redo();
                 Assert.Equal(text, editor.Text);
+                editor.Redo();
+                Assert.Equal(deleted, editor.Text);
 
                 Field<ButtonItem>("ButtonItem52").PerformClick();
-                Assert.Equal("The quick fox jumps.\nIn May we go.", doc.ActiveEditor.Text.TrimEnd('\n'));
+                Assert.Equal("The quick fox jumps.\nIn May go.", doc.ActiveEditor.Text.TrimEnd('\n'));
             });
         }
 
