@@ -858,6 +858,7 @@ namespace TalvoDex.Controls
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
+            BreakRunAtSelectionEnd();
             if (e.KeyChar == (char)Keys.Back)
             {
                 UpdateDirtyTextRange(SelectionStart - 1, 1);
@@ -885,6 +886,7 @@ namespace TalvoDex.Controls
             // whole sentence instead of a word.
             _keydown = e.Control;
             Keys key = e.KeyCode;
+            BreakRunAtSelectionEnd();
             if (key == Keys.Delete)
             {
                 UpdateDirtyTextRange(SelectionStart, 1);
@@ -1079,6 +1081,7 @@ namespace TalvoDex.Controls
 
             if (pasteArgs.Cancel == false)
             {
+                BreakRunAtSelectionEnd();
                 // Marks the pasted span as dirty, using the caret position as the start and the
                 // plain-text length as the extent. A paste with no string format marks nothing.
                 string data = Convert.ToString(pasteArgs.Data.GetData(DataFormats.StringFormat));
@@ -1175,6 +1178,19 @@ namespace TalvoDex.Controls
         }
 
         /// <summary>
+        /// Text put in over the selection breaks the run at its end first, as a deletion does.
+        /// </summary>
+        public override string SelectedText
+        {
+            get { return base.SelectedText; }
+            set
+            {
+                BreakRunAtSelectionEnd();
+                base.SelectedText = value;
+            }
+        }
+
+        /// <summary>
         /// Mono counts one character more than is selected for each line end or wrap that a
         /// selection runs over; the selected text has the selection's length.
         /// </summary>
@@ -1220,6 +1236,7 @@ namespace TalvoDex.Controls
 
         public new void Cut()
         {
+            BreakRunAtSelectionEnd();
             base.Cut();
             UpdateDirtyTextRange(SelectionStart - 2, 3);
         }
@@ -1373,6 +1390,7 @@ namespace TalvoDex.Controls
             }
             try
             {
+                BreakRunAtSelectionEnd();
                 replace();
             }
             finally
@@ -1395,6 +1413,29 @@ namespace TalvoDex.Controls
                 Select(after);
                 UnlockWindowUpdate(false);
             }
+        }
+
+        /// <summary>
+        /// Mono's deletion of a selection over runs that ends where a run starts leaves that run
+        /// where it was, past the text of its line, where it fails to draw it, and gives its text
+        /// the format of the run before it. A run of no text is put in before it first, which Mono
+        /// leaves there instead and takes off; and after it where it is the last of its line, as
+        /// Mono takes off a last run that the deletion leaves with no text.
+        /// </summary>
+        private void BreakRunAtSelectionEnd()
+        {
+            object document = MonoDocument;
+            if (document == null || base.SelectionLength == 0) return;
+            object end = MonoField(document, "selection_end");
+            int pos = (int)MonoField(end, "pos") + 1;
+            object tag = MonoField(MonoField(end, "line"), "tags");
+            PropertyInfo length = tag.GetType().GetProperty("Length");
+            while (tag != null && ((int)MonoField(tag, "start") != pos || (int)length.GetValue(tag, null) == 0)) tag = MonoField(tag, "next");
+            object before = tag == null ? null : MonoField(tag, "previous");
+            if (before == null) return;
+            MethodInfo split = tag.GetType().GetMethod("Break");
+            if ((int)length.GetValue(before, null) > 0) split.Invoke(before, new object[] { pos });
+            if (MonoField(tag, "next") == null) split.Invoke(tag, new object[] { pos + (int)length.GetValue(tag, null) });
         }
 
         /// <summary>

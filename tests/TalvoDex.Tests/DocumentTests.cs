@@ -423,13 +423,17 @@ namespace TalvoDex.Tests
                 Assert.Equal(level1, colour(text.IndexOf("}} we") + 1));
                 Assert.NotEqual(level1, colour(text.IndexOf("}} we") + 2));
                 Assert.NotEqual(level1, colour(text.IndexOf("}.") + 1));
-                // A selection deleted with the Delete key, and the typing, line break and all, are
-                // each undone and redone whole.
-                editor.Select(text.IndexOf(" we"), 3);
+                // A selection deleted with the Delete key up to the run of the full stop leaves it
+                // drawn in its colour; the deletion, and the typing, line break and all, are each
+                // undone and redone whole.
+                int stop = colour(text.Length - 1);
+                editor.Select(text.IndexOf(" go"), 3);
                 wndProc.Invoke(editor, new object[] { Message.Create(editor.Handle, 0x100, (IntPtr)Keys.Delete, IntPtr.Zero) });
+                editor.DrawToBitmap(new Bitmap(editor.Width, editor.Height), editor.ClientRectangle);
                 Wait(1000);
-                string deleted = text.Replace(" we", "");
+                string deleted = text.Replace(" go", "");
                 Assert.Equal(deleted, editor.Text);
+                Assert.Equal(stop, colour(deleted.Length - 1));
                 editor.Undo();
                 Assert.Equal(text, editor.Text);
                 editor.Undo();
@@ -440,7 +444,7 @@ namespace TalvoDex.Tests
                 Assert.Equal(deleted, editor.Text);
 
                 Field<ButtonItem>("ButtonItem52").PerformClick();
-                Assert.Equal("The quick fox jumps.\nIn May go.", doc.ActiveEditor.Text.TrimEnd('\n'));
+                Assert.Equal("The quick fox jumps.\nIn May we.", doc.ActiveEditor.Text.TrimEnd('\n'));
             });
         }
 
@@ -483,7 +487,8 @@ namespace TalvoDex.Tests
         [Fact]
         public void FindAndReplaceDialogsWorkOnTheDocument()
         {
-            WithDocument(Text1, doc =>
+            string text = Text1.Replace("here", "{here|there}");
+            WithDocument(text, doc =>
             {
                 Run("ButtonItem104");
                 Form search = Member<Form>(TestSupport.Main, "SearchForm");
@@ -493,14 +498,20 @@ namespace TalvoDex.Tests
 
                 Run("ButtonItem105");
                 frmReplace replace = Member<frmReplace>(TestSupport.Main, "ReplaceForm");
-                replace.SetSearchText("line");
+                // With the group in bold, the text replaced ends where the run of the full stop
+                // starts, which is drawn after.
+                doc.SpinEditor.Select(text.IndexOf("{here"), 12);
+                doc.SpinEditor.SelectionFont = new Font(doc.SpinEditor.Font, FontStyle.Bold);
+                doc.SpinEditor.Select(0, 0);
+                replace.SetSearchText("line {here|there}");
                 Member<TextBox>(replace, "txtReplace").Text = "row";
                 Member<Button>(replace, "btnReplaceAll").PerformClick();
-                Assert.Equal(Text1.Replace("line", "row"), doc.SpinEditor.Text);
+                doc.SpinEditor.DrawToBitmap(new Bitmap(doc.SpinEditor.Width, doc.SpinEditor.Height), doc.SpinEditor.ClientRectangle);
+                Assert.Equal(text.Replace("line {here|there}", "row"), doc.SpinEditor.Text);
                 doc.SpinEditor.Undo();
-                Assert.Equal(Text1, doc.SpinEditor.Text);
+                Assert.Equal(text, doc.SpinEditor.Text);
                 doc.SpinEditor.Redo();
-                Assert.Equal(Text1.Replace("line", "row"), doc.SpinEditor.Text);
+                Assert.Equal(text.Replace("line {here|there}", "row"), doc.SpinEditor.Text);
                 replace.Close();
             });
         }
