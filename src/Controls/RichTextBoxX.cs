@@ -858,7 +858,6 @@ namespace TalvoDex.Controls
 
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            BreakRunAtSelectionEnd();
             if (e.KeyChar == (char)Keys.Back)
             {
                 UpdateDirtyTextRange(SelectionStart - 1, 1);
@@ -886,6 +885,7 @@ namespace TalvoDex.Controls
             // whole sentence instead of a word.
             _keydown = e.Control;
             Keys key = e.KeyCode;
+            // Also for the character that the key types over the selection.
             BreakRunAtSelectionEnd();
             if (key == Keys.Delete)
             {
