@@ -803,7 +803,7 @@ namespace TalvoDex
                 // Makes the next TextChanged clear undo instead of marking this document as
                 // modified.
                 fileDropped = true;
-            } else {
+            } else if (drgevent.Data.GetDataPresent(DataFormats.StringFormat)) {
                 string text = (string)drgevent.Data.GetData(DataFormats.StringFormat);
                 text = text.Replace(ResourceStrings.GetLocalizedString(54297), ResourceStrings.GetLocalizedString(54245));
                 while (text.Length != text.Replace(ResourceStrings.GetLocalizedString(72295), ResourceStrings.GetLocalizedString(54245)).Length) {

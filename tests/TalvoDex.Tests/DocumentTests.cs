@@ -566,6 +566,8 @@ namespace TalvoDex.Tests
                 MethodInfo drop = typeof(frmMain).GetMethod("HandleDragDrop", Any);
                 drop.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new DragEventArgs(new DataObject(DataFormats.StringFormat, "Dropped "), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
                 Assert.Equal("Dropped " + Text1, doc.SpinEditor.Text);
+                drop.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new DragEventArgs(new DataObject(DataFormats.Bitmap, new Bitmap(8, 8)), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
+                Assert.Equal("Dropped " + Text1, doc.SpinEditor.Text);
 
                 drop.Invoke(TestSupport.Main, new object[] { TestSupport.Main, new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { txt }), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy) });
                 TestSupport.Pump();
