@@ -1204,10 +1204,12 @@ namespace TalvoDex
                     this.SpinEditor.InsertUndoMarker();
                 }
 
-                if (this.SpinEditor.SelectionFont.Bold) {
-                    this.SpinEditor.SelectionFont = new Font(this.SpinEditor.SelectionFont, this.SpinEditor.SelectionFont.Style & ~(this.SpinEditor.SelectionFont.Style & FontStyle.Bold));
+                // A selection in fonts of other names has none: it takes the editor's.
+                Font font = this.SpinEditor.SelectionFont ?? this.SpinEditor.Font;
+                if (font.Bold) {
+                    this.SpinEditor.SelectionFont = new Font(font, font.Style & ~(font.Style & FontStyle.Bold));
                 } else {
-                    this.SpinEditor.SelectionFont = new Font(this.SpinEditor.SelectionFont, this.SpinEditor.SelectionFont.Style | FontStyle.Bold);
+                    this.SpinEditor.SelectionFont = new Font(font, font.Style | FontStyle.Bold);
                 }
 
                 this.SpinEditor_DocumentChanged();
@@ -1220,10 +1222,12 @@ namespace TalvoDex
                     this.SpinEditor.InsertUndoMarker();
                 }
 
-                if (this.SpinEditor.SelectionFont.Italic) {
-                    this.SpinEditor.SelectionFont = new Font(this.SpinEditor.SelectionFont, this.SpinEditor.SelectionFont.Style & ~(this.SpinEditor.SelectionFont.Style & FontStyle.Italic));
+                // A selection in fonts of other names has none: it takes the editor's.
+                Font font = this.SpinEditor.SelectionFont ?? this.SpinEditor.Font;
+                if (font.Italic) {
+                    this.SpinEditor.SelectionFont = new Font(font, font.Style & ~(font.Style & FontStyle.Italic));
                 } else {
-                    this.SpinEditor.SelectionFont = new Font(this.SpinEditor.SelectionFont, this.SpinEditor.SelectionFont.Style | FontStyle.Italic);
+                    this.SpinEditor.SelectionFont = new Font(font, font.Style | FontStyle.Italic);
                 }
 
                 this.SpinEditor_DocumentChanged();
@@ -1238,8 +1242,10 @@ namespace TalvoDex
 
                 // Only a normal underline counts as "on". A special wavy highlight underline is
                 // replaced with a normal black one instead of being toggled off.
-                if (this.SpinEditor.SelectionFont.Underline && this.SpinEditor.SelectionUnderlineStyle == RichTextBoxX.UnderlineStyle.Normal) {
-                    this.SpinEditor.SelectionFont = new Font(this.SpinEditor.SelectionFont, this.SpinEditor.SelectionFont.Style & ~(this.SpinEditor.SelectionFont.Style & FontStyle.Underline));
+                // A selection in fonts of other names has none: it takes the editor's.
+                Font font = this.SpinEditor.SelectionFont ?? this.SpinEditor.Font;
+                if (font.Underline && this.SpinEditor.SelectionUnderlineStyle == RichTextBoxX.UnderlineStyle.Normal) {
+                    this.SpinEditor.SelectionFont = new Font(font, font.Style & ~(font.Style & FontStyle.Underline));
                 } else {
                     this.SpinEditor.SelectionUnderlineStyle = RichTextBoxX.UnderlineStyle.Normal;
                     this.SpinEditor.SelectionUnderlineColor = RichTextBoxX.UnderlineColor.Black;

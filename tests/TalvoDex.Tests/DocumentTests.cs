@@ -292,6 +292,13 @@ namespace TalvoDex.Tests
                 Run("ButtonItem22");
                 editor.Select(word - 4, 3);
                 Assert.True(editor.SelectionFont.Bold);
+                // Italic on words in fonts of other names makes them italic.
+                editor.Select(word, 6);
+                editor.SelectionFont = new Font("DejaVu Serif", editor.Font.Size);
+                editor.Select(word - 4, 10);
+                Run("ButtonItem23");
+                editor.Select(word + 1, 1);
+                Assert.True(editor.SelectionFont.Italic);
 
                 editor.Select(0, 4);
                 Run("ButtonItem10");
