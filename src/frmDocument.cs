@@ -875,13 +875,13 @@ namespace TalvoDex
             if (selStart < 0)
                 selStart = 0;
 
-            // selLength is clamped to the text length and serves as the exclusive end bound of the
+            // The range is clamped to the text, and its end is the exclusive end bound of the
             // outer scan.
-            if (selLength > this.SpinEditor.Text.Length)
-                selLength = this.SpinEditor.Text.Length;
+            if (selStart + selLength > this.SpinEditor.Text.Length)
+                selLength = this.SpinEditor.Text.Length - selStart;
 
             int i = selStart;
-            while (i < selLength) {
+            while (i < selStart + selLength) {
                 int wStart = -1;
                 if (char.IsLetterOrDigit(this.SpinEditor.Text[i])) {
                     StringBuilder s = new StringBuilder();

@@ -401,6 +401,23 @@ namespace TalvoDex.Tests
                 // The colour the file gave a word is taken off.
                 editor.Select(editor.Text.IndexOf("red"), 1);
                 Assert.NotEqual(Color.Red.ToArgb(), editor.SelectionColor.ToArgb());
+                // A phrase with synonyms in a later paragraph is underlined, as the colouring pass
+                // underlines those of the paragraph it colours.
+                editor.Text = "A cat sleeps in the sun all day long.\nThe fast dog runs.";
+                SCThesaurus.AddLocalSynonym("fast dog", "quick hound");
+                try
+                {
+                    editor.Select(0, 0);
+                    editor.SelectionUnderlineStyle = RichTextBoxX.UnderlineStyle.None;
+                    int paragraph = editor.Text.IndexOf("The");
+                    doc.AddMultiSynUnderlines(paragraph, editor.Text.Length - paragraph);
+                    editor.Select(editor.Text.IndexOf("dog"), 1);
+                    Assert.Equal(RichTextBoxX.UnderlineStyle.Wave, editor.SelectionUnderlineStyle);
+                }
+                finally
+                {
+                    SCThesaurus.RemoveLocalSynonym("fast dog", "quick hound");
+                }
             });
         }
 
