@@ -1987,8 +1987,10 @@ namespace TalvoDex.Controls
 
             UpdateDirtyTextRange(FindDelimitedText(startPos, TextDelimiterType.Paragraph));
 
-            // Adjust selection
-            previousSelState.Length = previousSelState.Length - (length - text.Length);
+            // Adjust selection: it moves with text replaced before it, and grows or shrinks with
+            // text replaced inside it.
+            if (startPos < previousSelState.StartPos) previousSelState.StartPos -= length - text.Length;
+            else if (startPos < previousSelState.StartPos + previousSelState.Length) previousSelState.Length -= length - text.Length;
             Select(previousSelState);
         }
 

@@ -319,6 +319,13 @@ namespace TalvoDex.Tests
                 Run("ButtonItem15");
                 Assert.EndsWith("line Q", editor.Text);
                 typeof(Control).GetMethod("OnPaint", Any).Invoke(editor, new object[] { new PaintEventArgs(editor.CreateGraphics(), editor.ClientRectangle) });
+
+                // A spin group put in before the caret moves it on.
+                editor.Text = Text1;
+                int caret = editor.Text.IndexOf("Second");
+                editor.Select(caret, 0);
+                editor.ReplaceAtPosition("{fast|quick}", editor.Text.IndexOf("fast"), 4);
+                Assert.Equal(new[] { caret + 8, 0 }, new[] { editor.SelectionStart, editor.SelectionLength });
             });
         }
 
