@@ -417,6 +417,7 @@ namespace TalvoDex.Controls
         private bool _isStylizing;
         private int _stylizeUndoCount;
         private bool _keydown;
+        private bool _pasting;
         private bool _documentChanged;
         private bool _htmlCacheDirty = true;
         private int _prevLeftSelPos = -1;
@@ -1051,7 +1052,10 @@ namespace TalvoDex.Controls
         {
             if (OnPaste() == true)
             {
+                // The framework's paste sends WM_PASTE, whose OnPaste has just run here.
+                _pasting = true;
                 base.Paste();
+                _pasting = false;
             }
         }
 
@@ -1116,7 +1120,7 @@ namespace TalvoDex.Controls
                 // gives PasteEvent listeners the same chance to cancel as the public Paste
                 // methods.
                 case WM_PASTE:
-                    if (OnPaste() == false)
+                    if (!_pasting && OnPaste() == false)
                     {
                         return;
                     }
