@@ -950,7 +950,7 @@ namespace TalvoDex.Controls
             set
             {
                 base.Text = value;
-                _text = value;
+                _text = base.Text;
                 _textCacheDirty = false;
             }
         }
