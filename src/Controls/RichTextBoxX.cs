@@ -1571,12 +1571,12 @@ namespace TalvoDex.Controls
                 _prevLeftSelPos = -1;
             }
 
-            // AutoBraceMatching
+            // AutoBraceMatching (Text brings the cached text read below up to date)
             if (_autoBraceMatching &&
                 Focused &&
                 _lockReference == 0 &&
                 SelectionLength == 0 &&
-                SelectionStart < _text.Length)
+                SelectionStart < Text.Length)
             {
                 int iMatchPos = SelectionStart;
                 int iBrackets = 0;
