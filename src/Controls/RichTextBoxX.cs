@@ -2090,10 +2090,10 @@ namespace TalvoDex.Controls
                 if ((c == '\\' || c == '{') && tagStart >= 0)
                 {
                     // A \cf word that ends at the next '\\' or '{' is removed up to that
-                    // character. The index is moved back to tagStart so scanning resumes on the
-                    // delimiter.
+                    // character. The index is moved back to before tagStart so scanning resumes on
+                    // the delimiter.
                     _stateParseString.Remove(tagStart, i - tagStart);
-                    i -= i - tagStart;
+                    i -= i - tagStart + 1;
 
                     backSlashStart = false;
                     tagStart = -1;
