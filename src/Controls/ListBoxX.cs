@@ -514,6 +514,7 @@ namespace TalvoDex.Controls
                                                         e.Bounds.Y + e.Bounds.Height - 1 - ImageSize.Height,
                                                         ImageSize.Width,
                                                         ImageSize.Height));
+                        if (!Enabled) image.Dispose();
                     }
                 }
                 if (_EnableImage2)
@@ -540,6 +541,7 @@ namespace TalvoDex.Controls
                                                         e.Bounds.Y + e.Bounds.Height - 1 - ImageSize.Height,
                                                         ImageSize.Width,
                                                         ImageSize.Height));
+                        if (!Enabled) image.Dispose();
                     }
                 }
                 #endregion
