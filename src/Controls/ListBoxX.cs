@@ -592,6 +592,7 @@ namespace TalvoDex.Controls
                 // Newlines are replaced with NUL characters so each row stays on a single line,
                 // within the height measured above.
                 g.DrawString(text.Replace('\n', '\0'), e.Font, brush, e.Bounds.Left + pictureWidth, temp + 1);
+                if (Enabled && (e.State & DrawItemState.Selected) != DrawItemState.Selected) brush.Dispose();
                 #endregion
 
                 #region Item dotted line if item is focused
