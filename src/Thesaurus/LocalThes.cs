@@ -311,10 +311,9 @@ namespace TalvoDex.Thesaurus
 					if (columns.Contains(dictr_word.Key))
 						continue;
 
-					// Add to columns to show
+					// Add to columns to show; the later synonyms are still read, so that hated ones
+					// are excluded and earlier exclusions lifted.
 					columns[dictr_word.Key] = true;
-					// One usable synonym is enough to show the word.
-					break;
 				}
 
 				if (listfav && hatedwords.Count > 0)

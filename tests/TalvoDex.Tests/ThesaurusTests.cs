@@ -296,13 +296,22 @@ namespace TalvoDex.Tests
         {
             Licensed(() =>
             {
-                MainThesaurus("big", "large", QualityRating.Better, "big", "huge", QualityRating.Good);
+                MainThesaurus("big", "large", QualityRating.Better, "big", "huge", QualityRating.Good, "fast", "quick", QualityRating.Good);
                 SetQuality(QualityRating.All);
                 SCThesaurus.MarkHated("big", "large");
                 Assert.Equal(new[] { "huge" }, SCThesaurus.GetSynonyms("big", true));
                 SCThesaurus.MarkHated("big", "huge");
                 Assert.Null(SCThesaurus.GetSynonyms("big"));
                 Assert.False(SCThesaurus.HasSynonym("big"));
+
+                // Hated after a local synonym in the all-projects entry, and that one hated in the project
+                string all = LocalThes.GetAllProjectGuidAsString();
+                SCThesaurus.AddLocalSynonym("fast", "speedy", all);
+                SCThesaurus.MarkHated("fast", "quick", all);
+                SCThesaurus.MarkHated("fast", "speedy");
+                SCThesaurus.ChangeProject(SCThesaurus.CurrentProject);
+                Assert.Null(SCThesaurus.GetSynonyms("fast"));
+                Assert.False(SCThesaurus.HasSynonym("fast"));
             });
         }
 
