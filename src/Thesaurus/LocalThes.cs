@@ -220,9 +220,6 @@ namespace TalvoDex.Thesaurus
 			Hashtable columns = new Hashtable();
 			excludewords = new Dictionary<string, List<string>>();
 
-			if (!this.contains_project(project))
-				return columns;
-
 			lock (synlock)
 			{
 				// The network project collects words from the all-projects entry first, then from
@@ -518,11 +515,9 @@ namespace TalvoDex.Thesaurus
 			LocalThesResult searchresult;
 			word = Strings.SingleLine(word);
 			synonym = Strings.SingleLine(synonym);
-			if (!this.contains_project(project))
-				return QualityRating.None;
-
-			if (!thesaurus[project].TryGetValue(word, out searchresult))
-				return QualityRating.None;
+			// A word not found in a normal project is looked up in the all-projects entry too.
+			if (!this.contains_project(project) || !thesaurus[project].TryGetValue(word, out searchresult))
+				return project == LocalThes.GetAllProjectGuidAsString() ? QualityRating.None : this.GetSynonymDetails(word, synonym, LocalThes.GetAllProjectGuidAsString());
 
 			foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in searchresult.Synonyms)
 			{
@@ -539,7 +534,8 @@ namespace TalvoDex.Thesaurus
 				}
 			}
 
-			// A word not found in a normal project is looked up again in the all-projects entry.
+			// A synonym not found under the word in a normal project is looked up again in the
+			// all-projects entry.
 			if (!LocalThes.is_network(project))
 				return this.GetSynonymDetails(word, synonym, LocalThes.GetAllProjectGuidAsString());
 

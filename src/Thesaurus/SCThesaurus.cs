@@ -812,8 +812,9 @@ namespace TalvoDex.Thesaurus
         }
         /// <summary>
         /// A pair is added only when the main thesaurus does not already have it. Only a successful
-        /// forward add updates the cache, notifies the server and raises ThesaurusUpdated. The
-        /// reverse pair is added for non-hated synonyms even when the forward pair already existed.
+        /// forward add notifies the server and raises ThesaurusUpdated; each pair added puts its
+        /// word in the cache. The reverse pair is added for non-hated synonyms even when the
+        /// forward pair already existed.
         /// </summary>
         public static bool AddLocalSynonym(string word, string synonym, string project, bool isFav, bool isHated)
         {
@@ -850,8 +851,8 @@ namespace TalvoDex.Thesaurus
             }
             if (!isHated)
             {
-                if (!thesaurus.SynExists(synonym, word))
-                    userthesaurus.AddWordToDict(synonym, word, project, false, false, true);
+                if (!thesaurus.SynExists(synonym, word) && userthesaurus.AddWordToDict(synonym, word, project, false, false, true))
+                    hMainWords[synonym] = true;
             }
             if (res)
             {

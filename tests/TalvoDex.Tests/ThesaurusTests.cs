@@ -32,6 +32,7 @@ namespace TalvoDex.Tests
                 MainThesaurus("big", "large", QualityRating.Better, "big", "huge", QualityRating.Good, "big", "great", QualityRating.Average);
                 SetQuality(QualityRating.Good);
                 Assert.True(SCThesaurus.AddLocalSynonym("big", "hefty"));
+                Assert.True(SCThesaurus.HasSynonym("hefty"));
 
                 Assert.Equal(new[] { "Hefty", "—", "Large", "Huge" }, SCThesaurus.GetSynonyms("Big"));
                 Assert.Equal(new[] { "HEFTY", "LARGE", "HUGE" }, SCThesaurus.GetSynonyms("BIG", true));
@@ -40,6 +41,16 @@ namespace TalvoDex.Tests
                 Assert.True(SCThesaurus.HasSynonym("big"));
                 SetQuality(QualityRating.Average);
                 Assert.Contains("great", SCThesaurus.GetSynonyms("big"));
+
+                // A synonym of the all-projects entry, in a project that has other words and in one without any
+                string project = SCThesaurus.CurrentProject, other = Guid.NewGuid().ToString();
+                Assert.True(SCThesaurus.AddLocalSynonym("bold", "brave", LocalThes.GetAllProjectGuidAsString()));
+                Assert.Equal(QualityRating.Local, SCThesaurus.GetSingleSynonymDetails("bold", "brave"));
+                Assert.Equal(QualityRating.Local, SCThesaurus.GetSingleSynonymDetails("bold", "brave", other));
+                SCThesaurus.ChangeProject(other);
+                bool shown = SCThesaurus.HasSynonym("bold");
+                SCThesaurus.ChangeProject(project);
+                Assert.True(shown);
             });
         }
 
