@@ -40,8 +40,9 @@ namespace TalvoDex.Thesaurus
 					}
 					else
 					{
-						// Restore the last good copy and read it again.
-						File.Delete(filepath);
+						// Restore the last good copy and read it again; without one the file is kept.
+						if (File.Exists(filepath + ResourceStrings.GetLocalizedString(96299)))
+							File.Delete(filepath);
 						// If no backup exists this throws, the catch marks the load as failed and
 						// the constructor returns with whatever was read.
 						File.Copy(filepath + ResourceStrings.GetLocalizedString(96299), filepath);

@@ -50,15 +50,18 @@ namespace TalvoDex.Thesaurus
                 return;
             }
 
-            // try loading it as though it's ASCII
+            // The two-byte load may have added entries before failing; they are dropped before
+            // trying to load it as though it's ASCII.
+            this.words.Clear();
+            this.numSyns = 0;
             if (LoadTalvoDexThes(filepath, key, IV))
             {
                 this.isValid = true;
                 return;
             }
 
-            // Both loaders may have added entries before failing, so the word list and count are
-            // reset before the instance is marked invalid.
+            // The single-byte loader may also have added entries before failing, so the word list
+            // and count are reset before the instance is marked invalid.
             this.words.Clear();
             this.numSyns = 0;
             this.isValid = false;

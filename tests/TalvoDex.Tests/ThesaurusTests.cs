@@ -339,6 +339,27 @@ namespace TalvoDex.Tests
                 Start();
                 Assert.Equal(new[] { "balmy" }, SCThesaurus.GetSynonyms("warm", true));
 
+                // Unreadable with no copy yet: the file is kept
+                SCThesaurus.Close();
+                File.WriteAllText(SCThesaurus.LocalThesaurusPath, "damaged");
+                File.Delete(SCThesaurus.LocalThesaurusPath + "96299");
+                Start();
+                Assert.Equal("damaged", File.ReadAllText(SCThesaurus.LocalThesaurusPath));
+
+                // A main thesaurus in the older single-byte form (length, word, 2-byte count, then per synonym
+                // length, text, rating, owner flag); the rating 0 of the removed "wee" lets its line read in the
+                // two-byte form too. Read, it is stored again in the two-byte form.
+                Func<IEnumerable<byte[]>> lines = () => new[] { "\u0006little\0\u0003\u0003wee\0\u0001\u0005small\u0004\u0001\u0004tiny\u0004\u0001",
+                    "\u0003big\0\u0001\u0005large\u0004\u0001" }.Select(text => System.Text.Encoding.ASCII.GetBytes(text));
+                string old = Path.Combine(TestSupport.ConfigFolder, "single-byte");
+                Type callbacks = typeof(SCThes).Assembly.GetType("TalvoDex.Support.StreamCallbacks");
+                Type producer = callbacks.GetNestedType("LineProducer", Any);
+                callbacks.GetMethod("LoadFile", new[] { typeof(string), typeof(string), typeof(string), producer })
+                    .Invoke(null, new object[] { old, Keys[0], Keys[1], Delegate.CreateDelegate(producer, lines.Target, lines.Method) });
+                Assert.Equal(4, new SCThes(old, Keys[0], Keys[1]).NumSyns);
+                Assert.Equal(4, new SCThes(old, Keys[0], Keys[1]).NumSyns);
+                File.Delete(old);
+
                 string key = UserInfo.Instance.LicenseKey;
                 UserInfo.Instance.LicenseKey = null;
                 File.Delete(SCThesaurus.LocalThesaurusPath);
