@@ -331,10 +331,9 @@ namespace TalvoDex.Thesaurus
             }
             else
             {
-                // Here IsHated has just been set to false, so this branch always removes the
-                // entry. Unmarking a hated synonym drops it entirely, along with its favourite
-                // flag and use count.
-                if (!app.IsHated)
+                // Unmarking a hated synonym removes the entry unless it is a favourite or a
+                // local synonym, which keep their flags and use count.
+                if (!app.IsFav && !app.IsLocal)
                 {
                     this.synonyms.Remove(synonym);
                 }

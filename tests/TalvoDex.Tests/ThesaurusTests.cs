@@ -79,6 +79,8 @@ namespace TalvoDex.Tests
                 string renamed = Guid.NewGuid().ToString();
                 Assert.True(SCThesaurus.RenameProject(project, renamed));
                 Assert.Equal(3, SCThesaurus.GetSynonyms("quick", renamed, true).Count);
+                Assert.True(SCThesaurus.MarkHated("quick", "hasty", renamed, false));
+                Assert.Equal(QualityRating.Local, SCThesaurus.GetSingleSynonymDetails("quick", "hasty", renamed));
                 SCThesaurus.DeleteProject(renamed);
                 Assert.DoesNotContain(renamed, SCThesaurus.Projects);
             });
