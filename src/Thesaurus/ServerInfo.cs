@@ -111,10 +111,11 @@ namespace TalvoDex.Thesaurus
             //for each new synonym
             foreach (string sSyn in synonyms)
             {
+                bool bMatched = false;
                 //look for a matching synonym
                 foreach (NewWord ccCmd in _ccNewWords)
                 {
-                    //if there is a match, we are done
+                    //if there is a match, we are done with this synonym
                     if ((ccCmd.Word == word) &&
                         (ccCmd.Synonym == sSyn))
                     {
@@ -138,13 +139,13 @@ namespace TalvoDex.Thesaurus
                                 ccCmd.AddUse();
                                 break;
                         }
-                        // Returns after the first matched synonym, so later synonyms in the list
-                        // are not processed.
-                        return;
+                        // The next synonym in the list is processed after the matched one.
+                        bMatched = true;
+                        break;
                     }
                 }
                 //if no match, add a command
-                if (_ccNewWords.Count < _kMaxCommands)
+                if (!bMatched && _ccNewWords.Count < _kMaxCommands)
                 {
                     // New entries start at 0 uses except UseWord, which starts at 1; unlisted
                     // commands add nothing.

@@ -159,8 +159,10 @@ namespace TalvoDex.Tests
                 MainThesaurus();
                 string uploads = Path.Combine(Server(), "uploads");
                 SCThesaurus.MarkFav("calm", "serene");
+                SCThesaurus.RateUp("gentle", new List<string> { "mild", "soft" });
                 SCThesaurus.SyncLocalToServer();
                 Assert.Contains(Directory.GetFiles(uploads), f => File.ReadAllText(f).Contains("serene"));
+                Assert.Contains(Directory.GetFiles(uploads), f => File.ReadAllText(f).Contains("word=\"gentle\" synonym=\"soft\" uses=\"3\""));
             });
             File.WriteAllText(Path.Combine(Server(), "version.txt"), "9.9.9.9|http://127.0.0.1/get|false");
             try
