@@ -412,13 +412,12 @@ namespace TalvoDex.Thesaurus
 
 			foreach (string network_project in this.Projects)
 			{
-				// The search stops and returns false at the first project without the word or
-				// synonym; projects already handled keep their changes.
+				// A project without the word or synonym is passed over.
 				if (!thesaurus[network_project].TryGetValue(word, out result))
-					return false;
+					continue;
 
 				if (!result.Synonyms.TryGetValue(synonym, out detail))
-					return false;
+					continue;
 
 				// Marked synonyms are kept, they only lose their local state
 				if (detail.IsFav || detail.IsHated)
