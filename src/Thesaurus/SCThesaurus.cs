@@ -1047,14 +1047,18 @@ namespace TalvoDex.Thesaurus
                     lock (updater.UpdateFileLock)
                     {
                         XmlSerializer serializer = new XmlSerializer(typeof(ServerUpdate));
-                        TextReader reader = new StreamReader(SCUpdater.UpdateFile);
-                        XmlReaderSettings settings = new XmlReaderSettings();
-                        // DTDs are prohibited and there is no resolver, so the downloaded XML
-                        // cannot pull in external entities.
-                        settings.DtdProcessing = DtdProcessing.Prohibit;
-                        settings.XmlResolver = null;
-                        update = (ServerUpdate)serializer.Deserialize(XmlReader.Create(reader, settings));
-                        reader.Close();
+                        // The reader is closed even when the file does not deserialise, so the
+                        // finally block below can delete the file.
+                        using (TextReader reader = new StreamReader(SCUpdater.UpdateFile))
+                        {
+                            XmlReaderSettings settings = new XmlReaderSettings();
+                            // DTDs are prohibited and there is no resolver, so the downloaded XML
+                            // cannot pull in external entities.
+                            settings.DtdProcessing = DtdProcessing.Prohibit;
+                            settings.XmlResolver = null;
+                            update = (ServerUpdate)serializer.Deserialize(XmlReader.Create(reader, settings));
+                            reader.Close();
+                        }
                     }
                     if (update != null && update.Commands.Count > 0)
                         thesaurus.HasBeenUpdated = true;
