@@ -132,8 +132,13 @@ namespace TalvoDex.Thesaurus
 			{
 				if (!_updateRunning && UserUpdateCount() > 0)
 				{
-					if (SyncLocalToServer() == ServerResult.Success)
-						_updateServerInfo.UploadSuccess();
+					// The commands stay locked from the upload to their clearing, so none added
+					// meanwhile is cleared without being sent.
+					lock (_fileWriteLock)
+					{
+						if (SyncLocalToServer() == ServerResult.Success)
+							_updateServerInfo.UploadSuccess();
+					}
 				}
 
 				_updateCheckTriggered = false;
@@ -408,7 +413,8 @@ namespace TalvoDex.Thesaurus
 				return;
 			}
 
-			ServerResponse response = (ServerResponse)e.Result;
+			// With an error the result can't be read; the failure is reported with no result.
+			ServerResponse response = e.Error == null ? (ServerResponse)e.Result : new ServerResponse(ServerResult.None, null);
 			_updateRunning = false;
 
 			if (e.Error != null || response.Result != ServerResult.Success)
