@@ -363,9 +363,9 @@ namespace TalvoDex.Thesaurus
             }
             else
             {
-                // Unmarking a favourite removes the entry unless it is hated. For example,
-                // MarkFav("x", false) on a plain favourite deletes "x".
-                if (!app.IsHated)
+                // Unmarking a favourite removes the entry unless it is hated or a local synonym.
+                // For example, MarkFav("x", false) on a plain favourite deletes "x".
+                if (!app.IsHated && !app.IsLocal)
                 {
                     this.synonyms.Remove(synonym);
                 }
@@ -395,9 +395,9 @@ namespace TalvoDex.Thesaurus
                 if (app.IsFav) //already a fav, remove it, this undoes marking as a favorite
                 {
                     app.IsFav = false;
-                    // The entry is removed only when it is neither favourite nor hated, so hated
-                    // entries survive unfavouriting.
-                    if (!app.IsHated)
+                    // The entry is removed only when it is neither favourite, hated nor local, so
+                    // hated entries and the user's own synonyms survive unfavouriting.
+                    if (!app.IsHated && !app.IsLocal)
                     {
                         this.synonyms.Remove(synonym);
                     }

@@ -270,7 +270,7 @@ namespace TalvoDex.Tests
             Licensed(() =>
             {
                 MainThesaurus();
-                List<string> rows = null;
+                List<string> rows = null, again = null;
                 WhileOpen<frmSynManage>(() => Field<ButtonItem>(TestSupport.Main, "ButtonItem110").PerformClick(), form =>
                 {
                     ListView list = Field<ListView>(form, "lvSynonyms");
@@ -290,8 +290,12 @@ namespace TalvoDex.Tests
                     click("calm>serene", "btnHate");
                     click("calm>still", "btnRemove");
                     rows = list.Items.Cast<ListViewItem>().Where(i => i.Text == "calm").Select(i => i.SubItems[1].Text + ":" + i.SubItems[3].Text).ToList();
+                    click("calm>tranquil", "btnFavourite");
+                    click("calm>serene", "btnHate");
+                    again = list.Items.Cast<ListViewItem>().Where(i => i.Text == "calm").Select(i => i.SubItems[1].Text + ":" + i.SubItems[3].Text).ToList();
                 });
                 Assert.Equal(new[] { "tranquil:Local, Favorite", "serene:Hated, Local" }, rows);
+                Assert.Equal(new[] { "tranquil:Local", "serene:Local" }, again);
             });
         }
 
