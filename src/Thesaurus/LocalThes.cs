@@ -40,8 +40,9 @@ namespace TalvoDex.Thesaurus
 					}
 					else
 					{
-						// Restore the last good copy and read it again.
-						File.Delete(filepath);
+						// Restore the last good copy and read it again; without one the file is kept.
+						if (File.Exists(filepath + ResourceStrings.GetLocalizedString(96299)))
+							File.Delete(filepath);
 						// If no backup exists this throws, the catch marks the load as failed and
 						// the constructor returns with whatever was read.
 						File.Copy(filepath + ResourceStrings.GetLocalizedString(96299), filepath);
@@ -220,9 +221,6 @@ namespace TalvoDex.Thesaurus
 			Hashtable columns = new Hashtable();
 			excludewords = new Dictionary<string, List<string>>();
 
-			if (!this.contains_project(project))
-				return columns;
-
 			lock (synlock)
 			{
 				// The network project collects words from the all-projects entry first, then from
@@ -311,10 +309,9 @@ namespace TalvoDex.Thesaurus
 					if (columns.Contains(dictr_word.Key))
 						continue;
 
-					// Add to columns to show
+					// Add to columns to show; the later synonyms are still read, so that hated ones
+					// are excluded and earlier exclusions lifted.
 					columns[dictr_word.Key] = true;
-					// One usable synonym is enough to show the word.
-					break;
 				}
 
 				if (listfav && hatedwords.Count > 0)
@@ -415,13 +412,12 @@ namespace TalvoDex.Thesaurus
 
 			foreach (string network_project in this.Projects)
 			{
-				// The search stops and returns false at the first project without the word or
-				// synonym; projects already handled keep their changes.
+				// A project without the word or synonym is passed over.
 				if (!thesaurus[network_project].TryGetValue(word, out result))
-					return false;
+					continue;
 
 				if (!result.Synonyms.TryGetValue(synonym, out detail))
-					return false;
+					continue;
 
 				// Marked synonyms are kept, they only lose their local state
 				if (detail.IsFav || detail.IsHated)
@@ -519,11 +515,9 @@ namespace TalvoDex.Thesaurus
 			LocalThesResult searchresult;
 			word = Strings.SingleLine(word);
 			synonym = Strings.SingleLine(synonym);
-			if (!this.contains_project(project))
-				return QualityRating.None;
-
-			if (!thesaurus[project].TryGetValue(word, out searchresult))
-				return QualityRating.None;
+			// A word not found in a normal project is looked up in the all-projects entry too.
+			if (!this.contains_project(project) || !thesaurus[project].TryGetValue(word, out searchresult))
+				return project == LocalThes.GetAllProjectGuidAsString() ? QualityRating.None : this.GetSynonymDetails(word, synonym, LocalThes.GetAllProjectGuidAsString());
 
 			foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in searchresult.Synonyms)
 			{
@@ -540,7 +534,8 @@ namespace TalvoDex.Thesaurus
 				}
 			}
 
-			// A word not found in a normal project is looked up again in the all-projects entry.
+			// A synonym not found under the word in a normal project is looked up again in the
+			// all-projects entry.
 			if (!LocalThes.is_network(project))
 				return this.GetSynonymDetails(word, synonym, LocalThes.GetAllProjectGuidAsString());
 

@@ -331,10 +331,9 @@ namespace TalvoDex.Thesaurus
             }
             else
             {
-                // Here IsHated has just been set to false, so this branch always removes the
-                // entry. Unmarking a hated synonym drops it entirely, along with its favourite
-                // flag and use count.
-                if (!app.IsHated)
+                // Unmarking a hated synonym removes the entry unless it is a favourite or a
+                // local synonym, which keep their flags and use count.
+                if (!app.IsFav && !app.IsLocal)
                 {
                     this.synonyms.Remove(synonym);
                 }
@@ -364,9 +363,9 @@ namespace TalvoDex.Thesaurus
             }
             else
             {
-                // Unmarking a favourite removes the entry unless it is hated. For example,
-                // MarkFav("x", false) on a plain favourite deletes "x".
-                if (!app.IsHated)
+                // Unmarking a favourite removes the entry unless it is hated or a local synonym.
+                // For example, MarkFav("x", false) on a plain favourite deletes "x".
+                if (!app.IsHated && !app.IsLocal)
                 {
                     this.synonyms.Remove(synonym);
                 }
@@ -396,9 +395,9 @@ namespace TalvoDex.Thesaurus
                 if (app.IsFav) //already a fav, remove it, this undoes marking as a favorite
                 {
                     app.IsFav = false;
-                    // The entry is removed only when it is neither favourite nor hated, so hated
-                    // entries survive unfavouriting.
-                    if (!app.IsHated)
+                    // The entry is removed only when it is neither favourite, hated nor local, so
+                    // hated entries and the user's own synonyms survive unfavouriting.
+                    if (!app.IsHated && !app.IsLocal)
                     {
                         this.synonyms.Remove(synonym);
                     }

@@ -32,6 +32,7 @@ namespace TalvoDex.Tests
                 MainThesaurus("big", "large", QualityRating.Better, "big", "huge", QualityRating.Good, "big", "great", QualityRating.Average);
                 SetQuality(QualityRating.Good);
                 Assert.True(SCThesaurus.AddLocalSynonym("big", "hefty"));
+                Assert.True(SCThesaurus.HasSynonym("hefty"));
 
                 Assert.Equal(new[] { "Hefty", "—", "Large", "Huge" }, SCThesaurus.GetSynonyms("Big"));
                 Assert.Equal(new[] { "HEFTY", "LARGE", "HUGE" }, SCThesaurus.GetSynonyms("BIG", true));
@@ -40,6 +41,16 @@ namespace TalvoDex.Tests
                 Assert.True(SCThesaurus.HasSynonym("big"));
                 SetQuality(QualityRating.Average);
                 Assert.Contains("great", SCThesaurus.GetSynonyms("big"));
+
+                // A synonym of the all-projects entry, in a project that has other words and in one without any
+                string project = SCThesaurus.CurrentProject, other = Guid.NewGuid().ToString();
+                Assert.True(SCThesaurus.AddLocalSynonym("bold", "brave", LocalThes.GetAllProjectGuidAsString()));
+                Assert.Equal(QualityRating.Local, SCThesaurus.GetSingleSynonymDetails("bold", "brave"));
+                Assert.Equal(QualityRating.Local, SCThesaurus.GetSingleSynonymDetails("bold", "brave", other));
+                SCThesaurus.ChangeProject(other);
+                bool shown = SCThesaurus.HasSynonym("bold");
+                SCThesaurus.ChangeProject(project);
+                Assert.True(shown);
             });
         }
 
@@ -68,6 +79,8 @@ namespace TalvoDex.Tests
                 string renamed = Guid.NewGuid().ToString();
                 Assert.True(SCThesaurus.RenameProject(project, renamed));
                 Assert.Equal(3, SCThesaurus.GetSynonyms("quick", renamed, true).Count);
+                Assert.True(SCThesaurus.MarkHated("quick", "hasty", renamed, false));
+                Assert.Equal(QualityRating.Local, SCThesaurus.GetSingleSynonymDetails("quick", "hasty", renamed));
                 SCThesaurus.DeleteProject(renamed);
                 Assert.DoesNotContain(renamed, SCThesaurus.Projects);
             });
@@ -146,8 +159,10 @@ namespace TalvoDex.Tests
                 MainThesaurus();
                 string uploads = Path.Combine(Server(), "uploads");
                 SCThesaurus.MarkFav("calm", "serene");
+                SCThesaurus.RateUp("gentle", new List<string> { "mild", "soft" });
                 SCThesaurus.SyncLocalToServer();
                 Assert.Contains(Directory.GetFiles(uploads), f => File.ReadAllText(f).Contains("serene"));
+                Assert.Contains(Directory.GetFiles(uploads), f => File.ReadAllText(f).Contains("word=\"gentle\" synonym=\"soft\" uses=\"3\""));
             });
             File.WriteAllText(Path.Combine(Server(), "version.txt"), "9.9.9.9|http://127.0.0.1/get|false");
             try
@@ -255,7 +270,7 @@ namespace TalvoDex.Tests
             Licensed(() =>
             {
                 MainThesaurus();
-                List<string> rows = null;
+                List<string> rows = null, again = null;
                 WhileOpen<frmSynManage>(() => Field<ButtonItem>(TestSupport.Main, "ButtonItem110").PerformClick(), form =>
                 {
                     ListView list = Field<ListView>(form, "lvSynonyms");
@@ -275,8 +290,12 @@ namespace TalvoDex.Tests
                     click("calm>serene", "btnHate");
                     click("calm>still", "btnRemove");
                     rows = list.Items.Cast<ListViewItem>().Where(i => i.Text == "calm").Select(i => i.SubItems[1].Text + ":" + i.SubItems[3].Text).ToList();
+                    click("calm>tranquil", "btnFavourite");
+                    click("calm>serene", "btnHate");
+                    again = list.Items.Cast<ListViewItem>().Where(i => i.Text == "calm").Select(i => i.SubItems[1].Text + ":" + i.SubItems[3].Text).ToList();
                 });
                 Assert.Equal(new[] { "tranquil:Local, Favorite", "serene:Hated, Local" }, rows);
+                Assert.Equal(new[] { "tranquil:Local", "serene:Local" }, again);
             });
         }
 
@@ -296,13 +315,22 @@ namespace TalvoDex.Tests
         {
             Licensed(() =>
             {
-                MainThesaurus("big", "large", QualityRating.Better, "big", "huge", QualityRating.Good);
+                MainThesaurus("big", "large", QualityRating.Better, "big", "huge", QualityRating.Good, "fast", "quick", QualityRating.Good);
                 SetQuality(QualityRating.All);
                 SCThesaurus.MarkHated("big", "large");
                 Assert.Equal(new[] { "huge" }, SCThesaurus.GetSynonyms("big", true));
                 SCThesaurus.MarkHated("big", "huge");
                 Assert.Null(SCThesaurus.GetSynonyms("big"));
                 Assert.False(SCThesaurus.HasSynonym("big"));
+
+                // Hated after a local synonym in the all-projects entry, and that one hated in the project
+                string all = LocalThes.GetAllProjectGuidAsString();
+                SCThesaurus.AddLocalSynonym("fast", "speedy", all);
+                SCThesaurus.MarkHated("fast", "quick", all);
+                SCThesaurus.MarkHated("fast", "speedy");
+                SCThesaurus.ChangeProject(SCThesaurus.CurrentProject);
+                Assert.Null(SCThesaurus.GetSynonyms("fast"));
+                Assert.False(SCThesaurus.HasSynonym("fast"));
             });
         }
 
@@ -318,6 +346,27 @@ namespace TalvoDex.Tests
                 File.WriteAllText(SCThesaurus.LocalThesaurusPath, "damaged");
                 Start();
                 Assert.Equal(new[] { "balmy" }, SCThesaurus.GetSynonyms("warm", true));
+
+                // Unreadable with no copy yet: the file is kept
+                SCThesaurus.Close();
+                File.WriteAllText(SCThesaurus.LocalThesaurusPath, "damaged");
+                File.Delete(SCThesaurus.LocalThesaurusPath + "96299");
+                Start();
+                Assert.Equal("damaged", File.ReadAllText(SCThesaurus.LocalThesaurusPath));
+
+                // A main thesaurus in the older single-byte form (length, word, 2-byte count, then per synonym
+                // length, text, rating, owner flag); the rating 0 of the removed "wee" lets its line read in the
+                // two-byte form too. Read, it is stored again in the two-byte form.
+                Func<IEnumerable<byte[]>> lines = () => new[] { "\u0006little\0\u0003\u0003wee\0\u0001\u0005small\u0004\u0001\u0004tiny\u0004\u0001",
+                    "\u0003big\0\u0001\u0005large\u0004\u0001" }.Select(text => System.Text.Encoding.ASCII.GetBytes(text));
+                string old = Path.Combine(TestSupport.ConfigFolder, "single-byte");
+                Type callbacks = typeof(SCThes).Assembly.GetType("TalvoDex.Support.StreamCallbacks");
+                Type producer = callbacks.GetNestedType("LineProducer", Any);
+                callbacks.GetMethod("LoadFile", new[] { typeof(string), typeof(string), typeof(string), producer })
+                    .Invoke(null, new object[] { old, Keys[0], Keys[1], Delegate.CreateDelegate(producer, lines.Target, lines.Method) });
+                Assert.Equal(4, new SCThes(old, Keys[0], Keys[1]).NumSyns);
+                Assert.Equal(4, new SCThes(old, Keys[0], Keys[1]).NumSyns);
+                File.Delete(old);
 
                 string key = UserInfo.Instance.LicenseKey;
                 UserInfo.Instance.LicenseKey = null;
