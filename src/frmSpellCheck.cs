@@ -400,33 +400,47 @@ namespace TalvoDex
             if (item != null)
             {
                 string replacement = lstSuggestions.SelectedItem.ToString();
-                // Adjusts startPos for the current word only; other replacements before startPos
-                // do not move it.
+                // Adjusts startPos for the current word here; each replacement before it moves
+                // startPos in the loop below.
                 startPos -= rtbMain.SelectionLength - replacement.Length;
 
                 // Deselects so the search and replacements start from a plain caret at the
                 // beginning of the text.
                 rtbMain.DeselectAll();
-                int posOfFirstMatch = rtbMain.Find(wordToCheck, 0, RichTextBoxFinds.None);
+                int posOfFirstMatch = rtbMain.Find(wordToCheck, 0, RichTextBoxFinds.MatchCase);
 
                 //loop thru all the matches for the selected misspelled word and replace with selected suggestion
                 while (posOfFirstMatch >= 0) //if there is a match
                 {
-                    //select the match from the rtb
-                    rtbMain.Select(posOfFirstMatch, wordToCheck.Length);
+                    // Only a match that is a whole word, as the check splits the text into words,
+                    // is the misspelled word; a match inside a longer word is left alone.
+                    TextMarker matchWord = rtbMain.FindDelimitedText(posOfFirstMatch, RichTextBoxX.TextDelimiterType.Word);
+                    bool wholeWord = matchWord.StartPos == posOfFirstMatch && matchWord.Length == wordToCheck.Length;
+                    if (wholeWord)
+                    {
+                        //select the match from the rtb
+                        rtbMain.Select(posOfFirstMatch, wordToCheck.Length);
 
-                    //then replace that match w/ the new word
-                    rtbMain.SelectedText = replacement;
+                        //then replace that match w/ the new word
+                        rtbMain.SelectedText = replacement;
+
+                        // A match before the current word moves the scan position by its change
+                        // in length too.
+                        if (posOfFirstMatch + replacement.Length + 1 < startPos)
+                        {
+                            startPos += replacement.Length - wordToCheck.Length;
+                        }
+                    }
 
                     //then start checking again to find any other same misspelled word & continued
-                    int nextStart = posOfFirstMatch + replacement.Length + 1;
+                    int nextStart = posOfFirstMatch + (wholeWord ? replacement.Length : wordToCheck.Length) + 1;
                     // Find throws when the start index is beyond the text length, so the loop
                     // stops before that call.
                     if (nextStart > rtbMain.TextLength)
                     {
                         break;
                     }
-                    posOfFirstMatch = rtbMain.Find(wordToCheck, nextStart, RichTextBoxFinds.None);
+                    posOfFirstMatch = rtbMain.Find(wordToCheck, nextStart, RichTextBoxFinds.MatchCase);
 
                 }
                 btnUndo.Enabled = true;

@@ -321,6 +321,13 @@ namespace TalvoDex.Tests
                 Assert.Equal(new[] { "zorblat" }, SCSpelling.UserDictionary);
                 Assert.Equal(new[] { "qqxx" }, SCSpelling.IgnoreList);
             }));
+
+            // Change All changes the word where it stands whole and in its own case, not inside a longer word.
+            WithSpelling(() => WithDocument("An aple, aplenty Aple and an aple.", document =>
+            {
+                WithDialog<frmSpellCheck>(() => Get<ButtonItem>(TestSupport.Main, "ButtonItem90").PerformClick(), d => Click(d, "btnChangeAll"));
+                Assert.Equal("An apple, aplenty Aple and an apple.", document.SpinEditor.Text);
+            }));
         }
 
         [Fact]
