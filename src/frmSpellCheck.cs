@@ -379,12 +379,22 @@ namespace TalvoDex
                 startPos -= rtbMain.SelectionLength - replacement.Length;
                 // Copy data to clipboard and replace
                 IDataObject iData = Clipboard.GetDataObject();
+                // The clipboard's data object reads what the clipboard holds when it is asked, so
+                // the user's data is copied out of it before the replacement goes onto the clipboard.
+                DataObject savedData = new DataObject();
+                if (iData != null)
+                {
+                    foreach (string format in iData.GetFormats())
+                    {
+                        savedData.SetData(format, iData.GetData(format));
+                    }
+                }
                 Clipboard.SetText(replacement);
                 rtbMain.Paste();
                 // An empty clipboard gives no data object under Mono, and SetDataObject refuses null.
                 if (iData != null)
                 {
-                    Clipboard.SetDataObject(iData);
+                    Clipboard.SetDataObject(savedData);
                 }
 
                 btnUndo.Enabled = true;
