@@ -189,8 +189,8 @@ namespace TalvoDex
 
         private void exportButton_Click(object e, EventArgs m)
         {
-            // The button's DialogResult is Cancel, so the caller sees Cancel here as well. The
-            // settings are still written first. Mono closes the dialog (FormClosing) before this
+            // The button's DialogResult is OK, so the caller sees that the export was asked for.
+            // The settings are written first. Mono closes the dialog (FormClosing) before this
             // handler runs, so the main window's commands are brought up to date here too.
             this.SaveSettings();
             Utilities.ApplyTheme(this.mainForm);
@@ -462,7 +462,7 @@ namespace TalvoDex
             this.exportButton.AccessibleRole = AccessibleRole.PushButton;
             this.exportButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.exportButton.ColorTable = eButtonColor.OrangeWithBackground;
-            this.exportButton.DialogResult = DialogResult.Cancel;
+            this.exportButton.DialogResult = DialogResult.OK;
             this.exportButton.Location = new System.Drawing.Point(386, 339);
             this.exportButton.Name = "fnyfnw";
             this.exportButton.Size = new System.Drawing.Size(69, 20);
