@@ -168,14 +168,15 @@ namespace TalvoDex
             backgroundWorker.WorkerReportsProgress = true;
             backgroundWorker.DoWork += this.previewWorker_DoWork;
             backgroundWorker.RunWorkerCompleted += this.previewWorker_RunWorkerCompleted;
-            backgroundWorker.RunWorkerAsync();
+            // The active document window is read here, on the main window's thread.
+            backgroundWorker.RunWorkerAsync(this.mainForm.ActiveMdiChild);
         }
 
         private void previewWorker_DoWork(object e, DoWorkEventArgs m)
         {
-            // This runs on the worker thread and reads ActiveMdiChild from there. If no document
-            // window is active, nothing is previewed.
-            frmDocument document = this.mainForm.ActiveMdiChild as frmDocument;
+            // This runs on the worker thread with the document window that was active when Preview
+            // was clicked. If no document window was active, nothing is previewed.
+            frmDocument document = m.Argument as frmDocument;
             if (document != null)
             {
                 Printing.PrintMessage(this.mainForm, document, this.random);
@@ -184,6 +185,10 @@ namespace TalvoDex
 
         private void previewWorker_RunWorkerCompleted(object e, RunWorkerCompletedEventArgs m)
         {
+            if (m.Error != null)
+            {
+                MessageBox.Show(this, m.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             this.UpdateButtons();
         }
 
@@ -240,9 +245,7 @@ namespace TalvoDex
                     if (profile.ProfileGuid.ToString() == row.Cells["Profileguid"].Value.ToString())
                     {
                         // Any conversion failure in this block is swallowed, and that profile
-                        // keeps whatever was already updated. An example is a copies value outside
-                        // Int16 range, since the column allows up to 99999 but Int16 stops at
-                        // 32767.
+                        // keeps whatever was already updated.
                         try
                         {
                             bool wasItFound = false;
@@ -250,7 +253,7 @@ namespace TalvoDex
                             {
                                 if (iProject.ProjectGuid == Options.Instance.Project.ActiveProject)
                                 {
-                                    iProject.Copies = Convert.ToInt16(row.Cells["fnyfco"].Value.ToString());
+                                    iProject.Copies = Convert.ToInt32(row.Cells["fnyfco"].Value.ToString());
                                     // The split rule is stored as localized display text, so it is
                                     // mapped back to the enum by comparing against the same
                                     // language strings. Any unmatched text becomes NumberOfCopies.
@@ -284,7 +287,7 @@ namespace TalvoDex
                                 {
                                     copyType = CopyTypes.OneCopyPerTag;
                                 }
-                                profile.ProjectCopies.Add(new ExportProfileProjectOptions(Options.Instance.Project.ActiveProject, Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString()), Convert.ToInt16(row.Cells["fnyfco"].Value.ToString()), copyType));
+                                profile.ProjectCopies.Add(new ExportProfileProjectOptions(Options.Instance.Project.ActiveProject, Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString()), Convert.ToInt32(row.Cells["fnyfco"].Value.ToString()), copyType));
                             }
                         }
                         catch
