@@ -119,7 +119,8 @@ namespace TalvoDex
 
 						// Tags' values.
 
-						for (int tagIndex = 0; tagIndex < exportSection.TagValues[0].Values.Count; tagIndex++)
+						// A section without tags has its empty header line and no rows.
+						for (int tagIndex = 0; exportSection.TagValues.Count > 0 && tagIndex < exportSection.TagValues[0].Values.Count; tagIndex++)
 						{
 							string line = "";
 							first = true;
