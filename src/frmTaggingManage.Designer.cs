@@ -228,6 +228,7 @@ namespace TalvoDex
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = ResourceStrings.GetLocalizedString(31057);
             this.FormClosing += new FormClosingEventHandler(this.frmTaggingManage_FormClosing);
+            this.Load += new EventHandler(this.frmTaggingManage_Load);
             ((ISupportInitialize)(this.dgrdGrid)).EndInit();
             ((ISupportInitialize)(this.contextMenuBar)).EndInit();
             this.ResumeLayout(false);
@@ -250,6 +251,8 @@ namespace TalvoDex
         {
             if (e.KeyCode == Keys.Enter)
             {
+                // The box accepts Enter as input, so the key is kept out of it.
+                e.SuppressKeyPress = true;
                 if (btnAdd.Enabled)
                 {
                     AddOptionPopup_ItemClick(this, System.EventArgs.Empty);
@@ -309,6 +312,13 @@ namespace TalvoDex
         private void dgrdGrid_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
         {
             btnOk.Enabled = true; btnApply.Enabled = true;
+        }
+
+        private void frmTaggingManage_Load(object sender, EventArgs e)
+        {
+            // The stored values filled in, and the rows the grid sets up as it is made, are no change
+            // of the user's: Apply and OK start off.
+            btnOk.Enabled = false; btnApply.Enabled = false;
         }
 
         private void frmTaggingManage_FormClosing(object sender, FormClosingEventArgs e)
