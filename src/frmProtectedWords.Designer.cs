@@ -97,6 +97,7 @@ namespace TalvoDex
             this.grd.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.grd_UserDeletingRow);
             this.grd.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.grd_UserAddedRow);
             this.grd.CellClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.grd_CellClick);
+            this.grd.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.grd_CellValueChanged);
             this.grd.RowsRemoved += new System.Windows.Forms.DataGridViewRowsRemovedEventHandler(this.grd_RowsRemoved);
             // colProjectGuid
             this.colProjectGuid.HeaderText = "ProjectGuid";
@@ -223,6 +224,12 @@ namespace TalvoDex
         #region Event handlers
 
         private void grd_CellClick(object sender, DataGridViewCellEventArgs e)
+        {
+            btnApply.Enabled = true;
+            btnOK.Enabled = true;
+        }
+
+        private void grd_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             btnApply.Enabled = true;
             btnOK.Enabled = true;
