@@ -705,7 +705,10 @@ namespace TalvoDex
 			if (Width <= 0 || Height <= 0)
 				return;
 
-			if (Screen.FromRectangle(new Rectangle(Pos, Size)) == null)
+			// FromRectangle gives the nearest screen even when no screen holds the rectangle, so the
+			// saved position is used only where it overlaps that screen's working area; one on a
+			// screen no longer connected is not.
+			if (!Screen.FromRectangle(new Rectangle(Pos, Size)).WorkingArea.IntersectsWith(new Rectangle(Pos, Size)))
 				return;
 			
 			frm.Location = Pos;
