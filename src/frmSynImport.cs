@@ -255,11 +255,11 @@ namespace TalvoDex
 								continue;
 							}
 							// In overwrite mode every field, the first one included, goes into
-							// Miscellaneous if absent. What is stored is the GetLeftOfSlash form
-							// of the field.
+							// Miscellaneous if absent. What is stored, and looked for, is the
+							// GetLeftOfSlash form of the field.
 							for (int j = 0; j < array.Length; j++)
 							{
-								if (!Project.GetProject().Miscellaneous.Contains(array[j].ToString()))
+								if (!Project.GetProject().Miscellaneous.Contains(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), array[j].ToString())))
 								{
 									Project.GetProject().Miscellaneous.Add(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), array[j].ToString()));
 									linesAdded++;
