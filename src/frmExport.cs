@@ -168,14 +168,15 @@ namespace TalvoDex
             backgroundWorker.WorkerReportsProgress = true;
             backgroundWorker.DoWork += this.previewWorker_DoWork;
             backgroundWorker.RunWorkerCompleted += this.previewWorker_RunWorkerCompleted;
-            backgroundWorker.RunWorkerAsync();
+            // The active document window is read here, on the main window's thread.
+            backgroundWorker.RunWorkerAsync(this.mainForm.ActiveMdiChild);
         }
 
         private void previewWorker_DoWork(object e, DoWorkEventArgs m)
         {
-            // This runs on the worker thread and reads ActiveMdiChild from there. If no document
-            // window is active, nothing is previewed.
-            frmDocument document = this.mainForm.ActiveMdiChild as frmDocument;
+            // This runs on the worker thread with the document window that was active when Preview
+            // was clicked. If no document window was active, nothing is previewed.
+            frmDocument document = m.Argument as frmDocument;
             if (document != null)
             {
                 Printing.PrintMessage(this.mainForm, document, this.random);
@@ -184,13 +185,17 @@ namespace TalvoDex
 
         private void previewWorker_RunWorkerCompleted(object e, RunWorkerCompletedEventArgs m)
         {
+            if (m.Error != null)
+            {
+                MessageBox.Show(this, m.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             this.UpdateButtons();
         }
 
         private void exportButton_Click(object e, EventArgs m)
         {
-            // The button's DialogResult is Cancel, so the caller sees Cancel here as well. The
-            // settings are still written first. Mono closes the dialog (FormClosing) before this
+            // The button's DialogResult is OK, so the caller sees that the export was asked for.
+            // The settings are written first. Mono closes the dialog (FormClosing) before this
             // handler runs, so the main window's commands are brought up to date here too.
             this.SaveSettings();
             Utilities.ApplyTheme(this.mainForm);
@@ -240,9 +245,7 @@ namespace TalvoDex
                     if (profile.ProfileGuid.ToString() == row.Cells["Profileguid"].Value.ToString())
                     {
                         // Any conversion failure in this block is swallowed, and that profile
-                        // keeps whatever was already updated. An example is a copies value outside
-                        // Int16 range, since the column allows up to 99999 but Int16 stops at
-                        // 32767.
+                        // keeps whatever was already updated.
                         try
                         {
                             bool wasItFound = false;
@@ -250,7 +253,7 @@ namespace TalvoDex
                             {
                                 if (iProject.ProjectGuid == Options.Instance.Project.ActiveProject)
                                 {
-                                    iProject.Copies = Convert.ToInt16(row.Cells["fnyfco"].Value.ToString());
+                                    iProject.Copies = Convert.ToInt32(row.Cells["fnyfco"].Value.ToString());
                                     // The split rule is stored as localized display text, so it is
                                     // mapped back to the enum by comparing against the same
                                     // language strings. Any unmatched text becomes NumberOfCopies.
@@ -284,7 +287,7 @@ namespace TalvoDex
                                 {
                                     copyType = CopyTypes.OneCopyPerTag;
                                 }
-                                profile.ProjectCopies.Add(new ExportProfileProjectOptions(Options.Instance.Project.ActiveProject, Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString()), Convert.ToInt16(row.Cells["fnyfco"].Value.ToString()), copyType));
+                                profile.ProjectCopies.Add(new ExportProfileProjectOptions(Options.Instance.Project.ActiveProject, Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString()), Convert.ToInt32(row.Cells["fnyfco"].Value.ToString()), copyType));
                             }
                         }
                         catch
@@ -462,7 +465,7 @@ namespace TalvoDex
             this.exportButton.AccessibleRole = AccessibleRole.PushButton;
             this.exportButton.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.exportButton.ColorTable = eButtonColor.OrangeWithBackground;
-            this.exportButton.DialogResult = DialogResult.Cancel;
+            this.exportButton.DialogResult = DialogResult.OK;
             this.exportButton.Location = new System.Drawing.Point(386, 339);
             this.exportButton.Name = "fnyfnw";
             this.exportButton.Size = new System.Drawing.Size(69, 20);
