@@ -422,13 +422,17 @@ namespace TalvoDex
                     document = this.ActiveMdiChild as frmDocument;
                     if (document != null)
                     {
-                        // A document with no file name is not saved in case 0, but the success
-                        // line is still logged.
+                        // A document with no file name is saved under a new name instead, as in
+                        // case 2; that path logs its own success line.
                         if (document.FileName != "")
                         {
                             document.SaveFile();
+                            AddLogEntry(LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), document.FileName));
                         }
-                        AddLogEntry(LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), document.FileName));
+                        else
+                        {
+                            this.SaveFileAs(document);
+                        }
                     }
                     break;
 

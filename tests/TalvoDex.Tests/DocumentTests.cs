@@ -225,6 +225,16 @@ namespace TalvoDex.Tests
                 Assert.Equal(saved, doc.FileName);
                 Assert.False(doc.DocumentChanged);
             });
+            // Save (the File menu's, parameter 0) on a document never saved asks for a name too.
+            WithDocument("Saved {once|first}.", doc =>
+            {
+                doc.Text = Path.Combine(folder, "first.txt");
+                Answer(DialogResult.OK, dialog => ((IButtonControl)dialog.AcceptButton).PerformClick());
+                typeof(frmMain).GetMethod("CloseDocumentCommand", Any).Invoke(TestSupport.Main, new object[] { Field<ButtonItem>("ButtonItem49"), EventArgs.Empty });
+                TestSupport.Pump();
+                Assert.Equal("Saved {once|first}.", File.ReadAllText(doc.FileName));
+                Assert.Equal(2, Directory.GetFiles(folder).Length);
+            });
         }
 
         [Fact]
