@@ -163,7 +163,8 @@ namespace TalvoDex
                 if (string.IsNullOrEmpty(searchText))
                     return;
 
-                if (string.IsNullOrEmpty(replaceText))
+                // An empty replacement is allowed: it deletes the found text.
+                if (replaceText == null)
                     return;
 
                 if (document.ReplaceText(searchText, replaceText, replaceAll, matchCase, wholeWords))

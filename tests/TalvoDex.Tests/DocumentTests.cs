@@ -522,6 +522,12 @@ namespace TalvoDex.Tests
                 Assert.Equal(text, doc.SpinEditor.Text);
                 doc.SpinEditor.Redo();
                 Assert.Equal(text.Replace("line {here|there}", "row"), doc.SpinEditor.Text);
+                // An empty replacement deletes the text found.
+                doc.SpinEditor.Select(0, 0);
+                replace.SetSearchText("fast ");
+                Member<TextBox>(replace, "txtReplace").Text = "";
+                Member<Button>(replace, "btnReplaceAll").PerformClick();
+                Assert.Equal(text.Replace("line {here|there}", "row").Replace("fast ", ""), doc.SpinEditor.Text);
                 replace.Close();
             });
         }
