@@ -525,6 +525,7 @@ namespace TalvoDex {
 							if (!SpinRecords.Exists(wordMatch)) {
 								SpinRecords.Add(new SpinRecord(handler.Word, 1, range.Start + runState.Position - range.Depth - 1, range.Start + runState.Position + range.Depth, handler.Word.Length, range.Depth - 1, null, GetSynonymList(handler.Word)));
 							}
+							runState.Position += handler.Word.Length;
 						}
 					}
 				}

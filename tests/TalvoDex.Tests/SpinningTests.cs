@@ -293,6 +293,11 @@ namespace TalvoDex.Tests
                 Field<ButtonItem>("ButtonItem63").Expanded = false;
                 TestSupport.Pump();
                 Assert.Equal("A {brisk|spry} bird. The cat naps.", doc.SpinEditor.Text);
+
+                // A word said twice in a spin's option takes a column each time.
+                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem04");
+                NewDocument("A {very very big|huge} dog.", 4);
+                Assert.Equal(new[] { "A", "very", "very", "big" }, Enumerable.Range(0, 4).Select(c => panel.Controls[Hidden(54248) + c].Text));
             }
         }
 
