@@ -266,10 +266,10 @@ namespace TalvoDex {
                                 bracketDepth++;
                             }
                         }
-                        // The marker grows to include the closing brace (+1), and only when the
-                        // scan ended past the cursor.
+                        // The marker grows to include the closing brace (+1), or to the end of the
+                        // text when none closes the spin, and only when the scan ended past the cursor.
                         if (spinToggleCap > pos) {
-                            marker = new TextMarker(marker.StartPos, spinToggleCap - marker.StartPos + 1);
+                            marker = new TextMarker(marker.StartPos, Math.Min(spinToggleCap + 1, frm.SpinEditor.Text.Length) - marker.StartPos);
                         }
                     }
                 }
