@@ -61,9 +61,9 @@ namespace TalvoDex
                 }
                 else if (e.Control && !e.Shift && !e.Alt && (e.KeyCode == Keys.F12))
                 {
-                    // Ctrl+F12 copies the spin editor text to the clipboard under the RTF format.
+                    // Ctrl+F12 copies the spin editor's RTF to the clipboard under the RTF format.
                     // It does not set Handled.
-                    Clipboard.SetText(document.SpinEditor.Text, TextDataFormat.Rtf);
+                    Clipboard.SetText(document.SpinEditor.Rtf, TextDataFormat.Rtf);
                     e.SuppressKeyPress = true;
                 }
             }

@@ -101,6 +101,7 @@ namespace TalvoDex {
 
 				document.SpinEditor.Select(textMarker);
 			}
+			document.SpinEditor.ResumeLayout();
 
 			document.UpdateDocumentChanged(true);
 
@@ -432,6 +433,7 @@ namespace TalvoDex {
 
 			// spacer after the last column
 			if (PanelDockContainer04.Controls.ContainsKey(sentenceName)) {
+				PanelDockContainer04.Controls[sentenceName].Dispose();
 				PanelDockContainer04.Controls.RemoveByKey(sentenceName);
 			}
 			// The spacer is added again after the last column to keep the scrollable area wide

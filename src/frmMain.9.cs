@@ -343,7 +343,7 @@ namespace TalvoDex {
                     this.Depth.ToString(),
                     ResourceStrings.GetLocalizedString(54742)
                 });
-                if (this.Variants != null) {
+                if (this.Variants != null && this.Variants.Count > 0) {
                     foreach (string tag in this.Variants) {
                         recordString += tag + ResourceStrings.GetLocalizedString(52219);
                     }
@@ -352,7 +352,7 @@ namespace TalvoDex {
                     recordString = recordString.Substring(0, recordString.Length - 1);
                 }
                 recordString += ResourceStrings.GetLocalizedString(54768);
-                if (this.Synonyms != null) {
+                if (this.Synonyms != null && this.Synonyms.Count > 0) {
                     foreach (string keyWord in this.Synonyms) {
                         recordString += keyWord + ResourceStrings.GetLocalizedString(52219);
                     }
