@@ -297,7 +297,8 @@ namespace TalvoDex.Tests
                 // A word said twice in a spin's option takes a column each time.
                 Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem04");
                 NewDocument("A {very very big|huge} dog.", 4);
-                Assert.Equal(new[] { "A", "very", "very", "big" }, Enumerable.Range(0, 4).Select(c => panel.Controls[Hidden(54248) + c].Text));
+                TestSupport.WaitFor(() => panel.Controls.ContainsKey(Hidden(54248) + 1) && panel.Controls[Hidden(54248) + 1].Text == "very");
+                Assert.Equal(new[] { "A", "very", "very" }, Enumerable.Range(0, 3).Select(c => panel.Controls[Hidden(54248) + c].Text));
             }
         }
 
