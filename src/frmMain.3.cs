@@ -61,9 +61,9 @@ namespace TalvoDex
                 }
                 else if (e.Control && !e.Shift && !e.Alt && (e.KeyCode == Keys.F12))
                 {
-                    // Ctrl+F12 copies the spin editor text to the clipboard under the RTF format.
+                    // Ctrl+F12 copies the spin editor's RTF to the clipboard under the RTF format.
                     // It does not set Handled.
-                    Clipboard.SetText(document.SpinEditor.Text, TextDataFormat.Rtf);
+                    Clipboard.SetText(document.SpinEditor.Rtf, TextDataFormat.Rtf);
                     e.SuppressKeyPress = true;
                 }
             }
@@ -422,13 +422,17 @@ namespace TalvoDex
                     document = this.ActiveMdiChild as frmDocument;
                     if (document != null)
                     {
-                        // A document with no file name is not saved in case 0, but the success
-                        // line is still logged.
+                        // A document with no file name is saved under a new name instead, as in
+                        // case 2; that path logs its own success line.
                         if (document.FileName != "")
                         {
                             document.SaveFile();
+                            AddLogEntry(LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), document.FileName));
                         }
-                        AddLogEntry(LogMessageTypes.Success, string.Format(ResourceStrings.GetLocalizedString(52180), document.FileName));
+                        else
+                        {
+                            this.SaveFileAs(document);
+                        }
                     }
                     break;
 

@@ -101,6 +101,7 @@ namespace TalvoDex {
 
 				document.SpinEditor.Select(textMarker);
 			}
+			document.SpinEditor.ResumeLayout();
 
 			document.UpdateDocumentChanged(true);
 
@@ -432,6 +433,7 @@ namespace TalvoDex {
 
 			// spacer after the last column
 			if (PanelDockContainer04.Controls.ContainsKey(sentenceName)) {
+				PanelDockContainer04.Controls[sentenceName].Dispose();
 				PanelDockContainer04.Controls.RemoveByKey(sentenceName);
 			}
 			// The spacer is added again after the last column to keep the scrollable area wide
@@ -525,6 +527,7 @@ namespace TalvoDex {
 							if (!SpinRecords.Exists(wordMatch)) {
 								SpinRecords.Add(new SpinRecord(handler.Word, 1, range.Start + runState.Position - range.Depth - 1, range.Start + runState.Position + range.Depth, handler.Word.Length, range.Depth - 1, null, GetSynonymList(handler.Word)));
 							}
+							runState.Position += handler.Word.Length;
 						}
 					}
 				}

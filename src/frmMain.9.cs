@@ -266,10 +266,10 @@ namespace TalvoDex {
                                 bracketDepth++;
                             }
                         }
-                        // The marker grows to include the closing brace (+1), and only when the
-                        // scan ended past the cursor.
+                        // The marker grows to include the closing brace (+1), or to the end of the
+                        // text when none closes the spin, and only when the scan ended past the cursor.
                         if (spinToggleCap > pos) {
-                            marker = new TextMarker(marker.StartPos, spinToggleCap - marker.StartPos + 1);
+                            marker = new TextMarker(marker.StartPos, Math.Min(spinToggleCap + 1, frm.SpinEditor.Text.Length) - marker.StartPos);
                         }
                     }
                 }
@@ -343,7 +343,7 @@ namespace TalvoDex {
                     this.Depth.ToString(),
                     ResourceStrings.GetLocalizedString(54742)
                 });
-                if (this.Variants != null) {
+                if (this.Variants != null && this.Variants.Count > 0) {
                     foreach (string tag in this.Variants) {
                         recordString += tag + ResourceStrings.GetLocalizedString(52219);
                     }
@@ -352,7 +352,7 @@ namespace TalvoDex {
                     recordString = recordString.Substring(0, recordString.Length - 1);
                 }
                 recordString += ResourceStrings.GetLocalizedString(54768);
-                if (this.Synonyms != null) {
+                if (this.Synonyms != null && this.Synonyms.Count > 0) {
                     foreach (string keyWord in this.Synonyms) {
                         recordString += keyWord + ResourceStrings.GetLocalizedString(52219);
                     }

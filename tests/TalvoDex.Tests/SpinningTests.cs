@@ -293,6 +293,12 @@ namespace TalvoDex.Tests
                 Field<ButtonItem>("ButtonItem63").Expanded = false;
                 TestSupport.Pump();
                 Assert.Equal("A {brisk|spry} bird. The cat naps.", doc.SpinEditor.Text);
+
+                // A word said twice in a spin's option takes a column each time.
+                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem04");
+                NewDocument("A {very very big|huge} dog.", 4);
+                TestSupport.WaitFor(() => panel.Controls.ContainsKey(Hidden(54248) + 1) && panel.Controls[Hidden(54248) + 1].Text == "very");
+                Assert.Equal(new[] { "A", "very", "very" }, Enumerable.Range(0, 3).Select(c => panel.Controls[Hidden(54248) + c].Text));
             }
         }
 
