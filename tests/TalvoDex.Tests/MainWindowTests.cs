@@ -64,6 +64,11 @@ namespace TalvoDex.Tests
             foreach (string value in new[] { "<QATLayout>qat:ButtonItem01,ButtonItem48,ButtonItem15<", "Bar04=1,1,0", "<HasTint>true<",
                 "<ColorTint>-65536<", "<Style>Office2010Black<", "<Width>900<", "<X>60<", "<Y>40<", "<AutoLearn>true<" })
                 Assert.Contains(value, again);
+
+            // A position on no connected screen is not restored: the window keeps its own placement.
+            File.WriteAllText(file, again.Replace("<X>60<", "<X>5000<").Replace("<Y>40<", "<Y>4000<"));
+            StartAndClose(home, pipes);
+            Assert.DoesNotContain("<X>5000<", File.ReadAllText(file));
         }
 
         // Job 3: the ribbon's toggles, colours, editor font, minimum quality and workspace reset change
