@@ -2052,8 +2052,8 @@ namespace TalvoDex.Controls
         }
 
         /// <summary>
-        /// Removes \cf control words from the pending RTF and returns how many characters were
-        /// deleted. Buffers of three characters or fewer are left alone. The startPos and length
+        /// Removes \cf control words from the pending RTF and returns how many characters of them
+        /// were deleted. Buffers of three characters or fewer are left alone. The startPos and length
         /// arguments are not used.
         /// </summary>
         public int StylizeClearColors(int startPos, int length)
@@ -2062,6 +2062,12 @@ namespace TalvoDex.Controls
             {
                 return 0;
             }
+
+            // Text with no \cf word takes entry 0 of the colour table, which Mono writes as the
+            // colour of the first run, not empty (auto) as the framework's control does: it is
+            // emptied, so that the text whose colour words go takes the control's ForeColor.
+            Match entryZero = Regex.Match(_stateParseString.ToString(), @"(?<=\{\\colortbl )[^;}]*");
+            _stateParseString.Remove(entryZero.Index, entryZero.Length);
 
             int parseStringLength = _stateParseString.Length;
 

@@ -430,9 +430,23 @@ namespace TalvoDex.Tests
                     doc.AddMultiSynUnderlines(paragraph, editor.Text.Length - paragraph);
                     editor.Select(editor.Text.IndexOf("dog"), 1);
                     Assert.Equal(RichTextBoxX.UnderlineStyle.Wave, editor.SelectionUnderlineStyle);
+                    // The first word of a paragraph typed, with synonyms, takes the editor's colour
+                    // once whole, though its beginning was coloured as misspelt.
+                    SCThesaurus.AddLocalSynonym("hefty", "big");
+                    editor.Select(editor.TextLength, 0);
+                    MethodInfo wndProc = typeof(Control).GetMethod("WndProc", Any);
+                    foreach (string typed in new[] { "\rhef", "ty" })
+                    {
+                        foreach (char key in typed)
+                            wndProc.Invoke(editor, new object[] { Message.Create(editor.Handle, 0x102, (IntPtr)key, IntPtr.Zero) });
+                        Wait(1000);
+                    }
+                    editor.Select(editor.Text.IndexOf("hefty"), 1);
+                    Assert.Equal(editor.ForeColor.ToArgb(), editor.SelectionColor.ToArgb());
                 }
                 finally
                 {
+                    SCThesaurus.RemoveLocalSynonym("hefty", "big");
                     SCThesaurus.RemoveLocalSynonym("fast dog", "quick hound");
                 }
             });
