@@ -205,10 +205,9 @@ namespace TalvoDex {
                 {"unk", 40}, {"hl", 41}, {",", 42}, {":", 43}, {UNKNOWN_TOKEN, 44}
             };
 
-            // The keys are case-sensitive: lowercase tags such as "nn" are found, "UNK" hits the
-            // UNKNOWN_TOKEN entry (44) while "unk" hits 40, and any other casing falls through to
-            // "UNKNOWN".
-            if (!posTags.TryGetValue(posTag, out keyVal))
+            // The keys are lowercase, so a tag is looked up as given and then in lowercase: the
+            // tagger's "NN" finds "nn", "UNK" hits the UNKNOWN_TOKEN entry (44) while "unk" hits 40.
+            if (!posTags.TryGetValue(posTag, out keyVal) && !posTags.TryGetValue(posTag.ToLower(), out keyVal))
                 return "UNKNOWN";
 
             // Tag text is mapped to a number first and the number to English; a new tag needs both

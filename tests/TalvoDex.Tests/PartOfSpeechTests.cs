@@ -28,6 +28,7 @@ namespace TalvoDex.Tests
             Assert.False(PartOfSpeech.POSTagMatch("NN", "DT", PartOfSpeech.POSTagMatchType.Loose));
             Assert.False(PartOfSpeech.POSTagMatch("", "NN", PartOfSpeech.POSTagMatchType.None));
             Assert.Equal("UNKNOWN", PartOfSpeech.POSTagToEnglish(null));
+            Assert.Equal("Noun, singular or mass", PartOfSpeech.POSTagToEnglish("NN"));
         }
     }
 }
