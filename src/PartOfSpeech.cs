@@ -229,7 +229,7 @@ namespace TalvoDex {
                 case 13: return "Noun, plural";
                 case 14: return "Proper noun, singular";
                 case 15: return "Proper noun, plural";
-                case 16: return "Predeterminer	all";
+                case 16: return "Predeterminer";
                 case 17: return "Possessive ending";
                 case 18: return "Personal pronoun";
                 case 19: return "Possessive pronoun";
