@@ -289,9 +289,9 @@ namespace TalvoDex {
                 case 'N': endc = Colors.NounPOSTagColor; break;
                 case 'R': endc = Colors.AdverbPOSTagColor; break;
                 case 'V': endc = Colors.VerbPOSTagColor; break;
-                case 'W': endc = Colors.AdjectivePOSTagColor; break;
+                case 'J': endc = Colors.AdjectivePOSTagColor; break;
                 case 'P': endc = Colors.PronounPOSTagColor; break;
-                case 'J': endc = Colors.JunctionalPOSTagColor; break;
+                case 'W': endc = Colors.JunctionalPOSTagColor; break;
                 default: endc = Colors.ExtraPOSTagColor; break;
             }
 
