@@ -302,7 +302,10 @@ namespace TalvoDex {
             // The width is the measured text width truncated to whole pixels plus 6 px of padding:
             // text measuring 20.7 px gives an icon 26 px wide. The height is the caller's, not the
             // text's.
-            bmp = new Bitmap(bmp, new Size((int)g.MeasureString(posTag, drawFont).Width + 6, height));
+            Bitmap measureBmp = bmp;
+            bmp = new Bitmap(measureBmp, new Size((int)g.MeasureString(posTag, drawFont).Width + 6, height));
+            g.Dispose();
+            measureBmp.Dispose();
             g = Graphics.FromImage(bmp);
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
@@ -310,13 +313,17 @@ namespace TalvoDex {
             Rectangle r = new Rectangle(0, 0, bmp.Width, bmp.Height);
             // The category colour is passed as the start colour, so it sits on the left of the
             // gradient and POSTagStartColor on the right.
-            DrawRoundedBorderGradientBox(g, r, 6, new Pen(Color.Black), endc, Colors.POSTagStartColor);
+            Pen borderPen = new Pen(Color.Black);
+            DrawRoundedBorderGradientBox(g, r, 6, borderPen, endc, Colors.POSTagStartColor);
+            borderPen.Dispose();
             StringFormat sf = new StringFormat();
             sf.Alignment = StringAlignment.Center;
             sf.LineAlignment = StringAlignment.Center;
             // The text is centred on the middle point of the box in both directions, so the 6 px
             // padding is split evenly left and right.
             g.DrawString(posTag, drawFont, Brushes.Black, Maths.GetCenter(r), sf);
+            sf.Dispose();
+            drawFont.Dispose();
             g.Dispose();
             
             return bmp;
@@ -355,8 +362,10 @@ namespace TalvoDex {
 
             // The gradient runs left to right across the shrunk rectangle, and the path is filled
             // before the border so the border is drawn on top.
-            g.FillPath(new System.Drawing.Drawing2D.LinearGradientBrush(r, startColor, endColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal), gp);
+            using (System.Drawing.Drawing2D.LinearGradientBrush brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, startColor, endColor, System.Drawing.Drawing2D.LinearGradientMode.Horizontal))
+                g.FillPath(brush, gp);
             g.DrawPath(borderPen, gp);
+            gp.Dispose();
         }
         #endregion
     }
