@@ -613,7 +613,8 @@ namespace TalvoDex.Spinning
             }
             // The word at the cursor is used when no spin was found, unless nullOnNoSpin is set.
             // It is also used when even the shortest option has more than maxWordCount words; a
-            // maxWordCount of 0 or less means no limit.
+            // maxWordCount of 0 or less means no limit. With no word at the cursor there are no
+            // options.
             if ((!nullOnNoSpin && string.IsNullOrEmpty(spinString)) || (maxWordCount > 0 && minWords > maxWordCount))
             {
                 // Use the word at the cursor instead.
@@ -646,6 +647,7 @@ namespace TalvoDex.Spinning
                 }
 
                 atSpinLength = cursorPos - atSpinStart;
+                syns = null;
                 if (atSpinLength > 0)
                 {
                     syns = new List<string>();

@@ -370,7 +370,8 @@ namespace TalvoDex.Tests
         }
 
         // A caret at the start of a word (where the navigation puts it) is on that word; a caret after
-        // "word, " at the end of the text still takes the word before.
+        // "word, " at the end of the text still takes the word before; a caret on the brace of a spin
+        // whose options are too long for the panel has no word.
         [Fact]
         public void TheQuickSpinWordAtTheCaret()
         {
@@ -382,6 +383,9 @@ namespace TalvoDex.Tests
                 Assert.Equal("dog", Word);
                 MoveCaret(doc, 7);
                 Assert.Equal("brisk", Word);
+                doc.SpinEditor.Text = "{big brown dog|large black hound} runs.";
+                MoveCaret(doc, 0);
+                Assert.False(QuickList.Enabled);
             }
         }
 
