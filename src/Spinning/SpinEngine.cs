@@ -912,10 +912,10 @@ namespace TalvoDex.Spinning
                     // A protected word applies when it belongs to the current project or to the
                     // global set, or when the current project is the global one. It applies only
                     // if the following text starts with it, ignoring case.
-                    if ((data.ProjectGuid == Options.Instance.Project.ActiveProject || data.ProjectGuid == Options.Instance.Project.AllProjectGuid || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid) && data.Word.Length < following.Length && following.ToLower().StartsWith(data.Word.ToLower()))
+                    if ((data.ProjectGuid == Options.Instance.Project.ActiveProject || data.ProjectGuid == Options.Instance.Project.AllProjectGuid || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid) && data.Word.Length <= following.Length && following.ToLower().StartsWith(data.Word.ToLower()))
                     {
-                        // only protect whole words
-                        if (Char.IsWhiteSpace(following, data.Word.Length) || Char.IsPunctuation(following, data.Word.Length))
+                        // only protect whole words; one that ends the text has nothing after it
+                        if (data.Word.Length == following.Length || Char.IsWhiteSpace(following, data.Word.Length) || Char.IsPunctuation(following, data.Word.Length))
                         {
                             replaced_return = true;
                             // The number of words after the first one. For "new york city" this is
@@ -928,10 +928,10 @@ namespace TalvoDex.Spinning
                 {
                     foreach (string word in protectedKeywordList)
                     {
-                        if (word.Length < following.Length && following.ToLower().StartsWith(word.ToLower()))
+                        if (word.Length <= following.Length && following.ToLower().StartsWith(word.ToLower()))
                         {
-                            // only protect whole words
-                            if (Char.IsWhiteSpace(following, word.Length) || Char.IsPunctuation(following, word.Length))
+                            // only protect whole words; one that ends the text has nothing after it
+                            if (word.Length == following.Length || Char.IsWhiteSpace(following, word.Length) || Char.IsPunctuation(following, word.Length))
                             {
                                 replaced_return = true;
                                 spinAll_wordSkip = word.Split((char[])null).GetUpperBound(0);
