@@ -682,13 +682,14 @@ namespace TalvoDex.Spinning
         #region Synonym Learning
         public static void LearnSynsFromSpin(string text, int maxWordCount)
         {
-            TextMarker next = new TextMarker(-1, -1);
-            int pos = 0;
+            TextMarker next = new TextMarker(0, 0);
+            // A start of -1 has FindNextWordPosition take the first word or spin of the text
+            // rather than skip the one at the start.
+            int pos = -1;
             int syns_learned = 0;
             List<string> syns = new List<string>();
             // The loop ends when the search returns the position it started from.
-            // FindNextWordPosition returns (0, 0) at the end of the text, which stops the loop
-            // once pos is not 0.
+            // FindNextWordPosition returns (0, 0) at the end of the text, which stops the loop.
             while (next.StartPos != pos)
             {
                 syns.Clear();
