@@ -74,8 +74,9 @@ namespace TalvoDex
         public void RegisterCommand(string command)
         {
             // Commands are matched by prefix in registration order, so a command that is a prefix
-            // of another fires for both.
-            _cRegisteredCommands.Add(command);
+            // of another fires for both. The listen thread walks the list under the same lock.
+            lock (_cRegisteredCommands)
+                _cRegisteredCommands.Add(command);
         }
 
         /** <summary>Closes already created listener</summary> */
@@ -152,6 +153,7 @@ namespace TalvoDex
                         else
                         {
                             //iterate through all registered commands
+                            lock (_cRegisteredCommands)
                             foreach (string cCommand in _cRegisteredCommands)
                             {
                                 // Every registered command that is a prefix of the message is
