@@ -251,11 +251,13 @@ namespace TalvoDex.Spelling
 
 		private static void LoadUserDictionary()
 		{
-			// Runs after LoadDictionary so user words override any dictionary status.
+			// Runs after LoadDictionary. A user word that the dictionary holds keeps its status, as
+			// AddToUserDictionary refuses such words, so that clearing the user words leaves it.
 			if (_userDictionary == null) return;
 
 			foreach (string term in _userDictionary)
-				_dictionary[term] = WordStatus.Incorrect;
+				if (!_dictionary.ContainsKey(term))
+					_dictionary[term] = WordStatus.Incorrect;
 		}
 		#endregion
 
