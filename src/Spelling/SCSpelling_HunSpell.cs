@@ -582,9 +582,9 @@ namespace TalvoDex.Spelling
 					&& !(_dictionary.ContainsKey(suggest.ToLower()) && _dictionary[suggest.ToLower()] != WordStatus.Correct))
 					continue;
 				
-				// Compares the lower-case form against stored casing, so duplicates differing in
-				// case can still get through.
-				if (temp.Contains(suggest.ToLower()) != true)
+				// Skips a suggestion already kept, as it is or in lower case; duplicates differing
+				// otherwise in case can still get through.
+				if (temp.Contains(suggest.ToLower()) != true && temp.Contains(suggest) != true)
 					temp.Add(suggest);
 			}
 
