@@ -590,8 +590,8 @@ namespace TalvoDex.Spelling
 
 			if (temp.Count < MAX_SUGGESTIONS || (spellOptions & SpellCheckOptions.DontLimitResultSet) == SpellCheckOptions.DontLimitResultSet)
 			{
-				// Splits keep at least one character on each side; "abc" tries "a|bc" only.
-				for (int i = 1; i < (word.Length - 1); i++)
+				// Splits keep at least one character on each side; "abc" tries "a|bc" and "ab|c".
+				for (int i = 1; i < word.Length; i++)
 				{	// It's a compound word, try it in some different combinations
 					// Split results skip the limit and filters above, so the list may exceed
 					// MAX_SUGGESTIONS.
