@@ -30,9 +30,11 @@ namespace TalvoDex.Support
                 // null and nothing is thrown.
                 if (SharedInstanceHolder173.AreEqual(resourceName, name))
                 {
-                    Stream stream = Marker222.OpenResource(entry, resourceName);
-                    byte[] data = StreamHelper.ReadAll(stream);
-                    loadedAssembly = InstanceHolder052.LoadAssembly(data);
+                    using (Stream stream = Marker222.OpenResource(entry, resourceName))
+                    {
+                        byte[] data = StreamHelper.ReadAll(stream);
+                        loadedAssembly = InstanceHolder052.LoadAssembly(data);
+                    }
                     return;
                 }
             }
