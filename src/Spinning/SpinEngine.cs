@@ -298,6 +298,12 @@ namespace TalvoDex.Spinning
 
                 i2++;
             }
+            // A word that runs to the end of the text ends with it.
+            if (wcf != null && wordStart >= 0)
+            {
+                int lastWord;
+                wcf(text, isRtf, wordStart, text.Length, out lastWord, braceOpen);
+            }
             return text;
         }
 

@@ -47,6 +47,7 @@ namespace TalvoDex.Tests
             Dictionary<string, float> density = SpinEngine.CalcWordDensity("Dog eats. The dog sleeps and a dog barks.", 3);
             Assert.Equal(3f / 9f, density["dog"], 3);
             Assert.False(density.ContainsKey("a"));
+            Assert.Equal(1f / 3f, SpinEngine.CalcWordDensity("The dog barks", 3)["barks"], 3);
         }
 
         [Fact]
