@@ -251,11 +251,13 @@ namespace TalvoDex.Spelling
 
 		private static void LoadUserDictionary()
 		{
-			// Runs after LoadDictionary so user words override any dictionary status.
+			// Runs after LoadDictionary. A user word that the dictionary holds keeps its status, as
+			// AddToUserDictionary refuses such words, so that clearing the user words leaves it.
 			if (_userDictionary == null) return;
 
 			foreach (string term in _userDictionary)
-				_dictionary[term] = WordStatus.Incorrect;
+				if (!_dictionary.ContainsKey(term))
+					_dictionary[term] = WordStatus.Incorrect;
 		}
 		#endregion
 
@@ -580,16 +582,16 @@ namespace TalvoDex.Spelling
 					&& !(_dictionary.ContainsKey(suggest.ToLower()) && _dictionary[suggest.ToLower()] != WordStatus.Correct))
 					continue;
 				
-				// Compares the lower-case form against stored casing, so duplicates differing in
-				// case can still get through.
-				if (temp.Contains(suggest.ToLower()) != true)
+				// Skips a suggestion already kept, as it is or in lower case; duplicates differing
+				// otherwise in case can still get through.
+				if (temp.Contains(suggest.ToLower()) != true && temp.Contains(suggest) != true)
 					temp.Add(suggest);
 			}
 
 			if (temp.Count < MAX_SUGGESTIONS || (spellOptions & SpellCheckOptions.DontLimitResultSet) == SpellCheckOptions.DontLimitResultSet)
 			{
-				// Splits keep at least one character on each side; "abc" tries "a|bc" only.
-				for (int i = 1; i < (word.Length - 1); i++)
+				// Splits keep at least one character on each side; "abc" tries "a|bc" and "ab|c".
+				for (int i = 1; i < word.Length; i++)
 				{	// It's a compound word, try it in some different combinations
 					// Split results skip the limit and filters above, so the list may exceed
 					// MAX_SUGGESTIONS.

@@ -298,6 +298,12 @@ namespace TalvoDex.Spinning
 
                 i2++;
             }
+            // A word that runs to the end of the text ends with it.
+            if (wcf != null && wordStart >= 0)
+            {
+                int lastWord;
+                wcf(text, isRtf, wordStart, text.Length, out lastWord, braceOpen);
+            }
             return text;
         }
 
@@ -613,7 +619,8 @@ namespace TalvoDex.Spinning
             }
             // The word at the cursor is used when no spin was found, unless nullOnNoSpin is set.
             // It is also used when even the shortest option has more than maxWordCount words; a
-            // maxWordCount of 0 or less means no limit.
+            // maxWordCount of 0 or less means no limit. With no word at the cursor there are no
+            // options.
             if ((!nullOnNoSpin && string.IsNullOrEmpty(spinString)) || (maxWordCount > 0 && minWords > maxWordCount))
             {
                 // Use the word at the cursor instead.
@@ -646,6 +653,7 @@ namespace TalvoDex.Spinning
                 }
 
                 atSpinLength = cursorPos - atSpinStart;
+                syns = null;
                 if (atSpinLength > 0)
                 {
                     syns = new List<string>();
@@ -680,13 +688,14 @@ namespace TalvoDex.Spinning
         #region Synonym Learning
         public static void LearnSynsFromSpin(string text, int maxWordCount)
         {
-            TextMarker next = new TextMarker(-1, -1);
-            int pos = 0;
+            TextMarker next = new TextMarker(0, 0);
+            // A start of -1 has FindNextWordPosition take the first word or spin of the text
+            // rather than skip the one at the start.
+            int pos = -1;
             int syns_learned = 0;
             List<string> syns = new List<string>();
             // The loop ends when the search returns the position it started from.
-            // FindNextWordPosition returns (0, 0) at the end of the text, which stops the loop
-            // once pos is not 0.
+            // FindNextWordPosition returns (0, 0) at the end of the text, which stops the loop.
             while (next.StartPos != pos)
             {
                 syns.Clear();
@@ -910,10 +919,10 @@ namespace TalvoDex.Spinning
                     // A protected word applies when it belongs to the current project or to the
                     // global set, or when the current project is the global one. It applies only
                     // if the following text starts with it, ignoring case.
-                    if ((data.ProjectGuid == Options.Instance.Project.ActiveProject || data.ProjectGuid == Options.Instance.Project.AllProjectGuid || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid) && data.Word.Length < following.Length && following.ToLower().StartsWith(data.Word.ToLower()))
+                    if ((data.ProjectGuid == Options.Instance.Project.ActiveProject || data.ProjectGuid == Options.Instance.Project.AllProjectGuid || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid) && data.Word.Length <= following.Length && following.ToLower().StartsWith(data.Word.ToLower()))
                     {
-                        // only protect whole words
-                        if (Char.IsWhiteSpace(following, data.Word.Length) || Char.IsPunctuation(following, data.Word.Length))
+                        // only protect whole words; one that ends the text has nothing after it
+                        if (data.Word.Length == following.Length || Char.IsWhiteSpace(following, data.Word.Length) || Char.IsPunctuation(following, data.Word.Length))
                         {
                             replaced_return = true;
                             // The number of words after the first one. For "new york city" this is
@@ -926,10 +935,10 @@ namespace TalvoDex.Spinning
                 {
                     foreach (string word in protectedKeywordList)
                     {
-                        if (word.Length < following.Length && following.ToLower().StartsWith(word.ToLower()))
+                        if (word.Length <= following.Length && following.ToLower().StartsWith(word.ToLower()))
                         {
-                            // only protect whole words
-                            if (Char.IsWhiteSpace(following, word.Length) || Char.IsPunctuation(following, word.Length))
+                            // only protect whole words; one that ends the text has nothing after it
+                            if (word.Length == following.Length || Char.IsWhiteSpace(following, word.Length) || Char.IsPunctuation(following, word.Length))
                             {
                                 replaced_return = true;
                                 spinAll_wordSkip = word.Split((char[])null).GetUpperBound(0);
