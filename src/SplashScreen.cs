@@ -15,8 +15,8 @@ namespace TalvoDex
         {
             if (splash == null)
             {
-                splash = SharedInstanceHolder097.CreateSplash();
-                SharedInstanceHolder076.ShowSplash(splash);
+                splash = new frmSplash();
+                splash.ShowSplashScreen();
             }
         }
 
@@ -24,7 +24,7 @@ namespace TalvoDex
         {
             if (splash != null)
             {
-                SharedInstanceHolder055.CloseSplash(splash);
+                splash.CloseSplashScreen();
                 splash = null;
             }
         }
@@ -36,7 +36,7 @@ namespace TalvoDex
         {
             if (splash != null)
             {
-                SharedInstanceHolder144.UpdateStatus(splash, text);
+                splash.UpdateStatusText(text);
             }
         }
     }

@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
+using TalvoDex.Miscellaneous;
+using TalvoDex.Spinning;
 using TalvoDex.Support;
 
 namespace TalvoDex
@@ -53,9 +56,9 @@ namespace TalvoDex
 			InitializeComponent();
 			mainForm = caller;
 			random = rand;
-			txtUserName.Text = SharedInstanceHolder217.GetSettings().Export.CopyscapeUser;
-			txtApiKey.Text = SharedInstanceHolder217.GetSettings().Export.CopyscapeAPIKey;
-			if (SharedInstanceHolder217.GetSettings().Export.CopyscapeSubmission == DocumentSubmissionTypes.RandomSpin)
+			txtUserName.Text = Options.Instance.Export.CopyscapeUser;
+			txtApiKey.Text = Options.Instance.Export.CopyscapeAPIKey;
+			if (Options.Instance.Export.CopyscapeSubmission == DocumentSubmissionTypes.RandomSpin)
 			{
 				rbRandomSpin.Checked = true;
 			}
@@ -134,7 +137,7 @@ namespace TalvoDex
 			rbCurrentView.TabStop = true;
 			rbCurrentView.Text = "CurrentView";
 			rbCurrentView.UseVisualStyleBackColor = true;
-			TextBoxOptionSetter.Set(txtApiKey, true);
+			txtApiKey.TabStop = true;
 			txtApiKey.Border.Class = "ggr";
 			txtApiKey.Border.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			txtApiKey.Location = new System.Drawing.Point(70, 37);
@@ -207,7 +210,7 @@ namespace TalvoDex
 			lblCredits.BackgroundStyle.Class = "";
 			lblCredits.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			lblCredits.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
-			lblCredits.ForeColor = ColorFactory.GetColor();
+			lblCredits.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblCredits.Location = new System.Drawing.Point(52, 2);
 			lblCredits.Name = "ggg";
 			lblCredits.Size = new System.Drawing.Size(91, 18);
@@ -218,7 +221,7 @@ namespace TalvoDex
 			lblCreditsCaption.BackgroundStyle.Class = "";
 			lblCreditsCaption.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			lblCreditsCaption.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
-			lblCreditsCaption.ForeColor = ColorFactory.GetColor();
+			lblCreditsCaption.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblCreditsCaption.Location = new System.Drawing.Point(3, 2);
 			lblCreditsCaption.Name = "ggh";
 			lblCreditsCaption.Size = new System.Drawing.Size(52, 18);
@@ -262,7 +265,7 @@ namespace TalvoDex
 			lblApiKey.BackgroundStyle.Class = "";
 			lblApiKey.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			lblApiKey.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
-			lblApiKey.ForeColor = ColorFactory.GetColor();
+			lblApiKey.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblApiKey.Location = new System.Drawing.Point(6, 37);
 			lblApiKey.Name = "ggq";
 			lblApiKey.Size = new System.Drawing.Size(63, 18);
@@ -273,7 +276,7 @@ namespace TalvoDex
 			lblUserName.BackgroundStyle.Class = "";
 			lblUserName.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			lblUserName.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
-			lblUserName.ForeColor = ColorFactory.GetColor();
+			lblUserName.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblUserName.Location = new System.Drawing.Point(6, 11);
 			lblUserName.Name = "ggs";
 			lblUserName.Size = new System.Drawing.Size(63, 18);
@@ -319,9 +322,9 @@ namespace TalvoDex
 		private void btnCheckAccount_Click(object sender, global::System.EventArgs e)
 		{
 			SaveSettings();
-			Marker420.ShowLog(mainForm);
+			mainForm.ShowLog();
 			mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Checking account...");
-			int num = Marker196.GetCredits(txtUserName.Text, txtApiKey.Text);
+			int num = Copyscape.GetBalance(txtUserName.Text, txtApiKey.Text);
 			if (num >= 0)
 			{
 				lblCredits.Text = $"{num} credits remaining";
@@ -330,7 +333,7 @@ namespace TalvoDex
 			else
 			{
 				lblCredits.Text = "ggk";
-				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Error, $"Unable to check account. {Marker149.GetLastError()}");
+				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Error, $"Unable to check account. {Copyscape.ErrorDescription}");
 			}
 		}
 
@@ -340,16 +343,16 @@ namespace TalvoDex
 			frmDocument frmDocument = mainForm.ActiveMdiChild as frmDocument;
 			if (frmDocument != null)
 			{
-				Marker420.ShowLog(mainForm);
+				mainForm.ShowLog();
 				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Submitting document(s) to Copyscape...");
 				string text = null;
 				if (rbCurrentView.Checked)
 				{
-					text = DocumentViewAccess.GetCurrentView(frmDocument).Text;
+					text = frmDocument.ActiveEditor.Text;
 				}
 				else
 				{
-					text = InstanceHolder399.Spin(frmDocument.SpinEditor.Text, false, random, null, TalvoDex.Spinning.SpinType.Random);
+					text = SpinEngine.GenerateSpunContent(frmDocument.SpinEditor.Text, false, random, null, TalvoDex.Spinning.SpinType.Random);
 				}
 				List<TalvoDex.Miscellaneous.CopyscapeResult> list = TalvoDex.Miscellaneous.Copyscape.CheckCopy(txtUserName.Text, txtApiKey.Text, text);
 				System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
@@ -358,7 +361,7 @@ namespace TalvoDex
 				if (list == null)
 				{
 					stringBuilder.AppendLine("FAILURE");
-					stringBuilder.AppendLine(string.Concat("ggr", Marker149.GetLastError(), "gga"));
+					stringBuilder.AppendLine(string.Concat("ggr", Copyscape.ErrorDescription, "gga"));
 				}
 				else if (list.Count == 0)
 				{
@@ -373,7 +376,7 @@ namespace TalvoDex
 					{
 						stringBuilder.AppendLine(string.Concat("ggg", item.Url, "gga"));
 						stringBuilder.AppendLine(string.Concat("ggh", item.Title, "gga"));
-						stringBuilder.AppendLine(string.Concat("ggi", item.Match.ToString("ggj", FormatProviderAccess.GetProvider()), "ggk"));
+						stringBuilder.AppendLine(string.Concat("ggi", item.Match.ToString("ggj", CultureInfo.InvariantCulture), "ggk"));
 					}
 				}
 				if (reportForm == null || reportForm.IsDisposed)
@@ -391,21 +394,21 @@ namespace TalvoDex
 
 		private void SaveSettings()
 		{
-			SharedInstanceHolder217.GetSettings().Export.CopyscapeUser = txtUserName.Text;
-			SharedInstanceHolder217.GetSettings().Export.CopyscapeAPIKey = txtApiKey.Text;
+			Options.Instance.Export.CopyscapeUser = txtUserName.Text;
+			Options.Instance.Export.CopyscapeAPIKey = txtApiKey.Text;
 			if (rbRandomSpin.Checked)
 			{
-				SharedInstanceHolder217.GetSettings().Export.CopyscapeSubmission = DocumentSubmissionTypes.RandomSpin;
+				Options.Instance.Export.CopyscapeSubmission = DocumentSubmissionTypes.RandomSpin;
 			}
 			else
 			{
-				SharedInstanceHolder217.GetSettings().Export.CopyscapeSubmission = DocumentSubmissionTypes.CurrentView;
+				Options.Instance.Export.CopyscapeSubmission = DocumentSubmissionTypes.CurrentView;
 			}
 		}
 
 		private void frmCopyscape_FormClosing(object sender, global::System.Windows.Forms.FormClosingEventArgs e)
 		{
-			MainFormActivator.Activate(mainForm);
+			mainForm.Activate();
 		}
 	}
 }

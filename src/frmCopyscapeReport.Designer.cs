@@ -56,7 +56,7 @@ namespace TalvoDex
 			btnClose.Text = "Close";
 			btnClose.Click += btnClose_Click;
 			rtbReport.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-			rtbReport.BackColor = SharedInstanceHolder218.GetColor();
+			rtbReport.BackColor = System.Drawing.SystemColors.Window;
 			rtbReport.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			rtbReport.Location = new System.Drawing.Point(3, 6);
 			rtbReport.Name = "ggR";
@@ -85,7 +85,7 @@ namespace TalvoDex
 
 		public void UpdateReport(string report)
 		{
-			Marker055.Activate(this);
+			this.Activate();
 			rtbReport.Text = report;
 			rtbReport.Select(0, 0);
 		}

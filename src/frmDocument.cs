@@ -1916,8 +1916,8 @@ namespace TalvoDex
             string suffix = Utilities.GetColor(level, nested);
             // Keep this order: end first, then start. Reversing it puts the suffix off by
             // prefix.Length.
-            StringHelper.Insert(text, endPos, suffix);
-            StringHelper.Insert(text, startPos, prefix);
+            text.Insert(endPos, suffix);
+            text.Insert(startPos, prefix);
             insLen = prefix.Length + suffix.Length;
         }
 
@@ -1928,8 +1928,8 @@ namespace TalvoDex
         private void ProcessHtml(StringBuilder text, bool spunWord, int startPos, int endPos, out int insLen, int level, bool rBool) {
             string prefix = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.HTML);
             string suffix = Utilities.GetColor(level, false);
-            StringHelper.Insert(text, endPos, suffix);
-            StringHelper.Insert(text, startPos, prefix);
+            text.Insert(endPos, suffix);
+            text.Insert(startPos, prefix);
             insLen = prefix.Length + suffix.Length;
         }
 
@@ -2011,8 +2011,8 @@ namespace TalvoDex
                 string normal = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Normal);
                 // Closing markup at endPos first, then the opening markup at startPos, for the
                 // same index reason as in ProcessSpinContent.
-                StringHelper.Insert(currWord, endPos, normal);
-                StringHelper.Insert(currWord, startPos, color);
+                currWord.Insert(endPos, normal);
+                currWord.Insert(startPos, color);
                 insLen = insLen + (color.Length + normal.Length);
                 return;
             }
@@ -2029,8 +2029,8 @@ namespace TalvoDex
         private void ProcessTag(StringBuilder o, bool spunWord, int startPos, int endPos, out int insLen, int cnt) {
             string s2 = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Tag);
             string s4 = Utilities.GetColor(cnt + 1, false);
-            StringHelper.Insert(o, endPos, s4);
-            StringHelper.Insert(o, startPos, s2);
+            o.Insert(endPos, s4);
+            o.Insert(startPos, s2);
             insLen = s2.Length + s4.Length;
         }
 

@@ -548,7 +548,7 @@ namespace TalvoDex
             {
                 // Hide preview ribbon.
 
-                MessageActivator.StartMessage(this, null);
+                this.SetTitle(null);
 
                 if (RibbonTabItem05.Checked)
                     RibbonTabHome.Select();
@@ -558,9 +558,9 @@ namespace TalvoDex
             else
             {
                 if (viewMode == DocumentViewModes.OriginalView)
-                    MessageActivator.StartMessage(this, Resources.TextPreview);
+                    this.SetTitle(Resources.TextPreview);
                 else
-                    MessageActivator.StartMessage(this, Resources.TextSpinPreview);
+                    this.SetTitle(Resources.TextSpinPreview);
 
                 // Show preview ribbon tab.
 
@@ -610,7 +610,7 @@ namespace TalvoDex
             try
             {
                 Directory.CreateDirectory(AppConstants.AppDataFolder);
-                using (TextWriter writer = new StreamWriter(FileStreamOpener2.FormatString(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(52825))))
+                using (TextWriter writer = new StreamWriter(AppConstants.AppDataFolder + ResourceStrings.GetLocalizedString(52825)))
                 {
                     serializer.Serialize(writer, Options.Instance);
                 }

@@ -537,11 +537,11 @@ namespace TalvoDex
 
       // The status is set before and after InitializeComponent so the splash screen reports
       // progress while the form is built.
-      StatusReporter.SetStatus(ResourceStrings.GetLocalizedString(65));
+      SplashScreen.UpdateSpashScreenStatus(ResourceStrings.GetLocalizedString(65));
       // InitializeComponent creates the ribbon, docked panels and other controls. Nothing below
       // that touches controls may be moved above it.
       InitializeComponent();
-      StatusReporter.SetStatus(ResourceStrings.GetLocalizedString(54364));
+      SplashScreen.UpdateSpashScreenStatus(ResourceStrings.GetLocalizedString(54364));
 
       // Saved options are read from the application data folder. If the file is missing,
       // unreadable or not valid XML for Options, the exception is caught and the shared options
@@ -550,35 +550,35 @@ namespace TalvoDex
       XmlSerializer serializer = new XmlSerializer(typeof(Options));
       try
       {
-        using (TextReader reader = new StreamReader(FileStreamOpener2.FormatString(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(52825))))
+        using (TextReader reader = new StreamReader(AppConstants.AppDataFolder + ResourceStrings.GetLocalizedString(52825)))
         {
-          OptionsApplier.SetInstance((Options)serializer.Deserialize(reader));
+          Options.Instance = (Options)serializer.Deserialize(reader);
         }
       }
       catch
       {
         // The true argument is passed to the reset; this is the only path that produces options
         // when loading fails.
-        SharedInstanceHolder411.Reset(SharedInstanceHolder217.GetInstance(), true);
+        Options.Instance.RestoreDefaults(true);
       }
 
       // This check runs after either the load or the reset, so it covers both a saved file with no
       // project data entries and a fresh default state. After this block the list holds at least
       // two entries.
-      if (SharedInstanceHolder359.GetCount(SharedInstanceHolder177.GetDataOptions(SharedInstanceHolder217.GetInstance().Project)) == 0)
+      if (Options.Instance.Project.Projects.Count == 0)
       {
         // Two default entries are added only when the list is empty, so an existing user list is
         // never extended or duplicated on later starts.
-        SharedInstanceHolder376.Add(SharedInstanceHolder177.GetDataOptions(SharedInstanceHolder217.GetInstance().Project), new ProjectDataOptions(ResourceStrings.GetLocalizedString(1263), ResourceStrings.GetLocalizedString(54407), ""));
-        SharedInstanceHolder376.Add(SharedInstanceHolder177.GetDataOptions(SharedInstanceHolder217.GetInstance().Project), new ProjectDataOptions(ResourceStrings.GetLocalizedString(1274), ResourceStrings.GetLocalizedString(54545), ""));
+        Options.Instance.Project.Projects.Add(new ProjectDataOptions(ResourceStrings.GetLocalizedString(1263), ResourceStrings.GetLocalizedString(54407), ""));
+        Options.Instance.Project.Projects.Add(new ProjectDataOptions(ResourceStrings.GetLocalizedString(1274), ResourceStrings.GetLocalizedString(54545), ""));
       }
 
       // Options are applied only once loading, the fallback and the default entries are settled.
       // Moving this earlier would apply a state that is about to change.
-      SharedInstanceHolder307.Apply(SharedInstanceHolder217.GetInstance());
+      OptionsApplier.Apply(Options.Instance);
       // This call receives the form itself, so it must stay after InitializeComponent, when the
       // controls it may touch exist.
-      SharedInstanceHolder255.Apply(this, null);
+      this.BindDocumentCommands(null);
 
       // Random is created once per form and seeded from the clock. Creating several in quick
       // succession could give them equal seeds and repeat sequences.

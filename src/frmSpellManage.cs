@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using TalvoDex.Spelling;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using Microsoft.Win32;
@@ -20,12 +21,12 @@ namespace TalvoDex
 		{
 			this.InitializeComponent();
 			
-			if (SharedInstanceHolder039.GetBlackList() != null)
+			if (SCSpelling.IgnoreList != null)
 			{
-				foreach (string b in SharedInstanceHolder039.GetBlackList())
+				foreach (string b in SCSpelling.IgnoreList)
 				{
 					ButtonX buttonX = new ButtonX();
-					String Black = FileStreamOpener2.FormatString(ResourceStrings.GetLocalizedString(4231), b);
+					String Black = ResourceStrings.GetLocalizedString(4231) + b;
 					buttonX.Name = Black;
 					int rowIndex2 = this.superGrid.Rows.Add(b, ResourceStrings.GetLocalizedString(4246), buttonX);
 					// Column 2 starts with the blacklist marker; btnApplyClick adds rows carrying
@@ -33,12 +34,12 @@ namespace TalvoDex
 					this.superGrid.Rows[rowIndex2].Cells[2].Value = ResourceStrings.GetLocalizedString(4218);
 				}
 			}
-			if (SharedInstanceHolder018.GetWhiteList() != null)
+			if (SCSpelling.UserDictionary != null)
 			{
-				foreach (string b in SharedInstanceHolder018.GetWhiteList())
+				foreach (string b in SCSpelling.UserDictionary)
 				{
 					ButtonX buttonX = new ButtonX();
-					String White = FileStreamOpener2.FormatString(ResourceStrings.GetLocalizedString(4267), b);
+					String White = ResourceStrings.GetLocalizedString(4267) + b;
 					buttonX.Name = White ;
 					int rowIndex2 = this.superGrid.Rows.Add(b, ResourceStrings.GetLocalizedString(4286), buttonX);
 					// Column 2 starts with the whitelist marker that btnApplyClick compares
@@ -235,9 +236,9 @@ namespace TalvoDex
 				string s = Convert.ToString(row.Cells[2].Value);
 				if (s != null) {
 					if (s == ResourceStrings.GetLocalizedString(4201)) {
-						NeedsReplaceChecker.AddToWhiteList(Convert.ToString(row.Cells[0].Value));
+						SCSpelling.AddToUserDictionary(Convert.ToString(row.Cells[0].Value));
 					} else if (s == ResourceStrings.GetLocalizedString(4218)) {
-						NeedsAddChecker.AddToBlackList(Convert.ToString(row.Cells[0].Value));
+						SCSpelling.AddToIgnoreList(Convert.ToString(row.Cells[0].Value));
 					}
 				}
 				row.Cells[2].Value = "";
@@ -250,7 +251,7 @@ namespace TalvoDex
 			// serves as the unapplied-changes flag; the apply button does not, as apply never
 			// disables it.
 			if (this.btnRule.Enabled 
-			    && SharedInstanceHolder217.GetSettings().Miscellaneous.ShowWarnings) {
+			    && Options.Instance.Miscellaneous.ShowWarnings) {
 				frmWarning frm = new frmWarning();
 				try {
 					DialogResult result = frm.ShowDialog();

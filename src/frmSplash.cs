@@ -23,78 +23,78 @@ namespace TalvoDex
         {
             if (disposing && components != null)
             {
-                ComponentCleanup.Dispose(components);
+                components.Dispose();
             }
-            FormDisposer.Dispose(this, disposing);
+            base.Dispose(disposing);
         }
 
         private void InitializeComponent()
         {
-            System.ComponentModel.ComponentResourceManager resources = ResourceFactory.Create(TypeHandleProvider.GetTypeFromHandle(typeof(frmSplash).TypeHandle));
-            lblStatus = LabelFactory.Create();
-            ControlLayout.Suspend(this);
-            AnchorSetter.Set(lblStatus, AnchorStyles.None);
-            ForeColorSetter.Set(lblStatus, LabelColorProvider.Get());
-            BorderStyleSetter.Set(lblStatus, BorderStyle.FixedSingle);
-            SharedInstanceHolder404.SetFont(lblStatus, FontFactory.Create(ResourceStrings.GetLocalizedString(1), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0));
-            SharedInstanceHolder352.SetLocation(lblStatus, new Point(7, 239));
-            SharedInstanceHolder054.SetName(lblStatus, ResourceStrings.GetLocalizedString(42));
-            SharedInstanceHolder300.SetSize(lblStatus, new Size(213, 20));
-            SharedInstanceHolder248.SetTabIndex(lblStatus, 0);
-            NameSetter.SetWindowText(lblStatus, ResourceStrings.GetLocalizedString(65));
-            SharedInstanceHolder196.SetTextAlign(lblStatus, ContentAlignment.MiddleCenter);
-            AutoScaleSetter.Set(this, new SizeF(6f, 13f));
-            AutoScaleModeSetter.Set(this, AutoScaleMode.Font);
-            ForeColorSetter.Set(this, FormColorProvider.Get());
-            BackgroundImageSetter.Set(this, (Image)ResourceObjectGetter.Get(resources, ResourceStrings.GetLocalizedString(118)));
-            BackgroundImageLayoutSetter.Set(this, ImageLayout.None);
-            ClientSizeSetter.Set(this, new Size(225, 260));
-            SharedInstanceHolder143.Add(ControlItemsAccess.Get(this), lblStatus);
-            SharedInstanceHolder096.Set(this, true);
-            SharedInstanceHolder075.SetBorderStyle(this, FormBorderStyle.None);
-            SharedInstanceHolder054.SetFormName(this, ResourceStrings.GetLocalizedString(161));
-            SharedInstanceHolder033.Set(this, false);
-            SharedInstanceHolder012.SetStartPosition(this, FormStartPosition.CenterScreen);
-            NameSetter.SetWindowText(this, ResourceStrings.GetLocalizedString(180));
-            TransparencyKeySetter.Set(this, FormColorProvider.Get());
-            MouseHandlerAdder.Add(this, new MouseEventHandler(HandleMouse));
-            FormClosingHandlerAdder.Add(this, new FormClosingEventHandler(frmSplash_FormClosing));
-            FormShownSetter.Set(this, false);
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmSplash));
+            lblStatus = new Label();
+            this.SuspendLayout();
+            lblStatus.Anchor = AnchorStyles.None;
+            lblStatus.ForeColor = Color.White;
+            lblStatus.BorderStyle = BorderStyle.FixedSingle;
+            lblStatus.Font = new Font(ResourceStrings.GetLocalizedString(1), 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            lblStatus.Location = new Point(7, 239);
+            lblStatus.Name = ResourceStrings.GetLocalizedString(42);
+            lblStatus.Size = new Size(213, 20);
+            lblStatus.TabIndex = 0;
+            lblStatus.Text = ResourceStrings.GetLocalizedString(65);
+            lblStatus.TextAlign = ContentAlignment.MiddleCenter;
+            this.AutoScaleDimensions = new SizeF(6f, 13f);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ForeColor = Color.Magenta;
+            this.BackgroundImage = (Image)resources.GetObject(ResourceStrings.GetLocalizedString(118));
+            this.BackgroundImageLayout = ImageLayout.None;
+            this.ClientSize = new Size(225, 260);
+            this.Controls.Add(lblStatus);
+            this.DoubleBuffered = true;
+            this.FormBorderStyle = FormBorderStyle.None;
+            this.Name = ResourceStrings.GetLocalizedString(161);
+            this.ShowInTaskbar = false;
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = ResourceStrings.GetLocalizedString(180);
+            this.TransparencyKey = Color.Magenta;
+            this.MouseDown += new MouseEventHandler(HandleMouse);
+            this.FormClosing += new FormClosingEventHandler(frmSplash_FormClosing);
+            this.ResumeLayout(false);
         }
 
         public void ShowSplashScreen()
         {
             // Calls from other threads are queued with BeginInvoke and return at once, without
             // waiting.
-            if (FormValidator.IsInvokeRequired(this))
+            if (this.InvokeRequired)
             {
-                Invoker.BeginInvoke(this, new VoidCallback(ShowSplashScreen));
+                this.BeginInvoke(new VoidCallback(ShowSplashScreen));
                 return;
             }
-            FormShower.Show(this);
-            ApplicationRunner.Run(this);
+            this.Show();
+            Application.Run(this);
         }
 
         public void CloseSplashScreen()
         {
-            if (FormValidator.IsInvokeRequired(this))
+            if (this.InvokeRequired)
             {
-                Invoker.BeginInvoke(this, new VoidCallback(CloseSplashScreen));
+                this.BeginInvoke(new VoidCallback(CloseSplashScreen));
                 return;
             }
             // This must be set before Close. Otherwise frmSplash_FormClosing cancels the close.
             closeRequested = true;
-            FormCloser.Close(this);
+            this.Close();
         }
 
         public void UpdateStatusText(string text)
         {
-            if (FormValidator.IsInvokeRequired(this))
+            if (this.InvokeRequired)
             {
-                SharedInstanceHolder013.BeginInvoke(this, new StatusTextCallback(UpdateStatusText), new object[] { text });
+                this.BeginInvoke(new StatusTextCallback(UpdateStatusText), new object[] { text });
                 return;
             }
-            NameSetter.SetWindowText(lblStatus, text);
+            lblStatus.Text = text;
         }
 
         /// <summary>
@@ -104,13 +104,13 @@ namespace TalvoDex
         {
             if (!closeRequested)
             {
-                SharedInstanceHolder034.SetCancel(e, true);
+                e.Cancel = true;
             }
         }
 
         private void HandleMouse(object sender, MouseEventArgs e)
         {
-            SharedInstanceHolder055.HandleMouse(this);
+            this.CloseSplashScreen();
         }
 
         private delegate void VoidCallback();

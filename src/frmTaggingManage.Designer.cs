@@ -34,11 +34,11 @@ namespace TalvoDex
         public frmTaggingManage()
         {
             InitializeComponent();
-            for (int i = 0; i < SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export).Count; i++)
+            for (int i = 0; i < Options.Instance.Export.Tags.Count; i++)
             {
-                if (SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].ProjectGuid == SharedInstanceHolder324.okv(SharedInstanceHolder217.njm().Project))
+                if (Options.Instance.Export.Tags[i].ProjectGuid == Options.Instance.Project.ActiveProject)
                 {
-                    foreach (ExportTagOptions etoExportTagOption in SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].TagValues)
+                    foreach (ExportTagOptions etoExportTagOption in Options.Instance.Export.Tags[i].TagValues)
                     {
                         dgrdGrid.Columns.Add(etoExportTagOption.TagName, etoExportTagOption.TagName);
                         if (etoExportTagOption.Values != null)
@@ -293,18 +293,18 @@ namespace TalvoDex
                 values.Add(new ExportTagOptions(c.Name, subValues));
             }
             bool blnUpdated = false;
-            for (int i = 0; i < SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export).Count; i++)
+            for (int i = 0; i < Options.Instance.Export.Tags.Count; i++)
             {
-                if (SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].ProjectGuid == SharedInstanceHolder324.okv(SharedInstanceHolder217.njm().Project))
+                if (Options.Instance.Export.Tags[i].ProjectGuid == Options.Instance.Project.ActiveProject)
                 {
-                    SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export)[i].TagValues = values;
+                    Options.Instance.Export.Tags[i].TagValues = values;
                     blnUpdated = true;
                     break;
                 }
             }
             if (!blnUpdated)
             {
-                SharedInstanceHolder329.olu(SharedInstanceHolder217.njm().Export).Add(Marker045.jzf(SharedInstanceHolder324.okv(SharedInstanceHolder217.njm().Project), values));
+                Options.Instance.Export.Tags.Add(new ExportProjectTagOptions(Options.Instance.Project.ActiveProject, values));
             }
             btnApply.Enabled = false;
         }
@@ -323,7 +323,7 @@ namespace TalvoDex
 
         private void frmTaggingManage_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (btnApply.Enabled && SharedInstanceHolder217.njm().Miscellaneous.ShowWarnings)
+            if (btnApply.Enabled && Options.Instance.Miscellaneous.ShowWarnings)
             {
                 using (frmWarning oFrmWarning = new frmWarning())
                 {

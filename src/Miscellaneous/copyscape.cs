@@ -158,7 +158,7 @@ namespace TalvoDex.Miscellaneous {
 					result += (result == "" ? ResourceStrings.GetLocalizedString(96559) : ResourceStrings.GetLocalizedString(53027)) + e.Key + ResourceStrings.GetLocalizedString(96562) + e.Value;
 
 			// prepare an HTTP request to the supplied URL
-			HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(FileStreamOpener2.FormatString(System.Configuration.ConfigurationManager.AppSettings["CopyscapeApiUrl"] ?? url, result));
+			HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create((System.Configuration.ConfigurationManager.AppSettings["CopyscapeApiUrl"] ?? url) + result);
 
 			// set the request's method
 			httpRequest.Method = ResourceStrings.GetLocalizedString(85040);

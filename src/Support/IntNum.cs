@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
@@ -21,19 +22,19 @@ namespace TalvoDex.Support
                 return;
             }
             Assembly entry = ExecutableLocator.GetEntryAssembly();
-            string resourceName = Marker079.Convert(VersionTextFormatter.Format(entry));
-            string[] names = InstanceHolder163.GetResourceNames(entry);
+            string resourceName = entry.GetName().Version.ToString();
+            string[] names = entry.GetManifestResourceNames();
             for (int i = 0; i < names.Length; i++)
             {
                 string name = names[i];
                 // Only the first matching name is loaded. If no name matches, loadedAssembly stays
                 // null and nothing is thrown.
-                if (SharedInstanceHolder173.AreEqual(resourceName, name))
+                if (resourceName == name)
                 {
-                    using (Stream stream = Marker222.OpenResource(entry, resourceName))
+                    using (Stream stream = entry.GetManifestResourceStream(resourceName))
                     {
                         byte[] data = StreamHelper.ReadAll(stream);
-                        loadedAssembly = InstanceHolder052.LoadAssembly(data);
+                        loadedAssembly = Assembly.Load(data);
                     }
                     return;
                 }
@@ -124,7 +125,7 @@ namespace TalvoDex.Support
                 return;
             }
             magnitude = new int[mag.Length - start];
-            ArrayCopier.Copy(mag, start, magnitude, 0, magnitude.Length);
+            Array.Copy(mag, start, magnitude, 0, magnitude.Length);
         }
 
         internal BigInteger(string str) : this(str, 10)
@@ -137,7 +138,7 @@ namespace TalvoDex.Support
         /// </summary>
         internal BigInteger(string str, int radix)
         {
-            if (StringLength.Of(str) == 0)
+            if (str.Length == 0)
             {
                 throw new System.FormatException(ResourceStrings.GetLocalizedString(97055));
             }
@@ -165,9 +166,9 @@ namespace TalvoDex.Support
 
             int index = 0;
             sign = 1;
-            if (CharAtProvider.At(str, 0) == '-')
+            if (str[0] == '-')
             {
-                if (StringLength.Of(str) == 1)
+                if (str.Length == 1)
                 {
                     throw new System.FormatException(ResourceStrings.GetLocalizedString(97055));
                 }
@@ -176,16 +177,16 @@ namespace TalvoDex.Support
             }
             // Skips leading zero digits one character at a time and stops at the first nonzero
             // digit.
-            while (index < StringLength.Of(str))
+            while (index < str.Length)
             {
-                char ch = CharAtProvider.At(str, index);
-                if (Int32Parser.Parse(Marker301.ToText(ref ch), style) != 0)
+                char ch = str[index];
+                if (int.Parse(ch.ToString(), style) != 0)
                 {
                     break;
                 }
                 index++;
             }
-            if (index >= StringLength.Of(str))
+            if (index >= str.Length)
             {
                 sign = 0;
                 magnitude = emptyMagnitude;
@@ -197,12 +198,12 @@ namespace TalvoDex.Support
             // raised to chunk. For hex the multiply becomes a shift of 4 bits per digit, so 8
             // digits shift by 32.
             int next = index + chunk;
-            if (next <= StringLength.Of(str))
+            if (next <= str.Length)
             {
                 do
                 {
-                    string part = SubstringHelper.Take(str, index, chunk);
-                    ulong partValue = UInt64Parser.Parse(part, style);
+                    string part = str.Substring(index, chunk);
+                    ulong partValue = ulong.Parse(part, style);
                     BigInteger partNumber = ValueOf(partValue);
                     if (radix == 16)
                     {
@@ -216,13 +217,13 @@ namespace TalvoDex.Support
                     index = next;
                     next += chunk;
                 }
-                while (next <= StringLength.Of(str));
+                while (next <= str.Length);
             }
 
-            if (index < StringLength.Of(str))
+            if (index < str.Length)
             {
-                string rest = InstanceHolder366.From(str, index);
-                ulong restValue = UInt64Parser.Parse(rest, style);
+                string rest = str.Substring(index);
+                ulong restValue = ulong.Parse(rest, style);
                 BigInteger restNumber = ValueOf(restValue);
                 // If no full chunk fit, result is still Zero and the remaining digits are the
                 // whole value.
@@ -230,11 +231,11 @@ namespace TalvoDex.Support
                 {
                     if (radix == 16)
                     {
-                        result = result.ShiftLeft(StringLength.Of(rest) << 2);
+                        result = result.ShiftLeft(rest.Length << 2);
                     }
                     else
                     {
-                        result = result.Multiply(radixValue.Pow(StringLength.Of(rest)));
+                        result = result.Multiply(radixValue.Pow(rest.Length));
                     }
                     result = result.Add(restNumber);
                 }
@@ -287,7 +288,7 @@ namespace TalvoDex.Support
             }
             int byteCount = (sizeInBits + 8 - 1) / 8;
             byte[] bytes = new byte[byteCount];
-            RandomFiller.Fill(rng, bytes);
+            rng.GetBytes(bytes);
             bytes[0] = (byte)(bytes[0] & topByteMasks[8 * byteCount - sizeInBits]);
             magnitude = MakeMagnitude(bytes);
             sign = (magnitude.Length < 1) ? 0 : 1;

@@ -19,7 +19,7 @@ namespace TalvoDex.Support
                 return;
             }
             Assembly entry = ExecutableLocator.GetEntryAssembly();
-            Stream stream = Marker222.OpenResource(entry, FileStreamOpener2.FormatString(Marker079.Convert(VersionTextFormatter.Format(entry)), Marker079.Convert(VersionTextFormatter.Format(entry))));
+            Stream stream = entry.GetManifestResourceStream(entry.GetName().Version.ToString() + entry.GetName().Version.ToString());
             resourceBytes = StreamHelper.ReadAll(stream);
         }
 

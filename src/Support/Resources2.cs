@@ -18,7 +18,7 @@ namespace TalvoDex.Support
             {
                 if (resourceManager == null)
                 {
-                    System.Resources.ResourceManager manager = ResourceManagerFactory.Create(ResourceStrings.GetLocalizedString(193), AssemblyOfType.Get(TypeHandleProvider.GetTypeFromHandle(typeof(Resources2).TypeHandle)));
+                    System.Resources.ResourceManager manager = new System.Resources.ResourceManager(ResourceStrings.GetLocalizedString(193), typeof(Resources2).Assembly);
                     resourceManager = manager;
                 }
                 return resourceManager;

@@ -197,7 +197,7 @@ namespace TalvoDex.Tests
         /// <summary>The program start's spelling step (frmMain's constructor), then the shipped dictionaries.</summary>
         static void Start(Options options)
         {
-            typeof(frmMain).Assembly.GetType("TalvoDex.Support.SharedInstanceHolder307").GetMethod("Apply", Any).Invoke(null, new object[] { options });
+            typeof(frmMain).Assembly.GetType("TalvoDex.Support.OptionsApplier").GetMethod("Apply", Any).Invoke(null, new object[] { options });
             LoadShippedDictionaries();
         }
 
