@@ -23,37 +23,37 @@ namespace TalvoDex
 			
 			if (SCSpelling.IgnoreList != null)
 			{
-				foreach (string b in SCSpelling.IgnoreList)
+				foreach (string word in SCSpelling.IgnoreList)
 				{
 					ButtonX buttonX = new ButtonX();
-					String Black = ResourceStrings.GetLocalizedString(4231) + b;
-					buttonX.Name = Black;
-					int rowIndex2 = this.superGrid.Rows.Add(b, ResourceStrings.GetLocalizedString(4246), buttonX);
-					// Column 2 starts with the blacklist marker; btnApplyClick adds rows carrying
+					String buttonName = ResourceStrings.GetLocalizedString(4231) + word;
+					buttonX.Name = buttonName;
+					int rowIndex = this.grdWords.Rows.Add(word, ResourceStrings.GetLocalizedString(4246), buttonX);
+					// Column 2 starts with the blacklist marker; ApplyChanges adds rows carrying
 					// it to the blacklist.
-					this.superGrid.Rows[rowIndex2].Cells[2].Value = ResourceStrings.GetLocalizedString(4218);
+					this.grdWords.Rows[rowIndex].Cells[2].Value = ResourceStrings.GetLocalizedString(4218);
 				}
 			}
 			if (SCSpelling.UserDictionary != null)
 			{
-				foreach (string b in SCSpelling.UserDictionary)
+				foreach (string word in SCSpelling.UserDictionary)
 				{
 					ButtonX buttonX = new ButtonX();
-					String White = ResourceStrings.GetLocalizedString(4267) + b;
-					buttonX.Name = White ;
-					int rowIndex2 = this.superGrid.Rows.Add(b, ResourceStrings.GetLocalizedString(4286), buttonX);
-					// Column 2 starts with the whitelist marker that btnApplyClick compares
+					String buttonName = ResourceStrings.GetLocalizedString(4267) + word;
+					buttonX.Name = buttonName ;
+					int rowIndex = this.grdWords.Rows.Add(word, ResourceStrings.GetLocalizedString(4286), buttonX);
+					// Column 2 starts with the whitelist marker that ApplyChanges compares
 					// against.
-					this.superGrid.Rows[rowIndex2].Cells[2].Value = ResourceStrings.GetLocalizedString(4201);
+					this.grdWords.Rows[rowIndex].Cells[2].Value = ResourceStrings.GetLocalizedString(4201);
 					
 				}
 			}
 			// Adding rows is allowed only when at least one word was loaded, and then the grid is
 			// sorted by word so entries from both lists are interleaved.
-			if (this.superGrid.Rows.Count > 0)
+			if (this.grdWords.Rows.Count > 0)
 			{
-				this.superGrid.AllowUserToAddRows = true;
-				this.superGrid.Sort(this.superGrid.Columns[0], ListSortDirection.Ascending);
+				this.grdWords.AllowUserToAddRows = true;
+				this.grdWords.Sort(this.grdWords.Columns[0], ListSortDirection.Ascending);
 			}
 		}
 		
@@ -65,96 +65,96 @@ namespace TalvoDex
  
 		private void InitializeComponent()
 		{
-			DataGridViewCellStyle d = new DataGridViewCellStyle();
-			this.superGrid = new DevComponents.DotNetBar.Controls.DataGridViewX();
-			this.dataGridViewTextBoxColumn11 = new System.Windows.Forms.DataGridViewTextBoxColumn();
-			this.dataGridViewTextBoxColumn12 = new System.Windows.Forms.DataGridViewTextBoxColumn();
-			this.btnProofReadingType = new DevComponents.DotNetBar.Controls.DataGridViewButtonXColumn();
-			this.btnRule = new DevComponents.DotNetBar.ButtonX();
+			DataGridViewCellStyle cellStyle = new DataGridViewCellStyle();
+			this.grdWords = new DevComponents.DotNetBar.Controls.DataGridViewX();
+			this.colWord = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.colList = new System.Windows.Forms.DataGridViewTextBoxColumn();
+			this.colListMarker = new DevComponents.DotNetBar.Controls.DataGridViewButtonXColumn();
 			this.btnApply = new DevComponents.DotNetBar.ButtonX();
+			this.btnOK = new DevComponents.DotNetBar.ButtonX();
 			this.btnCancel = new DevComponents.DotNetBar.ButtonX();
-			((System.ComponentModel.ISupportInitialize)(this.superGrid)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.grdWords)).BeginInit();
 			this.SuspendLayout();
-			this.superGrid.AllowUserToAddRows = false;
-			this.superGrid.AllowUserToDeleteRows = false;
-			this.superGrid.AllowUserToOrderColumns = true;
-			this.superGrid.AllowUserToResizeRows = false;
-			this.superGrid.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-			this.superGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
-			this.superGrid.BackgroundColor = SystemColors.Window;
-			this.superGrid.BorderStyle = BorderStyle.Fixed3D;
-			this.superGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-			this.superGrid.Columns.AddRange(new DataGridViewColumn[] {
-									this.dataGridViewTextBoxColumn11,
-									this.dataGridViewTextBoxColumn12,
-									this.btnProofReadingType});
-			d.Alignment = DataGridViewContentAlignment.MiddleLeft;
-			d.BackColor = SystemColors.Window;
-			d.Font = new System.Drawing.Font(ResourceStrings.GetLocalizedString(1), 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			d.ForeColor = SystemColors.ControlText;
-			d.SelectionBackColor = SystemColors.Highlight;
-			d.SelectionForeColor = SystemColors.ControlText;
-			d.WrapMode = DataGridViewTriState.False;
-			this.superGrid.DefaultCellStyle = d;
-			this.superGrid.GridColor = Color.FromArgb(170, 170, 170);
-			this.superGrid.HighlightSelectedColumnHeaders = false;
-			this.superGrid.Location = new System.Drawing.Point(12, 12);
-			this.superGrid.MultiSelect = false;
-			this.superGrid.Name = ResourceStrings.GetLocalizedString(4033);
-			this.superGrid.ReadOnly = true;
-			this.superGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-			this.superGrid.Size = new System.Drawing.Size(349, 281);
-			this.superGrid.TabIndex = 0;
-			this.superGrid.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.SuperGridCellDoubleClick);
+			this.grdWords.AllowUserToAddRows = false;
+			this.grdWords.AllowUserToDeleteRows = false;
+			this.grdWords.AllowUserToOrderColumns = true;
+			this.grdWords.AllowUserToResizeRows = false;
+			this.grdWords.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+			this.grdWords.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+			this.grdWords.BackgroundColor = SystemColors.Window;
+			this.grdWords.BorderStyle = BorderStyle.Fixed3D;
+			this.grdWords.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+			this.grdWords.Columns.AddRange(new DataGridViewColumn[] {
+									this.colWord,
+									this.colList,
+									this.colListMarker});
+			cellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
+			cellStyle.BackColor = SystemColors.Window;
+			cellStyle.Font = new System.Drawing.Font(ResourceStrings.GetLocalizedString(1), 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			cellStyle.ForeColor = SystemColors.ControlText;
+			cellStyle.SelectionBackColor = SystemColors.Highlight;
+			cellStyle.SelectionForeColor = SystemColors.ControlText;
+			cellStyle.WrapMode = DataGridViewTriState.False;
+			this.grdWords.DefaultCellStyle = cellStyle;
+			this.grdWords.GridColor = Color.FromArgb(170, 170, 170);
+			this.grdWords.HighlightSelectedColumnHeaders = false;
+			this.grdWords.Location = new System.Drawing.Point(12, 12);
+			this.grdWords.MultiSelect = false;
+			this.grdWords.Name = ResourceStrings.GetLocalizedString(4033);
+			this.grdWords.ReadOnly = true;
+			this.grdWords.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+			this.grdWords.Size = new System.Drawing.Size(349, 281);
+			this.grdWords.TabIndex = 0;
+			this.grdWords.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.GrdWordsCellDoubleClick);
 			
-			this.dataGridViewTextBoxColumn11.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			this.dataGridViewTextBoxColumn11.DataPropertyName = ResourceStrings.GetLocalizedString(1350);
-			this.dataGridViewTextBoxColumn11.HeaderText = ResourceStrings.GetLocalizedString(1350);
-			this.dataGridViewTextBoxColumn11.MinimumWidth = 75;
-			this.dataGridViewTextBoxColumn11.Name = ResourceStrings.GetLocalizedString(4062);
-			this.dataGridViewTextBoxColumn11.ReadOnly = true;
+			this.colWord.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+			this.colWord.DataPropertyName = ResourceStrings.GetLocalizedString(1350);
+			this.colWord.HeaderText = ResourceStrings.GetLocalizedString(1350);
+			this.colWord.MinimumWidth = 75;
+			this.colWord.Name = ResourceStrings.GetLocalizedString(4062);
+			this.colWord.ReadOnly = true;
 			
-			this.dataGridViewTextBoxColumn12.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			this.dataGridViewTextBoxColumn12.DataPropertyName = ResourceStrings.GetLocalizedString(4077);
-			this.dataGridViewTextBoxColumn12.HeaderText = ResourceStrings.GetLocalizedString(4077);
-			this.dataGridViewTextBoxColumn12.MinimumWidth = 75;
-			this.dataGridViewTextBoxColumn12.Name = ResourceStrings.GetLocalizedString(4090);
-			this.dataGridViewTextBoxColumn12.ReadOnly = true;
+			this.colList.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+			this.colList.DataPropertyName = ResourceStrings.GetLocalizedString(4077);
+			this.colList.HeaderText = ResourceStrings.GetLocalizedString(4077);
+			this.colList.MinimumWidth = 75;
+			this.colList.Name = ResourceStrings.GetLocalizedString(4090);
+			this.colList.ReadOnly = true;
 			
-			this.btnProofReadingType.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-			this.btnProofReadingType.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
-			this.btnProofReadingType.DataPropertyName = ResourceStrings.GetLocalizedString(4105);
-			this.btnProofReadingType.FillWeight = 75f;
-			this.btnProofReadingType.HeaderText = "";
-			this.btnProofReadingType.MinimumWidth = 75;
-			this.btnProofReadingType.Name = ResourceStrings.GetLocalizedString(4118);
-			this.btnProofReadingType.ReadOnly = true;
-			this.btnProofReadingType.Resizable = DataGridViewTriState.True;
-			this.btnProofReadingType.Text = null;
+			this.colListMarker.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+			this.colListMarker.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
+			this.colListMarker.DataPropertyName = ResourceStrings.GetLocalizedString(4105);
+			this.colListMarker.FillWeight = 75f;
+			this.colListMarker.HeaderText = "";
+			this.colListMarker.MinimumWidth = 75;
+			this.colListMarker.Name = ResourceStrings.GetLocalizedString(4118);
+			this.colListMarker.ReadOnly = true;
+			this.colListMarker.Resizable = DataGridViewTriState.True;
+			this.colListMarker.Text = null;
+			
+			this.btnOK.AccessibleRole = AccessibleRole.PushButton;
+			this.btnOK.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
+			this.btnOK.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
+			this.btnOK.Enabled = false;
+			this.btnOK.Location = new System.Drawing.Point(292, 299);
+			this.btnOK.Name = ResourceStrings.GetLocalizedString(1094);
+			this.btnOK.Size = new System.Drawing.Size(69, 20);
+			this.btnOK.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
+			this.btnOK.TabIndex = 13;
+			this.btnOK.Text = ResourceStrings.GetLocalizedString(1111);
+			this.btnOK.Click += new System.EventHandler(this.BtnOKClick);
 			
 			this.btnApply.AccessibleRole = AccessibleRole.PushButton;
 			this.btnApply.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
 			this.btnApply.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
 			this.btnApply.Enabled = false;
-			this.btnApply.Location = new System.Drawing.Point(292, 299);
-			this.btnApply.Name = ResourceStrings.GetLocalizedString(1094);
+			this.btnApply.Location = new System.Drawing.Point(217, 299);
+			this.btnApply.Name = ResourceStrings.GetLocalizedString(1118);
 			this.btnApply.Size = new System.Drawing.Size(69, 20);
 			this.btnApply.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-			this.btnApply.TabIndex = 13;
-			this.btnApply.Text = ResourceStrings.GetLocalizedString(1111);
+			this.btnApply.TabIndex = 11;
+			this.btnApply.Text = ResourceStrings.GetLocalizedString(1141);
 			this.btnApply.Click += new System.EventHandler(this.BtnApplyClick);
-			
-			this.btnRule.AccessibleRole = AccessibleRole.PushButton;
-			this.btnRule.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.btnRule.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
-			this.btnRule.Enabled = false;
-			this.btnRule.Location = new System.Drawing.Point(217, 299);
-			this.btnRule.Name = ResourceStrings.GetLocalizedString(1118);
-			this.btnRule.Size = new System.Drawing.Size(69, 20);
-			this.btnRule.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-			this.btnRule.TabIndex = 11;
-			this.btnRule.Text = ResourceStrings.GetLocalizedString(1141);
-			this.btnRule.Click += new System.EventHandler(this.BtnRuleClick);
 
 			this.btnCancel.AccessibleRole = AccessibleRole.PushButton;
 			this.btnCancel.Anchor = (AnchorStyles.Bottom | AnchorStyles.Left);
@@ -167,15 +167,15 @@ namespace TalvoDex
 			this.btnCancel.TabIndex = 12;
 			this.btnCancel.Text = ResourceStrings.GetLocalizedString(1179);
 			
-			this.AcceptButton = this.btnApply;
+			this.AcceptButton = this.btnOK;
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = AutoScaleMode.Font;
 			this.CancelButton = this.btnCancel;
 			this.ClientSize = new System.Drawing.Size(373, 331);
+			this.Controls.Add(this.btnOK);
 			this.Controls.Add(this.btnApply);
-			this.Controls.Add(this.btnRule);
 			this.Controls.Add(this.btnCancel);
-			this.Controls.Add(this.superGrid);
+			this.Controls.Add(this.grdWords);
 			this.DoubleBuffered = true;
 			this.EnableGlass = false;
 			this.MaximizeBox = false;
@@ -186,38 +186,38 @@ namespace TalvoDex
 			this.StartPosition = FormStartPosition.CenterParent;
 			this.Text = ResourceStrings.GetLocalizedString(4162);
 			this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FrmSpellManageFormClosing);
-			((System.ComponentModel.ISupportInitialize)(this.superGrid)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.grdWords)).EndInit();
 			this.ResumeLayout(false);
 		}
 		
 		IContainer components = null;
-		DevComponents.DotNetBar.Controls.DataGridViewX superGrid;
-		System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn11;
-		System.Windows.Forms.DataGridViewTextBoxColumn dataGridViewTextBoxColumn12;
-		DevComponents.DotNetBar.Controls.DataGridViewButtonXColumn btnProofReadingType;
+		DevComponents.DotNetBar.Controls.DataGridViewX grdWords;
+		System.Windows.Forms.DataGridViewTextBoxColumn colWord;
+		System.Windows.Forms.DataGridViewTextBoxColumn colList;
+		DevComponents.DotNetBar.Controls.DataGridViewButtonXColumn colListMarker;
+		DevComponents.DotNetBar.ButtonX  btnOK;
 		DevComponents.DotNetBar.ButtonX  btnApply;
-		DevComponents.DotNetBar.ButtonX  btnRule;
 		DevComponents.DotNetBar.ButtonX btnCancel;
 		
-		private void SuperGridCellDoubleClick(object sender, System.Windows.Forms.DataGridViewCellEventArgs e) 
+		private void GrdWordsCellDoubleClick(object sender, System.Windows.Forms.DataGridViewCellEventArgs e) 
 		{
 			// Column 2 is the marker column; RowIndex -1 is the header row and is ignored.
 			if(e.ColumnIndex == 2 && e.RowIndex >= 0){
-				if (this.superGrid[e.ColumnIndex, e.RowIndex].Value != null) {
-					this.superGrid.Rows[e.RowIndex].ReadOnly = false;
-					this.btnRule.Enabled = true;
+				if (this.grdWords[e.ColumnIndex, e.RowIndex].Value != null) {
+					this.grdWords.Rows[e.RowIndex].ReadOnly = false;
 					this.btnApply.Enabled = true;
+					this.btnOK.Enabled = true;
 				}
 			}
 		}
 		
-		private void BtnRuleClick(object sender, System.EventArgs e) 
+		private void BtnApplyClick(object sender, System.EventArgs e) 
 		{
-			this.btnApplyClick();
+			this.ApplyChanges();
 		}
-		private void BtnApplyClick(object sender, System.EventArgs e) {
-			this.btnApplyClick();
-			// The apply runs before Close, so btnRule is already disabled and the closing warning
+		private void BtnOKClick(object sender, System.EventArgs e) {
+			this.ApplyChanges();
+			// The apply runs before Close, so btnApply is already disabled and the closing warning
 			// never appears on this path.
 			this.Close();
 		}
@@ -226,43 +226,43 @@ namespace TalvoDex
 		/// two known markers cause a write. Each row's marker is then blanked, so a second call
 		/// re-adds nothing.
 		/// </summary>
-		private void btnApplyClick() {
-			foreach (DataGridViewRow row in this.superGrid.Rows) {
+		private void ApplyChanges() {
+			foreach (DataGridViewRow row in this.grdWords.Rows) {
 				// The placeholder new row appears once AllowUserToAddRows is on and holds no word,
 				// so it is skipped.
 				if (row.IsNewRow) {
 					continue;
 				}
-				string s = Convert.ToString(row.Cells[2].Value);
-				if (s != null) {
-					if (s == ResourceStrings.GetLocalizedString(4201)) {
+				string marker = Convert.ToString(row.Cells[2].Value);
+				if (marker != null) {
+					if (marker == ResourceStrings.GetLocalizedString(4201)) {
 						SCSpelling.AddToUserDictionary(Convert.ToString(row.Cells[0].Value));
-					} else if (s == ResourceStrings.GetLocalizedString(4218)) {
+					} else if (marker == ResourceStrings.GetLocalizedString(4218)) {
 						SCSpelling.AddToIgnoreList(Convert.ToString(row.Cells[0].Value));
 					}
 				}
 				row.Cells[2].Value = "";
 			}
-			this.btnRule.Enabled = false;
+			this.btnApply.Enabled = false;
 		}
 		void FrmSpellManageFormClosing(object sender, FormClosingEventArgs e) 
 		{
-			// btnRule stays enabled from the first double-click until an apply clears it, so it
-			// serves as the unapplied-changes flag; the apply button does not, as apply never
+			// btnApply stays enabled from the first double-click until an apply clears it, so it
+			// serves as the unapplied-changes flag; the OK button does not, as apply never
 			// disables it.
-			if (this.btnRule.Enabled 
+			if (this.btnApply.Enabled 
 			    && Options.Instance.Miscellaneous.ShowWarnings) {
-				frmWarning frm = new frmWarning();
+				frmWarning warning = new frmWarning();
 				try {
-					DialogResult result = frm.ShowDialog();
-					DialogResult result2 = frm.DialogResult;
+					DialogResult result = warning.ShowDialog();
+					DialogResult result2 = warning.DialogResult;
 					// Any result but OK keeps the dialog open, including closing the warning box
 					// itself.
 					if (result2 != System.Windows.Forms.DialogResult.OK) {
 						e.Cancel = true;
 					}
 				} finally {
-					if (frm != null) ((System.IDisposable)(frm)).Dispose();
+					if (warning != null) ((System.IDisposable)(warning)).Dispose();
 				}
 			}
 		}

@@ -383,13 +383,13 @@ namespace TalvoDex.Tests
                 SCSpelling.AddToIgnoreList("qqxx");
                 WithDialog<frmSpellManage>(() => Get<Command>(TestSupport.Main, "Command15").Execute(), d =>
                 {
-                    DataGridView grid = Get<DataGridView>(d, "superGrid");
+                    DataGridView grid = Get<DataGridView>(d, "grdWords");
                     Assert.Equal(new object[] { "qqxx", "zorblat" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[0].Value).ToArray());
-                    Assert.False(Get<Button>(d, "btnApply").Enabled);
+                    Assert.False(Get<Button>(d, "btnOK").Enabled);
                     typeof(DataGridView).GetMethod("OnCellDoubleClick", Any).Invoke(grid, new object[] { new DataGridViewCellEventArgs(2, 1) });
-                    Assert.True(Get<Button>(d, "btnApply").Enabled);
+                    Assert.True(Get<Button>(d, "btnOK").Enabled);
                     grid.Rows[1].Cells[0].Value = "flibber";
-                    Click(d, "btnApply");
+                    Click(d, "btnOK");
                     Assert.False(d.Visible);
                 });
                 Assert.Equal(new[] { "zorblat", "flibber" }, SCSpelling.UserDictionary);
