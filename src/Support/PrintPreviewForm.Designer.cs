@@ -12,126 +12,126 @@ namespace TalvoDex.Support
         {
             this.components = new Container();
             this.toolStrip = new ToolStrip();
-            this.toolStripButton1 = new ToolStripButton();
-            this.toolStripButton2 = new ToolStripButton();
-            this.toolStripSplitButton1 = new ToolStripSplitButton();
-            this.toolStripMenuItem1 = new ToolStripMenuItem();
-            this.toolStripMenuItem2 = new ToolStripMenuItem();
-            this.toolStripMenuItem3 = new ToolStripMenuItem();
-            this.toolStripMenuItem4 = new ToolStripMenuItem();
-            this.toolStripSeparator1 = new ToolStripSeparator();
-            this.toolStripMenuItem5 = new ToolStripMenuItem();
-            this.toolStripMenuItem6 = new ToolStripMenuItem();
-            this.toolStripMenuItem7 = new ToolStripMenuItem();
-            this.toolStripMenuItem8 = new ToolStripMenuItem();
-            this.toolStripMenuItem9 = new ToolStripMenuItem();
-            this.toolStripMenuItem10 = new ToolStripMenuItem();
-            this.toolStripMenuItem11 = new ToolStripMenuItem();
-            this.toolStripMenuItem12 = new ToolStripMenuItem();
-            this.toolStripButton3 = new ToolStripButton();
-            this.toolStripButton4 = new ToolStripButton();
-            this.toolStripTextBox1 = new ToolStripTextBox();
-            this.toolStripLabel1 = new ToolStripLabel();
-            this.toolStripButton5 = new ToolStripButton();
-            this.toolStripButton6 = new ToolStripButton();
-            this.toolStripSeparator2 = new ToolStripSeparator();
-            this.toolStripButton7 = new ToolStripButton();
-            this.toolStripSeparator3 = new ToolStripSeparator();
+            this.printButton = new ToolStripButton();
+            this.pageSetupButton = new ToolStripButton();
+            this.zoomButton = new ToolStripSplitButton();
+            this.actualSizeItem = new ToolStripMenuItem();
+            this.fullPageItem = new ToolStripMenuItem();
+            this.pageWidthItem = new ToolStripMenuItem();
+            this.twoPagesItem = new ToolStripMenuItem();
+            this.zoomSeparator = new ToolStripSeparator();
+            this.zoom500Item = new ToolStripMenuItem();
+            this.zoom200Item = new ToolStripMenuItem();
+            this.zoom150Item = new ToolStripMenuItem();
+            this.zoom100Item = new ToolStripMenuItem();
+            this.zoom75Item = new ToolStripMenuItem();
+            this.zoom50Item = new ToolStripMenuItem();
+            this.zoom25Item = new ToolStripMenuItem();
+            this.zoom10Item = new ToolStripMenuItem();
+            this.firstPageButton = new ToolStripButton();
+            this.previousPageButton = new ToolStripButton();
+            this.pageNumberBox = new ToolStripTextBox();
+            this.pageCountLabel = new ToolStripLabel();
+            this.nextPageButton = new ToolStripButton();
+            this.lastPageButton = new ToolStripButton();
+            this.closeSeparator = new ToolStripSeparator();
+            this.closeButton = new ToolStripButton();
+            this.navigationSeparator = new ToolStripSeparator();
             this.mPrintPreviewControl = new PrintPreviewController();
             this.toolStrip.SuspendLayout();
             this.SuspendLayout();
             this.toolStrip.GripStyle = ToolStripGripStyle.Hidden;
             this.toolStrip.Items.AddRange(new ToolStripItem[] {
-                this.toolStripButton1, this.toolStripButton2, this.toolStripSplitButton1, this.toolStripSeparator3,
-                this.toolStripButton3, this.toolStripButton4, this.toolStripTextBox1, this.toolStripLabel1,
-                this.toolStripButton5, this.toolStripButton6, this.toolStripSeparator2, this.toolStripButton7 });
+                this.printButton, this.pageSetupButton, this.zoomButton, this.navigationSeparator,
+                this.firstPageButton, this.previousPageButton, this.pageNumberBox, this.pageCountLabel,
+                this.nextPageButton, this.lastPageButton, this.closeSeparator, this.closeButton });
             this.toolStrip.Location = new Point(0, 0);
             this.toolStrip.Name = "toolStrip";
             this.toolStrip.TabIndex = 0;
-            this.toolStripButton1.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripButton1.Name = "toolStripButton1";
-            this.toolStripButton1.Text = "Print";
-            this.toolStripButton1.Click += new EventHandler(this.toolStripButton1_Click);
-            this.toolStripButton2.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripButton2.Name = "toolStripButton2";
-            this.toolStripButton2.Text = "Page Setup";
-            this.toolStripButton2.Click += new EventHandler(this.toolStripButton2_Click);
-            this.toolStripSplitButton1.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripSplitButton1.DropDownItems.AddRange(new ToolStripItem[] {
-                this.toolStripMenuItem1, this.toolStripMenuItem2, this.toolStripMenuItem3, this.toolStripMenuItem4,
-                this.toolStripSeparator1, this.toolStripMenuItem5, this.toolStripMenuItem6, this.toolStripMenuItem7,
-                this.toolStripMenuItem8, this.toolStripMenuItem9, this.toolStripMenuItem10, this.toolStripMenuItem11,
-                this.toolStripMenuItem12 });
-            this.toolStripSplitButton1.Name = "toolStripSplitButton1";
-            this.toolStripSplitButton1.Text = "Zoom";
-            this.toolStripSplitButton1.ButtonClick += new EventHandler(this.toolStripSplitButton1_ButtonClick);
-            this.toolStripSplitButton1.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.toolStripSplitButton1_DropDownItemClicked);
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Text = "Actual Size";
-            this.toolStripMenuItem2.Name = "toolStripMenuItem2";
-            this.toolStripMenuItem2.Text = "Full Page";
-            this.toolStripMenuItem3.Name = "toolStripMenuItem3";
-            this.toolStripMenuItem3.Text = "Page Width";
-            this.toolStripMenuItem4.Name = "toolStripMenuItem4";
-            this.toolStripMenuItem4.Text = "Two Pages";
-            this.toolStripSeparator1.Name = "toolStripSeparator1";
-            this.toolStripMenuItem5.Name = "toolStripMenuItem5";
-            this.toolStripMenuItem5.Tag = 500;
-            this.toolStripMenuItem5.Text = "500%";
-            this.toolStripMenuItem6.Name = "toolStripMenuItem6";
-            this.toolStripMenuItem6.Tag = 200;
-            this.toolStripMenuItem6.Text = "200%";
-            this.toolStripMenuItem7.Name = "toolStripMenuItem7";
-            this.toolStripMenuItem7.Tag = 150;
-            this.toolStripMenuItem7.Text = "150%";
-            this.toolStripMenuItem8.Name = "toolStripMenuItem8";
-            this.toolStripMenuItem8.Tag = 100;
-            this.toolStripMenuItem8.Text = "100%";
-            this.toolStripMenuItem9.Name = "toolStripMenuItem9";
-            this.toolStripMenuItem9.Tag = 75;
-            this.toolStripMenuItem9.Text = "75%";
-            this.toolStripMenuItem10.Name = "toolStripMenuItem10";
-            this.toolStripMenuItem10.Tag = 50;
-            this.toolStripMenuItem10.Text = "50%";
-            this.toolStripMenuItem11.Name = "toolStripMenuItem11";
-            this.toolStripMenuItem11.Tag = 25;
-            this.toolStripMenuItem11.Text = "25%";
-            this.toolStripMenuItem12.Name = "toolStripMenuItem12";
-            this.toolStripMenuItem12.Tag = 10;
-            this.toolStripMenuItem12.Text = "10%";
-            this.toolStripSeparator3.Name = "toolStripSeparator3";
-            this.toolStripButton3.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripButton3.Name = "toolStripButton3";
-            this.toolStripButton3.Text = "|<";
-            this.toolStripButton3.ToolTipText = "First Page";
-            this.toolStripButton3.Click += new EventHandler(this.toolStripButton3_Click);
-            this.toolStripButton4.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripButton4.Name = "toolStripButton4";
-            this.toolStripButton4.Text = "<";
-            this.toolStripButton4.ToolTipText = "Previous Page";
-            this.toolStripButton4.Click += new EventHandler(this.toolStripButton4_Click);
-            this.toolStripTextBox1.Name = "toolStripTextBox1";
-            this.toolStripTextBox1.Size = new Size(40, 25);
-            this.toolStripTextBox1.Text = "1";
-            this.toolStripTextBox1.KeyDown += new KeyEventHandler(this.toolStripTextBox1_KeyDown);
-            this.toolStripTextBox1.Leave += new EventHandler(this.toolStripTextBox1_Leave);
-            this.toolStripLabel1.Name = "toolStripLabel1";
-            this.toolStripLabel1.Text = "/ 0";
-            this.toolStripButton5.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripButton5.Name = "toolStripButton5";
-            this.toolStripButton5.Text = ">";
-            this.toolStripButton5.ToolTipText = "Next Page";
-            this.toolStripButton5.Click += new EventHandler(this.toolStripButton5_Click);
-            this.toolStripButton6.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripButton6.Name = "toolStripButton6";
-            this.toolStripButton6.Text = ">|";
-            this.toolStripButton6.ToolTipText = "Last Page";
-            this.toolStripButton6.Click += new EventHandler(this.toolStripButton6_Click);
-            this.toolStripSeparator2.Name = "toolStripSeparator2";
-            this.toolStripButton7.DisplayStyle = ToolStripItemDisplayStyle.Text;
-            this.toolStripButton7.Name = "toolStripButton7";
-            this.toolStripButton7.Text = "Close";
-            this.toolStripButton7.Click += new EventHandler(this.toolStripButton7_Click);
+            this.printButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.printButton.Name = "toolStripButton1";
+            this.printButton.Text = "Print";
+            this.printButton.Click += new EventHandler(this.printButton_Click);
+            this.pageSetupButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.pageSetupButton.Name = "toolStripButton2";
+            this.pageSetupButton.Text = "Page Setup";
+            this.pageSetupButton.Click += new EventHandler(this.pageSetupButton_Click);
+            this.zoomButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.zoomButton.DropDownItems.AddRange(new ToolStripItem[] {
+                this.actualSizeItem, this.fullPageItem, this.pageWidthItem, this.twoPagesItem,
+                this.zoomSeparator, this.zoom500Item, this.zoom200Item, this.zoom150Item,
+                this.zoom100Item, this.zoom75Item, this.zoom50Item, this.zoom25Item,
+                this.zoom10Item });
+            this.zoomButton.Name = "toolStripSplitButton1";
+            this.zoomButton.Text = "Zoom";
+            this.zoomButton.ButtonClick += new EventHandler(this.zoomButton_ButtonClick);
+            this.zoomButton.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.zoomButton_DropDownItemClicked);
+            this.actualSizeItem.Name = "toolStripMenuItem1";
+            this.actualSizeItem.Text = "Actual Size";
+            this.fullPageItem.Name = "toolStripMenuItem2";
+            this.fullPageItem.Text = "Full Page";
+            this.pageWidthItem.Name = "toolStripMenuItem3";
+            this.pageWidthItem.Text = "Page Width";
+            this.twoPagesItem.Name = "toolStripMenuItem4";
+            this.twoPagesItem.Text = "Two Pages";
+            this.zoomSeparator.Name = "toolStripSeparator1";
+            this.zoom500Item.Name = "toolStripMenuItem5";
+            this.zoom500Item.Tag = 500;
+            this.zoom500Item.Text = "500%";
+            this.zoom200Item.Name = "toolStripMenuItem6";
+            this.zoom200Item.Tag = 200;
+            this.zoom200Item.Text = "200%";
+            this.zoom150Item.Name = "toolStripMenuItem7";
+            this.zoom150Item.Tag = 150;
+            this.zoom150Item.Text = "150%";
+            this.zoom100Item.Name = "toolStripMenuItem8";
+            this.zoom100Item.Tag = 100;
+            this.zoom100Item.Text = "100%";
+            this.zoom75Item.Name = "toolStripMenuItem9";
+            this.zoom75Item.Tag = 75;
+            this.zoom75Item.Text = "75%";
+            this.zoom50Item.Name = "toolStripMenuItem10";
+            this.zoom50Item.Tag = 50;
+            this.zoom50Item.Text = "50%";
+            this.zoom25Item.Name = "toolStripMenuItem11";
+            this.zoom25Item.Tag = 25;
+            this.zoom25Item.Text = "25%";
+            this.zoom10Item.Name = "toolStripMenuItem12";
+            this.zoom10Item.Tag = 10;
+            this.zoom10Item.Text = "10%";
+            this.navigationSeparator.Name = "toolStripSeparator3";
+            this.firstPageButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.firstPageButton.Name = "toolStripButton3";
+            this.firstPageButton.Text = "|<";
+            this.firstPageButton.ToolTipText = "First Page";
+            this.firstPageButton.Click += new EventHandler(this.firstPageButton_Click);
+            this.previousPageButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.previousPageButton.Name = "toolStripButton4";
+            this.previousPageButton.Text = "<";
+            this.previousPageButton.ToolTipText = "Previous Page";
+            this.previousPageButton.Click += new EventHandler(this.previousPageButton_Click);
+            this.pageNumberBox.Name = "toolStripTextBox1";
+            this.pageNumberBox.Size = new Size(40, 25);
+            this.pageNumberBox.Text = "1";
+            this.pageNumberBox.KeyDown += new KeyEventHandler(this.pageNumberBox_KeyDown);
+            this.pageNumberBox.Leave += new EventHandler(this.pageNumberBox_Leave);
+            this.pageCountLabel.Name = "toolStripLabel1";
+            this.pageCountLabel.Text = "/ 0";
+            this.nextPageButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.nextPageButton.Name = "toolStripButton5";
+            this.nextPageButton.Text = ">";
+            this.nextPageButton.ToolTipText = "Next Page";
+            this.nextPageButton.Click += new EventHandler(this.nextPageButton_Click);
+            this.lastPageButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.lastPageButton.Name = "toolStripButton6";
+            this.lastPageButton.Text = ">|";
+            this.lastPageButton.ToolTipText = "Last Page";
+            this.lastPageButton.Click += new EventHandler(this.lastPageButton_Click);
+            this.closeSeparator.Name = "toolStripSeparator2";
+            this.closeButton.DisplayStyle = ToolStripItemDisplayStyle.Text;
+            this.closeButton.Name = "toolStripButton7";
+            this.closeButton.Text = "Close";
+            this.closeButton.Click += new EventHandler(this.closeButton_Click);
             this.mPrintPreviewControl.AutoZoom = true;
             this.mPrintPreviewControl.Dock = DockStyle.Fill;
             this.mPrintPreviewControl.Location = new Point(0, 25);
@@ -161,9 +161,9 @@ namespace TalvoDex.Support
             {
                 return;
             }
-            this.toolStripButton1.Enabled = false;
-            this.toolStripButton2.Enabled = false;
-            this.toolStripButton7.Text = "Cancel";
+            this.printButton.Enabled = false;
+            this.pageSetupButton.Enabled = false;
+            this.closeButton.Text = "Cancel";
         }
 
         private void m_PrintDocument_EndPrint(object sender, PrintEventArgs e)
@@ -172,16 +172,16 @@ namespace TalvoDex.Support
             {
                 return;
             }
-            this.toolStripButton1.Enabled = true;
-            this.toolStripButton2.Enabled = true;
-            this.toolStripButton7.Text = "Close";
+            this.printButton.Enabled = true;
+            this.pageSetupButton.Enabled = true;
+            this.closeButton.Text = "Close";
             this.UpdatePageInfo();
         }
 
         private void UpdatePageInfo()
         {
-            this.toolStripTextBox1.Text = (this.mPrintPreviewControl.StartPage + 1).ToString();
-            this.toolStripLabel1.Text = "/ " + this.mPrintPreviewControl.PageCount.ToString();
+            this.pageNumberBox.Text = (this.mPrintPreviewControl.StartPage + 1).ToString();
+            this.pageCountLabel.Text = "/ " + this.mPrintPreviewControl.PageCount.ToString();
         }
 
         private void ShowPage(int page)
@@ -201,7 +201,7 @@ namespace TalvoDex.Support
         /// <summary>
         /// Prints to the printer (or file) chosen in the print dialog.
         /// </summary>
-        private void toolStripButton1_Click(object sender, EventArgs e)
+        private void printButton_Click(object sender, EventArgs e)
         {
             if (this.Document == null)
             {
@@ -222,7 +222,7 @@ namespace TalvoDex.Support
             }
         }
 
-        private void toolStripButton2_Click(object sender, EventArgs e)
+        private void pageSetupButton_Click(object sender, EventArgs e)
         {
             if (this.Document == null)
             {
@@ -238,25 +238,25 @@ namespace TalvoDex.Support
             }
         }
 
-        private void toolStripSplitButton1_ButtonClick(object sender, EventArgs e)
+        private void zoomButton_ButtonClick(object sender, EventArgs e)
         {
-            this.toolStripSplitButton1.ShowDropDown();
+            this.zoomButton.ShowDropDown();
         }
 
-        private void toolStripSplitButton1_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        private void zoomButton_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
-            if (e.ClickedItem == this.toolStripMenuItem1)
+            if (e.ClickedItem == this.actualSizeItem)
             {
                 this.mPrintPreviewControl.AutoZoom = false;
                 this.mPrintPreviewControl.Columns = 1;
                 this.mPrintPreviewControl.Zoom = 1.0;
             }
-            else if (e.ClickedItem == this.toolStripMenuItem2)
+            else if (e.ClickedItem == this.fullPageItem)
             {
                 this.mPrintPreviewControl.Columns = 1;
                 this.mPrintPreviewControl.AutoZoom = true;
             }
-            else if (e.ClickedItem == this.toolStripMenuItem3)
+            else if (e.ClickedItem == this.pageWidthItem)
             {
                 // The page width in hundredths of an inch, against the pane width in pixels less a
                 // border on both sides.
@@ -270,7 +270,7 @@ namespace TalvoDex.Support
                 this.mPrintPreviewControl.Columns = 1;
                 this.mPrintPreviewControl.Zoom = (this.mPrintPreviewControl.ClientSize.Width - 20) / (pageWidth / 100.0 * dpi);
             }
-            else if (e.ClickedItem == this.toolStripMenuItem4)
+            else if (e.ClickedItem == this.twoPagesItem)
             {
                 this.mPrintPreviewControl.Columns = 2;
                 this.mPrintPreviewControl.AutoZoom = true;
@@ -283,22 +283,22 @@ namespace TalvoDex.Support
             }
         }
 
-        private void toolStripButton3_Click(object sender, EventArgs e)
+        private void firstPageButton_Click(object sender, EventArgs e)
         {
             this.ShowPage(0);
         }
 
-        private void toolStripButton4_Click(object sender, EventArgs e)
+        private void previousPageButton_Click(object sender, EventArgs e)
         {
             this.ShowPage(this.mPrintPreviewControl.StartPage - 1);
         }
 
-        private void toolStripButton5_Click(object sender, EventArgs e)
+        private void nextPageButton_Click(object sender, EventArgs e)
         {
             this.ShowPage(this.mPrintPreviewControl.StartPage + 1);
         }
 
-        private void toolStripButton6_Click(object sender, EventArgs e)
+        private void lastPageButton_Click(object sender, EventArgs e)
         {
             this.ShowPage(this.mPrintPreviewControl.PageCount - 1);
         }
@@ -307,20 +307,20 @@ namespace TalvoDex.Support
         /// Enter goes to the page number typed; a number that cannot be read puts the current one
         /// back.
         /// </summary>
-        private void toolStripTextBox1_KeyDown(object sender, KeyEventArgs e)
+        private void pageNumberBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode != Keys.Return)
             {
                 return;
             }
             e.SuppressKeyPress = true;
-            this.toolStripTextBox1_Leave(sender, EventArgs.Empty);
+            this.pageNumberBox_Leave(sender, EventArgs.Empty);
         }
 
-        private void toolStripTextBox1_Leave(object sender, EventArgs e)
+        private void pageNumberBox_Leave(object sender, EventArgs e)
         {
             int page;
-            if (int.TryParse(this.toolStripTextBox1.Text, out page))
+            if (int.TryParse(this.pageNumberBox.Text, out page))
             {
                 this.ShowPage(page - 1);
             }
@@ -338,7 +338,7 @@ namespace TalvoDex.Support
         /// <summary>
         /// Stops a preview run still generating pages; otherwise closes the window.
         /// </summary>
-        private void toolStripButton7_Click(object sender, EventArgs e)
+        private void closeButton_Click(object sender, EventArgs e)
         {
             if (this.mPrintPreviewControl.IsRendering)
             {
