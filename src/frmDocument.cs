@@ -20,18 +20,18 @@ namespace TalvoDex
 
         private string _fileName = "";
         private frmMain parentForm;
-        private Random seed;
+        private Random random;
         private float spin = 0;
 
-        private int popupTimer;
+        private int timerJob;
         private int selCharPos;
         private int selCharLen;
-        private int popupIndex;
+        private int spinTick;
 
         private bool docChanged;
         private bool fileDropped;
-        private bool onVorS;
-        private bool onLorM;
+        private bool forceSpelling;
+        private bool forceNoSynonyms;
         private bool ctrlDown;
 
         public global::DevComponents.DotNetBar.Command docCommandCut;
@@ -62,8 +62,8 @@ namespace TalvoDex
         private global::System.Windows.Forms.Timer suggestionTimer;
         public global::DevComponents.DotNetBar.Command docCommandNext;
         public global::DevComponents.DotNetBar.Command docCommandPrevious;
-        private global::TalvoDex.Controls.RichTextBoxX suEditor;
-        private global::TalvoDex.Controls.RichTextBoxX seEditor;
+        private global::TalvoDex.Controls.RichTextBoxX originalEditor;
+        private global::TalvoDex.Controls.RichTextBoxX spunEditor;
         public global::DevComponents.DotNetBar.Command docCommandEditor;
         public global::DevComponents.DotNetBar.Command docCommandZoom;
         public global::DevComponents.DotNetBar.BalloonTip BalloonTips;
@@ -105,8 +105,8 @@ namespace TalvoDex
             this.BalloonTips = new global::DevComponents.DotNetBar.BalloonTip();
             this.SpinEditor = new global::TalvoDex.Controls.RichTextBoxX();
             this.htmlEditor = new global::System.Windows.Forms.WebBrowser();
-            this.seEditor = new global::TalvoDex.Controls.RichTextBoxX();
-            this.suEditor = new global::TalvoDex.Controls.RichTextBoxX();
+            this.spunEditor = new global::TalvoDex.Controls.RichTextBoxX();
+            this.originalEditor = new global::TalvoDex.Controls.RichTextBoxX();
             this.SuspendLayout();
             this.docCommandCut.Name = "docCommandCut";
             this.docCommandCut.Executed += new global::System.EventHandler(this.docCommandCut_Executed);
@@ -193,12 +193,12 @@ namespace TalvoDex
             this.SpinEditor.Text = "";
             this.SpinEditor.KeyDown += new global::System.Windows.Forms.KeyEventHandler(this.SpinEditor_KeyDown);
             this.SpinEditor.SelectionChanged += new global::System.EventHandler(this.SpinEditor_SelectionChanged);
-            this.SpinEditor.PasteEvent += new global::TalvoDex.Controls.RichTextBoxX.PasteEventHandler(this.frmDocument_Paste);
+            this.SpinEditor.PasteEvent += new global::TalvoDex.Controls.RichTextBoxX.PasteEventHandler(this.SpinEditor_Paste);
             this.SpinEditor.Enter += new global::System.EventHandler(this.SpinEditor_Enter);
             this.SpinEditor.Click += new global::System.EventHandler(this.SpinEditor_Click);
-            this.SpinEditor.MouseDown += new global::System.Windows.Forms.MouseEventHandler(this.frmDocument_MouseDown);
-            this.SpinEditor.KeyUp += new global::System.Windows.Forms.KeyEventHandler(this.frmDocument_KeyUp);
-            this.SpinEditor.TextChanged += new global::System.EventHandler(this.frmDocument_TextChanged);
+            this.SpinEditor.MouseDown += new global::System.Windows.Forms.MouseEventHandler(this.SpinEditor_MouseDown);
+            this.SpinEditor.KeyUp += new global::System.Windows.Forms.KeyEventHandler(this.SpinEditor_KeyUp);
+            this.SpinEditor.TextChanged += new global::System.EventHandler(this.SpinEditor_TextChanged);
             this.htmlEditor.Dock = global::System.Windows.Forms.DockStyle.Fill;
             this.htmlEditor.Location = new global::System.Drawing.Point(1, 1);
             this.htmlEditor.MinimumSize = new global::System.Drawing.Size(20, 20);
@@ -208,50 +208,50 @@ namespace TalvoDex
             this.htmlEditor.Visible = false;
             // The views are docked: Mono does not lay out a hidden anchored control again when the
             // window grows.
-            this.seEditor.Dock = global::System.Windows.Forms.DockStyle.Fill;
-            this.seEditor.AcceptsTab = true;
-            this.seEditor.AutoWordSelection = true;
-            this.seEditor.BorderStyle = global::System.Windows.Forms.BorderStyle.None;
-            this.seEditor.Cursor = global::System.Windows.Forms.Cursors.IBeam;
-            this.seEditor.Font = new global::System.Drawing.Font("Arial Unicode MS", 9f, global::System.Drawing.FontStyle.Regular, global::System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.seEditor.HideSelection = false;
-            this.seEditor.Location = new global::System.Drawing.Point(1, 1);
-            this.seEditor.Name = "seEditor";
-            this.seEditor.ReadOnly = true;
-            this.seEditor.SelectionBulletNumberStart = 1;
-            this.seEditor.RightMargin = 200;
-            this.seEditor.SelectionUnderlineColor = global::TalvoDex.Controls.RichTextBoxX.UnderlineColor.Black;
-            this.seEditor.SelectionUnderlineStyle = global::TalvoDex.Controls.RichTextBoxX.UnderlineStyle.Normal;
-            this.seEditor.Size = new global::System.Drawing.Size(113, 0);
-            this.seEditor.TabIndex = 2;
-            this.seEditor.Text = "";
-            this.seEditor.Visible = false;
-            this.suEditor.Dock = global::System.Windows.Forms.DockStyle.Fill;
-            this.suEditor.AcceptsTab = true;
-            this.suEditor.AutoWordSelection = true;
-            this.suEditor.BorderStyle = global::System.Windows.Forms.BorderStyle.None;
-            this.suEditor.Cursor = global::System.Windows.Forms.Cursors.IBeam;
-            this.suEditor.Font = new global::System.Drawing.Font("Arial Unicode MS", 9f, global::System.Drawing.FontStyle.Regular, global::System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.suEditor.HideSelection = false;
-            this.suEditor.Location = new global::System.Drawing.Point(1, 1);
-            this.suEditor.Name = "suEditor";
-            this.suEditor.ReadOnly = true;
-            this.suEditor.SelectionBulletNumberStart = 1;
-            this.suEditor.RightMargin = 200;
-            this.suEditor.SelectionUnderlineColor = global::TalvoDex.Controls.RichTextBoxX.UnderlineColor.Black;
-            this.suEditor.SelectionUnderlineStyle = global::TalvoDex.Controls.RichTextBoxX.UnderlineStyle.Normal;
-            this.suEditor.Size = new global::System.Drawing.Size(113, 0);
-            this.suEditor.TabIndex = 1;
-            this.suEditor.Text = "";
-            this.suEditor.Visible = false;
+            this.spunEditor.Dock = global::System.Windows.Forms.DockStyle.Fill;
+            this.spunEditor.AcceptsTab = true;
+            this.spunEditor.AutoWordSelection = true;
+            this.spunEditor.BorderStyle = global::System.Windows.Forms.BorderStyle.None;
+            this.spunEditor.Cursor = global::System.Windows.Forms.Cursors.IBeam;
+            this.spunEditor.Font = new global::System.Drawing.Font("Arial Unicode MS", 9f, global::System.Drawing.FontStyle.Regular, global::System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.spunEditor.HideSelection = false;
+            this.spunEditor.Location = new global::System.Drawing.Point(1, 1);
+            this.spunEditor.Name = "seEditor";
+            this.spunEditor.ReadOnly = true;
+            this.spunEditor.SelectionBulletNumberStart = 1;
+            this.spunEditor.RightMargin = 200;
+            this.spunEditor.SelectionUnderlineColor = global::TalvoDex.Controls.RichTextBoxX.UnderlineColor.Black;
+            this.spunEditor.SelectionUnderlineStyle = global::TalvoDex.Controls.RichTextBoxX.UnderlineStyle.Normal;
+            this.spunEditor.Size = new global::System.Drawing.Size(113, 0);
+            this.spunEditor.TabIndex = 2;
+            this.spunEditor.Text = "";
+            this.spunEditor.Visible = false;
+            this.originalEditor.Dock = global::System.Windows.Forms.DockStyle.Fill;
+            this.originalEditor.AcceptsTab = true;
+            this.originalEditor.AutoWordSelection = true;
+            this.originalEditor.BorderStyle = global::System.Windows.Forms.BorderStyle.None;
+            this.originalEditor.Cursor = global::System.Windows.Forms.Cursors.IBeam;
+            this.originalEditor.Font = new global::System.Drawing.Font("Arial Unicode MS", 9f, global::System.Drawing.FontStyle.Regular, global::System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.originalEditor.HideSelection = false;
+            this.originalEditor.Location = new global::System.Drawing.Point(1, 1);
+            this.originalEditor.Name = "suEditor";
+            this.originalEditor.ReadOnly = true;
+            this.originalEditor.SelectionBulletNumberStart = 1;
+            this.originalEditor.RightMargin = 200;
+            this.originalEditor.SelectionUnderlineColor = global::TalvoDex.Controls.RichTextBoxX.UnderlineColor.Black;
+            this.originalEditor.SelectionUnderlineStyle = global::TalvoDex.Controls.RichTextBoxX.UnderlineStyle.Normal;
+            this.originalEditor.Size = new global::System.Drawing.Size(113, 0);
+            this.originalEditor.TabIndex = 1;
+            this.originalEditor.Text = "";
+            this.originalEditor.Visible = false;
             this.AutoScaleDimensions = new global::System.Drawing.SizeF(5F, 13F);
             this.BackColor = global::System.Drawing.Color.FromArgb(((int)(((byte)(125)))), ((int)(((byte)(125)))), ((int)(((byte)(125)))));
             this.ClientSize = new global::System.Drawing.Size(116, 0);
             this.ControlBox = false;
             this.Controls.Add(this.htmlEditor);
             this.Controls.Add(this.SpinEditor);
-            this.Controls.Add(this.seEditor);
-            this.Controls.Add(this.suEditor);
+            this.Controls.Add(this.spunEditor);
+            this.Controls.Add(this.originalEditor);
             this.DoubleBuffered = true;
             this.Icon = ((global::System.Drawing.Icon)(componentResourceManager.GetObject("$this.Icon")));
             this.Name = "frmDocument";
@@ -278,14 +278,14 @@ namespace TalvoDex
             this.InitializeComponent();
             this.MdiParent = mdiParent;
             this.parentForm = mdiParent as frmMain;
-            this.seed = rand;
+            this.random = rand;
             this.htmlEditor.Navigate("about:blank");
-            this.SpinEditor.DragDrop += new DragEventHandler(this.frmDocument_DragDrop);
+            this.SpinEditor.DragDrop += new DragEventHandler(this.SpinEditor_DragDrop);
         }
 
         public void Show(Form mdiParent, Random rand, string title) {
             this.Text = title;
-            this.seed = rand;
+            this.random = rand;
             this.MdiParent = mdiParent;
             this.parentForm = mdiParent as frmMain;
             this.Show();
@@ -296,7 +296,7 @@ namespace TalvoDex
             // Subscribes to config changes, then applies the current settings once straight away.
             Options.Instance.DocOptionsChanged += new EventHandler(this.Config_Changed);
             this.Config_Changed(this, EventArgs.Empty);
-            this.UpdateTitleBar(DocumentViewModes.SpinEditor);
+            this.ShowView(DocumentViewModes.SpinEditor);
             base.Show();
             this.Activate();
         }
@@ -334,11 +334,11 @@ namespace TalvoDex
         public void SetZoomFactor() {
             if (this.parentForm == null) { return; }
             this.SpinEditor.ZoomFactor = 1.0f;
-            this.suEditor.ZoomFactor = 1.0f;
-            this.seEditor.ZoomFactor = 1.0f;
+            this.originalEditor.ZoomFactor = 1.0f;
+            this.spunEditor.ZoomFactor = 1.0f;
             this.SpinEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
-            this.suEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
-            this.seEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
+            this.originalEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
+            this.spunEditor.ZoomFactor = Options.Instance.GUI.ZoomFactor;
         }
 
         /// <summary>
@@ -353,7 +353,7 @@ namespace TalvoDex
             if (file == null)
                 return false;
 
-            this.UpdateTitleBar(DocumentViewModes.SpinEditor);
+            this.ShowView(DocumentViewModes.SpinEditor);
 
             try {
                 if (file.Extension == ".rtf") {
@@ -375,7 +375,7 @@ namespace TalvoDex
                 this.Text = file.Name;
                 // Full recolour first, then the document is marked clean and the undo history
                 // cleared, so loading counts neither as an edit nor as something to undo.
-                this.ShowFlashSpin(Options.Instance.Miscellaneous.AutoSynonym, Options.Instance.Miscellaneous.AutoSpell, true, true);
+                this.HighlightText(Options.Instance.Miscellaneous.AutoSynonym, Options.Instance.Miscellaneous.AutoSpell, true, true);
                 this.UpdateDocumentChanged(false);
                 this.SpinEditor.ClearUndo();
                 this.SetZoomFactor();
@@ -397,7 +397,7 @@ namespace TalvoDex
         /// first option.
         /// </summary>
         public void CalculateSpin() {
-            this.spin = SpinEngine.CalcSpin(SpinEngine.GetOriginalFromSpin(this.SpinEditor.Text, false), SpinEngine.GenerateSpunContent(this.SpinEditor.Text, false, seed, null, SpinType.FirstSynonym));
+            this.spin = SpinEngine.CalcSpin(SpinEngine.GetOriginalFromSpin(this.SpinEditor.Text, false), SpinEngine.GenerateSpunContent(this.SpinEditor.Text, false, random, null, SpinType.FirstSynonym));
         }
 
         public void SaveFile() {
@@ -415,17 +415,17 @@ namespace TalvoDex
                 return;
 
             if (file.Extension == ".rtf") {
-                RichTextBoxX tmpRTB = new RichTextBoxX();
+                RichTextBoxX copy = new RichTextBoxX();
                 try {
-                    tmpRTB.Rtf = this.SpinEditor.Rtf;
-                    StringBuilder tmpText = tmpRTB.StylizeBegin("");
-                    int charCount = tmpRTB.TextLength;
-                    tmpRTB.StylizeClearColors();
-                    tmpRTB.StylizeCommit();
-                    tmpRTB.SaveFile(_fileName, RichTextBoxStreamType.RichNoOleObjs);
+                    copy.Rtf = this.SpinEditor.Rtf;
+                    StringBuilder tmpText = copy.StylizeBegin("");
+                    int charCount = copy.TextLength;
+                    copy.StylizeClearColors();
+                    copy.StylizeCommit();
+                    copy.SaveFile(_fileName, RichTextBoxStreamType.RichNoOleObjs);
                 } finally {
-                    if (tmpRTB != null) {
-                        tmpRTB.Dispose();
+                    if (copy != null) {
+                        copy.Dispose();
                     }
                 }
             } else {
@@ -507,7 +507,7 @@ namespace TalvoDex
             if (this.parentForm == null)
                 return;
 
-            this.UpdateTitleBar(this.parentForm.SelectedViewMode);
+            this.ShowView(this.parentForm.SelectedViewMode);
 
             bool enabled = this.SpinEditor.Visible;
             this.docCommandFontBold.Enabled = enabled;
@@ -528,7 +528,7 @@ namespace TalvoDex
         }
 
         public void RefreshView() {
-            this.UpdateTitleBar(this.parentForm.SelectedViewMode);
+            this.ShowView(this.parentForm.SelectedViewMode);
         }
 
         public void SetDirty() {
@@ -549,10 +549,10 @@ namespace TalvoDex
 
         public RichTextBoxX ActiveEditor {
             get {
-                if (suEditor.Visible) {
-                    return this.suEditor;
-                } else if (this.seEditor.Visible) {
-                    return this.seEditor;
+                if (originalEditor.Visible) {
+                    return this.originalEditor;
+                } else if (this.spunEditor.Visible) {
+                    return this.spunEditor;
                 } else {
                     return this.SpinEditor;
                 }
@@ -648,35 +648,35 @@ namespace TalvoDex
 
             this.parentForm.ClearContextMenu();
 
-            List<string> synWord;
-            string word = SpinEngine.GetCurrentWord(this.SpinEditor.Text, this.SpinEditor.SelectionStart, this.SpinEditor.SelectionLength, out selCharPos, out selCharLen, out synWord);
+            List<string> groupOptions;
+            string word = SpinEngine.GetCurrentWord(this.SpinEditor.Text, this.SpinEditor.SelectionStart, this.SpinEditor.SelectionLength, out selCharPos, out selCharLen, out groupOptions);
             // If the group or word found is at least two characters shorter than the selection,
             // the selection covers more than one item. In that case the user's own selection is
             // kept and the word-based entries are dropped.
-            if (selCharLen <= this.SpinEditor.SelectionLength - 2) { selCharLen = this.SpinEditor.SelectionLength; synWord = null; word = null; }
+            if (selCharLen <= this.SpinEditor.SelectionLength - 2) { selCharLen = this.SpinEditor.SelectionLength; groupOptions = null; word = null; }
 
             // Create reference to controls
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(ResourceStrings.GetLocalizedString(53960), this.GetType().Assembly);
 
             ButtonItem menuButton = null;
-            string strTitle = null;
+            string title = null;
             int index = 1;
             bool showMore = true;
             // A word qualifies for the synonym branch when it has dictionary synonyms or already
             // sits in a non-empty spin group.
-            if (word != null && (SCThesaurus.HasSynonym(word) || (synWord != null && synWord.Count > 0))) {
-                strTitle = ResourceStrings.GetLocalizedString(4301);
+            if (word != null && (SCThesaurus.HasSynonym(word) || (groupOptions != null && groupOptions.Count > 0))) {
+                title = ResourceStrings.GetLocalizedString(4301);
                 List<string> suggestions = SCThesaurus.GetSynonyms(word, true);
                 if (suggestions != null) {
-                    foreach (string tmpStr in suggestions) {
+                    foreach (string synonym in suggestions) {
                         // At most MaxSuggestions (5) synonyms are added. Items are inserted from
                         // position 1 onward.
                         if (index > MaxSuggestions) { continue; }
                         // Synonyms already among the group's options are left out, so the same
                         // option is never offered twice.
-                        if (synWord != null && synWord.Contains(tmpStr)) { continue; }
-                        menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72607) + index.ToString(), SpinEngine.MatchCase(tmpStr, word));
-                        menuButton.CommandParameter = string.Concat(new string[] { "0", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626), SpinEngine.MatchCase(tmpStr, word) });
+                        if (groupOptions != null && groupOptions.Contains(synonym)) { continue; }
+                        menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72607) + index.ToString(), SpinEngine.MatchCase(synonym, word));
+                        menuButton.CommandParameter = string.Concat(new string[] { "0", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626), SpinEngine.MatchCase(synonym, word) });
                         menuButton.Command = this.docCommandPopupSelect;
                         this.parentForm.popupDocsMenu.SubItems.Insert(index, menuButton);
 
@@ -709,7 +709,7 @@ namespace TalvoDex
                 this.parentForm.popupDocsMenu.SubItems.Insert(index, menuButton);
                 showMore = false;
             } else if (word != null && word.Length < 30 && !SCSpelling.IsValid(word)) {
-                strTitle = ResourceStrings.GetLocalizedString(60160);
+                title = ResourceStrings.GetLocalizedString(60160);
                 List<string> suggestions = SCSpelling.SuggestSpelling(word);
                 if (suggestions == null || suggestions.Count == 0) {
                     menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72629), ResourceStrings.GetLocalizedString(72650));
@@ -717,9 +717,9 @@ namespace TalvoDex
                     this.parentForm.popupDocsMenu.SubItems.Insert(1, menuButton);
                     index++;
                 } else {
-                    foreach (string tmpStr in suggestions) {
-                        menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72607) + index.ToString(), tmpStr);
-                        menuButton.CommandParameter = string.Concat(new string[] { "1", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626), tmpStr });
+                    foreach (string suggestion in suggestions) {
+                        menuButton = new ButtonItem(ResourceStrings.GetLocalizedString(72607) + index.ToString(), suggestion);
+                        menuButton.CommandParameter = string.Concat(new string[] { "1", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626), suggestion });
                         menuButton.Command = this.docCommandPopupSelect;
                         this.parentForm.popupDocsMenu.SubItems.Insert(index, menuButton);
                         index++;
@@ -749,17 +749,17 @@ namespace TalvoDex
                 editButton.BeginGroup = true;
                 editButton.Click += new EventHandler(this.docCommandPopupSelect_Executed);
                 editButton.CommandParameter = string.Concat("4", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626));
-                editButton.KeyDown += new KeyEventHandler(frmDocument_KeyDown);
+                editButton.KeyDown += new KeyEventHandler(customText_KeyDown);
                 this.parentForm.popupDocsMenu.SubItems.Insert(index, editButton);
             }
 
             // Selects the word or group span so the chosen menu action replaces exactly that text.
             this.SpinEditor.Select(this.selCharPos, this.selCharLen);
 
-            this.parentForm.ShowContextMenu(strTitle, showMore);
+            this.parentForm.ShowContextMenu(title, showMore);
         }
 
-        private void frmDocument_KeyDown(object sender, KeyEventArgs e) {
+        private void customText_KeyDown(object sender, KeyEventArgs e) {
             Keys key = e.KeyCode;
             if (key == Keys.Return) {
                 this.docCommandPopupSelect_Executed(sender, EventArgs.Empty);
@@ -795,8 +795,8 @@ namespace TalvoDex
         /// </summary>
         public void DropData(DragEventArgs drgevent) {
             if (drgevent.Data.GetDataPresent(DataFormats.FileDrop)) {
-                string[] s = (string[])drgevent.Data.GetData(DataFormats.FileDrop);
-                foreach (string fileName in s) {
+                string[] files = (string[])drgevent.Data.GetData(DataFormats.FileDrop);
+                foreach (string fileName in files) {
                     this.parentForm.LoadFile(fileName);
                 }
 
@@ -882,37 +882,37 @@ namespace TalvoDex
 
             int i = selStart;
             while (i < selStart + selLength) {
-                int wStart = -1;
+                int nextWordStart = -1;
                 if (char.IsLetterOrDigit(this.SpinEditor.Text[i])) {
-                    StringBuilder s = new StringBuilder();
-                    int tmpI = i;
-                    int cnt = 0;
-                    bool onWord = false;
-                    while (cnt < 5 && i < this.SpinEditor.Text.Length && !onWord) {
+                    StringBuilder phrase = new StringBuilder();
+                    int phraseStart = i;
+                    int boundaries = 0;
+                    bool phraseEnds = false;
+                    while (boundaries < 5 && i < this.SpinEditor.Text.Length && !phraseEnds) {
                         char c = this.SpinEditor.Text[i];
                         if (!(char.IsLetterOrDigit(c) || ('\'' == c) || ('-' == c) || (' ' == c))) {
-                            onWord = true;
+                            phraseEnds = true;
                         }
 
-                        if (' ' == c || onWord) {
-                            cnt++;
+                        if (' ' == c || phraseEnds) {
+                            boundaries++;
                             // The first boundary only records where the next word starts, so
                             // single words are never underlined here.
-                            if (wStart < 0) {
-                                wStart = i;
-                            } else if (SCThesaurus.HasSynonym(s.ToString())) {
-                                this.SpinEditor.Select(tmpI, i - tmpI);
+                            if (nextWordStart < 0) {
+                                nextWordStart = i;
+                            } else if (SCThesaurus.HasSynonym(phrase.ToString())) {
+                                this.SpinEditor.Select(phraseStart, i - phraseStart);
                                 this.AddSpecialUnderlineToSelection();
                             }
                         }
 
-                        s.Append(this.SpinEditor.Text[i]);
+                        phrase.Append(this.SpinEditor.Text[i]);
                         i++;
                     }
                 }
 
-                if (wStart >= 0) {
-                    i = wStart;
+                if (nextWordStart >= 0) {
+                    i = nextWordStart;
                 } else {
                     i++;
                 }
@@ -1059,7 +1059,7 @@ namespace TalvoDex
             if (!docChanged)
                 return;
 
-            this.UpdateTitleBar(DocumentViewModes.SpinEditor);
+            this.ShowView(DocumentViewModes.SpinEditor);
             string title = this.Text;
             if (title.Length > 1 && title.EndsWith("*")) {
                 title = title.Substring(0, title.Length - 1);
@@ -1095,7 +1095,7 @@ namespace TalvoDex
             }
         }
 
-        private void frmDocument_KeyUp(object sender, KeyEventArgs e) {
+        private void SpinEditor_KeyUp(object sender, KeyEventArgs e) {
             if (ctrlDown) {
                 ctrlDown = false;
             }
@@ -1158,10 +1158,10 @@ namespace TalvoDex
         private void docCommandDelete_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
                 try {
-                    IDataObject ydata = Clipboard.GetDataObject();
+                    IDataObject clipboardData = Clipboard.GetDataObject();
                     Clipboard.SetText(ResourceStrings.GetLocalizedString(73049));
                     this.SpinEditor.Paste(DataFormats.GetFormat(DataFormats.StringFormat));
-                    Clipboard.SetDataObject(ydata);
+                    Clipboard.SetDataObject(clipboardData);
                     this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, 1);
                 } catch {
                 }
@@ -1378,11 +1378,11 @@ namespace TalvoDex
         }
 
         private void docCommandManualSpell_Executed(object sender, EventArgs e) {
-            ShowFlashSpin(Options.Instance.Miscellaneous.AutoSynonym, true, true, false);
+            HighlightText(Options.Instance.Miscellaneous.AutoSynonym, true, true, false);
         }
 
         private void docCommandManualSynonym_Executed(object sender, EventArgs e) {
-            ShowFlashSpin(true, Options.Instance.Miscellaneous.AutoSpell, true, false);
+            HighlightText(true, Options.Instance.Miscellaneous.AutoSpell, true, false);
         }
 
         /// <summary>
@@ -1393,10 +1393,10 @@ namespace TalvoDex
         /// </summary>
         private void suggestionTimer_Tick(object sender, EventArgs e) {
             this.suggestionTimer.Stop();
-            if (popupTimer > 2)
-                popupTimer = 0;
+            if (timerJob > 2)
+                timerJob = 0;
 
-            switch (popupTimer) {
+            switch (timerJob) {
                 case (0):
                     if (this.parentForm.ActiveMdiChild == this) {
                         UpdateStatsBar();
@@ -1408,7 +1408,7 @@ namespace TalvoDex
                     // Highlighting runs only while the editable view is shown. It uses the auto
                     // options and no full scan, so only dirty paragraphs are recoloured.
                     if (this.SpinEditor.Visible) {
-                        ShowFlashSpin(Options.Instance.Miscellaneous.AutoSynonym, Options.Instance.Miscellaneous.AutoSpell, false, true);
+                        HighlightText(Options.Instance.Miscellaneous.AutoSynonym, Options.Instance.Miscellaneous.AutoSpell, false, true);
                     }
 
                     break;
@@ -1421,22 +1421,22 @@ namespace TalvoDex
                     break;
 
                 default:
-                    popupTimer = 0;
+                    timerJob = 0;
                     break;
             }
 
-            // popupIndex runs 0..20 and is reset on the tick after it reaches 21. The spin figure
+            // spinTick runs 0..20 and is reset on the tick after it reaches 21. The spin figure
             // is therefore recalculated on the first tick and then every 21 ticks, about every 4.6
             // s.
-            if (this.popupIndex > 20)
-                this.popupIndex = 0;
+            if (this.spinTick > 20)
+                this.spinTick = 0;
 
-            if (0 == this.popupIndex) {
+            if (0 == this.spinTick) {
                 this.CalculateSpin();
             }
 
-            popupTimer++;
-            popupIndex++;
+            timerJob++;
+            spinTick++;
             suggestionTimer.Start();
         }
 
@@ -1467,14 +1467,14 @@ namespace TalvoDex
             this.parentForm.SetZoomFromSlider();
         }
 
-        private void frmDocument_DragDrop(object sender, DragEventArgs e) {
+        private void SpinEditor_DragDrop(object sender, DragEventArgs e) {
             this.DropData(e);
         }
 
         /// <summary>
         /// The first change after a file drop is not treated as a user edit.
         /// </summary>
-        private void frmDocument_TextChanged(object sender, EventArgs e) {
+        private void SpinEditor_TextChanged(object sender, EventArgs e) {
             if (fileDropped) {
                 fileDropped = false;
                 this.SpinEditor.ClearUndo();
@@ -1489,16 +1489,16 @@ namespace TalvoDex
         /// normalisation changed the length, so pastes that need no change keep their original
         /// formats.
         /// </summary>
-        private void frmDocument_Paste(object sender, RichTextBoxX.PasteArgs e) {
-            string s = Convert.ToString(e.Data.GetData(DataFormats.StringFormat));
-            if (s != null) {
-                if (s.Length > 0) {
-                    string text = s.Replace(ResourceStrings.GetLocalizedString(54297), ResourceStrings.GetLocalizedString(54245));
+        private void SpinEditor_Paste(object sender, RichTextBoxX.PasteArgs e) {
+            string pasted = Convert.ToString(e.Data.GetData(DataFormats.StringFormat));
+            if (pasted != null) {
+                if (pasted.Length > 0) {
+                    string text = pasted.Replace(ResourceStrings.GetLocalizedString(54297), ResourceStrings.GetLocalizedString(54245));
                     while (text.Length != text.Replace(ResourceStrings.GetLocalizedString(72295), ResourceStrings.GetLocalizedString(54245)).Length) {
                         text = text.Replace(ResourceStrings.GetLocalizedString(72295), ResourceStrings.GetLocalizedString(54245));
                     }
 
-                    if (text.Length != s.Length) {
+                    if (text.Length != pasted.Length) {
                         DataObject obj1 = new DataObject(DataFormats.StringFormat, text);
                         e.Data = obj1;
                         e.Modified = true;
@@ -1507,7 +1507,7 @@ namespace TalvoDex
             }
         }
 
-        private void frmDocument_MouseDown(object sender, MouseEventArgs e) {
+        private void SpinEditor_MouseDown(object sender, MouseEventArgs e) {
             if (e.Button == MouseButtons.Left) {
                 if (ctrlDown) {
                     SelectSpinGroup(this.SpinEditor.GetCharIndexFromPosition(e.Location));
@@ -1527,20 +1527,20 @@ namespace TalvoDex
         /// </summary>
         private void docCommandPopupSelect_Executed(object sender, EventArgs e) {
             ICommandSource cmd = sender as ICommandSource;
-            string[] popupStrs = null;
+            string[] fields = null;
             if (cmd != null)
                 if (cmd.CommandParameter != null)
-                    popupStrs = Convert.ToString(cmd.CommandParameter).Split(new string[] { ResourceStrings.GetLocalizedString(72626) }, StringSplitOptions.None);
+                    fields = Convert.ToString(cmd.CommandParameter).Split(new string[] { ResourceStrings.GetLocalizedString(72626) }, StringSplitOptions.None);
 
-            if (popupStrs == null)
+            if (fields == null)
                 return;
 
-            if (popupStrs.Length < 2)
+            if (fields.Length < 2)
                 return;
 
             // Every code needs the word in field 1. An empty word ends here, before any edit is
             // made.
-            if (popupStrs[1].Length <= 0)
+            if (fields[1].Length <= 0)
                 return;
 
             if (this.parentForm == null)
@@ -1549,7 +1549,7 @@ namespace TalvoDex
             // A non-numeric code or a missing field 2 throws, and the catch below turns that into
             // doing nothing.
             try {
-                switch (int.Parse(popupStrs[0])) {
+                switch (int.Parse(fields[0])) {
                     case (2):
                         this.parentForm.buildQuickSpin(true);
                         break;
@@ -1561,34 +1561,34 @@ namespace TalvoDex
                         }
 
                         this.AddToSpinGroup(customText);
-                        SCThesaurus.AddLocalSynonym(popupStrs[1], customText);
+                        SCThesaurus.AddLocalSynonym(fields[1], customText);
                         ((TextBoxItem)sender).Text = "";
                         break;
 
                     case (0):
-                        this.AddToSpinGroup(popupStrs[2]);
+                        this.AddToSpinGroup(fields[2]);
                         // Reopens the menu on the grown group so more synonyms can be added in one
                         // go.
                         this.ShowContextMenu(this.SpinEditor.SelectionStart);
                         break;
 
                     case (3):
-                        SCSpelling.AddToUserDictionary(popupStrs[1]);
+                        SCSpelling.AddToUserDictionary(fields[1]);
                         break;
 
                     case (1):
                         this.SpinEditor.InsertUndoMarker();
                         // Marks the span as dirty before replacing it, so the next highlighting
                         // pass recolours the corrected word.
-                        this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, popupStrs[2].Length);
-                        this.SpinEditor.SelectedText = popupStrs[2];
+                        this.SpinEditor.UpdateDirtyTextRange(this.SpinEditor.SelectionStart, fields[2].Length);
+                        this.SpinEditor.SelectedText = fields[2];
                         break;
 
                     case (5):
-                        if (Options.Instance.Miscellaneous.ProtectedWords.Contains(popupStrs[1])) {
-                            Options.Instance.Miscellaneous.ProtectedWords.Remove(popupStrs[1]);
+                        if (Options.Instance.Miscellaneous.ProtectedWords.Contains(fields[1])) {
+                            Options.Instance.Miscellaneous.ProtectedWords.Remove(fields[1]);
                         } else {
-                            Options.Instance.Miscellaneous.ProtectedWords.Add(new ProtectedWordDataOptions(Options.Instance.Project.ActiveProject, popupStrs[1]));
+                            Options.Instance.Miscellaneous.ProtectedWords.Add(new ProtectedWordDataOptions(Options.Instance.Project.ActiveProject, fields[1]));
                         }
 
                         // Protected words are shared through the config, so every open document is
@@ -1638,15 +1638,15 @@ namespace TalvoDex
             // Fonts are compared by their string form so an equal font is not set again.
             if (configFont != null && this.SpinEditor.Font.ToString() != configFont.ToString()) {
                 this.SpinEditor.Font = Options.Instance.Fonts.EditorFont;
-                this.suEditor.Font = this.SpinEditor.Font;
-                this.seEditor.Font = this.SpinEditor.Font;
+                this.originalEditor.Font = this.SpinEditor.Font;
+                this.spunEditor.Font = this.SpinEditor.Font;
             }
 
             Color editorColor = Options.Instance.Colors.BackgroundColor;
             if (!editorColor.IsEmpty) {
                 this.SpinEditor.BackColor = Options.Instance.Colors.BackgroundColor;
-                this.suEditor.BackColor = Options.Instance.Colors.BackgroundColor;
-                this.seEditor.BackColor = Options.Instance.Colors.BackgroundColor;
+                this.originalEditor.BackColor = Options.Instance.Colors.BackgroundColor;
+                this.spunEditor.BackColor = Options.Instance.Colors.BackgroundColor;
             }
 
             // Marks the whole text dirty so the next timer pass recolours it with the new
@@ -1721,8 +1721,8 @@ namespace TalvoDex
 
         private void SpinEditor_Enter(object sender, EventArgs e) {
             if (this.SpinEditor.Visible) {
-                this.suEditor.Visible = false;
-                this.seEditor.Visible = false;
+                this.originalEditor.Visible = false;
+                this.spunEditor.Visible = false;
             }
 
             this.parentForm.BindDocumentCommands(this);
@@ -1738,7 +1738,7 @@ namespace TalvoDex
                 return;
 
             try {
-                this.UpdateTitleBar((DocumentViewModes)Enum.Parse(typeof(DocumentViewModes), Convert.ToString(cmd.CommandParameter), true));
+                this.ShowView((DocumentViewModes)Enum.Parse(typeof(DocumentViewModes), Convert.ToString(cmd.CommandParameter), true));
             } catch {
             }
         }
@@ -1748,51 +1748,51 @@ namespace TalvoDex
         /// removes the spin syntax from the RTF. Spun renders one random spin. In Html format a
         /// preview is shown in the browser; in HtmlSource format its markup is shown as plain text.
         /// </summary>
-        private void UpdateTitleBar(DocumentViewModes viewMode) {
+        private void ShowView(DocumentViewModes viewMode) {
             this.parentForm.SetDocumentView(viewMode);
             if (viewMode == DocumentViewModes.SpinEditor) {
                 this.SetZoomFactor();
                 this.SpinEditor.Visible = true;
-                this.suEditor.Visible = false;
-                this.seEditor.Visible = false;
+                this.originalEditor.Visible = false;
+                this.spunEditor.Visible = false;
                 this.htmlEditor.Visible = false;
-                this.suEditor.Clear();
-                this.seEditor.Clear();
+                this.originalEditor.Clear();
+                this.spunEditor.Clear();
                 this.CalculateSpin();
                 return;
             }
 
             if (viewMode == DocumentViewModes.OriginalView) {
-                this.suEditor.LockWindowUpdate();
-                this.suEditor.Rtf = SpinEngine.GetOriginalFromSpin(this.SpinEditor.Rtf, true);
-                this.suEditor.SelectAll();
-                this.suEditor.SelectionBackColor = Options.Instance.Colors.BackgroundColor;
-                this.suEditor.DeselectAll();
+                this.originalEditor.LockWindowUpdate();
+                this.originalEditor.Rtf = SpinEngine.GetOriginalFromSpin(this.SpinEditor.Rtf, true);
+                this.originalEditor.SelectAll();
+                this.originalEditor.SelectionBackColor = Options.Instance.Colors.BackgroundColor;
+                this.originalEditor.DeselectAll();
                 if (this.parentForm.SelectedViewFormat == DocumentFormats.WebBrowser) {
-                    this.htmlEditor.DocumentText = this.suEditor.HTML;
+                    this.htmlEditor.DocumentText = this.originalEditor.HTML;
                     this.htmlEditor.Visible = true;
                 } else {
                     if (this.parentForm.SelectedViewFormat == DocumentFormats.RawHtml) {
-                        string html = this.suEditor.HTML;
-                        this.suEditor.Clear();
-                        this.suEditor.Text = html;
+                        string html = this.originalEditor.HTML;
+                        this.originalEditor.Clear();
+                        this.originalEditor.Text = html;
                     }
 
-                    this.suEditor.Select(0, 0);
+                    this.originalEditor.Select(0, 0);
                     this.SetZoomFactor();
-                    this.suEditor.Visible = true;
+                    this.originalEditor.Visible = true;
                     this.htmlEditor.Visible = false;
                 }
 
-                this.suEditor.UnlockWindowUpdate(true);
+                this.originalEditor.UnlockWindowUpdate(true);
                 this.SpinEditor.Visible = false;
-                this.seEditor.Visible = false;
-                this.seEditor.Clear();
+                this.spunEditor.Visible = false;
+                this.spunEditor.Clear();
                 return;
             }
 
             if (viewMode == DocumentViewModes.SpinView) {
-                this.seEditor.LockWindowUpdate();
+                this.spunEditor.LockWindowUpdate();
                 Dictionary<string, string> tagValues = null;
                 if (Options.Instance.Export.Tags.Count > 0) {
                     tagValues = new Dictionary<string, string>();
@@ -1804,7 +1804,7 @@ namespace TalvoDex
                                 // One random row index is picked per matching tag set and used for
                                 // every tag in it, so values from the same row stay together. A
                                 // later matching set overwrites tags with the same name.
-                                int valueIndex = seed.Next(0, projectTags.TagValues[0].Values.Count);
+                                int valueIndex = random.Next(0, projectTags.TagValues[0].Values.Count);
                                 foreach (ExportTagOptions tag in projectTags.TagValues) {
                                     if (tagValues.ContainsKey(tag.TagName)) {
                                         tagValues[tag.TagName] = tag.Values[valueIndex];
@@ -1819,53 +1819,53 @@ namespace TalvoDex
 
                 // The preview spin uses the shared Random, so each refresh can produce a different
                 // version.
-                this.seEditor.Rtf = SpinEngine.GenerateSpunContent(this.SpinEditor.Rtf, true, seed, tagValues, SpinType.Random);
-                this.seEditor.SelectAll();
-                this.seEditor.SelectionBackColor = Options.Instance.Colors.BackgroundColor;
-                this.seEditor.DeselectAll();
+                this.spunEditor.Rtf = SpinEngine.GenerateSpunContent(this.SpinEditor.Rtf, true, random, tagValues, SpinType.Random);
+                this.spunEditor.SelectAll();
+                this.spunEditor.SelectionBackColor = Options.Instance.Colors.BackgroundColor;
+                this.spunEditor.DeselectAll();
                 if (this.parentForm.SelectedViewFormat == DocumentFormats.WebBrowser) {
-                    this.htmlEditor.DocumentText = this.seEditor.HTML;
+                    this.htmlEditor.DocumentText = this.spunEditor.HTML;
                     this.htmlEditor.Visible = true;
                 } else {
                     if (this.parentForm.SelectedViewFormat == DocumentFormats.RawHtml) {
-                        string html = this.seEditor.HTML;
-                        this.seEditor.Clear();
-                        this.seEditor.Text = html;
+                        string html = this.spunEditor.HTML;
+                        this.spunEditor.Clear();
+                        this.spunEditor.Text = html;
                     }
 
-                    this.seEditor.Select(0, 0);
+                    this.spunEditor.Select(0, 0);
                     this.SetZoomFactor();
-                    this.seEditor.Visible = true;
+                    this.spunEditor.Visible = true;
                     this.htmlEditor.Visible = false;
                 }
 
                 // In this view the spin figure comes from the random version shown, not from the
                 // first-synonym version that CalculateSpin uses.
-                this.spin = SpinEngine.CalcSpin(SpinEngine.GetOriginalFromSpin(this.SpinEditor.Text, false), this.seEditor.Text);
-                this.seEditor.UnlockWindowUpdate(true);
+                this.spin = SpinEngine.CalcSpin(SpinEngine.GetOriginalFromSpin(this.SpinEditor.Text, false), this.spunEditor.Text);
+                this.spunEditor.UnlockWindowUpdate(true);
                 this.SpinEditor.Visible = false;
-                this.suEditor.Visible = false;
-                this.suEditor.Clear();
+                this.originalEditor.Visible = false;
+                this.originalEditor.Clear();
             }
         }
 
         /// <summary>
-        /// Recolours the editor. e turns on no-synonym highlighting (via onLorM) and m turns on
-        /// spelling highlighting (via onVorS). s forces a scan of the whole document; otherwise
+        /// Recolours the editor. noSynonyms turns on no-synonym highlighting (via forceNoSynonyms) and spelling turns on
+        /// spelling highlighting (via forceSpelling). fullScan forces a scan of the whole document; otherwise
         /// only the dirty range, widened to whole paragraphs, is scanned. Nothing happens when
         /// nothing is dirty and no full scan is asked for, or when colouring is turned off.
         /// </summary>
-        private void ShowFlashSpin(bool e, bool m, bool s, bool zoomStatus) {
+        private void HighlightText(bool noSynonyms, bool spelling, bool fullScan, bool zoomStatus) {
             TextMarker textMarker;
-            if (!this.SpinEditor.HasDirtyTextRange() && !s) { return; }
+            if (!this.SpinEditor.HasDirtyTextRange() && !fullScan) { return; }
             if (Options.Instance.Colors.DisableColoring) { return; }
 
             // These flags are read by ProcessSpinWord while the parse runs, and are reset at the
             // end so timer-driven passes follow only the config.
-            onVorS = m;
-            onLorM = e;
+            forceSpelling = spelling;
+            forceNoSynonyms = noSynonyms;
 
-            if (s) {
+            if (fullScan) {
                 // The entire doc text, you are not sure what the user has typed in so you have to go through entire doc
                 textMarker = new TextMarker(0, SpinEditor.Text.Length);
                 SpinEditor.UpdateDirtyTextRange(textMarker);
@@ -1877,18 +1877,18 @@ namespace TalvoDex
             // entries the recolour creates are cleared, so opening or loading never leaves the
             // highlighting as an undoable step.
             bool clearUndo = !SpinEditor.CanUndo;
-            StringBuilder s2 = SpinEditor.StylizeBegin(Utilities.GetRtfColor(), textMarker);
+            StringBuilder rtf = SpinEditor.StylizeBegin(Utilities.GetRtfColor(), textMarker);
             SpinEditor.StylizeClearColors();
             int len = SpinEditor.TextLength;
 
             SpinEngine.WordContentFound wordFound = null;
             // Without a word callback, words are not examined, so neither spelling nor no-synonym
             // colours are produced.
-            if (m || e) {
+            if (spelling || noSynonyms) {
                 wordFound = new SpinEngine.WordContentFound(ProcessSpinWord);
             }
 
-            s2 = SpinEngine.AnalyseDocumentContent(s2, true, false, -1, seed, new SpinEngine.SpinContentFound(ProcessSpinContent), new SpinEngine.HTMLContentFound(ProcessHtml), wordFound, new SpinEngine.TagContentFound(ProcessTag));
+            rtf = SpinEngine.AnalyseDocumentContent(rtf, true, false, -1, random, new SpinEngine.SpinContentFound(ProcessSpinContent), new SpinEngine.HTMLContentFound(ProcessHtml), wordFound, new SpinEngine.TagContentFound(ProcessTag));
 
             // Clearing the dirty range after the parse stops the timer from recolouring the same
             // span on the next cycle.
@@ -1898,8 +1898,8 @@ namespace TalvoDex
                 this.AddMultiSynUnderlines(textMarker.StartPos, textMarker.Length);
             }
 
-            onVorS = false;
-            onLorM = false;
+            forceSpelling = false;
+            forceNoSynonyms = false;
             if (clearUndo) {
                 SpinEditor.ClearUndo();
             }
@@ -1939,7 +1939,7 @@ namespace TalvoDex
         /// synonyms. insLen returns the characters added, including any change in the word's own
         /// span.
         /// </summary>
-        private void ProcessSpinWord(StringBuilder currWord, bool spunWord, int startPos, int endPos, out int insLen, int level) {
+        private void ProcessSpinWord(StringBuilder text, bool spunWord, int startPos, int endPos, out int insLen, int level) {
             bool protectWord = false;
             insLen = 0;
 
@@ -1948,30 +1948,30 @@ namespace TalvoDex
                 // Limits the scan window so ToString(startPos, scanLength) stays in range. For
                 // example, with a 250-character buffer and startPos 200, the window is 50
                 // characters rather than 100.
-                if (startPos + scanLength > currWord.ToString().Length) {
-                    scanLength = currWord.ToString().Length - startPos;
+                if (startPos + scanLength > text.ToString().Length) {
+                    scanLength = text.ToString().Length - startPos;
                 }
 
-                string fragment = currWord.ToString(startPos, scanLength);
+                string fragment = text.ToString(startPos, scanLength);
                 // A protected word counts for the current project, for the global project, or for
                 // every entry while the global project is active.
-                foreach (ProtectedWordDataOptions protWds in Options.Instance.Miscellaneous.ProtectedWords) {
-                    if (protWds.ProjectGuid == Options.Instance.Project.ActiveProject
-                        || protWds.ProjectGuid == Options.Instance.Project.AllProjectGuid
+                foreach (ProtectedWordDataOptions protectedWord in Options.Instance.Miscellaneous.ProtectedWords) {
+                    if (protectedWord.ProjectGuid == Options.Instance.Project.ActiveProject
+                        || protectedWord.ProjectGuid == Options.Instance.Project.AllProjectGuid
                         || Options.Instance.Project.ActiveProject == Options.Instance.Project.AllProjectGuid) {
                         // The protected word must be shorter than the fragment so that the
                         // character at Word.Length exists. That character must be whitespace or
                         // punctuation, so a protected "cat" matches "cat," but not "catalog". The
                         // comparison ignores case.
-                        if (protWds.Word.Length < fragment.Length
-                            && fragment.ToLower().StartsWith(protWds.Word.ToLower())
-                            && (char.IsWhiteSpace(fragment, protWds.Word.Length) || char.IsPunctuation(fragment, protWds.Word.Length))) {
+                        if (protectedWord.Word.Length < fragment.Length
+                            && fragment.ToLower().StartsWith(protectedWord.Word.ToLower())
+                            && (char.IsWhiteSpace(fragment, protectedWord.Word.Length) || char.IsPunctuation(fragment, protectedWord.Word.Length))) {
                             protectWord = true;
                             // The span is stretched to the protected text. For example, a word at
                             // 10..13 with protected "new york" (length 8) gives insLen 8 - 3 = 5
                             // and endPos 18. If several entries match, the last one wins.
-                            insLen = protWds.Word.Length - (endPos - startPos);
-                            endPos = startPos + protWds.Word.Length;
+                            insLen = protectedWord.Word.Length - (endPos - startPos);
+                            endPos = startPos + protectedWord.Word.Length;
                         }
                     }
                 }
@@ -1993,16 +1993,16 @@ namespace TalvoDex
 
             // Lowercased before the synonym and spelling lookups, so case never changes the colour
             // chosen.
-            string word = currWord.ToString(startPos, endPos - startPos).ToLowerInvariant();
+            string word = text.ToString(startPos, endPos - startPos).ToLowerInvariant();
             string color = null;
             // Words that have synonyms and are not protected get no colour at all. Spelling is
             // checked only when no synonyms exist.
             if (protectWord || !SCThesaurus.HasSynonym(word)) {
                 if (protectWord) {
                     color = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Protect);
-                } else if ((Options.Instance.Miscellaneous.AutoSpell || onVorS) && !SCSpelling.IsValid(word)) {
+                } else if ((Options.Instance.Miscellaneous.AutoSpell || forceSpelling) && !SCSpelling.IsValid(word)) {
                     color = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Spelling);
-                } else if (Options.Instance.Miscellaneous.AutoSynonym || onLorM) {
+                } else if (Options.Instance.Miscellaneous.AutoSynonym || forceNoSynonyms) {
                     color = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Nosyn);
                 }
             }
@@ -2011,8 +2011,8 @@ namespace TalvoDex
                 string normal = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Normal);
                 // Closing markup at endPos first, then the opening markup at startPos, for the
                 // same index reason as in ProcessSpinContent.
-                currWord.Insert(endPos, normal);
-                currWord.Insert(startPos, color);
+                text.Insert(endPos, normal);
+                text.Insert(startPos, color);
                 insLen = insLen + (color.Length + normal.Length);
                 return;
             }
@@ -2024,14 +2024,14 @@ namespace TalvoDex
 
         /// <summary>
         /// Tag markup follows the same end-then-start insertion rule. The closing colour is for
-        /// level cnt + 1, so text after the tag goes back to its enclosing group's colour.
+        /// level + 1, so text after the tag goes back to its enclosing group's colour.
         /// </summary>
-        private void ProcessTag(StringBuilder o, bool spunWord, int startPos, int endPos, out int insLen, int cnt) {
-            string s2 = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Tag);
-            string s4 = Utilities.GetColor(cnt + 1, false);
-            o.Insert(endPos, s4);
-            o.Insert(startPos, s2);
-            insLen = s2.Length + s4.Length;
+        private void ProcessTag(StringBuilder text, bool spunWord, int startPos, int endPos, out int insLen, int level) {
+            string prefix = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Tag);
+            string suffix = Utilities.GetColor(level + 1, false);
+            text.Insert(endPos, suffix);
+            text.Insert(startPos, prefix);
+            insLen = prefix.Length + suffix.Length;
         }
 
         /// <summary>
