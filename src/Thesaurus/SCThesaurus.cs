@@ -58,7 +58,7 @@ namespace TalvoDex.Thesaurus
         public static event DownloadCompleteEventHandler DownloadComplete = downloadUpdateComplete;
         public static event DownloadFailedEventHandler DownloadFailed = downloadUpdateFail;
         public static event VersionCompromisedEventHandler VersionCompromised = versionCompromised;
-        public static event UserCompromiseddEventHandler UserCompromised = userCompromised;
+        public static event UserCompromisedEventHandler UserCompromised = userCompromised;
         #endregion
 
         /// <summary>

@@ -5,5 +5,5 @@ namespace TalvoDex.Thesaurus
     /// <summary>
     /// Plain EventArgs; the event carries no detail about the user.
     /// </summary>
-    public delegate void UserCompromiseddEventHandler(object sender, EventArgs e);
+    public delegate void UserCompromisedEventHandler(object sender, EventArgs e);
 }
