@@ -230,7 +230,7 @@ namespace TalvoDex.Support
 
         /// <summary>
         /// Decrypts a server reply: Base64 of the DES-encrypted UTF-8 text, with the service key
-        /// and IV (SCThesaurus.GetServiceUrls). Null when the reply is not in that form.
+        /// and IV (SCThesaurus.GetCryptKeyAndIV). Null when the reply is not in that form.
         /// </summary>
         public static string Decrypt(string text)
         {
@@ -238,7 +238,7 @@ namespace TalvoDex.Support
                 return null;
             try
             {
-                string[] keys = SCThesaurus.GetServiceUrls();
+                string[] keys = SCThesaurus.GetCryptKeyAndIV();
                 byte[] data = Convert.FromBase64String(text.Trim());
                 using (DESCryptoServiceProvider provider = CreateProvider(keys[0], keys[1]))
                 using (ICryptoTransform decryptor = provider.CreateDecryptor())

@@ -20,21 +20,21 @@ namespace TalvoDex.Thesaurus
 			if (!File.Exists(filepath))
 				return;
 
-			string filepath_cfg = this.guid_filename();
-			string filepath_unique = this.uniqueid_filename();
+			string key = this.user_key();
+			string iv = this.user_iv();
 
-			if (string.IsNullOrEmpty(filepath_cfg) || string.IsNullOrEmpty(filepath_unique))
+			if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
 				return;
 
 			// Load fails for a file that is not in the current format; the ASCII reader is tried
 			// next, then the backup copy.
-			if (!StreamCallbacks.Load(filepath, filepath_cfg, filepath_unique, handler))
+			if (!StreamCallbacks.Load(filepath, key, iv, handler))
 			{
 				bool loaded;
 				try
 				{
 					// The file may still be stored in the older ASCII format.
-					if (this.convert_ascii(filepath, filepath_cfg, filepath_unique))
+					if (this.convert_ascii(filepath, key, iv))
 					{
 						loaded = true;
 					}
@@ -46,7 +46,7 @@ namespace TalvoDex.Thesaurus
 						// If no backup exists this throws, the catch marks the load as failed and
 						// the constructor returns with whatever was read.
 						File.Copy(filepath + ResourceStrings.GetLocalizedString(96299), filepath);
-						loaded = StreamCallbacks.Load(filepath, filepath_cfg, filepath_unique, handler);
+						loaded = StreamCallbacks.Load(filepath, key, iv, handler);
 					}
 				}
 				catch
@@ -78,53 +78,53 @@ namespace TalvoDex.Thesaurus
 		}
 
 		// Reads a file in the older ASCII format and stores it again in the current format.
-		private bool convert_ascii(string filepath, string filepath_user, string filepath_user_unique)
+		private bool convert_ascii(string filepath, string key, string iv)
 		{
 			bool ret;
 			StreamCallbacks.ProjectLineHandler handler = this.AddLineToDictASCII;
-			ret = StreamCallbacks.Load(filepath, filepath_user, filepath_user_unique, handler);
+			ret = StreamCallbacks.Load(filepath, key, iv, handler);
 			if (ret == true)
 				this.StoreThes(filepath);
 
 			return ret;
 		}
 
-		private string guid_filename()
+		private string user_key()
 		{
 			if (SessionManager.GetCurrentUser() == null || string.IsNullOrEmpty(SessionManager.GetCurrentUser().ProjectGuid))
 				return null;
 
-			string filename;
+			string key;
 			// Short GUIDs are padded to 8 characters; longer ones give their first 8 characters
-			// here and their last 8 in uniqueid_filename.
+			// here and their last 8 in user_iv.
 			if (SessionManager.GetCurrentUser().ProjectGuid.Length < 8)
 			{
-				filename = SessionManager.GetCurrentUser().ProjectGuid;
-				while (filename.Length < 8)
-					filename += ResourceStrings.GetLocalizedString(96296);
+				key = SessionManager.GetCurrentUser().ProjectGuid;
+				while (key.Length < 8)
+					key += ResourceStrings.GetLocalizedString(96296);
 			}
 			else
-				filename = SessionManager.GetCurrentUser().ProjectGuid.Substring(0, 8);
+				key = SessionManager.GetCurrentUser().ProjectGuid.Substring(0, 8);
 
-			return filename;
+			return key;
 		}
 
-		private string uniqueid_filename()
+		private string user_iv()
 		{
 			if (SessionManager.GetCurrentUser() == null || string.IsNullOrEmpty(SessionManager.GetCurrentUser().ProjectGuid))
 				return null;
 
-			string filename;
+			string iv;
 			if (SessionManager.GetCurrentUser().ProjectGuid.Length < 8)
 			{
-				filename = SessionManager.GetCurrentUser().ProjectGuid;
-				while (filename.Length < 8)
-					filename += ResourceStrings.GetLocalizedString(96296);
+				iv = SessionManager.GetCurrentUser().ProjectGuid;
+				while (iv.Length < 8)
+					iv += ResourceStrings.GetLocalizedString(96296);
 			}
 			else
-				filename = SessionManager.GetCurrentUser().ProjectGuid.Substring(SessionManager.GetCurrentUser().ProjectGuid.Length - 8, 8);
+				iv = SessionManager.GetCurrentUser().ProjectGuid.Substring(SessionManager.GetCurrentUser().ProjectGuid.Length - 8, 8);
 
-			return filename;
+			return iv;
 		}
 
 		private bool contains_project(string project)
@@ -928,10 +928,10 @@ namespace TalvoDex.Thesaurus
 
 		public void StoreThes(string filepath)
 		{
-			string filepath_cfg = this.guid_filename();
-			string filepath_unique = this.uniqueid_filename();
+			string key = this.user_key();
+			string iv = this.user_iv();
 
-			if (string.IsNullOrEmpty(filepath_cfg) || string.IsNullOrEmpty(filepath_unique))
+			if (string.IsNullOrEmpty(key) || string.IsNullOrEmpty(iv))
 				return;
 
 			// An empty store deletes the file instead of writing one without projects.
@@ -944,7 +944,7 @@ namespace TalvoDex.Thesaurus
 				return;
 			}
 
-			StreamCallbacks.Save(filepath, filepath_cfg, filepath_unique, this.ProjectList, this.DictByteLines);
+			StreamCallbacks.Save(filepath, key, iv, this.ProjectList, this.DictByteLines);
 		}
 
 		public IEnumerable<KeyValuePair<string, int>> ProjectList()

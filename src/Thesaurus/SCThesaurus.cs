@@ -22,8 +22,8 @@ namespace TalvoDex.Thesaurus
         /// first used.
         /// </summary>
         private static SCVersion version = new SCVersion(majorVersion, minorVersion, buildVersion, revisionVersion, versionDate);
-        private static string serviceURL;
-        private static string uploadURL;
+        private static string cryptKey;
+        private static string cryptIV;
         private static string localThesaurusPath = Path.Combine(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(89905));
         private static string thesaurusPath = Path.Combine(AppConstants.AppDataFolder, ResourceStrings.GetLocalizedString(89944));
         /// <summary>
@@ -62,14 +62,14 @@ namespace TalvoDex.Thesaurus
         #endregion
 
         /// <summary>
-        /// The first URL is the service address and the second is the upload address. Both are
+        /// The first entry is the encryption key and the second is the encryption vector. Both are
         /// passed to SCThes and SCUpdater.
         /// </summary>
         static SCThesaurus()
         {
-            string[] urls = GetServiceUrls();
-            serviceURL = urls[0];
-            uploadURL = urls[1];
+            string[] keys = GetCryptKeyAndIV();
+            cryptKey = keys[0];
+            cryptIV = keys[1];
         }
 
         /// <summary>
@@ -84,10 +84,10 @@ namespace TalvoDex.Thesaurus
             UserInfo.Load();
             UserInfo.ThesaurusReloadRequired -= ReloadThesaurus;
             UserInfo.ThesaurusReloadRequired += ReloadThesaurus;
-            thesaurus = new SCThes(thesaurusPath, serviceURL, uploadURL);
+            thesaurus = new SCThes(thesaurusPath, cryptKey, cryptIV);
             userthesaurus = new LocalThes(localThesaurusPath);
             if (updater == null)
-                updater = new SCUpdater(frmMainObj, serviceURL, uploadURL);
+                updater = new SCUpdater(frmMainObj, cryptKey, cryptIV);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace TalvoDex.Thesaurus
         /// </summary>
         private static void ReloadThesaurus(object sender, EventArgs e)
         {
-            thesaurus = new SCThes(thesaurusPath, serviceURL, uploadURL);
+            thesaurus = new SCThes(thesaurusPath, cryptKey, cryptIV);
             ChangeQualityAndProject(currentQuality, currentProject);
         }
 
@@ -117,7 +117,7 @@ namespace TalvoDex.Thesaurus
         /// and of the update server's replies. The stand-in server (stubs/ThesaurusServer) uses
         /// the same pair.
         /// </summary>
-        public static string[] GetServiceUrls()
+        public static string[] GetCryptKeyAndIV()
         {
             return new string[] { "tdxthes1", "tdxsyniv" };
         }
@@ -970,7 +970,7 @@ namespace TalvoDex.Thesaurus
             if (!LicenseManager.IsLicenseValid())
                 return false;
             if (updater == null)
-                updater = new SCUpdater(frmMainObj, serviceURL, uploadURL);
+                updater = new SCUpdater(frmMainObj, cryptKey, cryptIV);
             return updater.GetFullThesaurus();
         }
 
@@ -999,7 +999,7 @@ namespace TalvoDex.Thesaurus
                 if (updater != null)
                     if (updater.GotFullThesaurus)
                     {
-                        thesaurus = new SCThes(ThesaurusPath, serviceURL, uploadURL);
+                        thesaurus = new SCThes(ThesaurusPath, cryptKey, cryptIV);
                         ChangeQualityRating(currentQuality);
                         updater.UpdateComplete();
                         return new UpdateStatistics()
@@ -1089,7 +1089,7 @@ namespace TalvoDex.Thesaurus
                     }
                     // The thesaurus is saved and the version stamped only after every command
                     // applies. An exception part-way through skips both.
-                    thesaurus.StoreThes(thesaurusPath, serviceURL, uploadURL);
+                    thesaurus.StoreThes(thesaurusPath, cryptKey, cryptIV);
                     updater.UpdateComplete();
                 }
                 catch

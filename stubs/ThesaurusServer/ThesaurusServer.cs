@@ -13,7 +13,7 @@
 //   GET/HEAD files/thesaurus.db                   the full thesaurus, built from thesaurus.txt
 // The replies to the UpdateHandler GETs are Base64 of the DES-encrypted UTF-8 text, and the full
 // thesaurus is a DES-encrypted file of length-prefixed lines, with the key and IV the program uses
-// (SCThesaurus.GetServiceUrls). Times are "yyyy-MM-dd HH:mm:ss", UTC.
+// (SCThesaurus.GetCryptKeyAndIV). Times are "yyyy-MM-dd HH:mm:ss", UTC.
 //
 // thesaurus.txt: one word a line, "word,syn1,syn2,...", each synonym optionally "syn:rating" with the
 // stored rating 1..16 (quality = rating * 16; default 4, Good). Every synonym is marked self-owned.

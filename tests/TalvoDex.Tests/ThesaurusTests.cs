@@ -21,7 +21,7 @@ namespace TalvoDex.Tests
     public class ThesaurusTests
     {
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-        static string[] Keys { get { return SCThesaurus.GetServiceUrls(); } }
+        static string[] Keys { get { return SCThesaurus.GetCryptKeyAndIV(); } }
 
         // Job 1
         [Fact]
