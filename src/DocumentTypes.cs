@@ -81,7 +81,7 @@ namespace TalvoDex
         }
 
         /// <summary>
-        /// The colour table from its first \blue on, the part StrapBackColors puts in place of the same
+        /// The colour table from its first \blue on, the part ReplaceColorTable puts in place of the same
         /// part of the table an RTF already has: it closes entry 0 and adds the highlight colours.
         /// </summary>
         public static string GetColorTable()

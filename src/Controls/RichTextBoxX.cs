@@ -409,16 +409,16 @@ namespace TalvoDex.Controls
         private bool _autoTextStatistics = false;
         private bool _autoBraceMatching = true;
         private bool _statisticsDirty = true;
-        private TextMarker _bakedInMarker;
+        private TextMarker _stylizeSelection;
         private ScrollPosition _scrollPos;
         private Int32 _lockReference = 0;
         private int _eventMask = -1;
         private bool _textCacheDirty = true;
         private bool _isStylizing;
         private int _stylizeUndoCount;
-        private bool _keydown;
+        private bool _ctrlDown;
         private bool _pasting;
-        private bool _documentChanged;
+        private bool _hasStylizeSteps;
         private bool _htmlCacheDirty = true;
         private int _prevLeftSelPos = -1;
         private int _prevRightSelPos = -1;
@@ -429,7 +429,7 @@ namespace TalvoDex.Controls
         private string _text = "";
         private string _html = "";
         private System.Drawing.Color _braceMatchHighlightColor = System.Drawing.Color.Silver;
-        private StringBuilder _stateParseString;
+        private StringBuilder _stylizeRtf;
 
         private int _statCharacters;
         private int _statWords;
@@ -884,7 +884,7 @@ namespace TalvoDex.Controls
         {
             // Remembers whether Ctrl was held at key-down. A Ctrl+double-click then selects a
             // whole sentence instead of a word.
-            _keydown = e.Control;
+            _ctrlDown = e.Control;
             Keys key = e.KeyCode;
             // Also for the character that the key types over the selection.
             BreakRunAtSelectionEnd();
@@ -917,13 +917,13 @@ namespace TalvoDex.Controls
 
         protected override void OnKeyUp(KeyEventArgs e)
         {
-            _keydown = false;
+            _ctrlDown = false;
             base.OnKeyUp(e);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
-            if (_keydown == true)
+            if (_ctrlDown == true)
             {
                 // sentence highlighted when ctrl+double-click
                 TextMarker textMarker = FindDelimitedText(SelectionStart, TextDelimiterType.Sentence);
@@ -1247,7 +1247,7 @@ namespace TalvoDex.Controls
 
         public new void Undo()
         {
-            if (_documentChanged)
+            if (_hasStylizeSteps)
             {
                 // After a stylize commit, undo steps whose action name equals PARAGRAPH_DELIMITERS
                 // are skipped first, so one user Undo reverses real edits rather than recolor
@@ -1534,7 +1534,7 @@ namespace TalvoDex.Controls
         {
             UndoStep(true);
 
-            if (_documentChanged)
+            if (_hasStylizeSteps)
             {
                 while (CanRedo && RedoActionName == PARAGRAPH_DELIMITERS)
                 {
@@ -1584,46 +1584,46 @@ namespace TalvoDex.Controls
 
                 // Find matching brace / bracket
                 char cMatchChar = '\0';
-                bool bRTLdir = false;
+                bool searchBackward = false;
                 switch (curChar)
                 {
                     case '{':
                         cMatchChar = '}';
-                        bRTLdir = false;
+                        searchBackward = false;
                         break;
                     case '}':
                         cMatchChar = '{';
-                        bRTLdir = true;
+                        searchBackward = true;
                         break;
                     case '(':
                         cMatchChar = ')';
-                        bRTLdir = false;
+                        searchBackward = false;
                         break;
                     case ')':
                         cMatchChar = '(';
-                        bRTLdir = true;
+                        searchBackward = true;
                         break;
                     case '[':
                         cMatchChar = ']';
-                        bRTLdir = false;
+                        searchBackward = false;
                         break;
                     case ']':
                         cMatchChar = '[';
-                        bRTLdir = true;
+                        searchBackward = true;
                         break;
                 }
 
                 if (cMatchChar != '\0')
                 {
-                    int iDirection = (bRTLdir == true) ? -1 : 1;
+                    int iDirection = (searchBackward == true) ? -1 : 1;
 
                     // Scans from the caret toward the partner brace and never crosses a line
                     // break. iBrackets starts at 0 and the caret's own brace bumps it to 1, so a
                     // partner is taken only at depth 1 or less. For "(a(b)c)" with the caret on
                     // the first '(', the inner pair raises the depth to 2 and back to 1, and the
                     // scan stops at the final ')'.
-                    while ((bRTLdir == false && iMatchPos < _text.Length) ||
-                          (bRTLdir == true && iMatchPos > 0))
+                    while ((searchBackward == false && iMatchPos < _text.Length) ||
+                          (searchBackward == true && iMatchPos > 0))
                     {
                         if (_text[iMatchPos] == cMatchChar && iBrackets <= 1) break;
                         if (_text[iMatchPos] == '\r' || _text[iMatchPos] == '\n') break;
@@ -1843,13 +1843,13 @@ namespace TalvoDex.Controls
             switch (textDelimiterType)
             {
                 case TextDelimiterType.Paragraph:
-                    return GetTextStart(textMarker, PARAGRAPH_DELIMITERS);
+                    return FindDelimitedRange(textMarker, PARAGRAPH_DELIMITERS);
 
                 case TextDelimiterType.Sentence:
-                    return GetTextStart(textMarker, SENTENCE_DELIMITERS);
+                    return FindDelimitedRange(textMarker, SENTENCE_DELIMITERS);
 
                 case TextDelimiterType.Word:
-                    returnTextMarker = GetTextStart(textMarker, WORD_DELIMITERS);
+                    returnTextMarker = FindDelimitedRange(textMarker, WORD_DELIMITERS);
                     // A word match can end on its delimiter, so one trailing delimiter character
                     // is trimmed off the marker.
                     if (returnTextMarker.Length > 0 && 
@@ -1898,7 +1898,7 @@ namespace TalvoDex.Controls
 
         // desc:  Return a text marker of the begin and end indexes of the target string delimited
         //        by the meta characters defined in a character array
-        private TextMarker GetTextStart(TextMarker textMarker, string metaChars)
+        private TextMarker FindDelimitedRange(TextMarker textMarker, string metaChars)
         {
             if (textMarker.StartPos < 0) return new TextMarker(0, 0);
             string text = Text + TEXT_TERMINATOR;
@@ -2023,7 +2023,7 @@ namespace TalvoDex.Controls
             // setup
             LockWindowUpdate();
             _isStylizing = true;
-            _bakedInMarker = new TextMarker(SelectionStart, SelectionLength);
+            _stylizeSelection = new TextMarker(SelectionStart, SelectionLength);
             _stylizeUndoCount = MonoUndoActions == null ? 0 : MonoUndoActions.Count;
 
             // Get bounds of old text
@@ -2031,14 +2031,14 @@ namespace TalvoDex.Controls
             ClearSelectionBackColor();
 
             // Catch parsing string
-            _stateParseString = new StringBuilder(SelectedRtf);
+            _stylizeRtf = new StringBuilder(SelectedRtf);
 
             if (colorTable != "")
             {
                 // An empty colorTable leaves the selection's existing RTF color table unchanged.
-                StrapBackColors(_stateParseString, colorTable);
+                ReplaceColorTable(_stylizeRtf, colorTable);
             }
-            return _stateParseString;
+            return _stylizeRtf;
         }
 
         public int StylizeClearColors()
@@ -2058,7 +2058,7 @@ namespace TalvoDex.Controls
         /// </summary>
         public int StylizeClearColors(int startPos, int length)
         {
-            if (_stateParseString == null || _stateParseString.Length <= 3)
+            if (_stylizeRtf == null || _stylizeRtf.Length <= 3)
             {
                 return 0;
             }
@@ -2066,29 +2066,29 @@ namespace TalvoDex.Controls
             // Text with no \cf word takes entry 0 of the colour table, which Mono writes as the
             // colour of the first run, not empty (auto) as the framework's control does: it is
             // emptied, so that the text whose colour words go takes the control's ForeColor.
-            Match entryZero = Regex.Match(_stateParseString.ToString(), @"(?<=\{\\colortbl )[^;}]*");
-            _stateParseString.Remove(entryZero.Index, entryZero.Length);
+            Match entryZero = Regex.Match(_stylizeRtf.ToString(), @"(?<=\{\\colortbl )[^;}]*");
+            _stylizeRtf.Remove(entryZero.Index, entryZero.Length);
 
-            int parseStringLength = _stateParseString.Length;
+            int parseStringLength = _stylizeRtf.Length;
 
             bool markupStart = false;
             bool backSlashStart = false;
             int tagStart = -1;
 
-            for (int i = 0; i < _stateParseString.Length; i++)
+            for (int i = 0; i < _stylizeRtf.Length; i++)
             {
-                char c = _stateParseString[i];
+                char c = _stylizeRtf[i];
 
                 // Check for start of color tags
                 if (tagStart < 0 &&
-                    i < _stateParseString.Length - 3 &&
-                    _stateParseString[i] == '\\' &&
-                    _stateParseString[i + 1] == 'c' &&
-                    _stateParseString[i + 2] == 'f')
+                    i < _stylizeRtf.Length - 3 &&
+                    _stylizeRtf[i] == '\\' &&
+                    _stylizeRtf[i + 1] == 'c' &&
+                    _stylizeRtf[i + 2] == 'f')
                 {
                     tagStart = i;
                     // Markup closes at whitespace, so a \cf word after whitespace is not inside it.
-                    backSlashStart = markupStart && !Char.IsWhiteSpace(_stateParseString[i - 1]);
+                    backSlashStart = markupStart && !Char.IsWhiteSpace(_stylizeRtf[i - 1]);
                     continue;
                 }
 
@@ -2098,7 +2098,7 @@ namespace TalvoDex.Controls
                     // A \cf word that ends at the next '\\' or '{' is removed up to that
                     // character. The index is moved back to before tagStart so scanning resumes on
                     // the delimiter.
-                    _stateParseString.Remove(tagStart, i - tagStart);
+                    _stylizeRtf.Remove(tagStart, i - tagStart);
                     i -= i - tagStart + 1;
 
                     backSlashStart = false;
@@ -2114,12 +2114,12 @@ namespace TalvoDex.Controls
                     // control word.
                     if (backSlashStart)
                     {
-                        _stateParseString.Remove(tagStart, i - tagStart);
+                        _stylizeRtf.Remove(tagStart, i - tagStart);
                         i -= i - tagStart;
                     }
                     else
                     {
-                        _stateParseString.Remove(tagStart, i - tagStart + 1);
+                        _stylizeRtf.Remove(tagStart, i - tagStart + 1);
                         i -= i - tagStart + 1;
                     }
 
@@ -2129,7 +2129,7 @@ namespace TalvoDex.Controls
                 }
 
                 // An escaped character is text: it ends markup and does not start any.
-                if (c == '\\' && i < _stateParseString.Length - 1 && IsRtfSymbol(_stateParseString[i + 1]))
+                if (c == '\\' && i < _stylizeRtf.Length - 1 && IsRtfSymbol(_stylizeRtf[i + 1]))
                 {
                     markupStart = false;
                     i++;
@@ -2140,8 +2140,8 @@ namespace TalvoDex.Controls
                 if ((c == '\\' || c == '{') &&
                     markupStart == false &&
                     tagStart < 0 &&
-                    i < _stateParseString.Length - 1 &&
-                    !IsRtfSymbol(_stateParseString[i + 1]))
+                    i < _stylizeRtf.Length - 1 &&
+                    !IsRtfSymbol(_stylizeRtf[i + 1]))
                 {
                     markupStart = true;
                     continue;
@@ -2149,8 +2149,8 @@ namespace TalvoDex.Controls
 
                 // check for closures
                 if (markupStart == true &&
-                    (Char.IsWhiteSpace(_stateParseString[i - 1]) ||
-                     (i > 2 && _stateParseString[i - 1] == '}' && _stateParseString[i - 1] != '\\')))
+                    (Char.IsWhiteSpace(_stylizeRtf[i - 1]) ||
+                     (i > 2 && _stylizeRtf[i - 1] == '}' && _stylizeRtf[i - 1] != '\\')))
                 {
                     markupStart = false;
                     continue;
@@ -2158,14 +2158,14 @@ namespace TalvoDex.Controls
 
                 if (markupStart == true &&
                     i > 0 &&
-                    _stateParseString[i - 1] == '\\' &&
+                    _stylizeRtf[i - 1] == '\\' &&
                     RTF_METACHARS.IndexOf(c) >= 0)
                 {
                     markupStart = false;
                 }
             }
 
-            return parseStringLength - _stateParseString.Length;
+            return parseStringLength - _stylizeRtf.Length;
         }
 
         /// <summary>
@@ -2184,15 +2184,15 @@ namespace TalvoDex.Controls
 
         public void StylizeCommit(bool restoreScrollPosition)
         {
-            if (_stateParseString == null)
+            if (_stylizeRtf == null)
             {
                 return;
             }
 
             // Commit changes
-            if (_stateParseString.ToString() != SelectedRtf)
+            if (_stylizeRtf.ToString() != SelectedRtf)
             {
-                SelectedRtf = _stateParseString.ToString();
+                SelectedRtf = _stylizeRtf.ToString();
                 if (MonoDocument != null)
                 {
                     DropEmptyTags(MonoDocument);
@@ -2207,23 +2207,23 @@ namespace TalvoDex.Controls
             }
 
             // tear-down
-            _stateParseString = null;
+            _stylizeRtf = null;
 
-            Select(_bakedInMarker.StartPos, _bakedInMarker.Length);
+            Select(_stylizeSelection.StartPos, _stylizeSelection.Length);
             _isStylizing = false;
             // Marks the document as having stylize undo steps, which Undo and Redo skip.
-            _documentChanged = true;
+            _hasStylizeSteps = true;
 
             // redraw control
             UnlockWindowUpdate(restoreScrollPosition);
         }
 
-        private void StrapBackColors(StringBuilder sbParseString, string colorTable)
+        private void ReplaceColorTable(StringBuilder rtf, string colorTable)
         {
             // If the RTF already has a color table entry starting at "\blue", the whole group up
             // to the next '}' is replaced. Otherwise the table is inserted at the anchor.
-            int bPos = sbParseString.ToString().IndexOf(@"\blue");
-            int fontTable = sbParseString.ToString().IndexOf(@"{\fonttbl");
+            int bPos = rtf.ToString().IndexOf(@"\blue");
+            int fontTable = rtf.ToString().IndexOf(@"{\fonttbl");
             if (bPos < 0 && fontTable >= 0)
             {
                 // Mono writes no color table while all the text has the default color: a table of
@@ -2231,31 +2231,31 @@ namespace TalvoDex.Controls
                 int depth = 0;
                 do
                 {
-                    depth += sbParseString[fontTable] == '{' ? 1 : sbParseString[fontTable] == '}' ? -1 : 0;
+                    depth += rtf[fontTable] == '{' ? 1 : rtf[fontTable] == '}' ? -1 : 0;
                     fontTable++;
                 } while (depth > 0);
-                sbParseString.Insert(fontTable, @"{\colortbl \red0\green0\blue0;}");
-                bPos = sbParseString.ToString().IndexOf(@"\blue");
+                rtf.Insert(fontTable, @"{\colortbl \red0\green0\blue0;}");
+                bPos = rtf.ToString().IndexOf(@"\blue");
             }
             if (bPos >= 0)
             {
-                int bPosEnd = sbParseString.ToString().IndexOf('}', bPos);
-                string colorTag = sbParseString.ToString().Substring(bPos, bPosEnd - bPos + 1);
+                int bPosEnd = rtf.ToString().IndexOf('}', bPos);
+                string colorTag = rtf.ToString().Substring(bPos, bPosEnd - bPos + 1);
 
                 if (colorTag != colorTable)
                 {
-                    sbParseString.Replace(colorTag, colorTable);
+                    rtf.Replace(colorTag, colorTable);
                 }
                 return;
             }
 
-            int tablePos = sbParseString.ToString().IndexOf(COLOR_TABLE_ANCHOR);
-            int insertPos = sbParseString.ToString().IndexOf('{', tablePos);
+            int tablePos = rtf.ToString().IndexOf(COLOR_TABLE_ANCHOR);
+            int insertPos = rtf.ToString().IndexOf('{', tablePos);
             if (insertPos == -1)
             {
-                insertPos = sbParseString.ToString().IndexOf('}', tablePos);
+                insertPos = rtf.ToString().IndexOf('}', tablePos);
             }
-            sbParseString.Insert(insertPos, colorTable);
+            rtf.Insert(insertPos, colorTable);
         }
 
         public void InsertUndoMarker()
@@ -2441,23 +2441,23 @@ namespace TalvoDex.Controls
             Stack<FormatStyle> stateStack = new Stack<FormatStyle>();
             // The work is done on a private copy so that stepping the selection one character at a
             // time does not disturb the visible control or its selection.
-            RichTextBoxX rtfClipboard = new RichTextBoxX();
+            RichTextBoxX copy = new RichTextBoxX();
 
             try
             {
-                rtfClipboard.Rtf = Rtf;
-                rtfClipboard.LockWindowUpdate();
+                copy.Rtf = Rtf;
+                copy.LockWindowUpdate();
 
-                string text = rtfClipboard.Text;
+                string text = copy.Text;
                 int size = text.Length;
                 for (int i = 0; i < size; i++)
                 {
-                    rtfClipboard.Select(i, 1);
+                    copy.Select(i, 1);
 
                     // The character is read from the text: Mono selects nothing of an empty line.
                     char selectedChar = text[i];
 
-                    FormatStyle sampleStyle = rtfClipboard.GetFormatAtCursor();
+                    FormatStyle sampleStyle = copy.GetFormatAtCursor();
 
                     // Line breaks carry no character styling. This keeps <B>, <I> and <U> from
                     // closing and reopening around each break, while the P flag drops at the break
@@ -2487,33 +2487,33 @@ namespace TalvoDex.Controls
                         // keeps the tags properly nested.
                         while (stateStack.Count > 0 && diffEnd != FormatStyle.None)
                         {
-                            FormatStyle temp = stateStack.Pop();
-                            sbHtml.Append(_HTMLEndTags[temp]);
-                            if ((temp & diffEnd) == temp)
+                            FormatStyle popped = stateStack.Pop();
+                            sbHtml.Append(_HTMLEndTags[popped]);
+                            if ((popped & diffEnd) == popped)
                             {
-                                diffEnd = diffEnd & ~temp;
+                                diffEnd = diffEnd & ~popped;
                             }
                             else
                             {
-                                diffStart |= temp;
+                                diffStart |= popped;
                             }
                         }
                         // New tags open in ascending enum value order, so paragraph-level flags
                         // open before character styles.
-                        foreach (FormatStyle TS in Enum.GetValues(typeof(FormatStyle)))
+                        foreach (FormatStyle style in Enum.GetValues(typeof(FormatStyle)))
                         {
-                            if (TS != FormatStyle.None && (TS & diffStart) == TS)
+                            if (style != FormatStyle.None && (style & diffStart) == style)
                             {
-                                FormatStyle oldState = TS;
+                                FormatStyle tagStyle = style;
                                 // Paragraph combined with Numbering or Bullet is looked up as a
                                 // single key, which maps to <LI>.
-                                if (oldState == FormatStyle.Paragraph)
+                                if (tagStyle == FormatStyle.Paragraph)
                                 {
-                                    oldState = oldState | (sampleStyle & (FormatStyle.Numbering |
+                                    tagStyle = tagStyle | (sampleStyle & (FormatStyle.Numbering |
                                                                           FormatStyle.Bullet));
                                 }
-                                stateStack.Push(oldState);
-                                sbHtml.Append(_HTMLStartTags[oldState]);
+                                stateStack.Push(tagStyle);
+                                sbHtml.Append(_HTMLStartTags[tagStyle]);
                             }
                         }
                         currentStyle = sampleStyle;
@@ -2540,7 +2540,7 @@ namespace TalvoDex.Controls
             {
                 // The temporary control is always disposed, even if reading a character's format
                 // fails.
-                if (rtfClipboard != null) rtfClipboard.Dispose();
+                if (copy != null) copy.Dispose();
             }
 
             return sbHtml.ToString();
