@@ -36,7 +36,7 @@ namespace TalvoDex.Thesaurus
         public const string LIST_SEPARATOR = "<#BREAK#>";
         public const int MIN_SHOW_QUALITY = 16;
 
-        private const int MinNoOfWordsForGrammarCheck = 4;
+        private const int MaxWordsPerPhrase = 4;
 
         private static SCThes thesaurus;
         private static LocalThes userthesaurus;
@@ -129,7 +129,7 @@ namespace TalvoDex.Thesaurus
 
         /// <summary>
         /// GetWordType and TransformToCase use these names as follows. FirstUpper means the first
-        /// letter is capitalised. AllUpper means every word starts with a capital. SingleLetter
+        /// letter is capitalised. WordCaps means every word starts with a capital. AllCaps
         /// means every letter is a capital.
         /// </summary>
         [Flags]
@@ -137,8 +137,8 @@ namespace TalvoDex.Thesaurus
         {
             None = 0,
             FirstUpper = 1,
-            AllUpper = 2,
-            SingleLetter = 4
+            WordCaps = 2,
+            AllCaps = 4
         }
         /// <summary>
         /// This is true once the updater exists and has a LastUpdated value. The setter ignores its
@@ -380,7 +380,7 @@ namespace TalvoDex.Thesaurus
             foreach (string item in LocalWords.Keys)
             {
                 // The flags are ORed, so a synonym keeps any capitalisation of its own even when
-                // the source word has none. For example, "UN" keeps SingleLetter for the source
+                // the source word has none. For example, "UN" keeps AllCaps for the source
                 // "group". Two spellings that map to the same cased form are listed only once.
                 string itemToAdd = TransformToCase(item, capsType | GetWordType(item));
                 if (!res.Contains(itemToAdd))
@@ -502,21 +502,21 @@ namespace TalvoDex.Thesaurus
             !CheckWord(word) || !CheckWord(synonym))
                 return false;
 
-            string synonymPlural;
+            string casedSynonym;
             // If the source word is all capitals, the synonym is stored in capitals. Otherwise
             // only its first character is lowercased: "Big" with "Large" stores "large". A word
             // with no letters also counts as all capitals here. CheckWord has already ruled out an
             // empty synonym, so synonym[0] is safe.
             if (word == word.ToUpper())
-                synonymPlural = synonym.ToUpper();
+                casedSynonym = synonym.ToUpper();
             else
-                synonymPlural = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
+                casedSynonym = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
             string lowerWord = word.ToLower();
 
-            bool res = userthesaurus.RateUp(lowerWord, synonymPlural, project);
+            bool res = userthesaurus.RateUp(lowerWord, casedSynonym, project);
             bool res2 = userthesaurus.RateUp(synonym, word, project);
 
-            updater.AddCommand(lowerWord, synonymPlural, ServerCommand.UseWord);
+            updater.AddCommand(lowerWord, casedSynonym, ServerCommand.UseWord);
             updater.AddCommand(synonym, word, ServerCommand.UseWord);
             
             return res;
@@ -542,7 +542,7 @@ namespace TalvoDex.Thesaurus
             return res;
         } 
         /// <summary>
-        /// Rejects null or empty text, and phrases of more than MinNoOfWordsForGrammarCheck
+        /// Rejects null or empty text, and phrases of more than MaxWordsPerPhrase
         /// space-separated parts: five parts fail, four pass. It also rejects text whose split on
         /// the localized separator set gives a different count than the split on spaces, and text
         /// starting with ".". Split(' ') keeps empty entries while the second split drops them, so
@@ -553,7 +553,7 @@ namespace TalvoDex.Thesaurus
             if (String.IsNullOrEmpty(word))
                 return false;
             string[] sa = word.Split(' ');
-            if (sa.Length > MinNoOfWordsForGrammarCheck)
+            if (sa.Length > MaxWordsPerPhrase)
                 return false;
             string[] sp = word.Split(ResourceStrings.GetLocalizedString(38721).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
             if (sa.Length != sp.Length)
@@ -591,12 +591,12 @@ namespace TalvoDex.Thesaurus
                 return false;
             if (synonym == null || synonym.Length < 1)
                 return false;
-            string synonymPlural;
+            string casedSynonym;
 
             if (word == word.ToUpper())
-                synonymPlural = synonym.ToUpper();
+                casedSynonym = synonym.ToUpper();
             else
-                synonymPlural = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
+                casedSynonym = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
             if (!LicenseManager.IsBlocked)
                 return false;
             word = word.ToLower();
@@ -604,9 +604,9 @@ namespace TalvoDex.Thesaurus
             // another project is passed in. Hating is refused unless that list contains the
             // synonym in the cased form being stored. Un-hating skips the check.
             List<string> synonyms = GetSynonyms(word, currentProject, -1, -1, false, QualityRating.All, true);
-            if (hated && (synonyms == null || !synonyms.Contains(synonymPlural)))
+            if (hated && (synonyms == null || !synonyms.Contains(casedSynonym)))
                 return false;
-            bool res = userthesaurus.MarkHated(word, synonymPlural, project, hated);
+            bool res = userthesaurus.MarkHated(word, casedSynonym, project, hated);
             // After the change, the word is dropped from hMainWords if it has no synonyms left at
             // the current quality. This keeps HasSynonym consistent with what GetSynonyms would
             // return.
@@ -618,9 +618,9 @@ namespace TalvoDex.Thesaurus
             }
 
             if (hated)
-                updater.AddCommand(word, synonymPlural, ServerCommand.HateWord);
+                updater.AddCommand(word, casedSynonym, ServerCommand.HateWord);
             else
-                updater.AddCommand(word, synonymPlural, ServerCommand.UnHateWord);
+                updater.AddCommand(word, casedSynonym, ServerCommand.UnHateWord);
             if (!suppressCallToUpdateThesaurus)
             {
                 if (ThesaurusUpdated != null)
@@ -680,11 +680,11 @@ namespace TalvoDex.Thesaurus
                 return false;
             if (synonym == null || synonym.Length < 1)
                 return false;
-            string synonymPlural;
+            string casedSynonym;
             if (word == word.ToUpper())
-                synonymPlural = synonym.ToUpper();
+                casedSynonym = synonym.ToUpper();
             else
-                synonymPlural = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
+                casedSynonym = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
             if (!LicenseManager.IsBlocked)
                 return false;
             word = word.ToLower();
@@ -693,16 +693,16 @@ namespace TalvoDex.Thesaurus
             if (fav)
             {
                 List<string> userwords = GetSynonyms(word, currentProject, -1, -1, false, QualityRating.All, true);
-                if (userwords == null || !userwords.Contains(synonymPlural))
-                    userthesaurus.AddWordToDict(word, synonymPlural, project);
+                if (userwords == null || !userwords.Contains(casedSynonym))
+                    userthesaurus.AddWordToDict(word, casedSynonym, project);
             }
 
-            bool res = userthesaurus.MarkFav(word, synonymPlural, project, fav);
+            bool res = userthesaurus.MarkFav(word, casedSynonym, project, fav);
 
             if (fav == true)
-                updater.AddCommand(word, synonymPlural, ServerCommand.FavWord);
+                updater.AddCommand(word, casedSynonym, ServerCommand.FavWord);
             else
-                updater.AddCommand(word, synonymPlural, ServerCommand.UnFavWord);
+                updater.AddCommand(word, casedSynonym, ServerCommand.UnFavWord);
             if (!suppressCallToUpdateThesaurus)
             {
                 if (ThesaurusUpdated != null)
@@ -760,18 +760,18 @@ namespace TalvoDex.Thesaurus
                 return false;
             if (synonym == null || synonym.Length < 1)
                 return false;
-            string synonymPlural;
+            string casedSynonym;
 
             if (word == word.ToUpper())
-                synonymPlural = synonym.ToUpper();
+                casedSynonym = synonym.ToUpper();
             else
-                synonymPlural = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
+                casedSynonym = String.Concat(Char.ToLower(synonym[0]), synonym.Substring(1));
             word = word.ToLower();
-            bool res = userthesaurus.ToggleFav(word, synonymPlural, project);
+            bool res = userthesaurus.ToggleFav(word, casedSynonym, project);
             if (res)
-                updater.AddCommand(word, synonymPlural, ServerCommand.FavWord);
+                updater.AddCommand(word, casedSynonym, ServerCommand.FavWord);
             else
-                updater.AddCommand(word, synonymPlural, ServerCommand.UnFavWord);
+                updater.AddCommand(word, casedSynonym, ServerCommand.UnFavWord);
 
             if (!suppressCallToUpdateThesaurus)
             {
@@ -826,8 +826,8 @@ namespace TalvoDex.Thesaurus
                 return false;
 
             // XOR clears every case flag that the word and synonym share. "Car" with "Auto" both
-            // carry FirstUpper|AllUpper, so the stored form is "auto". "car" with "Auto" keeps
-            // FirstUpper|AllUpper, so "Auto" is stored unchanged.
+            // carry FirstUpper|WordCaps, so the stored form is "auto". "car" with "Auto" keeps
+            // FirstUpper|WordCaps, so "Auto" is stored unchanged.
             synonym = TransformToCase(synonym, GetWordType(word) ^ GetWordType(synonym));
 
             word = word.ToLower();
@@ -1126,8 +1126,8 @@ namespace TalvoDex.Thesaurus
         }
         /// <summary>
         /// Examples: "hello" gives None. "Hello world" gives FirstUpper. "Hello World" gives
-        /// FirstUpper|AllUpper. "NASA" gives SingleLetter, and that flag excludes the others. A
-        /// one-character string never gets SingleLetter, so "A" gives FirstUpper|AllUpper.
+        /// FirstUpper|WordCaps. "NASA" gives AllCaps, and that flag excludes the others. A
+        /// one-character string never gets AllCaps, so "A" gives FirstUpper|WordCaps.
         /// Non-letters are ignored, except that whitespace starts a new word.
         /// </summary>
         private static SynonymCaseFlags GetWordType(string str)
@@ -1178,18 +1178,18 @@ namespace TalvoDex.Thesaurus
             }
             SynonymCaseFlags res = SynonymCaseFlags.None;
             if (bAllCaps)
-                res |= SynonymCaseFlags.SingleLetter;
+                res |= SynonymCaseFlags.AllCaps;
             else
             {
                 if (bFirstCap) res |= SynonymCaseFlags.FirstUpper;
-                if (bWordCaps) res |= SynonymCaseFlags.AllUpper;
+                if (bWordCaps) res |= SynonymCaseFlags.WordCaps;
             }
 
             return res;
         }
         /// <summary>
-        /// SingleLetter wins and uppercases everything. Otherwise the first letter follows
-        /// FirstUpper, the first letter of each later word follows AllUpper, and all other letters
+        /// AllCaps wins and uppercases everything. Otherwise the first letter follows
+        /// FirstUpper, the first letter of each later word follows WordCaps, and all other letters
         /// are lowercased. For example, "big red" with FirstUpper alone gives "Big red".
         /// Non-letters are copied unchanged.
         /// </summary>
@@ -1198,7 +1198,7 @@ namespace TalvoDex.Thesaurus
             string res = "";
             bool bWordStart = true;
             bool bFirstLetter = true;
-            if ((type & SynonymCaseFlags.SingleLetter) != 0)
+            if ((type & SynonymCaseFlags.AllCaps) != 0)
                 return str.ToUpper();
             char c;
             for (int i = 0; i < str.Length; ++i)
@@ -1218,7 +1218,7 @@ namespace TalvoDex.Thesaurus
                     else if (bWordStart)
                     {
                         bWordStart = false;
-                        if ((type & SynonymCaseFlags.AllUpper) != 0)
+                        if ((type & SynonymCaseFlags.WordCaps) != 0)
                             res += c.ToString().ToUpper();
                         else
                             res += c.ToString().ToLower();

@@ -169,7 +169,7 @@ namespace TalvoDex.Thesaurus
 				SCThesaurus.NewVersionAvailable(info);
 		}
 
-		private void StartAysncDownload()
+		private void StartAsyncDownload()
 		{
 			if( _bw != null)
 				_bw.Dispose();
@@ -235,7 +235,7 @@ namespace TalvoDex.Thesaurus
 			UserInfo ui = UserInfo.Instance;
 			if (ui != null && LicenseManager.IsBlocked && !_updateRunning)
 			{
-				StartAysncDownload();
+				StartAsyncDownload();
 				SetupAsyncDownloadHandler(DoCheckUpdates, UpdateTestFinished);
 				return true;
 			}
@@ -385,7 +385,7 @@ namespace TalvoDex.Thesaurus
 		{
 			if (LicenseManager.IsBlocked && !_updateRunning)
 			{
-				StartAysncDownload();
+				StartAsyncDownload();
 				SetupAsyncDownloadHandler(DoGetUpdates, DownloadUpdateFileComplete, FileDownloadProgress);
 				return true;
 			}
@@ -498,7 +498,7 @@ namespace TalvoDex.Thesaurus
 		{
 			if (!_updateRunning)
 			{
-				StartAysncDownload();
+				StartAsyncDownload();
 				SetupAsyncDownloadHandler(DoGetFullThesaurus, FullDownloadComplete, FullDownloadProgress);
 				return true;
 			}

@@ -85,7 +85,7 @@ namespace TalvoDex.Thesaurus
                     fire = true;
                 isAuthenticated = value;
                 if (fire)
-                    OnUserInformationRetreived();
+                    OnUserInformationRetrieved();
             }
         }
 
@@ -268,11 +268,11 @@ namespace TalvoDex.Thesaurus
 
         #endregion
 
-        private static void OnUserInformationRetreived()
+        private static void OnUserInformationRetrieved()
         {
             if ((mainForm != null) && (mainForm.InvokeRequired))
             {
-                mainForm.BeginInvoke(new ReloadCallback(OnUserInformationRetreived));
+                mainForm.BeginInvoke(new ReloadCallback(OnUserInformationRetrieved));
                 return;
             }
 
