@@ -1,10 +1,9 @@
-using System.IO;
 using System.Reflection;
 using TalvoDex.Spelling;
 using TalvoDex.Thesaurus;
 
 // Helpers of the program's start: the entry assembly, the main window handed to the parts that
-// need it, the options put in force, and a resource stream read whole.
+// need it, and the options put in force.
 namespace TalvoDex.Support
 {
     internal static class ExecutableLocator { public static Assembly GetEntryAssembly() { return Assembly.GetEntryAssembly() ?? typeof(ExecutableLocator).Assembly; } }
@@ -29,23 +28,6 @@ namespace TalvoDex.Support
             SCSpelling.UserDictionary = o.Spelling.UserDictionary;
             SCSpelling.IgnoreList = o.Spelling.IgnoreList;
             SCSpelling.LoadHunspellDatabase();
-        }
-    }
-
-    internal sealed partial class StreamHelper
-    {
-        /// <summary>Reads the whole stream; a missing resource stream gives null.</summary>
-        public static byte[] ReadAll(Stream stream)
-        {
-            if (stream == null)
-            {
-                return null;
-            }
-            using (MemoryStream buffer = new MemoryStream())
-            {
-                stream.CopyTo(buffer);
-                return buffer.ToArray();
-            }
         }
     }
 }
