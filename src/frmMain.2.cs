@@ -28,9 +28,9 @@ namespace TalvoDex
         {
             get
             {
-                if (ButtonItem123.Checked)
+                if (btnPreviewHtml.Checked)
                     return DocumentFormats.RawHtml;
-                else if (ButtonItem124.Checked)
+                else if (btnPreviewBrowser.Checked)
                     return DocumentFormats.WebBrowser;
                 else
                     return DocumentFormats.Text;
@@ -42,9 +42,9 @@ namespace TalvoDex
         {
             get
             {
-                if (ButtonItem97.Checked)
+                if (btnViewOriginal.Checked)
                     return DocumentViewModes.OriginalView;
-                else if (ButtonItem98.Checked)
+                else if (btnViewSpun.Checked)
                     return DocumentViewModes.SpinView;
                 else
                     return DocumentViewModes.SpinEditor;
@@ -78,14 +78,14 @@ namespace TalvoDex
 
             if (string.IsNullOrEmpty(headingText))
             {
-                LabelItem02.Visible = false;
-                ButtonItem47.Visible = true;
+                lblPopupHeading.Visible = false;
+                btnPopupSelectAll.Visible = true;
             }
             else
             {
-                LabelItem02.Text = headingText;
-                LabelItem02.Visible = true;
-                ButtonItem47.Visible = false;
+                lblPopupHeading.Text = headingText;
+                lblPopupHeading.Visible = true;
+                btnPopupSelectAll.Visible = false;
             }
 
             int x, y;
@@ -127,7 +127,7 @@ namespace TalvoDex
             // checked. The menu's own items stay; those a document added at the last right-click go.
             for (int i = 0; i < popupDocsMenu.SubItems.Count; i++)
             {
-                if (popupDocsMenu.SubItems[i].Name == "btnSpinRebuildSeparator" || Array.IndexOf(new DevComponents.DotNetBar.BaseItem[] { LabelItem02, ButtonItem47, ButtonItem12, ButtonItem13, ButtonItem14 }, popupDocsMenu.SubItems[i]) < 0)
+                if (popupDocsMenu.SubItems[i].Name == "btnSpinRebuildSeparator" || Array.IndexOf(new DevComponents.DotNetBar.BaseItem[] { lblPopupHeading, btnPopupSelectAll, btnPopupCut, btnPopupCopy, btnPopupPaste }, popupDocsMenu.SubItems[i]) < 0)
                 {
                     popupDocsMenu.SubItems.RemoveAt(i);
                     i--;
@@ -319,18 +319,18 @@ namespace TalvoDex
 
             if (document.DocumentChanged)
             {
-                ButtonItem50.Enabled = true;
-                ButtonItem48.Enabled = true;
-                ButtonItem49.Enabled = !string.IsNullOrEmpty(document.FileName);
+                btnMenuSaveAll.Enabled = true;
+                btnQatSave.Enabled = true;
+                btnMenuSave.Enabled = !string.IsNullOrEmpty(document.FileName);
 
                 // The parameter tells the save handler whether the document has never had a file
                 // name, marked as 1 (save as), or already has one, marked as 0 (save).
-                ButtonItem48.CommandParameter = string.IsNullOrEmpty(document.FileName) ? 1 : 0;
+                btnQatSave.CommandParameter = string.IsNullOrEmpty(document.FileName) ? 1 : 0;
             }
             else
             {
-                ButtonItem49.Enabled = false;
-                ButtonItem48.Enabled = false;
+                btnMenuSave.Enabled = false;
+                btnQatSave.Enabled = false;
             }
 
             // Text that is only whitespace counts as empty. hasSelText reads SpinEditor without
@@ -338,25 +338,25 @@ namespace TalvoDex
             bool hasText = document.SpinEditor != null && document.SpinEditor.Text != null && document.SpinEditor.Text.Trim().Length > 0;
             bool hasSelText = document.SpinEditor.SelectionLength > 0;
 
-            ButtonItem104.Enabled = hasText;
+            btnFind.Enabled = hasText;
 
-            ButtonItem105.Enabled = hasText && hasSelText;
-            ButtonItem99.Enabled = hasText && hasSelText;
-            ButtonItem100.Enabled = hasText && hasSelText;
-            ButtonItem120.Enabled = hasText && hasSelText;
-            ButtonItem121.Enabled = hasText && hasSelText;
-            ButtonItem101.Enabled = hasText && hasSelText;
+            btnReplace.Enabled = hasText && hasSelText;
+            btnSpinFavorites.Enabled = hasText && hasSelText;
+            btnSpinFavoritesAll.Enabled = hasText && hasSelText;
+            btnSpinBest.Enabled = hasText && hasSelText;
+            btnSpinBestAll.Enabled = hasText && hasSelText;
+            btnMultiSynonyms.Enabled = hasText && hasSelText;
 
-            ButtonItem78.Enabled = hasText;
-            ButtonItem72.Enabled = hasText;
-            ButtonItem05.Enabled = hasText;
-            ButtonItem73.Enabled = hasText;
+            btnCopyscape.Enabled = hasText;
+            btnPublishPrint.Enabled = hasText;
+            btnMenuPrint.Enabled = hasText;
+            btnDocumentInfo.Enabled = hasText;
             ButtonX09.Enabled = hasText;
 
-            ButtonItem70.Enabled = hasText && Importer.CanExportFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
-            ButtonItem75.Enabled = Importer.CanRebuildFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
+            btnExport.Enabled = hasText && Importer.CanExportFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
+            btnExportProject.Enabled = Importer.CanRebuildFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
 
-            ButtonItem68.Enabled = ButtonItem75.Enabled;
+            btnTaggingExportProject.Enabled = btnExportProject.Enabled;
         }
 
         #endregion Document Methods
@@ -403,38 +403,38 @@ namespace TalvoDex
         {
             // Line and position are zero-padded to five digits so the label width stays steady
             // while the caret moves.
-            LabelItem03.Text = Resources.TextLine + ": " + lineNo.ToString("00000") + " " + Resources.TextPosition + ": " + chaPos.ToString("00000");
-            LabelItem04.Text = wordCount + " " + Resources.TextWords + " - " + sentenceCount + " " + Resources.TextSentences + " - " + paragraphCount + " " + Resources.TextParagraphs;
+            lblStatusPosition.Text = Resources.TextLine + ": " + lineNo.ToString("00000") + " " + Resources.TextPosition + ": " + chaPos.ToString("00000");
+            lblStatusCounts.Text = wordCount + " " + Resources.TextWords + " - " + sentenceCount + " " + Resources.TextSentences + " - " + paragraphCount + " " + Resources.TextParagraphs;
 
             // A negative spin percentage hides the label. The bar is refreshed only when
             // visibility changes, which avoids a redraw on every caret move.
             if (spinPct >= 0)
             {
-                if (!LabelItem05.Visible)
+                if (!lblStatusSpin.Visible)
                 {
-                    LabelItem05.Visible = true;
+                    lblStatusSpin.Visible = true;
                     Bar02.Refresh();
                 }
                 // Invariant formatting keeps the decimal point the same under any user locale.
-                LabelItem05.Text = spinPct.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo) + "%";
+                lblStatusSpin.Text = spinPct.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo) + "%";
             }
-            else if (LabelItem05.Visible)
+            else if (lblStatusSpin.Visible)
             {
-                LabelItem05.Visible = false;
+                lblStatusSpin.Visible = false;
                 Bar02.Refresh();
             }
 
             if (IsTrialExpired && !LicenseManager.IsEvaluating && !IsRunning)
             {
-                if (!LabelItem17.Visible)
+                if (!lblStatusTrial.Visible)
                 {
-                    LabelItem17.Visible = true;
+                    lblStatusTrial.Visible = true;
                     Bar02.Refresh();
                 }
             }
-            else if (LabelItem17.Visible)
+            else if (lblStatusTrial.Visible)
             {
-                LabelItem17.Visible = false;
+                lblStatusTrial.Visible = false;
                 Bar02.Refresh();
             }
 
@@ -475,7 +475,7 @@ namespace TalvoDex
             // thesaurus threshold is reset only when either one changes.
             if (EmptyGuid != Options.Instance.Project.ActiveProject || QualityRating != quality)
             {
-                LabelItem15.Text = Resources.TextProject + ": " + (options != null ? options.Name : Resources.TextDefault);
+                lblStatusProject.Text = Resources.TextProject + ": " + (options != null ? options.Name : Resources.TextDefault);
 
                 SCThesaurus.ChangeQualityAndProject(quality, Options.Instance.Project.ActiveProject.ToString());
                 EmptyGuid = Options.Instance.Project.ActiveProject;
@@ -530,19 +530,19 @@ namespace TalvoDex
 
         public void SetDocumentView(DocumentViewModes viewMode)
         {
-            ButtonItem51.Checked = viewMode == DocumentViewModes.SpinEditor;
-            ButtonItem52.Checked = viewMode == DocumentViewModes.OriginalView;
-            ButtonItem53.Checked = viewMode == DocumentViewModes.SpinView;
-            UpdateTooltip(ButtonItem51);
-            UpdateTooltip(ButtonItem52);
-            UpdateTooltip(ButtonItem53);
+            btnStatusViewEditor.Checked = viewMode == DocumentViewModes.SpinEditor;
+            btnStatusViewOriginal.Checked = viewMode == DocumentViewModes.OriginalView;
+            btnStatusViewSpun.Checked = viewMode == DocumentViewModes.SpinView;
+            UpdateTooltip(btnStatusViewEditor);
+            UpdateTooltip(btnStatusViewOriginal);
+            UpdateTooltip(btnStatusViewSpun);
             
-            ButtonItem96.Checked = viewMode == DocumentViewModes.SpinEditor;
-            ButtonItem97.Checked = viewMode == DocumentViewModes.OriginalView;
-            ButtonItem98.Checked = viewMode == DocumentViewModes.SpinView;
-            UpdateTooltip(ButtonItem96);
-            UpdateTooltip(ButtonItem97);
-            UpdateTooltip(ButtonItem98);
+            btnViewEditor.Checked = viewMode == DocumentViewModes.SpinEditor;
+            btnViewOriginal.Checked = viewMode == DocumentViewModes.OriginalView;
+            btnViewSpun.Checked = viewMode == DocumentViewModes.SpinView;
+            UpdateTooltip(btnViewEditor);
+            UpdateTooltip(btnViewOriginal);
+            UpdateTooltip(btnViewSpun);
 
             if (viewMode == DocumentViewModes.SpinEditor)
             {
@@ -550,7 +550,7 @@ namespace TalvoDex
 
                 this.SetTitle(null);
 
-                if (RibbonTabItem05.Checked)
+                if (RibbonTabPreview.Checked)
                     RibbonTabHome.Select();
 
                 RibbonTabItemGroup.Visible = false;
@@ -566,8 +566,8 @@ namespace TalvoDex
 
                 RibbonTabItemGroup.Visible = true;
                 // Makes sure one preview format is always checked when the preview tab appears.
-                if (!ButtonItem122.Checked && !ButtonItem123.Checked && !ButtonItem124.Checked)
-                    ButtonItem122.Checked = true;
+                if (!btnPreviewText.Checked && !btnPreviewHtml.Checked && !btnPreviewBrowser.Checked)
+                    btnPreviewText.Checked = true;
             }
         }
 
@@ -579,7 +579,7 @@ namespace TalvoDex
 
         public bool isIdentifyMultiSyn
         {
-            get { return ButtonItem101.Checked; }
+            get { return btnMultiSynonyms.Checked; }
             set { }
         }
 
@@ -669,11 +669,11 @@ namespace TalvoDex
             }
             else if (command == Resources.PipeCommandFirst)
             {
-                Command24.Execute();
+                cmdSpinFavorites.Execute();
             }
             else if (command == Resources.PipeCommandSecond)
             {
-                Command27.Execute();
+                cmdSpinBest.Execute();
             }
             else if (command == Resources.PipeCommandSpin)
             {

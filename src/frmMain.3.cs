@@ -96,7 +96,7 @@ namespace TalvoDex
         {
             // Collapses the application menu container before any further action, including the
             // early return.
-            this.ItemContainer01.Expanded = false;
+            this.appMenuContainer.Expanded = false;
             if (LicenseManager.IsEnabled || !LicenseManager.IsLicensed)
             {
                 return;
@@ -178,7 +178,7 @@ namespace TalvoDex
 
         /// <summary>
         /// A null document unbinds every document command from the ribbon. A document binds its own
-        /// commands, while shared form commands such as Command09 and Command24 are bound to
+        /// commands, while shared form commands such as cmdSave and cmdSpinFavorites are bound to
         /// several buttons. The two branches are not exact mirrors, so a button added to one list
         /// usually needs adding to the other.
         /// </summary>
@@ -186,146 +186,146 @@ namespace TalvoDex
         {
             if (document == null)
             {
-                ButtonItem10.Command = null;
-                ButtonItem12.Command = null;
-                ButtonItem11.Command = null;
-                ButtonItem13.Command = null;
-                ButtonItem09.Command = null;
-                ButtonItem14.Command = null;
-                ButtonItem47.Command = null;
-                ButtonItem02.Command = null;
-                ButtonItem15.Command = null;
-                ButtonItem107.Command = null;
-                ButtonItem108.Command = null;
+                btnCut.Command = null;
+                btnPopupCut.Command = null;
+                btnCopy.Command = null;
+                btnPopupCopy.Command = null;
+                btnPaste.Command = null;
+                btnPopupPaste.Command = null;
+                btnPopupSelectAll.Command = null;
+                btnQatUndo.Command = null;
+                btnQatRedo.Command = null;
+                btnUndo.Command = null;
+                btnRedo.Command = null;
                 SliderItem.Command = null;
-                ButtonItem22.Command = null;
-                ButtonItem23.Command = null;
-                ButtonItem24.Command = null;
-                ButtonItem18.Command = null;
-                ButtonItem19.Command = null;
-                ButtonItem20.Command = null;
-                ButtonItem21.Command = null;
-                ButtonItem17.Command = null;
-                ButtonItem16.Command = null;
-                ButtonItem25.Command = null;
-                ButtonItem26.Command = null;
-                ButtonItem90.Command = null;
-                ButtonItem94.Command = null;
-                ButtonItem106.Command = null;
-                ButtonItem50.Command = null;
-                ButtonItem118.Command = null;
-                ButtonItem49.Command = null;
-                ButtonItem48.Command = null;
-                ButtonItem89.Command = null;
-                ButtonItem93.Command = null;
-                ButtonItem06.Command = null;
-                ButtonItem08.Command = null;
+                btnBold.Command = null;
+                btnItalic.Command = null;
+                btnUnderline.Command = null;
+                btnAlignLeft.Command = null;
+                btnAlignCenter.Command = null;
+                btnAlignRight.Command = null;
+                btnAlignJustify.Command = null;
+                btnBullets.Command = null;
+                btnNumbering.Command = null;
+                btnOutdent.Command = null;
+                btnIndent.Command = null;
+                btnSpelling.Command = null;
+                btnSynonyms.Command = null;
+                btnHyperlink.Command = null;
+                btnMenuSaveAll.Command = null;
+                btnMenuSaveAs.Command = null;
+                btnMenuSave.Command = null;
+                btnQatSave.Command = null;
+                btnCheckWord.Command = null;
+                btnSynonymWord.Command = null;
+                btnMenuPrintPreview.Command = null;
+                btnMenuProperties.Command = null;
                 ButtonX02.Command = null;
                 ButtonX03.Command = null;
                 ButtonX09.Command = null;
-                ButtonItem51.Command = null;
-                ButtonItem52.Command = null;
-                ButtonItem53.Command = null;
-                ButtonItem96.Command = null;
-                ButtonItem97.Command = null;
-                ButtonItem98.Command = null;
-                ButtonItem105.Command = null;
-                ButtonItem104.Command = null;
-                ButtonItem118.Enabled = false;
+                btnStatusViewEditor.Command = null;
+                btnStatusViewOriginal.Command = null;
+                btnStatusViewSpun.Command = null;
+                btnViewEditor.Command = null;
+                btnViewOriginal.Command = null;
+                btnViewSpun.Command = null;
+                btnReplace.Command = null;
+                btnFind.Command = null;
+                btnMenuSaveAs.Enabled = false;
                 SliderItem.Command = null;
-                ButtonItem99.Command = null;
-                ButtonItem100.Command = null;
-                ButtonItem120.Command = null;
-                ButtonItem121.Command = null;
-                ButtonItem101.Command = null;
-                ButtonItem70.Command = null;
-                ButtonItem78.Command = null;
-                ButtonItem05.Command = null;
-                ButtonItem72.Command = null;
-                ButtonItem73.Command = null;
-                ButtonItem03.Enabled = true;
-                ButtonItem04.Enabled = true;
-                ButtonItem07.Enabled = true;
-                ButtonItem01.Enabled = true;
+                btnSpinFavorites.Command = null;
+                btnSpinFavoritesAll.Command = null;
+                btnSpinBest.Command = null;
+                btnSpinBestAll.Command = null;
+                btnMultiSynonyms.Command = null;
+                btnExport.Command = null;
+                btnCopyscape.Command = null;
+                btnMenuPrint.Command = null;
+                btnPublishPrint.Command = null;
+                btnDocumentInfo.Command = null;
+                btnMenuNew.Enabled = true;
+                btnMenuOpen.Enabled = true;
+                btnMenuPageSetup.Enabled = true;
+                btnQatNew.Enabled = true;
             }
             else
             {
-                ButtonItem10.Command = document.docCommandCut;
-                ButtonItem12.Command = document.docCommandCut;
-                ButtonItem11.Command = document.docCommandCopy;
-                ButtonItem13.Command = document.docCommandCopy;
-                ButtonItem09.Command = document.docCommandPaste;
-                ButtonItem14.Command = document.docCommandPaste;
-                ButtonItem47.Command = document.docCommandSelectAll;
-                ButtonItem02.Command = document.docCommandUndo;
-                ButtonItem15.Command = document.docCommandRedo;
-                ButtonItem107.Command = document.docCommandUndo;
-                ButtonItem108.Command = document.docCommandRedo;
-                ButtonItem22.Command = document.docCommandFontBold;
-                ButtonItem23.Command = document.docCommandFontItalic;
-                ButtonItem24.Command = document.docCommandFontUnderline;
-                ButtonItem18.Command = document.docCommandAlignLeft;
-                ButtonItem19.Command = document.docCommandAlignCenter;
-                ButtonItem20.Command = document.docCommandAlignRight;
-                ButtonItem21.Command = document.docCommandAlignJustify;
-                ButtonItem17.Command = document.docCommandParaBullet;
-                ButtonItem16.Command = document.docCommandParaNumberList;
-                ButtonItem25.Command = document.docCommandParaUnindent;
-                ButtonItem26.Command = document.docCommandParaIndent;
-                ButtonItem90.Command = document.docCommandSpelling;
-                ButtonItem94.Command = document.docCommandSynonyms;
-                ButtonItem106.Command = document.docCommandHyperlink;
-                ButtonItem50.Command = Command09;
-                ButtonItem118.Command = Command09;
-                ButtonItem49.Command = Command09;
-                ButtonItem48.Command = Command09;
-                ButtonItem89.Command = document.docCommandManualSpell;
-                ButtonItem93.Command = document.docCommandManualSynonym;
-                ButtonItem06.Command = Command07;
-                ButtonItem08.Command = Command08;
+                btnCut.Command = document.docCommandCut;
+                btnPopupCut.Command = document.docCommandCut;
+                btnCopy.Command = document.docCommandCopy;
+                btnPopupCopy.Command = document.docCommandCopy;
+                btnPaste.Command = document.docCommandPaste;
+                btnPopupPaste.Command = document.docCommandPaste;
+                btnPopupSelectAll.Command = document.docCommandSelectAll;
+                btnQatUndo.Command = document.docCommandUndo;
+                btnQatRedo.Command = document.docCommandRedo;
+                btnUndo.Command = document.docCommandUndo;
+                btnRedo.Command = document.docCommandRedo;
+                btnBold.Command = document.docCommandFontBold;
+                btnItalic.Command = document.docCommandFontItalic;
+                btnUnderline.Command = document.docCommandFontUnderline;
+                btnAlignLeft.Command = document.docCommandAlignLeft;
+                btnAlignCenter.Command = document.docCommandAlignCenter;
+                btnAlignRight.Command = document.docCommandAlignRight;
+                btnAlignJustify.Command = document.docCommandAlignJustify;
+                btnBullets.Command = document.docCommandParaBullet;
+                btnNumbering.Command = document.docCommandParaNumberList;
+                btnOutdent.Command = document.docCommandParaUnindent;
+                btnIndent.Command = document.docCommandParaIndent;
+                btnSpelling.Command = document.docCommandSpelling;
+                btnSynonyms.Command = document.docCommandSynonyms;
+                btnHyperlink.Command = document.docCommandHyperlink;
+                btnMenuSaveAll.Command = cmdSave;
+                btnMenuSaveAs.Command = cmdSave;
+                btnMenuSave.Command = cmdSave;
+                btnQatSave.Command = cmdSave;
+                btnCheckWord.Command = document.docCommandManualSpell;
+                btnSynonymWord.Command = document.docCommandManualSynonym;
+                btnMenuPrintPreview.Command = cmdPrintPreview;
+                btnMenuProperties.Command = cmdDocumentProperties;
                 ButtonX02.Command = document.docCommandNext;
                 ButtonX03.Command = document.docCommandPrevious;
-                ButtonX09.Command = Command10;
-                ButtonItem51.Command = document.docCommandEditor;
-                ButtonItem52.Command = document.docCommandEditor;
-                ButtonItem53.Command = document.docCommandEditor;
-                ButtonItem96.Command = document.docCommandEditor;
-                ButtonItem97.Command = document.docCommandEditor;
-                ButtonItem98.Command = document.docCommandEditor;
+                ButtonX09.Command = cmdDensityReport;
+                btnStatusViewEditor.Command = document.docCommandEditor;
+                btnStatusViewOriginal.Command = document.docCommandEditor;
+                btnStatusViewSpun.Command = document.docCommandEditor;
+                btnViewEditor.Command = document.docCommandEditor;
+                btnViewOriginal.Command = document.docCommandEditor;
+                btnViewSpun.Command = document.docCommandEditor;
                 SliderItem.Command = document.docCommandZoom;
-                ButtonItem99.Command = Command24;
-                ButtonItem100.Command = Command24;
-                ButtonItem120.Command = Command27;
-                ButtonItem121.Command = Command27;
-                ButtonItem101.Command = Command50;
-                ButtonItem104.Command = Command25;
-                ButtonItem105.Command = Command26;
-                ButtonItem70.Command = Command37;
-                ButtonItem78.Command = Command43;
-                ButtonItem05.Command = Command42;
-                ButtonItem72.Command = Command42;
-                ButtonItem73.Command = Command39;
-                ButtonItem08.Enabled = true;
-                ButtonItem06.Enabled = true;
-                ButtonItem118.Enabled = true;
+                btnSpinFavorites.Command = cmdSpinFavorites;
+                btnSpinFavoritesAll.Command = cmdSpinFavorites;
+                btnSpinBest.Command = cmdSpinBest;
+                btnSpinBestAll.Command = cmdSpinBest;
+                btnMultiSynonyms.Command = cmdMultiSynonyms;
+                btnFind.Command = cmdFind;
+                btnReplace.Command = cmdReplace;
+                btnExport.Command = cmdExport;
+                btnCopyscape.Command = cmdOpenCopyscape;
+                btnMenuPrint.Command = cmdPrint;
+                btnPublishPrint.Command = cmdPrint;
+                btnDocumentInfo.Command = cmdDocumentInfo;
+                btnMenuProperties.Enabled = true;
+                btnMenuPrintPreview.Enabled = true;
+                btnMenuSaveAs.Enabled = true;
             }
 
-            // Buttons 31 to 44 are enabled only when they carry text. This runs whatever the
+            // The recent document buttons are enabled only when they carry text. This runs whatever the
             // document state, so empty slots stay disabled.
-            ButtonItem31.Enabled = !string.IsNullOrEmpty(ButtonItem31.Text);
-            ButtonItem32.Enabled = !string.IsNullOrEmpty(ButtonItem32.Text);
-            ButtonItem33.Enabled = !string.IsNullOrEmpty(ButtonItem33.Text);
-            ButtonItem34.Enabled = !string.IsNullOrEmpty(ButtonItem34.Text);
-            ButtonItem35.Enabled = !string.IsNullOrEmpty(ButtonItem35.Text);
-            ButtonItem36.Enabled = !string.IsNullOrEmpty(ButtonItem36.Text);
-            ButtonItem37.Enabled = !string.IsNullOrEmpty(ButtonItem37.Text);
-            ButtonItem38.Enabled = !string.IsNullOrEmpty(ButtonItem38.Text);
-            ButtonItem39.Enabled = !string.IsNullOrEmpty(ButtonItem39.Text);
-            ButtonItem40.Enabled = !string.IsNullOrEmpty(ButtonItem40.Text);
-            ButtonItem41.Enabled = !string.IsNullOrEmpty(ButtonItem41.Text);
-            ButtonItem42.Enabled = !string.IsNullOrEmpty(ButtonItem42.Text);
-            ButtonItem43.Enabled = !string.IsNullOrEmpty(ButtonItem43.Text);
-            ButtonItem44.Enabled = !string.IsNullOrEmpty(ButtonItem44.Text);
+            btnRecentDocument1.Enabled = !string.IsNullOrEmpty(btnRecentDocument1.Text);
+            btnRecentDocument2.Enabled = !string.IsNullOrEmpty(btnRecentDocument2.Text);
+            btnRecentDocument3.Enabled = !string.IsNullOrEmpty(btnRecentDocument3.Text);
+            btnRecentDocument4.Enabled = !string.IsNullOrEmpty(btnRecentDocument4.Text);
+            btnRecentDocument5.Enabled = !string.IsNullOrEmpty(btnRecentDocument5.Text);
+            btnRecentDocument6.Enabled = !string.IsNullOrEmpty(btnRecentDocument6.Text);
+            btnRecentDocument7.Enabled = !string.IsNullOrEmpty(btnRecentDocument7.Text);
+            btnRecentDocument8.Enabled = !string.IsNullOrEmpty(btnRecentDocument8.Text);
+            btnRecentDocument9.Enabled = !string.IsNullOrEmpty(btnRecentDocument9.Text);
+            btnRecentDocument10.Enabled = !string.IsNullOrEmpty(btnRecentDocument10.Text);
+            btnRecentDocument11.Enabled = !string.IsNullOrEmpty(btnRecentDocument11.Text);
+            btnRecentDocument12.Enabled = !string.IsNullOrEmpty(btnRecentDocument12.Text);
+            btnRecentDocument13.Enabled = !string.IsNullOrEmpty(btnRecentDocument13.Text);
+            btnRecentDocument14.Enabled = !string.IsNullOrEmpty(btnRecentDocument14.Text);
             // Invalidating with true repaints the child controls as well, so the ribbon shows the
             // new enabled states straight away.
             this.Invalidate(true);
@@ -336,7 +336,7 @@ namespace TalvoDex
             // While the drop-down is open, the dirty flag is reset and the preview target is
             // captured. Once it closes without a selection (IsDirty still false), the preview
             // colour is cleared. A colour picked through SetColorPickerState is kept.
-            if (ColorPickerDropDown01.Expanded)
+            if (colorTint.Expanded)
             {
                 IsDirty = false;
                 DisplayStyle = ColorPreview.Target;
@@ -359,7 +359,7 @@ namespace TalvoDex
             // Marks that a real selection happened, so closing the drop-down keeps the colour
             // instead of resetting the preview. The selection is also stored in Tag.
             IsDirty = true;
-            ColorPickerDropDown01.Tag = ColorPickerDropDown01.SelectedColor;
+            colorTint.Tag = colorTint.SelectedColor;
         }
 
         private void RefreshViews(object sender, EventArgs e)
@@ -374,7 +374,7 @@ namespace TalvoDex
             {
                 return;
             }
-            this.ItemContainer01.Expanded = false;
+            this.appMenuContainer.Expanded = false;
             ICommandSource source = sender as ICommandSource;
 
             string fileName = "";
@@ -406,7 +406,7 @@ namespace TalvoDex
 
         private void CloseDocumentCommand(object sender, EventArgs e)
         {
-            this.ItemContainer01.Expanded = false;
+            this.appMenuContainer.Expanded = false;
             ICommandSource source = sender as ICommandSource;
             if ((source == null) || (source.CommandParameter == null))
             {
@@ -448,7 +448,7 @@ namespace TalvoDex
                     // The button is disabled for the whole save-all run and turned back on only if
                     // a save-as for an unnamed document returns false. Documents that already have
                     // a file name are saved without a prompt.
-                    ButtonItem50.Enabled = false;
+                    btnMenuSaveAll.Enabled = false;
                     foreach (Form child in this.MdiChildren)
                     {
                         frmDocument childDocument = child as frmDocument;
@@ -460,7 +460,7 @@ namespace TalvoDex
                         {
                             if (!this.SaveFileAs(childDocument))
                             {
-                                ButtonItem50.Enabled = true;
+                                btnMenuSaveAll.Enabled = true;
                             }
                         }
                         else
@@ -504,10 +504,10 @@ namespace TalvoDex
         {
             // Every sub-item from index 1 on is cast to ButtonItem, so any other item type placed
             // in that container throws here.
-            for (int index = 1; index < ItemContainer04.SubItems.Count; index++)
+            for (int index = 1; index < recentDocumentsContainer.SubItems.Count; index++)
             {
-                ButtonItem item = (ButtonItem)ItemContainer04.SubItems[index];
-                // Slot 0 of ItemContainer04 is never touched, so menu slot n shows entry n - 1.
+                ButtonItem item = (ButtonItem)recentDocumentsContainer.SubItems[index];
+                // Slot 0 of recentDocumentsContainer is never touched, so menu slot n shows entry n - 1.
                 // With 3 entries and 10 sub-items, slots 1 to 3 are filled and slots 4 to 9 are
                 // blanked and disabled. Entries beyond the slot count are not shown.
                 if (index < Options.Instance.Miscellaneous.FileList.Count + 1)
@@ -696,11 +696,11 @@ namespace TalvoDex
             {
                 if (parameter == ResourceStrings.GetLocalizedString(5937))
                 {
-                    Options.Instance.Miscellaneous.AutoSpell = ButtonItem88.Checked;
+                    Options.Instance.Miscellaneous.AutoSpell = btnAutoSpelling.Checked;
                 }
                 else if (parameter == ResourceStrings.GetLocalizedString(7811))
                 {
-                    Options.Instance.Miscellaneous.AutoSynonym = ButtonItem92.Checked;
+                    Options.Instance.Miscellaneous.AutoSynonym = btnAutoSynonyms.Checked;
                 }
             }
             this.UpdateTooltip(sender);
@@ -718,7 +718,7 @@ namespace TalvoDex
 
         private void PrintPreviewDocument(object sender, EventArgs e)
         {
-            this.ItemContainer01.Expanded = false;
+            this.appMenuContainer.Expanded = false;
             frmDocument document = this.ActiveMdiChild as frmDocument;
             if (document != null)
             {

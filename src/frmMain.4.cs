@@ -49,11 +49,11 @@ namespace TalvoDex
          if (iRowIndex < 0) return;
          // The replace command's enabled state decides whether a grid click may open the replace
          // dialog.
-         if (!ButtonItem105.Enabled) return;
+         if (!btnReplace.Enabled) return;
 
          // The replace dialog is opened before its search text is set, because OnReplaceClicked
          // creates ReplaceForm when none is open.
-         OnReplaceClicked(ButtonItem105, EventArgs.Empty);
+         OnReplaceClicked(btnReplace, EventArgs.Empty);
 
          ReplaceForm.SetSearchText(
             DataGridView01[evtArgs.ColumnIndex, evtArgs.RowIndex].Value.ToString());
@@ -61,7 +61,7 @@ namespace TalvoDex
 
       private void OnSidebarToggled(object objSender, EventArgs evtArgs)
       {
-         ButtonItem47.Visible = true;
+         btnPopupSelectAll.Visible = true;
       }
 
       private void OnResetWorkspaceClicked(object objSender, EventArgs evtArgs)
@@ -115,91 +115,91 @@ namespace TalvoDex
          switch (Options.Instance.GUI.Style)
          {
             case eStyle.Office2010Blue:
-               ButtonItem28.Checked = true;
-               ButtonItem29.Checked = false;
-               ButtonItem30.Checked = false;
+               btnStyleBlue.Checked = true;
+               btnStyleSilver.Checked = false;
+               btnStyleBlack.Checked = false;
                break;
             case eStyle.Office2010Silver:
-               ButtonItem28.Checked = false;
-               ButtonItem29.Checked = true;
-               ButtonItem30.Checked = false;
+               btnStyleBlue.Checked = false;
+               btnStyleSilver.Checked = true;
+               btnStyleBlack.Checked = false;
                break;
             case eStyle.Office2010Black:
-               ButtonItem28.Checked = false;
-               ButtonItem29.Checked = false;
-               ButtonItem30.Checked = true;
+               btnStyleBlue.Checked = false;
+               btnStyleSilver.Checked = false;
+               btnStyleBlack.Checked = true;
                break;
          }
 
-         ButtonItem92.Checked = Options.Instance.Miscellaneous.AutoSynonym;
-         ButtonItem88.Checked = Options.Instance.Miscellaneous.AutoSpell;
-         UpdateTooltip(ButtonItem92);
-         UpdateTooltip(ButtonItem88);
+         btnAutoSynonyms.Checked = Options.Instance.Miscellaneous.AutoSynonym;
+         btnAutoSpelling.Checked = Options.Instance.Miscellaneous.AutoSpell;
+         UpdateTooltip(btnAutoSynonyms);
+         UpdateTooltip(btnAutoSpelling);
 
          // The font combos match by display text, so a saved font name or size with no matching
          // entry leaves the current selection in place.
-         foreach (ComboItem objItem in ComboBoxItem01.Items)
+         foreach (ComboItem objItem in cboEditorFont.Items)
          {
             if (Options.Instance.Fonts.EditorFont.Name == objItem.Text)
-               ComboBoxItem01.SelectedItem = objItem;
+               cboEditorFont.SelectedItem = objItem;
          }
-         foreach (ComboItem objItem in ComboBoxItem02.Items)
+         foreach (ComboItem objItem in cboEditorFontSize.Items)
          {
             // The size is compared as text, so a saved size of 10.5 only matches an entry whose
             // text is exactly "10.5".
             if (Options.Instance.Fonts.EditorFont.Size.ToString() == objItem.Text)
-               ComboBoxItem02.SelectedItem = objItem;
+               cboEditorFontSize.SelectedItem = objItem;
          }
 
-         ColorPickerDropDown09.SelectedColor = Options.Instance.Colors.NormalText;
-         ColorPickerDropDown02.SelectedColor = Options.Instance.Colors.NoSynonymFoundText;
-         ColorPickerDropDown03.SelectedColor = Options.Instance.Colors.NoSpellingFoundText;
-         ColorPickerDropDown04.SelectedColor = Options.Instance.Colors.HTMLTagText;
-         ColorPickerDropDown05.SelectedColor = Options.Instance.Colors.SpinLevel1Text;
-         ColorPickerDropDown06.SelectedColor = Options.Instance.Colors.SpinLevel2Text;
-         ColorPickerDropDown07.SelectedColor = Options.Instance.Colors.SpinLevel3Text;
-         ColorPickerDropDown08.SelectedColor = Options.Instance.Colors.SpinLevel4Text;
-         ColorPickerDropDown10.SelectedColor = Options.Instance.Colors.TagText;
-         ColorPickerDropDown11.SelectedColor = Options.Instance.Colors.Protect;
+         colorNormalText.SelectedColor = Options.Instance.Colors.NormalText;
+         colorNoSynonym.SelectedColor = Options.Instance.Colors.NoSynonymFoundText;
+         colorNoSpelling.SelectedColor = Options.Instance.Colors.NoSpellingFoundText;
+         colorHtmlTag.SelectedColor = Options.Instance.Colors.HTMLTagText;
+         colorSpinLevel1.SelectedColor = Options.Instance.Colors.SpinLevel1Text;
+         colorSpinLevel2.SelectedColor = Options.Instance.Colors.SpinLevel2Text;
+         colorSpinLevel3.SelectedColor = Options.Instance.Colors.SpinLevel3Text;
+         colorSpinLevel4.SelectedColor = Options.Instance.Colors.SpinLevel4Text;
+         colorTag.SelectedColor = Options.Instance.Colors.TagText;
+         colorProtected.SelectedColor = Options.Instance.Colors.Protect;
 
-         UpdateTooltip(ColorPickerDropDown09);
-         UpdateTooltip(ColorPickerDropDown02);
-         UpdateTooltip(ColorPickerDropDown03);
-         UpdateTooltip(ColorPickerDropDown04);
-         UpdateTooltip(ColorPickerDropDown05);
-         UpdateTooltip(ColorPickerDropDown06);
-         UpdateTooltip(ColorPickerDropDown07);
-         UpdateTooltip(ColorPickerDropDown08);
-         UpdateTooltip(ColorPickerDropDown10);
-         UpdateTooltip(ColorPickerDropDown11);
+         UpdateTooltip(colorNormalText);
+         UpdateTooltip(colorNoSynonym);
+         UpdateTooltip(colorNoSpelling);
+         UpdateTooltip(colorHtmlTag);
+         UpdateTooltip(colorSpinLevel1);
+         UpdateTooltip(colorSpinLevel2);
+         UpdateTooltip(colorSpinLevel3);
+         UpdateTooltip(colorSpinLevel4);
+         UpdateTooltip(colorTag);
+         UpdateTooltip(colorProtected);
 
-         foreach (ComboItem objItem in ComboBoxItem03.Items)
+         foreach (ComboItem objItem in cboDensityWordLength.Items)
          {
             if (Options.Instance.Miscellaneous.DensityMinWordLength.ToString() == objItem.Text)
-               ComboBoxItem03.SelectedItem = objItem;
+               cboDensityWordLength.SelectedItem = objItem;
          }
 
-         ButtonItem58.Checked = Options.Instance.Miscellaneous.QuickSynShowQuality;
-         ButtonItem59.Checked = Options.Instance.Miscellaneous.QuickSynShowFav;
-         ButtonItem60.Checked = Options.Instance.Miscellaneous.SpinSkipNonSyn;
-         ButtonItem61.Checked = Options.Instance.Miscellaneous.ShowWarnings;
-         ButtonItem62.Checked = Options.Instance.Miscellaneous.AutoUpdates;
-         ButtonItem79.Checked = Options.Instance.Miscellaneous.AutoLearn;
-         ButtonItem116.Checked = Options.Instance.Miscellaneous.ShowProjectOnForms;
-         ButtonItem119.Checked = Options.Instance.Colors.DisableColoring;
+         btnShowQuality.Checked = Options.Instance.Miscellaneous.QuickSynShowQuality;
+         btnShowFavorites.Checked = Options.Instance.Miscellaneous.QuickSynShowFav;
+         btnSkipNonSynonyms.Checked = Options.Instance.Miscellaneous.SpinSkipNonSyn;
+         btnShowWarnings.Checked = Options.Instance.Miscellaneous.ShowWarnings;
+         btnAutoUpdates.Checked = Options.Instance.Miscellaneous.AutoUpdates;
+         btnAutoLearn.Checked = Options.Instance.Miscellaneous.AutoLearn;
+         btnShowProject.Checked = Options.Instance.Miscellaneous.ShowProjectOnForms;
+         btnNoColoring.Checked = Options.Instance.Colors.DisableColoring;
 
-         UpdateTooltip(ButtonItem58);
-         UpdateTooltip(ButtonItem59);
-         UpdateTooltip(ButtonItem60);
-         UpdateTooltip(ButtonItem61);
-         UpdateTooltip(ButtonItem62);
-         UpdateTooltip(ButtonItem79);
-         UpdateTooltip(ButtonItem116);
-         UpdateTooltip(ButtonItem119);
-         // ButtonItem122 and ButtonItem123 get their tooltips refreshed here without their checked
+         UpdateTooltip(btnShowQuality);
+         UpdateTooltip(btnShowFavorites);
+         UpdateTooltip(btnSkipNonSynonyms);
+         UpdateTooltip(btnShowWarnings);
+         UpdateTooltip(btnAutoUpdates);
+         UpdateTooltip(btnAutoLearn);
+         UpdateTooltip(btnShowProject);
+         UpdateTooltip(btnNoColoring);
+         // btnPreviewText and btnPreviewHtml get their tooltips refreshed here without their checked
          // state being set from the settings.
-         UpdateTooltip(ButtonItem122);
-         UpdateTooltip(ButtonItem123);
+         UpdateTooltip(btnPreviewText);
+         UpdateTooltip(btnPreviewHtml);
 
          // Every MDI child is cast to frmDocument here, so any other kind of child window would
          // throw.
@@ -207,24 +207,24 @@ namespace TalvoDex
             ((frmDocument) objMdiChild).SetDirty();
 
          // The quality list is rebuilt on every call, so the entries are not added twice.
-         ComboBoxItem04.Items.Clear();
+         cboMinSpinQuality.Items.Clear();
          foreach (QualityRating eQualityRating in Enum.GetValues(typeof(QualityRating)))
          {
             // Ratings whose numeric value is below 16 are never offered as a minimum spin quality.
             if ((int)eQualityRating < 16) continue;
-            int iIndex = ComboBoxItem04.Items.Add(
+            int iIndex = cboMinSpinQuality.Items.Add(
                new ComboItem(string.Format(LocalizationHelper.Culture.Miscellaneous.QualityRatings,
                                            eQualityRating.ToString()),
                              eQualityRating.ToString()));
             // The selected entry is the one whose numeric value equals the saved minimum; if none
             // matches, nothing is selected.
             if ((int)eQualityRating == Options.Instance.Miscellaneous.MinSpinQuality)
-               ComboBoxItem04.SelectedIndex = iIndex;
+               cboMinSpinQuality.SelectedIndex = iIndex;
          }
 
          // The two export commands are enabled only while at least one export location is saved.
-         ButtonItem75.Enabled = (Options.Instance.Export.Profiles.Count > 0);
-         ButtonItem68.Enabled = (Options.Instance.Export.Profiles.Count > 0);
+         btnExportProject.Enabled = (Options.Instance.Export.Profiles.Count > 0);
+         btnTaggingExportProject.Enabled = (Options.Instance.Export.Profiles.Count > 0);
 
          UpdateProjectAndQualityRating();
       }
@@ -464,8 +464,8 @@ namespace TalvoDex
 
          ProgressBarItem.Visible = false;
          // After a failure both update commands are enabled again so the download can be retried.
-         ButtonItem95.Enabled = true;
-         ButtonItem103.Enabled = true;
+         btnGetUpdates.Enabled = true;
+         btnUpdates.Enabled = true;
 
          frmUpdatesFailed objUpdateForm = new frmUpdatesFailed(this);
          Rectangle rctPosition = Bounds;
@@ -495,9 +495,9 @@ namespace TalvoDex
       {
          // If the update command is already enabled, it is pulsed to draw attention instead of
          // showing a new notice.
-         if (ButtonItem103.Enabled)
+         if (btnUpdates.Enabled)
          {
-            ButtonItem103.Pulse(10);
+            btnUpdates.Pulse(10);
          }
          else if (Options.Instance.Miscellaneous.AutoUpdates)
          {
@@ -505,14 +505,14 @@ namespace TalvoDex
             // is already present.
             if (SCThesaurus.IsValidSCThesaurus)
             {
-               ButtonItem95.Enabled = false;
-               ButtonItem103.Enabled = false;
+               btnGetUpdates.Enabled = false;
+               btnUpdates.Enabled = false;
             }
          }
          else
          {
-            ButtonItem95.Enabled = true;
-            ButtonItem103.Enabled = true;
+            btnGetUpdates.Enabled = true;
+            btnUpdates.Enabled = true;
 
             frmUpdatesAvailable objUpdateForm = new frmUpdatesAvailable(this);
             Rectangle rctPosition = Bounds;
@@ -554,8 +554,8 @@ namespace TalvoDex
       {
          if (SCThesaurus.IsValidSCThesaurus)
          {
-            ButtonItem95.Enabled = false;
-            ButtonItem103.Enabled = false;
+            btnGetUpdates.Enabled = false;
+            btnUpdates.Enabled = false;
          }
       }
 

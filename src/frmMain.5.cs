@@ -316,7 +316,7 @@ namespace TalvoDex
             e.Effect = DragDropEffects.Move;
         }
         /// <summary>
-        /// When no document is open, Command01 is executed to create one and the drop goes to
+        /// When no document is open, cmdNewDocument is executed to create one and the drop goes to
         /// whatever becomes active; if still none, the drop is ignored.
         /// </summary>
         private void HandleDragDrop(object sender, DragEventArgs e)
@@ -324,7 +324,7 @@ namespace TalvoDex
             frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
             if (frmDocument == null)
             {
-                Command01.Execute();
+                cmdNewDocument.Execute();
                 frmDocument = (this.ActiveMdiChild as frmDocument);
             }
             if (frmDocument != null)
@@ -457,7 +457,7 @@ namespace TalvoDex
 
         private void Undo(object sender, EventArgs e)
         {
-            Command47.Execute();
+            cmdUndo.Execute();
         }
 
         /// <summary>
@@ -476,31 +476,31 @@ namespace TalvoDex
             string text = Convert.ToString(commandSource.CommandParameter);
             if (text == ResourceStrings.GetLocalizedString(29572))
             {
-                ButtonItem122.Checked = true;
-                ButtonItem123.Checked = false;
-                ButtonItem124.Checked = false;
+                btnPreviewText.Checked = true;
+                btnPreviewHtml.Checked = false;
+                btnPreviewBrowser.Checked = false;
             }
             else
             {
                 if (text == ResourceStrings.GetLocalizedString(29829))
                 {
-                    ButtonItem122.Checked = false;
-                    ButtonItem123.Checked = true;
-                    ButtonItem124.Checked = false;
+                    btnPreviewText.Checked = false;
+                    btnPreviewHtml.Checked = true;
+                    btnPreviewBrowser.Checked = false;
                 }
                 else
                 {
                     if (text == ResourceStrings.GetLocalizedString(30071))
                     {
-                        ButtonItem122.Checked = false;
-                        ButtonItem123.Checked = false;
-                        ButtonItem124.Checked = true;
+                        btnPreviewText.Checked = false;
+                        btnPreviewHtml.Checked = false;
+                        btnPreviewBrowser.Checked = true;
                     }
                 }
             }
-            this.UpdateTooltip(ButtonItem122);
-            this.UpdateTooltip(ButtonItem123);
-            this.UpdateTooltip(ButtonItem124);
+            this.UpdateTooltip(btnPreviewText);
+            this.UpdateTooltip(btnPreviewHtml);
+            this.UpdateTooltip(btnPreviewBrowser);
             doc.RefreshView();
         }
 
@@ -571,16 +571,16 @@ namespace TalvoDex
             AddButton.Click += new EventHandler(this.UpdateToggleButtons);
             ButtonX08.Click += new EventHandler(this.UpdateToggleButtons);
             ButtonX05.Click += new EventHandler(this.UpdateToggleButtons);
-            Command19.Executed += new EventHandler(this.ReloadDocumentWords);
-            Command18.Executed += new EventHandler(this.HandleCommandClick);
-            Command20.Executed += new EventHandler(this.ApplyFilterText);
+            cmdQuickSpinRateUp.Executed += new EventHandler(this.ReloadDocumentWords);
+            cmdQuickSpinMenu.Executed += new EventHandler(this.HandleCommandClick);
+            cmdQuickSpinAdd.Executed += new EventHandler(this.ApplyFilterText);
             FilterTextBox.KeyDown += new KeyEventHandler(this.HandleEnterKey);
             ListBoxX02.VisibleChanged += new EventHandler(this.RefreshSentenceSynonyms);
             ListBoxX02.Enter += new EventHandler(this.SelectSentenceSynonymText);
             AddSynonymButton.Enter += new EventHandler(this.SelectSentenceSynonymText);
             replaceTextBox.Enter += new EventHandler(this.SelectSentenceSynonymText);
-            Command28.Executed += new EventHandler(this.ApplySynonymSelection);
-            Command49.Executed += new EventHandler(this.LookupSentenceSynonyms);
+            cmdAddSentenceSynonym.Executed += new EventHandler(this.ApplySynonymSelection);
+            cmdSpinSentenceSynonym.Executed += new EventHandler(this.LookupSentenceSynonyms);
             replaceTextBox.KeyDown += new KeyEventHandler(this.OnSynonymTextKeyDown);
             replaceTextBox.TextChanged += new EventHandler(this.UpdateSentenceButtons);
             ListBoxX02.MouseDown += new MouseEventHandler(this.ShowSynonymContextMenu);
@@ -589,13 +589,13 @@ namespace TalvoDex
             AddParagraphSynonymButton.Enter += new EventHandler(this.SelectParagraphSynonymText);
             ParagraphTextBox.TextChanged += new EventHandler(textBoxParagraphSpin_TextChanged);
             ParagraphTextBox.KeyDown += new KeyEventHandler(this.OnParagraphTextKeyDown);
-            Command46.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
-            Command48.Executed += new EventHandler(this.LookupParagraphSynonyms);
+            cmdAddParagraphSynonym.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
+            cmdSpinParagraphSynonym.Executed += new EventHandler(this.LookupParagraphSynonyms);
             ListBoxX03.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
             ListBoxX03.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
             PanelDockContainer04.VisibleChanged += new EventHandler(this.OnSynonymPanelShown);
-            Command29.Executed += new EventHandler(this.OnSynonymMenuItemApply);
-            Command30.Executed += new EventHandler(this.OnSynonymMenuItemClick);
+            cmdRemoveSynonym.Executed += new EventHandler(this.OnSynonymMenuItemApply);
+            cmdFindSynonym.Executed += new EventHandler(this.OnSynonymMenuItemClick);
 
             appCommandNextDelimitedText.Executed += new EventHandler(NextSentenceButton_Click);
             appCommandPreviousDelimitedText.Executed += new EventHandler(PreviousSentenceButton_Click);

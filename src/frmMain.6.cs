@@ -406,18 +406,18 @@ namespace TalvoDex
 				QualityRating rating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, ((ListBoxXRow)this.ListBoxX01.Items[num]).Value);
 				if ((rating & QualityRating.Favorite) == QualityRating.Favorite)
 				{
-					this.ButtonItem56.Text = "Add to &Favorites";
-					this.ButtonItem56.Image = (Image)resources.GetObject("thumbsUpSyn");
+					this.btnQuickSpinFavorite.Text = "Add to &Favorites";
+					this.btnQuickSpinFavorite.Image = (Image)resources.GetObject("thumbsUpSyn");
 				}
 				else
 				{
-					this.ButtonItem56.Text = "bookPencil";
-					this.ButtonItem56.Image = (Image)resources.GetObject("bookPencil");
+					this.btnQuickSpinFavorite.Text = "bookPencil";
+					this.btnQuickSpinFavorite.Image = (Image)resources.GetObject("bookPencil");
 				}
-				this.ButtonItem77.Visible = (rating == QualityRating.None);
+				this.btnQuickSpinRemoveLearned.Visible = (rating == QualityRating.None);
 				this.ContextWordItem.Text = ((ListBoxXRow)this.ListBoxX01.Items[num]).Value;
-				this.ButtonItem55.Expanded = false;
-				this.ButtonItem55.Popup(Control.MousePosition);
+				this.popupQuickSpinMenu.Expanded = false;
+				this.popupQuickSpinMenu.Popup(Control.MousePosition);
 			}
 		}
 		private void HandleListMouseHover(object sender, MouseEventArgs e)

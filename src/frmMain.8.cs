@@ -321,13 +321,13 @@ namespace TalvoDex
 
 			// Both menu items share one popup, so the list and index are stored on them to tell
 			// the handlers which list and entry to act on.
-			this.ButtonItem64.Tag = this.ListBoxX02;
-			this.ButtonItem65.Tag = this.ListBoxX02;
-			this.ButtonItem64.CommandParameter = index;
-			this.ButtonItem65.CommandParameter = index;
-			this.ButtonItem63.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(44038);
-			this.ButtonItem63.Expanded = false;
-			this.ButtonItem63.Popup(Control.MousePosition);
+			this.btnSynonymsMenuFind.Tag = this.ListBoxX02;
+			this.btnSynonymsMenuRemove.Tag = this.ListBoxX02;
+			this.btnSynonymsMenuFind.CommandParameter = index;
+			this.btnSynonymsMenuRemove.CommandParameter = index;
+			this.popupSynonymsMenu.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(44038);
+			this.popupSynonymsMenu.Expanded = false;
+			this.popupSynonymsMenu.Popup(Control.MousePosition);
 			this.ListBoxX02.SelectedIndex = index;
 			this.SelectSentenceSynonymText(this, EventArgs.Empty);
 		}
@@ -555,13 +555,13 @@ namespace TalvoDex
 				return;
 			}
 
-			this.ButtonItem64.Tag = this.ListBoxX03;
-			this.ButtonItem65.Tag = this.ListBoxX03;
-			this.ButtonItem64.CommandParameter = index;
-			this.ButtonItem65.CommandParameter = index;
-			this.ButtonItem63.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(48839);
-			this.ButtonItem63.Expanded = false;
-			this.ButtonItem63.Popup(Control.MousePosition);
+			this.btnSynonymsMenuFind.Tag = this.ListBoxX03;
+			this.btnSynonymsMenuRemove.Tag = this.ListBoxX03;
+			this.btnSynonymsMenuFind.CommandParameter = index;
+			this.btnSynonymsMenuRemove.CommandParameter = index;
+			this.popupSynonymsMenu.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(48839);
+			this.popupSynonymsMenu.Expanded = false;
+			this.popupSynonymsMenu.Popup(Control.MousePosition);
 			this.ListBoxX03.SelectedIndex = index;
 			this.SelectParagraphSynonymText(this, EventArgs.Empty);
 		}

@@ -25,55 +25,55 @@ namespace TalvoDex
       IsMdiContainer = true;
 
       // Commands shared by ribbon items, menus and panel buttons.
-      Command01 = NewCommand(NewDocument);
-      Command03 = NewCommand(OpenDocumentFile);
-      Command04 = NewCommand(OnCloseAllDocuments);
-      Command05 = NewCommand(ResetWarnings);
-      Command06 = NewCommand(ShowHelpItem);
-      Command07 = NewCommand(PrintPreviewDocument);
-      Command08 = NewCommand(ShowDocumentProperties);
-      Command09 = NewCommand(CloseDocumentCommand);
-      Command10 = NewCommand(OnDensityReportClicked);
-      Command11 = NewCommand(ToggleAutoCorrect);
-      Command12 = NewCommand(ShowPageSetup);
-      Command13 = NewCommand(OnOptionToggled);
-      Command14 = NewCommand(OnResetWorkspaceClicked);
-      Command15 = NewCommand(OnSpellManageClicked);
-      Command16 = NewCommand(OnSynonymManageClicked);
-      Command17 = NewCommand(OnProtectedWordsClicked);
-      Command18 = NewCommand(null);
-      Command19 = NewCommand(null);
-      Command20 = NewCommand(null);
-      Command21 = NewCommand(OnTaggingImportClicked);
-      Command22 = NewCommand(OpenTaggingExport);
-      Command23 = NewCommand(OpenTaggingManage);
-      Command24 = NewCommand(OnFavoriteSynonymCommand);
-      Command25 = NewCommand(OnSearchClicked);
-      Command26 = NewCommand(OnReplaceClicked);
-      Command27 = NewCommand(OnBestSynonymCommand);
-      Command28 = NewCommand(null);
-      Command29 = NewCommand(null);
-      Command30 = NewCommand(null);
-      Command31 = NewCommand(OpenSignatures);
-      Command32 = NewCommand(OpenWordpressSite);
-      Command33 = NewCommand(OpenWordpressSubmit);
-      Command34 = NewCommand(ExportWithWarnings);
-      Command35 = NewCommand(OpenExportProfile);
-      Command36 = NewCommand(ActivateDocuments);
-      Command37 = NewCommand(OpenExport);
-      Command38 = NewCommand(OpenProjectNew);
-      Command39 = NewCommand(ShowDocumentInfo);
-      Command40 = NewCommand(OpenProjectManage);
-      Command41 = NewCommand(OpenProjectSelect);
-      Command42 = NewCommand(PrintDocumentCommand);
-      Command43 = NewCommand(OpenCopyscape);
-      Command44 = NewCommand(ToggleTextSelection);
-      Command46 = NewCommand(null);
-      Command47 = NewCommand(null);
-      Command48 = NewCommand(null);
-      Command49 = NewCommand(null);
-      Command50 = NewCommand(CloseDocumentWindows);
-      Command51 = NewCommand(UpdateViewModeItems);
+      cmdNewDocument = NewCommand(NewDocument);
+      cmdOpenDocument = NewCommand(OpenDocumentFile);
+      cmdRefreshDocuments = NewCommand(OnCloseAllDocuments);
+      cmdClearRecentDocuments = NewCommand(ResetWarnings);
+      cmdHelpItem = NewCommand(ShowHelpItem);
+      cmdPrintPreview = NewCommand(PrintPreviewDocument);
+      cmdDocumentProperties = NewCommand(ShowDocumentProperties);
+      cmdSave = NewCommand(CloseDocumentCommand);
+      cmdDensityReport = NewCommand(OnDensityReportClicked);
+      cmdAutoProofing = NewCommand(ToggleAutoCorrect);
+      cmdPageSetup = NewCommand(ShowPageSetup);
+      cmdToggleOption = NewCommand(OnOptionToggled);
+      cmdResetWorkspace = NewCommand(OnResetWorkspaceClicked);
+      cmdDictionary = NewCommand(OnSpellManageClicked);
+      cmdSynonymManager = NewCommand(OnSynonymManageClicked);
+      cmdProtectedWords = NewCommand(OnProtectedWordsClicked);
+      cmdQuickSpinMenu = NewCommand(null);
+      cmdQuickSpinRateUp = NewCommand(null);
+      cmdQuickSpinAdd = NewCommand(null);
+      cmdTaggingImport = NewCommand(OnTaggingImportClicked);
+      cmdTaggingExport = NewCommand(OpenTaggingExport);
+      cmdTaggingManage = NewCommand(OpenTaggingManage);
+      cmdSpinFavorites = NewCommand(OnFavoriteSynonymCommand);
+      cmdFind = NewCommand(OnSearchClicked);
+      cmdReplace = NewCommand(OnReplaceClicked);
+      cmdSpinBest = NewCommand(OnBestSynonymCommand);
+      cmdAddSentenceSynonym = NewCommand(null);
+      cmdRemoveSynonym = NewCommand(null);
+      cmdFindSynonym = NewCommand(null);
+      cmdSignatures = NewCommand(OpenSignatures);
+      cmdWordpressSites = NewCommand(OpenWordpressSite);
+      cmdWordpressPost = NewCommand(OpenWordpressSubmit);
+      cmdExportProject = NewCommand(ExportWithWarnings);
+      cmdExportProfiles = NewCommand(OpenExportProfile);
+      cmdSpinDocuments = NewCommand(ActivateDocuments);
+      cmdExport = NewCommand(OpenExport);
+      cmdNewProject = NewCommand(OpenProjectNew);
+      cmdDocumentInfo = NewCommand(ShowDocumentInfo);
+      cmdManageProjects = NewCommand(OpenProjectManage);
+      cmdSelectProject = NewCommand(OpenProjectSelect);
+      cmdPrint = NewCommand(PrintDocumentCommand);
+      cmdOpenCopyscape = NewCommand(OpenCopyscape);
+      cmdMarkSynonyms = NewCommand(ToggleTextSelection);
+      cmdAddParagraphSynonym = NewCommand(null);
+      cmdUndo = NewCommand(null);
+      cmdSpinParagraphSynonym = NewCommand(null);
+      cmdSpinSentenceSynonym = NewCommand(null);
+      cmdMultiSynonyms = NewCommand(CloseDocumentWindows);
+      cmdPreviewFormat = NewCommand(UpdateViewModeItems);
       appCommandApplyUpdates = NewCommand(OnGetUpdatesClicked);
       appCommandNextDelimitedText = NewCommand(null);
       appCommandPreviousDelimitedText = NewCommand(null);
@@ -81,20 +81,20 @@ namespace TalvoDex
       // Ribbon, tabs, panels and bars.
       RibbonControl = new RibbonControl();
       StartButton = new Office2007StartButton(); QatCustomizeItem = new QatCustomizeItem(); StyleManager = new StyleManager(Components);
-      RibbonTabHome = new RibbonTabItem(); RibbonTabView = new RibbonTabItem(); RibbonTabItem03 = new RibbonTabItem(); RibbonTabItem04 = new RibbonTabItem(); RibbonTabItem05 = new RibbonTabItem();
-      RibbonPanelHome = new RibbonPanel(); RibbonPanelView = new RibbonPanel(); RibbonPanel03 = new RibbonPanel(); RibbonPanel04 = new RibbonPanel(); RibbonPanel05 = new RibbonPanel();
+      RibbonTabHome = new RibbonTabItem(); RibbonTabView = new RibbonTabItem(); RibbonTabTools = new RibbonTabItem(); RibbonTabOptions = new RibbonTabItem(); RibbonTabPreview = new RibbonTabItem();
+      RibbonPanelHome = new RibbonPanel(); RibbonPanelView = new RibbonPanel(); RibbonPanelTools = new RibbonPanel(); RibbonPanelOptions = new RibbonPanel(); RibbonPanelPreview = new RibbonPanel();
       RibbonTabItemGroup = new RibbonTabItemGroup(Components);
-      RibbonBar01 = new RibbonBar(); RibbonBar02 = new RibbonBar(); RibbonBar03 = new RibbonBar(); RibbonBar04 = new RibbonBar(); RibbonBar05 = new RibbonBar(); RibbonBar06 = new RibbonBar();
-      RibbonBar07 = new RibbonBar(); RibbonBar08 = new RibbonBar(); RibbonBar09 = new RibbonBar(); RibbonBar10 = new RibbonBar(); RibbonBar11 = new RibbonBar();
-      RibbonBar12 = new RibbonBar(); RibbonBar13 = new RibbonBar(); RibbonBar14 = new RibbonBar(); RibbonBar15 = new RibbonBar(); RibbonBar16 = new RibbonBar();
-      RibbonBar17 = new RibbonBar(); RibbonBar18 = new RibbonBar(); RibbonBar19 = new RibbonBar();
-      ItemContainer01 = new ItemContainer(); ItemContainer04 = new ItemContainer();
-      LabelItem01 = new LabelItem(); LabelItem02 = new LabelItem(); LabelItem03 = new LabelItem(); LabelItem04 = new LabelItem(); LabelItem05 = new LabelItem();
-      LabelItem13 = new LabelItem(); LabelItem15 = new LabelItem(); LabelItem17 = new LabelItem(); ContextWordItem = new LabelItem();
-      ColorPickerDropDown01 = new ColorPickerDropDown(); ColorPickerDropDown02 = new ColorPickerDropDown(); ColorPickerDropDown03 = new ColorPickerDropDown(); ColorPickerDropDown04 = new ColorPickerDropDown();
-      ColorPickerDropDown05 = new ColorPickerDropDown(); ColorPickerDropDown06 = new ColorPickerDropDown(); ColorPickerDropDown07 = new ColorPickerDropDown(); ColorPickerDropDown08 = new ColorPickerDropDown();
-      ColorPickerDropDown09 = new ColorPickerDropDown(); ColorPickerDropDown10 = new ColorPickerDropDown(); ColorPickerDropDown11 = new ColorPickerDropDown();
-      ComboBoxItem01 = new ComboBoxItem(); ComboBoxItem02 = new ComboBoxItem(); ComboBoxItem03 = new ComboBoxItem(); ComboBoxItem04 = new ComboBoxItem();
+      RibbonBarClipboard = new RibbonBar(); RibbonBarFormat = new RibbonBar(); RibbonBarStyle = new RibbonBar(); RibbonBarColors = new RibbonBar(); RibbonBarEditorFont = new RibbonBar(); RibbonBarQuickSynonyms = new RibbonBar();
+      RibbonBarSpinning = new RibbonBar(); RibbonBarTagging = new RibbonBar(); RibbonBarSpinAll = new RibbonBar(); RibbonBarExport = new RibbonBar(); RibbonBarPublish = new RibbonBar();
+      RibbonBarPlagiarism = new RibbonBar(); RibbonBarProofing = new RibbonBar(); RibbonBarView = new RibbonBar(); RibbonBarSpin = new RibbonBar(); RibbonBarEditing = new RibbonBar();
+      RibbonBarGeneral = new RibbonBar(); RibbonBarProjects = new RibbonBar(); RibbonBarPreviewFormat = new RibbonBar();
+      appMenuContainer = new ItemContainer(); recentDocumentsContainer = new ItemContainer();
+      lblRecentDocuments = new LabelItem(); lblPopupHeading = new LabelItem(); lblStatusPosition = new LabelItem(); lblStatusCounts = new LabelItem(); lblStatusSpin = new LabelItem();
+      lblSynonymsMenuHeading = new LabelItem(); lblStatusProject = new LabelItem(); lblStatusTrial = new LabelItem(); ContextWordItem = new LabelItem();
+      colorTint = new ColorPickerDropDown(); colorNoSynonym = new ColorPickerDropDown(); colorNoSpelling = new ColorPickerDropDown(); colorHtmlTag = new ColorPickerDropDown();
+      colorSpinLevel1 = new ColorPickerDropDown(); colorSpinLevel2 = new ColorPickerDropDown(); colorSpinLevel3 = new ColorPickerDropDown(); colorSpinLevel4 = new ColorPickerDropDown();
+      colorNormalText = new ColorPickerDropDown(); colorTag = new ColorPickerDropDown(); colorProtected = new ColorPickerDropDown();
+      cboEditorFont = new ComboBoxItem(); cboEditorFontSize = new ComboBoxItem(); cboDensityWordLength = new ComboBoxItem(); cboMinSpinQuality = new ComboBoxItem();
       SliderItem = new SliderItem(); ProgressBarItem = new ProgressBarItem(); SuperTooltip = new SuperTooltip(Components);
 
       // Docking, status bar and pop-up menus.
@@ -119,155 +119,155 @@ namespace TalvoDex
       ImageColumn = new DataGridViewImageColumn(); TextColumn01 = new DataGridViewTextBoxColumn(); TextColumn02 = new DataGridViewTextBoxColumn(); TextColumn03 = new DataGridViewTextBoxColumn();
 
       // Application menu: new, open, save, print, the recent documents, clearing them.
-      ButtonItem03 = NewButton("New", Command01, null); ButtonItem04 = NewButton("Open...", Command03, null);
-      ButtonItem49 = NewButton("Save", Command09, 0); ButtonItem118 = NewButton("Save As...", Command09, 1); ButtonItem50 = NewButton("Save All", Command09, 2);
-      ButtonItem05 = NewButton("Print...", Command42, null); ButtonItem06 = NewButton("Print Preview", Command07, null); ButtonItem07 = NewButton("Page Setup...", Command12, null);
-      ButtonItem08 = NewButton("Properties", Command08, null); ButtonItem46 = NewButton("Refresh Documents", Command04, null); ButtonItem45 = NewButton("Clear Recent Documents", Command05, null);
-      LabelItem01.Text = "Recent Documents";
-      ItemContainer04.SubItems.Add(LabelItem01);
-      ButtonItem31 = NewButton("", Command03, null); ButtonItem32 = NewButton("", Command03, null); ButtonItem33 = NewButton("", Command03, null); ButtonItem34 = NewButton("", Command03, null);
-      ButtonItem35 = NewButton("", Command03, null); ButtonItem36 = NewButton("", Command03, null); ButtonItem37 = NewButton("", Command03, null); ButtonItem38 = NewButton("", Command03, null);
-      ButtonItem39 = NewButton("", Command03, null); ButtonItem40 = NewButton("", Command03, null); ButtonItem41 = NewButton("", Command03, null); ButtonItem42 = NewButton("", Command03, null);
-      ButtonItem43 = NewButton("", Command03, null); ButtonItem44 = NewButton("", Command03, null);
-      ItemContainer04.SubItems.AddRange(new BaseItem[] { ButtonItem31, ButtonItem32, ButtonItem33, ButtonItem34, ButtonItem35, ButtonItem36, ButtonItem37, ButtonItem38, ButtonItem39, ButtonItem40, ButtonItem41, ButtonItem42, ButtonItem43, ButtonItem44 });
-      ItemContainer01.SubItems.AddRange(new BaseItem[] { ButtonItem03, ButtonItem04, ButtonItem49, ButtonItem118, ButtonItem50, ButtonItem05, ButtonItem06, ButtonItem07, ButtonItem08, ButtonItem46, ItemContainer04, ButtonItem45 });
-      ItemContainer04.BeginGroup = true; ButtonItem45.BeginGroup = true; ButtonItem05.BeginGroup = true;
+      btnMenuNew = NewButton("New", cmdNewDocument, null); btnMenuOpen = NewButton("Open...", cmdOpenDocument, null);
+      btnMenuSave = NewButton("Save", cmdSave, 0); btnMenuSaveAs = NewButton("Save As...", cmdSave, 1); btnMenuSaveAll = NewButton("Save All", cmdSave, 2);
+      btnMenuPrint = NewButton("Print...", cmdPrint, null); btnMenuPrintPreview = NewButton("Print Preview", cmdPrintPreview, null); btnMenuPageSetup = NewButton("Page Setup...", cmdPageSetup, null);
+      btnMenuProperties = NewButton("Properties", cmdDocumentProperties, null); btnMenuRefreshDocuments = NewButton("Refresh Documents", cmdRefreshDocuments, null); btnMenuClearRecentDocuments = NewButton("Clear Recent Documents", cmdClearRecentDocuments, null);
+      lblRecentDocuments.Text = "Recent Documents";
+      recentDocumentsContainer.SubItems.Add(lblRecentDocuments);
+      btnRecentDocument1 = NewButton("", cmdOpenDocument, null); btnRecentDocument2 = NewButton("", cmdOpenDocument, null); btnRecentDocument3 = NewButton("", cmdOpenDocument, null); btnRecentDocument4 = NewButton("", cmdOpenDocument, null);
+      btnRecentDocument5 = NewButton("", cmdOpenDocument, null); btnRecentDocument6 = NewButton("", cmdOpenDocument, null); btnRecentDocument7 = NewButton("", cmdOpenDocument, null); btnRecentDocument8 = NewButton("", cmdOpenDocument, null);
+      btnRecentDocument9 = NewButton("", cmdOpenDocument, null); btnRecentDocument10 = NewButton("", cmdOpenDocument, null); btnRecentDocument11 = NewButton("", cmdOpenDocument, null); btnRecentDocument12 = NewButton("", cmdOpenDocument, null);
+      btnRecentDocument13 = NewButton("", cmdOpenDocument, null); btnRecentDocument14 = NewButton("", cmdOpenDocument, null);
+      recentDocumentsContainer.SubItems.AddRange(new BaseItem[] { btnRecentDocument1, btnRecentDocument2, btnRecentDocument3, btnRecentDocument4, btnRecentDocument5, btnRecentDocument6, btnRecentDocument7, btnRecentDocument8, btnRecentDocument9, btnRecentDocument10, btnRecentDocument11, btnRecentDocument12, btnRecentDocument13, btnRecentDocument14 });
+      appMenuContainer.SubItems.AddRange(new BaseItem[] { btnMenuNew, btnMenuOpen, btnMenuSave, btnMenuSaveAs, btnMenuSaveAll, btnMenuPrint, btnMenuPrintPreview, btnMenuPageSetup, btnMenuProperties, btnMenuRefreshDocuments, recentDocumentsContainer, btnMenuClearRecentDocuments });
+      recentDocumentsContainer.BeginGroup = true; btnMenuClearRecentDocuments.BeginGroup = true; btnMenuPrint.BeginGroup = true;
       StartButton.Text = "File";
-      StartButton.SubItems.Add(ItemContainer01);
+      StartButton.SubItems.Add(appMenuContainer);
 
       // Quick-access items: new, save, undo, redo.
-      ButtonItem01 = NewButton("New", Command01, null); ButtonItem48 = NewButton("Save", Command09, 0); ButtonItem02 = NewButton("Undo", null, null); ButtonItem15 = NewButton("Redo", null, null);
-      ButtonItem01.Name = "ButtonItem01"; ButtonItem48.Name = "ButtonItem48"; ButtonItem02.Name = "ButtonItem02"; ButtonItem15.Name = "ButtonItem15";
-      RibbonControl.QuickToolbarItems.AddRange(new BaseItem[] { ButtonItem01, ButtonItem48, ButtonItem02, ButtonItem15, QatCustomizeItem });
+      btnQatNew = NewButton("New", cmdNewDocument, null); btnQatSave = NewButton("Save", cmdSave, 0); btnQatUndo = NewButton("Undo", null, null); btnQatRedo = NewButton("Redo", null, null);
+      btnQatNew.Name = "ButtonItem01"; btnQatSave.Name = "ButtonItem48"; btnQatUndo.Name = "ButtonItem02"; btnQatRedo.Name = "ButtonItem15";
+      RibbonControl.QuickToolbarItems.AddRange(new BaseItem[] { btnQatNew, btnQatSave, btnQatUndo, btnQatRedo, QatCustomizeItem });
 
       // Home tab: clipboard, editing, formatting, proofing, spinning and view modes.
-      ButtonItem09 = NewButton("Paste", null, null); ButtonItem10 = NewButton("Cut", null, null); ButtonItem11 = NewButton("Copy", null, null);
-      AddBar(RibbonPanelHome, RibbonBar01, "Clipboard", ButtonItem09, ButtonItem10, ButtonItem11);
-      ButtonItem107 = NewButton("Undo", null, null); ButtonItem108 = NewButton("Redo", null, null); ButtonItem104 = NewButton("Find", Command25, null);
-      ButtonItem105 = NewButton("Replace", Command26, null); ButtonItem106 = NewButton("Hyperlink", null, null);
-      AddBar(RibbonPanelHome, RibbonBar16, "Editing", ButtonItem107, ButtonItem108, ButtonItem104, ButtonItem105, ButtonItem106);
-      ButtonItem22 = NewButton("B", null, null); ButtonItem23 = NewButton("I", null, null); ButtonItem24 = NewButton("U", null, null);
-      ButtonItem18 = NewButton("Left", null, null); ButtonItem19 = NewButton("Center", null, null); ButtonItem20 = NewButton("Right", null, null); ButtonItem21 = NewButton("Justify", null, null);
-      ButtonItem17 = NewButton("Bullets", null, null); ButtonItem16 = NewButton("Numbering", null, null); ButtonItem25 = NewButton("Outdent", null, null); ButtonItem26 = NewButton("Indent", null, null);
-      AddBar(RibbonPanelHome, RibbonBar02, "Format", ButtonItem22, ButtonItem23, ButtonItem24, ButtonItem18, ButtonItem19, ButtonItem20, ButtonItem21, ButtonItem17, ButtonItem16, ButtonItem25, ButtonItem26);
-      ButtonItem88 = NewButton("Auto Spelling", Command11, ResourceStrings.GetLocalizedString(5937)); ButtonItem89 = NewButton("Check Word", null, null); ButtonItem90 = NewButton("Spelling", null, null);
-      ButtonItem91 = NewButton("Dictionary", Command15, null); ButtonItem92 = NewButton("Auto Synonyms", Command11, ResourceStrings.GetLocalizedString(7811)); ButtonItem93 = NewButton("Synonym Word", null, null);
-      ButtonItem94 = NewButton("Synonyms", null, null); ButtonItem87 = NewButton("Protected Words", Command17, null); ButtonItem95 = NewButton("Get Updates", appCommandApplyUpdates, null);
-      ButtonItem88.AutoCheckOnClick = true; ButtonItem92.AutoCheckOnClick = true;
-      AddBar(RibbonPanelHome, RibbonBar13, "Proofing", ButtonItem88, ButtonItem89, ButtonItem90, ButtonItem91, ButtonItem92, ButtonItem93, ButtonItem94, ButtonItem87, ButtonItem95);
-      ButtonItem99 = NewButton("Favorites", Command24, bool.TrueString); ButtonItem100 = NewButton("Favorites (All)", Command24, bool.FalseString);
-      ButtonItem120 = NewButton("Best", Command27, bool.TrueString); ButtonItem121 = NewButton("Best (All)", Command27, bool.FalseString);
-      ButtonItem101 = NewButton("Multi Synonyms", Command50, null); ButtonItem102 = NewButton("Spin Document", Command36, false); ButtonItem109 = NewButton("Mark Synonyms", Command44, null);
-      ButtonItem103 = NewButton("Updates", appCommandApplyUpdates, null);
-      ButtonItem101.AutoCheckOnClick = true;
-      AddBar(RibbonPanelHome, RibbonBar15, "Spin", ButtonItem99, ButtonItem100, ButtonItem120, ButtonItem121, ButtonItem101, ButtonItem102, ButtonItem109, ButtonItem103);
-      ButtonItem96 = NewButton("Editor", null, "SpinEditor"); ButtonItem97 = NewButton("Original", null, "OriginalView"); ButtonItem98 = NewButton("Spun", null, "SpinView");
-      ButtonItem96.Checked = true;
-      AddBar(RibbonPanelHome, RibbonBar14, "View", ButtonItem96, ButtonItem97, ButtonItem98);
+      btnPaste = NewButton("Paste", null, null); btnCut = NewButton("Cut", null, null); btnCopy = NewButton("Copy", null, null);
+      AddBar(RibbonPanelHome, RibbonBarClipboard, "Clipboard", btnPaste, btnCut, btnCopy);
+      btnUndo = NewButton("Undo", null, null); btnRedo = NewButton("Redo", null, null); btnFind = NewButton("Find", cmdFind, null);
+      btnReplace = NewButton("Replace", cmdReplace, null); btnHyperlink = NewButton("Hyperlink", null, null);
+      AddBar(RibbonPanelHome, RibbonBarEditing, "Editing", btnUndo, btnRedo, btnFind, btnReplace, btnHyperlink);
+      btnBold = NewButton("B", null, null); btnItalic = NewButton("I", null, null); btnUnderline = NewButton("U", null, null);
+      btnAlignLeft = NewButton("Left", null, null); btnAlignCenter = NewButton("Center", null, null); btnAlignRight = NewButton("Right", null, null); btnAlignJustify = NewButton("Justify", null, null);
+      btnBullets = NewButton("Bullets", null, null); btnNumbering = NewButton("Numbering", null, null); btnOutdent = NewButton("Outdent", null, null); btnIndent = NewButton("Indent", null, null);
+      AddBar(RibbonPanelHome, RibbonBarFormat, "Format", btnBold, btnItalic, btnUnderline, btnAlignLeft, btnAlignCenter, btnAlignRight, btnAlignJustify, btnBullets, btnNumbering, btnOutdent, btnIndent);
+      btnAutoSpelling = NewButton("Auto Spelling", cmdAutoProofing, ResourceStrings.GetLocalizedString(5937)); btnCheckWord = NewButton("Check Word", null, null); btnSpelling = NewButton("Spelling", null, null);
+      btnDictionary = NewButton("Dictionary", cmdDictionary, null); btnAutoSynonyms = NewButton("Auto Synonyms", cmdAutoProofing, ResourceStrings.GetLocalizedString(7811)); btnSynonymWord = NewButton("Synonym Word", null, null);
+      btnSynonyms = NewButton("Synonyms", null, null); btnProtectedWords = NewButton("Protected Words", cmdProtectedWords, null); btnGetUpdates = NewButton("Get Updates", appCommandApplyUpdates, null);
+      btnAutoSpelling.AutoCheckOnClick = true; btnAutoSynonyms.AutoCheckOnClick = true;
+      AddBar(RibbonPanelHome, RibbonBarProofing, "Proofing", btnAutoSpelling, btnCheckWord, btnSpelling, btnDictionary, btnAutoSynonyms, btnSynonymWord, btnSynonyms, btnProtectedWords, btnGetUpdates);
+      btnSpinFavorites = NewButton("Favorites", cmdSpinFavorites, bool.TrueString); btnSpinFavoritesAll = NewButton("Favorites (All)", cmdSpinFavorites, bool.FalseString);
+      btnSpinBest = NewButton("Best", cmdSpinBest, bool.TrueString); btnSpinBestAll = NewButton("Best (All)", cmdSpinBest, bool.FalseString);
+      btnMultiSynonyms = NewButton("Multi Synonyms", cmdMultiSynonyms, null); btnSpinDocument = NewButton("Spin Document", cmdSpinDocuments, false); btnMarkSynonyms = NewButton("Mark Synonyms", cmdMarkSynonyms, null);
+      btnUpdates = NewButton("Updates", appCommandApplyUpdates, null);
+      btnMultiSynonyms.AutoCheckOnClick = true;
+      AddBar(RibbonPanelHome, RibbonBarSpin, "Spin", btnSpinFavorites, btnSpinFavoritesAll, btnSpinBest, btnSpinBestAll, btnMultiSynonyms, btnSpinDocument, btnMarkSynonyms, btnUpdates);
+      btnViewEditor = NewButton("Editor", null, "SpinEditor"); btnViewOriginal = NewButton("Original", null, "OriginalView"); btnViewSpun = NewButton("Spun", null, "SpinView");
+      btnViewEditor.Checked = true;
+      AddBar(RibbonPanelHome, RibbonBarView, "View", btnViewEditor, btnViewOriginal, btnViewSpun);
 
       // View tab: editor font, syntax colours, colour style.
-      ComboBoxItem01.Name = Strings.FontEditorFonts; ComboBoxItem02.Name = Strings.FontEditorFontsSize; ComboBoxItem03.Name = "ComboBoxItem03"; ComboBoxItem04.Name = "ComboBoxItem04";
+      cboEditorFont.Name = Strings.FontEditorFonts; cboEditorFontSize.Name = Strings.FontEditorFontsSize; cboDensityWordLength.Name = "ComboBoxItem03"; cboMinSpinQuality.Name = "ComboBoxItem04";
       foreach (FontFamily family in FontFamily.Families)
-        ComboBoxItem01.Items.Add(new ComboItem(family.Name, family.Name));
+        cboEditorFont.Items.Add(new ComboItem(family.Name, family.Name));
       foreach (int size in new int[] { 8, 9, 10, 11, 12, 14, 16, 18, 20 })
-        ComboBoxItem02.Items.Add(new ComboItem(size.ToString(), size.ToString()));
-      AddBar(RibbonPanelView, RibbonBar05, "Editor Font", ComboBoxItem01, ComboBoxItem02);
-      ComboBoxItem01.SelectedIndexChanged += new EventHandler(OnFontChanged);
-      ComboBoxItem02.SelectedIndexChanged += new EventHandler(OnFontChanged);
-      ColorPickerDropDown09.Name = Strings.ColorBoxColorDefault; ColorPickerDropDown02.Name = Strings.ColorBoxPunctuation; ColorPickerDropDown03.Name = Strings.ColorBoxBrackets;
-      ColorPickerDropDown04.Name = Strings.ColorBoxCharacters; ColorPickerDropDown05.Name = Strings.ColorBoxPlaceholders; ColorPickerDropDown06.Name = Strings.ColorBoxConditionals;
-      ColorPickerDropDown07.Name = Strings.ColorBoxMarkup; ColorPickerDropDown08.Name = Strings.ColorBoxPragma; ColorPickerDropDown10.Name = Strings.ColorBoxComment;
-      ColorPickerDropDown11.Name = Strings.ColorBoxCustom;
-      ColorPickerDropDown09.Text = "Normal"; ColorPickerDropDown02.Text = "No Synonym"; ColorPickerDropDown03.Text = "No Spelling"; ColorPickerDropDown04.Text = "HTML";
-      ColorPickerDropDown05.Text = "Level 1"; ColorPickerDropDown06.Text = "Level 2"; ColorPickerDropDown07.Text = "Level 3"; ColorPickerDropDown08.Text = "Level 4";
-      ColorPickerDropDown10.Text = "Tag"; ColorPickerDropDown11.Text = "Protected";
-      foreach (ColorPickerDropDown picker in new ColorPickerDropDown[] { ColorPickerDropDown09, ColorPickerDropDown02, ColorPickerDropDown03, ColorPickerDropDown04, ColorPickerDropDown05,
-        ColorPickerDropDown06, ColorPickerDropDown07, ColorPickerDropDown08, ColorPickerDropDown10, ColorPickerDropDown11 })
+        cboEditorFontSize.Items.Add(new ComboItem(size.ToString(), size.ToString()));
+      AddBar(RibbonPanelView, RibbonBarEditorFont, "Editor Font", cboEditorFont, cboEditorFontSize);
+      cboEditorFont.SelectedIndexChanged += new EventHandler(OnFontChanged);
+      cboEditorFontSize.SelectedIndexChanged += new EventHandler(OnFontChanged);
+      colorNormalText.Name = Strings.ColorBoxColorDefault; colorNoSynonym.Name = Strings.ColorBoxPunctuation; colorNoSpelling.Name = Strings.ColorBoxBrackets;
+      colorHtmlTag.Name = Strings.ColorBoxCharacters; colorSpinLevel1.Name = Strings.ColorBoxPlaceholders; colorSpinLevel2.Name = Strings.ColorBoxConditionals;
+      colorSpinLevel3.Name = Strings.ColorBoxMarkup; colorSpinLevel4.Name = Strings.ColorBoxPragma; colorTag.Name = Strings.ColorBoxComment;
+      colorProtected.Name = Strings.ColorBoxCustom;
+      colorNormalText.Text = "Normal"; colorNoSynonym.Text = "No Synonym"; colorNoSpelling.Text = "No Spelling"; colorHtmlTag.Text = "HTML";
+      colorSpinLevel1.Text = "Level 1"; colorSpinLevel2.Text = "Level 2"; colorSpinLevel3.Text = "Level 3"; colorSpinLevel4.Text = "Level 4";
+      colorTag.Text = "Tag"; colorProtected.Text = "Protected";
+      foreach (ColorPickerDropDown picker in new ColorPickerDropDown[] { colorNormalText, colorNoSynonym, colorNoSpelling, colorHtmlTag, colorSpinLevel1,
+        colorSpinLevel2, colorSpinLevel3, colorSpinLevel4, colorTag, colorProtected })
         picker.SelectedColorChanged += new EventHandler(OnColorPicked);
-      AddBar(RibbonPanelView, RibbonBar04, "Colors", ColorPickerDropDown09, ColorPickerDropDown02, ColorPickerDropDown03, ColorPickerDropDown04, ColorPickerDropDown05,
-        ColorPickerDropDown06, ColorPickerDropDown07, ColorPickerDropDown08, ColorPickerDropDown10, ColorPickerDropDown11);
-      ButtonItem28 = NewButton("Blue", null, null); ButtonItem29 = NewButton("Silver", null, null); ButtonItem30 = NewButton("Black", null, null);
-      ColorPickerDropDown01.Text = "Tint";
-      ColorPickerDropDown01.ColorPreview += new EventHandler<ColorPreviewEventArgs>(HandleColorPreview);
-      ColorPickerDropDown01.ExpandChange += new EventHandler(ResetColorPreview);
-      ColorPickerDropDown01.SelectedColorChanged += new EventHandler(SetColorPickerState);
-      AddBar(RibbonPanelView, RibbonBar03, "Style", ButtonItem28, ButtonItem29, ButtonItem30, ColorPickerDropDown01);
+      AddBar(RibbonPanelView, RibbonBarColors, "Colors", colorNormalText, colorNoSynonym, colorNoSpelling, colorHtmlTag, colorSpinLevel1,
+        colorSpinLevel2, colorSpinLevel3, colorSpinLevel4, colorTag, colorProtected);
+      btnStyleBlue = NewButton("Blue", null, null); btnStyleSilver = NewButton("Silver", null, null); btnStyleBlack = NewButton("Black", null, null);
+      colorTint.Text = "Tint";
+      colorTint.ColorPreview += new EventHandler<ColorPreviewEventArgs>(HandleColorPreview);
+      colorTint.ExpandChange += new EventHandler(ResetColorPreview);
+      colorTint.SelectedColorChanged += new EventHandler(SetColorPickerState);
+      AddBar(RibbonPanelView, RibbonBarStyle, "Style", btnStyleBlue, btnStyleSilver, btnStyleBlack, colorTint);
 
       // Tools tab: tagging, spinning, export, publishing, plagiarism, projects.
-      ButtonItem66 = NewButton("Tagging Import", Command21, null); ButtonItem67 = NewButton("Tagging Export", Command22, null); ButtonItem68 = NewButton("Export Project", Command34, null);
-      AddBar(RibbonPanel03, RibbonBar08, "Tagging", ButtonItem66, ButtonItem67, ButtonItem68);
-      ButtonItem69 = NewButton("Spin All", Command36, true);
-      AddBar(RibbonPanel03, RibbonBar09, "Spin", ButtonItem69);
-      ButtonItem70 = NewButton("Export", Command37, null); ButtonItem71 = NewButton("Export Profiles", Command35, null);
-      AddBar(RibbonPanel03, RibbonBar10, "Export", ButtonItem70, ButtonItem71);
-      ButtonItem72 = NewButton("Print", Command42, null); ButtonItem73 = NewButton("Info", Command39, null); ButtonItem74 = NewButton("WordPress Sites", Command32, null);
-      ButtonItem76 = NewButton("Post to WordPress", Command33, null); ButtonItem75 = NewButton("Export Project", Command34, null);
-      AddBar(RibbonPanel03, RibbonBar11, "Publish", ButtonItem72, ButtonItem73, ButtonItem74, ButtonItem76, ButtonItem75);
-      ButtonItem78 = NewButton("Copyscape", Command43, null);
-      AddBar(RibbonPanel03, RibbonBar12, "Plagiarism", ButtonItem78);
-      ButtonItem111 = NewButton("New Project", Command38, null); ButtonItem112 = NewButton("Manage Projects", Command40, null); ButtonItem113 = NewButton("Select Project", Command41, null);
-      ButtonItem114 = NewButton("Tags", Command23, null); ButtonItem115 = NewButton("Signatures", Command31, null); ButtonItem110 = NewButton("Synonym Manager", Command16, null);
-      AddBar(RibbonPanel03, RibbonBar18, "Projects", ButtonItem111, ButtonItem112, ButtonItem113, ButtonItem114, ButtonItem115, ButtonItem110);
+      btnTaggingImport = NewButton("Tagging Import", cmdTaggingImport, null); btnTaggingExport = NewButton("Tagging Export", cmdTaggingExport, null); btnTaggingExportProject = NewButton("Export Project", cmdExportProject, null);
+      AddBar(RibbonPanelTools, RibbonBarTagging, "Tagging", btnTaggingImport, btnTaggingExport, btnTaggingExportProject);
+      btnSpinAll = NewButton("Spin All", cmdSpinDocuments, true);
+      AddBar(RibbonPanelTools, RibbonBarSpinAll, "Spin", btnSpinAll);
+      btnExport = NewButton("Export", cmdExport, null); btnExportProfiles = NewButton("Export Profiles", cmdExportProfiles, null);
+      AddBar(RibbonPanelTools, RibbonBarExport, "Export", btnExport, btnExportProfiles);
+      btnPublishPrint = NewButton("Print", cmdPrint, null); btnDocumentInfo = NewButton("Info", cmdDocumentInfo, null); btnWordpressSites = NewButton("WordPress Sites", cmdWordpressSites, null);
+      btnWordpressPost = NewButton("Post to WordPress", cmdWordpressPost, null); btnExportProject = NewButton("Export Project", cmdExportProject, null);
+      AddBar(RibbonPanelTools, RibbonBarPublish, "Publish", btnPublishPrint, btnDocumentInfo, btnWordpressSites, btnWordpressPost, btnExportProject);
+      btnCopyscape = NewButton("Copyscape", cmdOpenCopyscape, null);
+      AddBar(RibbonPanelTools, RibbonBarPlagiarism, "Plagiarism", btnCopyscape);
+      btnNewProject = NewButton("New Project", cmdNewProject, null); btnManageProjects = NewButton("Manage Projects", cmdManageProjects, null); btnSelectProject = NewButton("Select Project", cmdSelectProject, null);
+      btnTags = NewButton("Tags", cmdTaggingManage, null); btnSignatures = NewButton("Signatures", cmdSignatures, null); btnSynonymManager = NewButton("Synonym Manager", cmdSynonymManager, null);
+      AddBar(RibbonPanelTools, RibbonBarProjects, "Projects", btnNewProject, btnManageProjects, btnSelectProject, btnTags, btnSignatures, btnSynonymManager);
 
       // Options tab: quick synonym options, spinning options, general options.
-      ButtonItem58 = Toggle("Show Quality", Strings.SettingsAutoChecked); ButtonItem59 = Toggle("Show Favorites", Strings.SettingsAutoFavorites);
-      ButtonItem60 = Toggle("Skip Non-Synonyms", Strings.SettingsSkipSelectedWords);
-      AddBar(RibbonPanel04, RibbonBar06, "Quick Synonyms", ButtonItem58, ButtonItem59, ButtonItem60);
+      btnShowQuality = Toggle("Show Quality", Strings.SettingsAutoChecked); btnShowFavorites = Toggle("Show Favorites", Strings.SettingsAutoFavorites);
+      btnSkipNonSynonyms = Toggle("Skip Non-Synonyms", Strings.SettingsSkipSelectedWords);
+      AddBar(RibbonPanelOptions, RibbonBarQuickSynonyms, "Quick Synonyms", btnShowQuality, btnShowFavorites, btnSkipNonSynonyms);
       foreach (int length in new int[] { 2, 3, 4, 5, 6, 7 })
-        ComboBoxItem03.Items.Add(new ComboItem(length.ToString(), length.ToString()));
-      ButtonItem61 = Toggle("Show Warnings", Strings.SettingsShowWarningsOnClose);
-      AddBar(RibbonPanel04, RibbonBar07, "Spinning", ComboBoxItem03, ComboBoxItem04, ButtonItem61);
-      ComboBoxItem03.SelectedIndexChanged += new EventHandler(OnDensityWordLengthChanged);
-      ComboBoxItem04.SelectedIndexChanged += new EventHandler(OnMinSpinQualityChanged);
-      ButtonItem62 = Toggle("Auto Updates", Strings.SettingsAutoUpdate); ButtonItem79 = Toggle("Auto Learn", Strings.SettingsAutolearn);
-      ButtonItem116 = Toggle("Show Project", Strings.SettingsShowProject); ButtonItem119 = Toggle("No Coloring", Strings.SettingsColoring);
-      ButtonItem117 = NewButton("Reset Workspace", Command14, null);
-      AddBar(RibbonPanel04, RibbonBar17, "General", ButtonItem62, ButtonItem79, ButtonItem116, ButtonItem119, ButtonItem117);
+        cboDensityWordLength.Items.Add(new ComboItem(length.ToString(), length.ToString()));
+      btnShowWarnings = Toggle("Show Warnings", Strings.SettingsShowWarningsOnClose);
+      AddBar(RibbonPanelOptions, RibbonBarSpinning, "Spinning", cboDensityWordLength, cboMinSpinQuality, btnShowWarnings);
+      cboDensityWordLength.SelectedIndexChanged += new EventHandler(OnDensityWordLengthChanged);
+      cboMinSpinQuality.SelectedIndexChanged += new EventHandler(OnMinSpinQualityChanged);
+      btnAutoUpdates = Toggle("Auto Updates", Strings.SettingsAutoUpdate); btnAutoLearn = Toggle("Auto Learn", Strings.SettingsAutolearn);
+      btnShowProject = Toggle("Show Project", Strings.SettingsShowProject); btnNoColoring = Toggle("No Coloring", Strings.SettingsColoring);
+      btnResetWorkspace = NewButton("Reset Workspace", cmdResetWorkspace, null);
+      AddBar(RibbonPanelOptions, RibbonBarGeneral, "General", btnAutoUpdates, btnAutoLearn, btnShowProject, btnNoColoring, btnResetWorkspace);
 
       // Preview tab, shown with the preview views.
-      ButtonItem122 = NewButton("Text", Command51, ResourceStrings.GetLocalizedString(29572)); ButtonItem123 = NewButton("HTML", Command51, ResourceStrings.GetLocalizedString(29829));
-      ButtonItem124 = NewButton("Browser", Command51, ResourceStrings.GetLocalizedString(30071));
-      AddBar(RibbonPanel05, RibbonBar19, "Preview Format", ButtonItem122, ButtonItem123, ButtonItem124);
-      RibbonTabItem05.Group = RibbonTabItemGroup;
+      btnPreviewText = NewButton("Text", cmdPreviewFormat, ResourceStrings.GetLocalizedString(29572)); btnPreviewHtml = NewButton("HTML", cmdPreviewFormat, ResourceStrings.GetLocalizedString(29829));
+      btnPreviewBrowser = NewButton("Browser", cmdPreviewFormat, ResourceStrings.GetLocalizedString(30071));
+      AddBar(RibbonPanelPreview, RibbonBarPreviewFormat, "Preview Format", btnPreviewText, btnPreviewHtml, btnPreviewBrowser);
+      RibbonTabPreview.Group = RibbonTabItemGroup;
       RibbonTabItemGroup.Visible = false;
 
       // Help menu on the tab strip.
-      ButtonItem54 = NewButton("Help", null, null);
-      ButtonItem80 = NewButton("Help", Command06, "WebsiteHelp"); ButtonItem81 = NewButton("Videos", Command06, "WebsiteVideos"); ButtonItem82 = NewButton("Support", Command06, "WebSiteSupport");
-      ButtonItem83 = NewButton("Affiliates", Command06, "WebsiteAffiliate"); ButtonItem84 = NewButton("Register...", Command06, "LicenseUnlock");
-      ButtonItem85 = NewButton("License Details...", Command06, "LicenseInfo"); ButtonItem86 = NewButton("About...", Command06, "About");
-      ButtonItem54.SubItems.AddRange(new BaseItem[] { ButtonItem80, ButtonItem81, ButtonItem82, ButtonItem83, ButtonItem84, ButtonItem85, ButtonItem86 });
+      btnHelpMenu = NewButton("Help", null, null);
+      btnHelp = NewButton("Help", cmdHelpItem, "WebsiteHelp"); btnVideos = NewButton("Videos", cmdHelpItem, "WebsiteVideos"); btnSupport = NewButton("Support", cmdHelpItem, "WebSiteSupport");
+      btnAffiliates = NewButton("Affiliates", cmdHelpItem, "WebsiteAffiliate"); btnRegister = NewButton("Register...", cmdHelpItem, "LicenseUnlock");
+      btnLicenseDetails = NewButton("License Details...", cmdHelpItem, "LicenseInfo"); btnAbout = NewButton("About...", cmdHelpItem, "About");
+      btnHelpMenu.SubItems.AddRange(new BaseItem[] { btnHelp, btnVideos, btnSupport, btnAffiliates, btnRegister, btnLicenseDetails, btnAbout });
 
-      Tab(RibbonTabHome, RibbonPanelHome, "Home"); Tab(RibbonTabView, RibbonPanelView, "View"); Tab(RibbonTabItem03, RibbonPanel03, "Tools");
-      Tab(RibbonTabItem04, RibbonPanel04, "Options"); Tab(RibbonTabItem05, RibbonPanel05, "Preview");
-      RibbonControl.Items.AddRange(new BaseItem[] { StartButton, RibbonTabHome, RibbonTabView, RibbonTabItem03, RibbonTabItem04, RibbonTabItem05, ButtonItem54 });
+      Tab(RibbonTabHome, RibbonPanelHome, "Home"); Tab(RibbonTabView, RibbonPanelView, "View"); Tab(RibbonTabTools, RibbonPanelTools, "Tools");
+      Tab(RibbonTabOptions, RibbonPanelOptions, "Options"); Tab(RibbonTabPreview, RibbonPanelPreview, "Preview");
+      RibbonControl.Items.AddRange(new BaseItem[] { StartButton, RibbonTabHome, RibbonTabView, RibbonTabTools, RibbonTabOptions, RibbonTabPreview, btnHelpMenu });
       RibbonControl.Name = "RibbonControl";
 
       // Pop-up menus: document context menu, quick spin row menu, synonym list menu.
-      ButtonItem12 = NewButton("Cut", null, null); ButtonItem13 = NewButton("Copy", null, null); ButtonItem14 = NewButton("Paste", null, null); ButtonItem47 = NewButton("Select All", null, null);
-      LabelItem02.Visible = false;
-      LabelItem02.Click += new EventHandler(HandleNoOp);
+      btnPopupCut = NewButton("Cut", null, null); btnPopupCopy = NewButton("Copy", null, null); btnPopupPaste = NewButton("Paste", null, null); btnPopupSelectAll = NewButton("Select All", null, null);
+      lblPopupHeading.Visible = false;
+      lblPopupHeading.Click += new EventHandler(HandleNoOp);
       popupDocsMenu = NewButton("Document", null, null);
-      popupDocsMenu.SubItems.AddRange(new BaseItem[] { LabelItem02, ButtonItem47, ButtonItem12, ButtonItem13, ButtonItem14 });
+      popupDocsMenu.SubItems.AddRange(new BaseItem[] { lblPopupHeading, btnPopupSelectAll, btnPopupCut, btnPopupCopy, btnPopupPaste });
       popupDocsMenu.ExpandChange += new EventHandler(OnSidebarToggled);
-      ButtonItem56 = NewButton("Add to Favorites", Command18, "btnSetLearnTypeSimilarConcepts"); ButtonItem57 = NewButton("Add as Synonym", Command18, "btnSetLearnTypeExactWord");
-      ButtonItem77 = NewButton("Replace Learned Word", Command18, "btnRemoveLearnedWord");
-      ButtonItem55 = NewButton("Quick Spin", null, null);
-      ButtonItem55.SubItems.AddRange(new BaseItem[] { ContextWordItem, ButtonItem56, ButtonItem57, ButtonItem77 });
-      LabelItem13.Name = ResourceStrings.GetLocalizedString(43983);
-      ButtonItem64 = NewButton("Find", Command30, null); ButtonItem65 = NewButton("Remove", Command29, null);
-      ButtonItem63 = NewButton("Synonyms", null, null);
-      ButtonItem63.SubItems.AddRange(new BaseItem[] { LabelItem13, ButtonItem64, ButtonItem65 });
-      ContextMenuBar.Items.AddRange(new BaseItem[] { popupDocsMenu, ButtonItem55, ButtonItem63 });
+      btnQuickSpinFavorite = NewButton("Add to Favorites", cmdQuickSpinMenu, "btnSetLearnTypeSimilarConcepts"); btnQuickSpinAddSynonym = NewButton("Add as Synonym", cmdQuickSpinMenu, "btnSetLearnTypeExactWord");
+      btnQuickSpinRemoveLearned = NewButton("Replace Learned Word", cmdQuickSpinMenu, "btnRemoveLearnedWord");
+      popupQuickSpinMenu = NewButton("Quick Spin", null, null);
+      popupQuickSpinMenu.SubItems.AddRange(new BaseItem[] { ContextWordItem, btnQuickSpinFavorite, btnQuickSpinAddSynonym, btnQuickSpinRemoveLearned });
+      lblSynonymsMenuHeading.Name = ResourceStrings.GetLocalizedString(43983);
+      btnSynonymsMenuFind = NewButton("Find", cmdFindSynonym, null); btnSynonymsMenuRemove = NewButton("Remove", cmdRemoveSynonym, null);
+      popupSynonymsMenu = NewButton("Synonyms", null, null);
+      popupSynonymsMenu.SubItems.AddRange(new BaseItem[] { lblSynonymsMenuHeading, btnSynonymsMenuFind, btnSynonymsMenuRemove });
+      ContextMenuBar.Items.AddRange(new BaseItem[] { popupDocsMenu, popupQuickSpinMenu, popupSynonymsMenu });
 
       // Status bar: position, counts, spin, progress, project, trial, view modes, zoom.
-      ButtonItem51 = NewButton("Editor", null, "SpinEditor"); ButtonItem52 = NewButton("Original", null, "OriginalView"); ButtonItem53 = NewButton("Spun", null, "SpinView");
-      ButtonItem51.Checked = true;
-      LabelItem05.Visible = false; ProgressBarItem.Visible = false; LabelItem17.Visible = false; LabelItem17.Text = "Trial";
+      btnStatusViewEditor = NewButton("Editor", null, "SpinEditor"); btnStatusViewOriginal = NewButton("Original", null, "OriginalView"); btnStatusViewSpun = NewButton("Spun", null, "SpinView");
+      btnStatusViewEditor.Checked = true;
+      lblStatusSpin.Visible = false; ProgressBarItem.Visible = false; lblStatusTrial.Visible = false; lblStatusTrial.Text = "Trial";
       SliderItem.Maximum = 200; SliderItem.Value = 100; SliderItem.Text = "1";
       SliderItem.ValueChanged += delegate { SetZoomFromSlider(); };
       Bar01.Name = "Bar01"; Bar02.Name = "Bar02"; Bar03.Name = "Bar03"; Bar04.Name = "Bar04";
-      Bar02.Items.AddRange(new BaseItem[] { LabelItem03, LabelItem04, LabelItem05, ProgressBarItem, LabelItem15, LabelItem17, ButtonItem51, ButtonItem52, ButtonItem53, SliderItem });
+      Bar02.Items.AddRange(new BaseItem[] { lblStatusPosition, lblStatusCounts, lblStatusSpin, ProgressBarItem, lblStatusProject, lblStatusTrial, btnStatusViewEditor, btnStatusViewOriginal, btnStatusViewSpun, SliderItem });
 
       // Quick spin panel: the word at the caret, its synonyms, the filter and the replace modes.
       foreach (Panel panel in new Panel[] { PanelDockContainer01, PanelDockContainer02, PanelDockContainer03, PanelDockContainer04, PanelDockContainer06 })
@@ -290,7 +290,7 @@ namespace TalvoDex
       ButtonX06.Name = ResourceStrings.GetLocalizedString(49161); ButtonX08.Name = ResourceStrings.GetLocalizedString(49421);
       AddButton.Checked = true; ListBoxX01.SelectionMode = SelectionMode.MultiSimple;
       AddButton.AutoCheckOnClick = true; ButtonX05.AutoCheckOnClick = true; ButtonX06.AutoCheckOnClick = true; ButtonX08.AutoCheckOnClick = true;
-      ButtonX01.Command = Command19; ApplyButton.Command = Command20;
+      ButtonX01.Command = cmdQuickSpinRateUp; ApplyButton.Command = cmdQuickSpinAdd;
       PanelDockContainer01.Resize += new EventHandler(UpdateLabelPosition);
 
       // Synonyms panel: the synonyms of the selected spin block, adding one.
@@ -303,7 +303,7 @@ namespace TalvoDex
       Place(PanelDockContainer03, ButtonX23, "Spin", 121, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Right);
       ButtonX11.Command = appCommandPreviousDelimitedText; ButtonX10.Command = appCommandNextDelimitedText;
       ButtonX11.CommandParameter = "sentence"; ButtonX10.CommandParameter = "sentence";
-      AddSynonymButton.Command = Command28; ButtonX23.Command = Command49;
+      AddSynonymButton.Command = cmdAddSentenceSynonym; ButtonX23.Command = cmdSpinSentenceSynonym;
 
       // Paragraph panel: the synonyms of the paragraph spin block, adding one.
       Place(PanelDockContainer06, Label03, "", 2, 4, 170, 18, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
@@ -316,7 +316,7 @@ namespace TalvoDex
       ParagraphTextBox.Multiline = true;
       ButtonX20.Command = appCommandPreviousDelimitedText; ButtonX19.Command = appCommandNextDelimitedText;
       ButtonX20.CommandParameter = "sentence"; ButtonX19.CommandParameter = "sentence";
-      AddParagraphSynonymButton.Command = Command46; ButtonX22.Command = Command48;
+      AddParagraphSynonymButton.Command = cmdAddParagraphSynonym; ButtonX22.Command = cmdSpinParagraphSynonym;
 
       // Sentence spinner panel: filled with one list per word of the sentence at the caret.
       PanelDockContainer04.AutoScroll = true;
@@ -324,7 +324,7 @@ namespace TalvoDex
       // Density panel: the keyword density of the document.
       Place(PanelDockContainer02, DataGridView01, "", 2, 28, 235, 350, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
       Place(PanelDockContainer02, ButtonX09, "Calculate", 2, 2, 235, 22, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-      ButtonX09.Command = Command10;
+      ButtonX09.Command = cmdDensityReport;
       DataGridView01.ReadOnly = true; DataGridView01.AllowUserToAddRows = false; DataGridView01.RowHeadersVisible = false;
       DataGridView01.CellClick += new DataGridViewCellEventHandler(OnResultGridCellClick);
 
@@ -412,7 +412,7 @@ namespace TalvoDex
     /// <summary>A button that keeps an option on or off: its parameter names the option.</summary>
     private ButtonItem Toggle(string text, string setting)
     {
-      ButtonItem item = NewButton(text, Command13, setting);
+      ButtonItem item = NewButton(text, cmdToggleOption, setting);
       item.AutoCheckOnClick = true;
       return item;
     }

@@ -128,8 +128,8 @@ namespace TalvoDex.Tests
             TestSupport.License(true);
             try
             {
-                Main<ButtonItem>("ButtonItem03").PerformClick();
-                Main<ButtonItem>("ButtonItem03").PerformClick();
+                Main<ButtonItem>("btnMenuNew").PerformClick();
+                Main<ButtonItem>("btnMenuNew").PerformClick();
                 TestSupport.Pump();
                 Form active = main.ActiveMdiChild;
                 ToolStrip tabs = Get<ToolStrip>(Main<TabStrip>("TabStrip"), "strip");
@@ -153,11 +153,11 @@ namespace TalvoDex.Tests
             TestSupport.License(true);
             try
             {
-                Main<ButtonItem>("ButtonItem03").PerformClick();
+                Main<ButtonItem>("btnMenuNew").PerformClick();
                 TestSupport.Pump();
                 document = (frmDocument)main.ActiveMdiChild;
                 RichTextBoxX editor = document.SpinEditor;
-                ButtonItem cut = Main<ButtonItem>("ButtonItem10"), bold = Main<ButtonItem>("ButtonItem22");
+                ButtonItem cut = Main<ButtonItem>("btnCut"), bold = Main<ButtonItem>("btnBold");
                 editor.Text = "Some words to mark.";
                 editor.Select(0, 0);
                 ClickOn(editor);

@@ -80,7 +80,7 @@ namespace TalvoDex.Tests
             TestSupport.License(true);
             try
             {
-                Run("ButtonItem03");
+                Run("btnMenuNew");
                 frmDocument doc = Active;
                 doc.SpinEditor.Focus();
                 doc.SpinEditor.Text = text;
@@ -102,7 +102,7 @@ namespace TalvoDex.Tests
         {
             frmMain main = TestSupport.Main;
             CloseDocuments();
-            Run("ButtonItem03");
+            Run("btnMenuNew");
             Assert.Empty(main.MdiChildren);
 
             WithDocument("", doc =>
@@ -110,7 +110,7 @@ namespace TalvoDex.Tests
                 Assert.Equal(string.Format(Hidden(52953), 1), doc.Text);
                 Assert.True(doc.SpinEditor.Visible);
                 Assert.Equal("", doc.FileName);
-                Run("ButtonItem03");
+                Run("btnMenuNew");
                 Assert.Equal(2, TestSupport.Main.MdiChildren.Length);
             });
         }
@@ -129,7 +129,7 @@ namespace TalvoDex.Tests
                 TestSupport.Pump();
                 Assert.Equal("One {a|b}.\nTwo.", Active.SpinEditor.Text);
                 Assert.Equal("spin.txt", Active.Text);
-                ButtonItem recent = Field<ButtonItem>("ButtonItem31");
+                ButtonItem recent = Field<ButtonItem>("btnRecentDocument1");
                 Assert.Equal(txt, recent.CommandParameter);
 
                 string rtf = Path.Combine(folder, "spin.rtf");
@@ -144,7 +144,7 @@ namespace TalvoDex.Tests
                 TestSupport.Pump();
 
                 // The second entry is now the text file: clicking it opens it again.
-                Field<ButtonItem>("ButtonItem32").PerformClick();
+                Field<ButtonItem>("btnRecentDocument2").PerformClick();
                 TestSupport.Pump();
                 Assert.Equal("spin.txt", Active.Text);
                 Assert.Equal("One {a|b}.\nTwo.", Active.SpinEditor.Text);
@@ -185,7 +185,7 @@ namespace TalvoDex.Tests
                 doc.SpinEditor.SelectionFont = new Font(doc.SpinEditor.SelectionFont, FontStyle.Italic);
                 doc.FileName = rtf;
                 doc.UpdateDocumentChanged(true);
-                Field<ButtonItem>("ButtonItem49").PerformClick();
+                Field<ButtonItem>("btnMenuSave").PerformClick();
                 TestSupport.Pump();
                 Assert.False(doc.DocumentChanged);
 
@@ -194,7 +194,7 @@ namespace TalvoDex.Tests
                 TestSupport.Pump();
                 Active.SpinEditor.Text = wrapped;
                 doc.Activate();
-                Field<ButtonItem>("ButtonItem50").PerformClick();
+                Field<ButtonItem>("btnMenuSaveAll").PerformClick();
                 TestSupport.Pump();
 
                 Assert.Equal(wrapped, File.ReadAllText(txt));
@@ -218,7 +218,7 @@ namespace TalvoDex.Tests
             {
                 doc.Text = Path.Combine(folder, "chosen.txt");
                 Answer(DialogResult.OK, dialog => ((IButtonControl)dialog.AcceptButton).PerformClick());
-                Field<ButtonItem>("ButtonItem118").PerformClick();
+                Field<ButtonItem>("btnMenuSaveAs").PerformClick();
                 TestSupport.Pump();
                 string saved = Directory.GetFiles(folder).Single();
                 Assert.Equal("Saved {as|under} a name.", File.ReadAllText(saved));
@@ -230,7 +230,7 @@ namespace TalvoDex.Tests
             {
                 doc.Text = Path.Combine(folder, "first.txt");
                 Answer(DialogResult.OK, dialog => ((IButtonControl)dialog.AcceptButton).PerformClick());
-                typeof(frmMain).GetMethod("CloseDocumentCommand", Any).Invoke(TestSupport.Main, new object[] { Field<ButtonItem>("ButtonItem49"), EventArgs.Empty });
+                typeof(frmMain).GetMethod("CloseDocumentCommand", Any).Invoke(TestSupport.Main, new object[] { Field<ButtonItem>("btnMenuSave"), EventArgs.Empty });
                 TestSupport.Pump();
                 Assert.Equal("Saved {once|first}.", File.ReadAllText(doc.FileName));
                 Assert.Equal(2, Directory.GetFiles(folder).Length);
@@ -282,40 +282,40 @@ namespace TalvoDex.Tests
                 RichTextBoxX editor = doc.SpinEditor;
                 editor.ClearUndo();
                 editor.SelectedText = "Very ";
-                Run("ButtonItem02");
+                Run("btnQatUndo");
                 Assert.DoesNotContain("Very", editor.Text);
-                Run("ButtonItem15");
+                Run("btnQatRedo");
                 Assert.StartsWith("Very ", editor.Text);
                 editor.Text = Text1;
 
                 // Bold and then Italic on a word leave both, and the full stop at the line's end plain.
                 int word = editor.Text.IndexOf("sleeps");
                 editor.Select(word, 6);
-                Run("ButtonItem22");
-                Run("ButtonItem23");
+                Run("btnBold");
+                Run("btnItalic");
                 editor.Select(word + 1, 1);
                 Assert.Equal(FontStyle.Bold | FontStyle.Italic, editor.SelectionFont.Style);
                 editor.Select(word + 6, 1);
                 Assert.Equal(FontStyle.Regular, editor.SelectionFont.Style);
                 // Bold on words in other styles makes them all bold.
                 editor.Select(word - 4, 10);
-                Run("ButtonItem22");
+                Run("btnBold");
                 editor.Select(word - 4, 3);
                 Assert.True(editor.SelectionFont.Bold);
                 // Italic on words in fonts of other names makes them italic.
                 editor.Select(word, 6);
                 editor.SelectionFont = new Font("DejaVu Serif", editor.Font.Size);
                 editor.Select(word - 4, 10);
-                Run("ButtonItem23");
+                Run("btnItalic");
                 editor.Select(word + 1, 1);
                 Assert.True(editor.SelectionFont.Italic);
 
                 editor.Select(0, 4);
-                Run("ButtonItem10");
+                Run("btnCut");
                 Assert.StartsWith("fast dog", editor.Text);
                 Assert.Equal("The ", Clipboard.GetText());
                 editor.Select(editor.Text.IndexOf("dog"), 0);
-                Run("ButtonItem09");
+                Run("btnPaste");
                 Assert.StartsWith("fast The dog", editor.Text);
                 Assert.True(doc.DocumentChanged);
 
@@ -324,9 +324,9 @@ namespace TalvoDex.Tests
                 editor.Select(editor.Text.IndexOf("here."), 5);
                 typeof(Control).GetMethod("WndProc", Any).Invoke(editor, new object[] { Message.Create(editor.Handle, 0x102, (IntPtr)'Q', IntPtr.Zero) });
                 Wait(1000);
-                Run("ButtonItem02");
+                Run("btnQatUndo");
                 Assert.EndsWith("line here.", editor.Text);
-                Run("ButtonItem15");
+                Run("btnQatRedo");
                 Assert.EndsWith("line Q", editor.Text);
                 typeof(Control).GetMethod("OnPaint", Any).Invoke(editor, new object[] { new PaintEventArgs(editor.CreateGraphics(), editor.ClientRectangle) });
 
@@ -346,7 +346,7 @@ namespace TalvoDex.Tests
             {
                 doc.SpinEditor.Select(doc.SpinEditor.Text.IndexOf("cat"), 3);
                 Answer(DialogResult.OK, dialog => Member<TextBox>(dialog, "txtAddress").Text = "http://example.com/cat");
-                Run("ButtonItem106");
+                Run("btnHyperlink");
                 Assert.Contains("A <a href=\"http://example.com/cat\">cat</a> sleeps.", doc.SpinEditor.Text);
             });
         }
@@ -364,9 +364,9 @@ namespace TalvoDex.Tests
                     side.Focus();
                     TestSupport.Pump();
                     Assert.False(doc.SpinEditor.Focused);
-                    Run("ButtonItem47");
+                    Run("btnPopupSelectAll");
                     Assert.Equal(side.Text.Length, side.SelectionLength);
-                    Run("ButtonItem11");
+                    Run("btnCopy");
                     Assert.Equal("side words", Clipboard.GetText());
                 }
                 finally
@@ -386,9 +386,9 @@ namespace TalvoDex.Tests
             {
                 doc.SpinEditor.Select(5, 0);
                 Wait(1000);
-                Assert.Equal("Line: 00001 Position: 00005", Field<LabelItem>("LabelItem03").Text);
+                Assert.Equal("Line: 00001 Position: 00005", Field<LabelItem>("lblStatusPosition").Text);
                 RichTextBoxX.Statistics counts = doc.SpinEditor.TextStatistics;
-                Assert.Equal(counts.Words + " words - " + counts.Sentences + " sentences - " + counts.Paragraphs + " paragraphs", Field<LabelItem>("LabelItem04").Text);
+                Assert.Equal(counts.Words + " words - " + counts.Sentences + " sentences - " + counts.Paragraphs + " paragraphs", Field<LabelItem>("lblStatusCounts").Text);
 
                 try
                 {
@@ -498,7 +498,7 @@ namespace TalvoDex.Tests
                 editor.Redo();
                 Assert.Equal(deleted, editor.Text);
 
-                Field<ButtonItem>("ButtonItem52").PerformClick();
+                Field<ButtonItem>("btnStatusViewOriginal").PerformClick();
                 Assert.Equal("The quick fox jumps.\nIn May we.", doc.ActiveEditor.Text.TrimEnd('\n'));
             });
         }
@@ -510,27 +510,27 @@ namespace TalvoDex.Tests
         {
             WithDocument(Text1.Replace("\n", "\n\n"), doc =>
             {
-                ButtonItem rawHtml = Field<ButtonItem>("ButtonItem123");
+                ButtonItem rawHtml = Field<ButtonItem>("btnPreviewHtml");
                 try
                 {
-                    Field<ButtonItem>("ButtonItem52").PerformClick();
+                    Field<ButtonItem>("btnStatusViewOriginal").PerformClick();
                     Assert.Equal(DocumentViewModes.OriginalView, TestSupport.Main.SelectedViewMode);
                     Assert.NotSame(doc.SpinEditor, doc.ActiveEditor);
                     Assert.Equal(doc.ClientSize, doc.ActiveEditor.Size);
                     // The Preview tab shows on the ribbon; its HTML button shows the view as HTML.
-                    RibbonTabItem preview = Field<RibbonTabItem>("RibbonTabItem05");
+                    RibbonTabItem preview = Field<RibbonTabItem>("RibbonTabPreview");
                     Assert.Equal(ToolStripItemPlacement.Main, ((ToolStripItem)typeof(BaseItem).GetField("Strip", Any).GetValue(preview)).Placement);
                     preview.PerformClick();
                     rawHtml.PerformClick();
                     Assert.Equal("<P>The fast dog runs big. A cat sleeps.</P>\n\n<P>Second line here.</P>", doc.ActiveEditor.Text);
 
-                    Field<ButtonItem>("ButtonItem53").PerformClick();
+                    Field<ButtonItem>("btnStatusViewSpun").PerformClick();
                     Assert.Matches("^<P>The fast dog runs (big|large)\\. A cat sleeps\\.</P>\n\n<P>Second line here\\.</P>$", doc.ActiveEditor.Text);
                 }
                 finally
                 {
                     rawHtml.Checked = false;
-                    Field<ButtonItem>("ButtonItem51").PerformClick();
+                    Field<ButtonItem>("btnStatusViewEditor").PerformClick();
                 }
                 Assert.Same(doc.SpinEditor, doc.ActiveEditor);
                 Assert.True(doc.SpinEditor.Visible);
@@ -545,13 +545,13 @@ namespace TalvoDex.Tests
             string text = Text1.Replace("here", "{here|there}");
             WithDocument(text, doc =>
             {
-                Run("ButtonItem104");
+                Run("btnFind");
                 Form search = Member<Form>(TestSupport.Main, "SearchForm");
                 Member<TextBox>(search, "txtSearch").Text = "cat";
                 Member<Button>(search, "btnFind").PerformClick();
                 Assert.Equal("cat", doc.SpinEditor.SelectedText);
 
-                Run("ButtonItem105");
+                Run("btnReplace");
                 frmReplace replace = Member<frmReplace>(TestSupport.Main, "ReplaceForm");
                 // With the group in bold, the text replaced ends where the run of the full stop
                 // starts, which is drawn after.
@@ -607,7 +607,7 @@ namespace TalvoDex.Tests
                     preview.Close();
                 });
                 Options.Instance.Printer.Landscape = true;
-                Run("ButtonItem06");
+                Run("btnMenuPrintPreview");
                 Options.Instance.Printer.Landscape = false;
                 Assert.True(previewPages > 1);
                 Assert.True(landscapeFits);
@@ -697,11 +697,11 @@ namespace TalvoDex.Tests
             {
                 string caption = null;
                 Answer(DialogResult.OK, box => caption = box.Text);
-                Run("ButtonItem08");
+                Run("btnMenuProperties");
                 Assert.Equal("Document Properties", caption);
 
                 Answer(DialogResult.OK, box => caption = box.Text);
-                Run("ButtonItem73");
+                Run("btnDocumentInfo");
                 Assert.Equal("Document Information", caption);
             });
         }

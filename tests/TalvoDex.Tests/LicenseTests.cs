@@ -54,7 +54,7 @@ namespace TalvoDex.Tests
             Assert.False(State("IsBlocked"));
             Assert.False(State("IsLicensed"));
             int documents = main.MdiChildren.Length;
-            Main<ButtonItem>("ButtonItem03").PerformClick();
+            Main<ButtonItem>("btnMenuNew").PerformClick();
             TestSupport.Pump();
             Assert.Equal(documents, main.MdiChildren.Length);
 
@@ -62,7 +62,7 @@ namespace TalvoDex.Tests
             // while no licence is in force, and hides it under one.
             FieldInfo paused = typeof(frmMain).GetField("IsPaused", Any);
             paused.SetValue(main, true);
-            LabelItem nag = Main<LabelItem>("LabelItem17");
+            LabelItem nag = Main<LabelItem>("lblStatusTrial");
             try
             {
                 main.UpdateStatusBar(1, 1, 0, 0, 0, -1f);
@@ -96,7 +96,7 @@ namespace TalvoDex.Tests
             main.FormClosing += keepOpen;
             try
             {
-                WhileOpen<frmRegistration>(() => Main<ButtonItem>("ButtonItem84").PerformClick(), form =>
+                WhileOpen<frmRegistration>(() => Main<ButtonItem>("btnRegister").PerformClick(), form =>
                 {
                     Wizard wizard = Get<Wizard>(form, "wzradFetchLicense");
                     Assert.False(WizardButton(wizard, "Next >").Enabled);
@@ -135,7 +135,7 @@ namespace TalvoDex.Tests
         public void ShowsTheLicenceDetailsFromTheHelpMenu()
         {
             frmLicenseDetails shown = null;
-            WhileOpen<frmLicenseDetails>(() => Main<ButtonItem>("ButtonItem85").PerformClick(), form =>
+            WhileOpen<frmLicenseDetails>(() => Main<ButtonItem>("btnLicenseDetails").PerformClick(), form =>
             {
                 shown = form;
                 Assert.True(Get<CheckBoxX>(form, "chkEnabled").Checked);
@@ -162,14 +162,14 @@ namespace TalvoDex.Tests
             TestSupport.License(true);
             try
             {
-                Main<ButtonItem>("ButtonItem03").PerformClick();
+                Main<ButtonItem>("btnMenuNew").PerformClick();
                 TestSupport.Pump();
                 document = (frmDocument)main.ActiveMdiChild;
-                Assert.NotNull(Main<ButtonItem>("ButtonItem10").Command);
+                Assert.NotNull(Main<ButtonItem>("btnCut").Command);
 
                 // The licence fails: LicenseFailed.
                 WhileOpen<frmLicenseExpired>(() => { Manager.GetField("license", Any).SetValue(null, null); State("IsEnabled"); }, form => { });
-                Assert.Null(Main<ButtonItem>("ButtonItem10").Command);
+                Assert.Null(Main<ButtonItem>("btnCut").Command);
                 Assert.True(Logged(mark, Hidden(53743)));
 
                 // An evaluation licence runs out: EvaluationExpired.

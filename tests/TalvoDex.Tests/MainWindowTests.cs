@@ -81,33 +81,33 @@ namespace TalvoDex.Tests
             frmDocument document = null;
             try
             {
-                Field<ButtonItem>("ButtonItem03").PerformClick();
+                Field<ButtonItem>("btnMenuNew").PerformClick();
                 document = (frmDocument)main.ActiveMdiChild;
 
-                ButtonItem autoLearn = Field<ButtonItem>("ButtonItem79");
+                ButtonItem autoLearn = Field<ButtonItem>("btnAutoLearn");
                 bool learn = Options.Instance.Miscellaneous.AutoLearn;
                 autoLearn.PerformClick();
                 Assert.Equal(!learn, Options.Instance.Miscellaneous.AutoLearn);
                 bool spell = Options.Instance.Miscellaneous.AutoSpell;
-                Field<ButtonItem>("ButtonItem88").PerformClick();
+                Field<ButtonItem>("btnAutoSpelling").PerformClick();
                 Assert.Equal(!spell, Options.Instance.Miscellaneous.AutoSpell);
 
-                Pick(Field<ColorPickerDropDown>("ColorPickerDropDown09"), Color.Purple);
+                Pick(Field<ColorPickerDropDown>("colorNormalText"), Color.Purple);
                 Assert.Equal(Color.Purple, Options.Instance.Colors.NormalText);
 
-                ComboBoxItem size = Field<ComboBoxItem>("ComboBoxItem02");
+                ComboBoxItem size = Field<ComboBoxItem>("cboEditorFontSize");
                 size.SelectedItem = size.Items.Cast<ComboItem>().First(i => i.Text == "18");
                 Assert.Equal(18f, Options.Instance.Fonts.EditorFont.Size);
                 Assert.Equal(18f, document.SpinEditor.Font.Size);
 
-                ComboBoxItem quality = Field<ComboBoxItem>("ComboBoxItem04");
+                ComboBoxItem quality = Field<ComboBoxItem>("cboMinSpinQuality");
                 quality.SelectedIndex = quality.Items.Count - 1;
                 QualityRating rating = (QualityRating)Enum.Parse(typeof(QualityRating), quality.SelectedItem.Text);
                 Assert.Equal((int)rating, Options.Instance.Miscellaneous.MinSpinQuality);
                 Assert.Equal(rating, SCThesaurus.CurrentQuality);
 
                 Options.Instance.Miscellaneous.ShowWarnings = false;
-                Field<ButtonItem>("ButtonItem117").PerformClick();
+                Field<ButtonItem>("btnResetWorkspace").PerformClick();
                 Assert.Equal(learn, Options.Instance.Miscellaneous.AutoLearn);
                 Assert.Equal(learn, autoLearn.Checked);
                 Assert.NotEqual(Color.Purple, Options.Instance.Colors.NormalText);
@@ -126,7 +126,7 @@ namespace TalvoDex.Tests
         [Fact]
         public void TintPreviewStaysOnlyWhenAColourIsPicked()
         {
-            ColorPickerDropDown tint = Field<ColorPickerDropDown>("ColorPickerDropDown01");
+            ColorPickerDropDown tint = Field<ColorPickerDropDown>("colorTint");
             Field<RibbonTabItem>("RibbonTabView").Select();
             try
             {
@@ -184,13 +184,13 @@ namespace TalvoDex.Tests
         public void HelpMenuOpensAboutRegistrationAndLicenceDetails()
         {
             frmMain main = TestSupport.Main;
-            Field<ButtonItem>("ButtonItem80").PerformClick();
-            Field<ButtonItem>("ButtonItem82").PerformClick();
+            Field<ButtonItem>("btnHelp").PerformClick();
+            Field<ButtonItem>("btnSupport").PerformClick();
             Assert.True(main.Visible);
-            WhileOpen<frmAbout>(() => Field<ButtonItem>("ButtonItem86").PerformClick(), about => Assert.Contains(frmMain.Version.ToString(), Texts(about)));
-            WhileOpen<frmRegistration>(() => Field<ButtonItem>("ButtonItem84").PerformClick(), registration => { });
+            WhileOpen<frmAbout>(() => Field<ButtonItem>("btnAbout").PerformClick(), about => Assert.Contains(frmMain.Version.ToString(), Texts(about)));
+            WhileOpen<frmRegistration>(() => Field<ButtonItem>("btnRegister").PerformClick(), registration => { });
             Assert.Null(Field<frmRegistration>("RegistrationForm"));
-            WhileOpen<frmLicenseDetails>(() => Field<ButtonItem>("ButtonItem85").PerformClick(), details => { });
+            WhileOpen<frmLicenseDetails>(() => Field<ButtonItem>("btnLicenseDetails").PerformClick(), details => { });
         }
 
         // Job 6: only OK on the warning lets the workspace reset (read as DialogResult) and the recent
@@ -202,18 +202,18 @@ namespace TalvoDex.Tests
             Options.Instance.Miscellaneous.AutoLearn = true;
             Call("UpdateMiscellaneousEntry", "notes.txt", "/tmp/notes.txt", true);
 
-            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
-            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("btnResetWorkspace").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("btnMenuClearRecentDocuments").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
             Assert.True(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Equal("notes.txt", Options.Instance.Miscellaneous.FileList[0].Name);
 
             Field<Bar>("Bar04").Visible = false;
-            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem117").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
-            WhileOpen<frmWarning>(() => Field<ButtonItem>("ButtonItem45").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("btnResetWorkspace").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
+            WhileOpen<frmWarning>(() => Field<ButtonItem>("btnMenuClearRecentDocuments").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
             Assert.True(Field<Bar>("Bar04").Visible);
             Assert.False(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Empty(Options.Instance.Miscellaneous.FileList);
-            Assert.False(Field<ButtonItem>("ButtonItem31").Enabled);
+            Assert.False(Field<ButtonItem>("btnRecentDocument1").Enabled);
         }
 
         // The recent documents: one entry per name whatever its case, the latest first, in the menu's
@@ -229,9 +229,9 @@ namespace TalvoDex.Tests
                 Call("UpdateMiscellaneousEntry", "b.txt", "/one/b.txt", true);
                 Call("UpdateMiscellaneousEntry", "A.TXT", "/two/A.TXT", true);
                 Assert.Equal(new[] { "/two/A.TXT", "/one/b.txt" }, Options.Instance.Miscellaneous.FileList.Select(e => e.Text));
-                Assert.Equal("/two/A.TXT", Field<ButtonItem>("ButtonItem31").CommandParameter);
-                Assert.EndsWith("b.txt", Field<ButtonItem>("ButtonItem32").Text);
-                Assert.False(Field<ButtonItem>("ButtonItem33").Enabled);
+                Assert.Equal("/two/A.TXT", Field<ButtonItem>("btnRecentDocument1").CommandParameter);
+                Assert.EndsWith("b.txt", Field<ButtonItem>("btnRecentDocument2").Text);
+                Assert.False(Field<ButtonItem>("btnRecentDocument3").Enabled);
 
                 Call("UpdateMiscellaneousEntry", "a.txt", null, false);
                 Assert.Equal(new[] { "b.txt" }, Options.Instance.Miscellaneous.FileList.Select(e => e.Name));
@@ -252,13 +252,13 @@ namespace TalvoDex.Tests
             try
             {
                 ProjectDataOptions other = Options.Instance.Project.Projects.First(p => p.ProjectGuid != before);
-                WhileOpen<frmProjectSelect>(() => Field<ButtonItem>("ButtonItem113").PerformClick(), select =>
+                WhileOpen<frmProjectSelect>(() => Field<ButtonItem>("btnSelectProject").PerformClick(), select =>
                 {
                     Field<ComboBox>(select, "cbProject").SelectedItem = other.Name;
                     Field<Button>(select, "btnOK").PerformClick();
                 });
                 Assert.Equal(other.ProjectGuid, Options.Instance.Project.ActiveProject);
-                Assert.EndsWith(": " + other.Name, Field<LabelItem>("LabelItem15").Text);
+                Assert.EndsWith(": " + other.Name, Field<LabelItem>("lblStatusProject").Text);
             }
             finally
             {
@@ -285,7 +285,7 @@ namespace TalvoDex.Tests
         [Fact]
         public void FailedDownloadShowsItsNoticeAndEnablesTheUpdateButtons()
         {
-            ButtonItem[] buttons = { Field<ButtonItem>("ButtonItem95"), Field<ButtonItem>("ButtonItem103") };
+            ButtonItem[] buttons = { Field<ButtonItem>("btnGetUpdates"), Field<ButtonItem>("btnUpdates") };
             bool[] enabled = buttons.Select(b => b.Enabled).ToArray();
             try
             {

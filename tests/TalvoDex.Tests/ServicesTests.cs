@@ -38,7 +38,7 @@ namespace TalvoDex.Tests
         public void ChecksTheBalanceAndTheDocumentAndReportsTheCopies()
         {
             WithCopyscape(3, prefix => WithDocument("My own opening words. " + Copied, document =>
-                WhileOpen<frmCopyscape>(() => Field<ButtonItem>(TestSupport.Main, "ButtonItem78").PerformClick(), form =>
+                WhileOpen<frmCopyscape>(() => Field<ButtonItem>(TestSupport.Main, "btnCopyscape").PerformClick(), form =>
                 {
                     Field<TextBoxX>(form, "txtUserName").Text = "tester";
                     Field<TextBoxX>(form, "txtApiKey").Text = "key-1";
@@ -114,7 +114,7 @@ namespace TalvoDex.Tests
                 Guid other = Guid.NewGuid();
                 Options.Instance.Export.WordpressSites.Add(new WordPressSiteOptions(true, other, "http://other.example/", "o", "p"));
 
-                WhileOpen<frmWordpressSite>(() => Field<ButtonItem>(TestSupport.Main, "ButtonItem74").PerformClick(), form =>
+                WhileOpen<frmWordpressSite>(() => Field<ButtonItem>(TestSupport.Main, "btnWordpressSites").PerformClick(), form =>
                 {
                     Assert.Equal(0, Rows(form, "grdSites").Count(r => !r.IsNewRow));
                     Field<DataGridViewX>(form, "grdSites").Rows.Add(true, "http://127.0.0.1:1/", "author", "secret");
@@ -142,7 +142,7 @@ namespace TalvoDex.Tests
             WithBlog((server, url) => WithDocument("My notes on " + Copied, document =>
             {
                 Site(url, "secret");
-                WhileOpen<frmWordpressSubmit>(() => Field<ButtonItem>(TestSupport.Main, "ButtonItem76").PerformClick(), form =>
+                WhileOpen<frmWordpressSubmit>(() => Field<ButtonItem>(TestSupport.Main, "btnWordpressPost").PerformClick(), form =>
                 {
                     Field<TextBox>(form, "txtTitle").Text = "Tomato notes";
                     Field<ButtonX>(form, "btnSubmit").PerformClick();
@@ -260,7 +260,7 @@ namespace TalvoDex.Tests
             WithDocument("A {big|large} tomato.", document =>
             {
                 List<string> ran = new List<string>();
-                Command favourites = Field<Command>(TestSupport.Main, "Command24"), best = Field<Command>(TestSupport.Main, "Command27");
+                Command favourites = Field<Command>(TestSupport.Main, "cmdSpinFavorites"), best = Field<Command>(TestSupport.Main, "cmdSpinBest");
                 EventHandler onFavourites = (s, e) => ran.Add("favourites"), onBest = (s, e) => ran.Add("best");
                 bool warnings = Options.Instance.Miscellaneous.ShowWarnings;
                 favourites.Executed += onFavourites;
@@ -448,7 +448,7 @@ namespace TalvoDex.Tests
                 frmDocument document = null;
                 try
                 {
-                    Field<Command>(TestSupport.Main, "Command01").Execute();
+                    Field<Command>(TestSupport.Main, "cmdNewDocument").Execute();
                     TestSupport.Pump();
                     document = (frmDocument)TestSupport.Main.ActiveMdiChild;
                     document.SpinEditor.Text = text;

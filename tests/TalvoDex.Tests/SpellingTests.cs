@@ -114,7 +114,7 @@ namespace TalvoDex.Tests
         /// <summary>A new document from the ribbon's New command, holding text, with the caret placed in it.</summary>
         static frmDocument NewDocument(string text)
         {
-            Get<Command>(TestSupport.Main, "Command01").Execute();
+            Get<Command>(TestSupport.Main, "cmdNewDocument").Execute();
             TestSupport.Pump();
             frmDocument document = (frmDocument)TestSupport.Main.ActiveMdiChild;
             document.SpinEditor.Text = text;
@@ -308,7 +308,7 @@ namespace TalvoDex.Tests
             WithSpelling(() => WithDocument("An abuot, an aple and an aple.\nA zorblat, a qqxx, a qqxx and an abuot.", document =>
             {
                 List<string> seen = new List<string>();
-                WithDialog<frmSpellCheck>(() => Get<ButtonItem>(TestSupport.Main, "ButtonItem90").PerformClick(),
+                WithDialog<frmSpellCheck>(() => Get<ButtonItem>(TestSupport.Main, "btnSpelling").PerformClick(),
                     d => { Assert.Equal("An abuot, an aple and an aple.", Paragraph(d)); Assert.Contains("about", Suggestions(d)); seen.Add(Word(d)); Click(d, "btnIgnore"); },
                     d => { Assert.Equal("apple", Suggestions(d)[0]); seen.Add(Word(d)); Click(d, "btnChangeAll"); },
                     d => { Assert.Equal("A zorblat, a qqxx, a qqxx and an abuot.", Paragraph(d)); seen.Add(Word(d)); Click(d, "btnAddToDict"); },
@@ -325,7 +325,7 @@ namespace TalvoDex.Tests
             // Change All changes the word where it stands whole and in its own case, not inside a longer word.
             WithSpelling(() => WithDocument("An aple, aplenty Aple and an aple.", document =>
             {
-                WithDialog<frmSpellCheck>(() => Get<ButtonItem>(TestSupport.Main, "ButtonItem90").PerformClick(), d => Click(d, "btnChangeAll"));
+                WithDialog<frmSpellCheck>(() => Get<ButtonItem>(TestSupport.Main, "btnSpelling").PerformClick(), d => Click(d, "btnChangeAll"));
                 Assert.Equal("An apple, aplenty Aple and an apple.", document.SpinEditor.Text);
             }));
         }
@@ -381,7 +381,7 @@ namespace TalvoDex.Tests
             {
                 SCSpelling.AddToUserDictionary("zorblat");
                 SCSpelling.AddToIgnoreList("qqxx");
-                WithDialog<frmSpellManage>(() => Get<Command>(TestSupport.Main, "Command15").Execute(), d =>
+                WithDialog<frmSpellManage>(() => Get<Command>(TestSupport.Main, "cmdDictionary").Execute(), d =>
                 {
                     DataGridView grid = Get<DataGridView>(d, "superGrid");
                     Assert.Equal(new object[] { "qqxx", "zorblat" }, grid.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => r.Cells[0].Value).ToArray());

@@ -54,7 +54,7 @@ namespace TalvoDex.Tests
         /// <summary>File > New, the text typed, the caret put at the given place and the panels refreshed.</summary>
         static frmDocument NewDocument(string text, int caret)
         {
-            Field<ButtonItem>("ButtonItem03").PerformClick();
+            Field<ButtonItem>("btnMenuNew").PerformClick();
             TestSupport.Pump();
             frmDocument doc = (frmDocument)TestSupport.Main.ActiveMdiChild;
             doc.SpinEditor.AutoBraceMatching = false; // its highlighting overflows the stack under Mono for now (reported)
@@ -208,8 +208,8 @@ namespace TalvoDex.Tests
                 Cursor.Position = list.PointToScreen(list.GetItemRectangle(1).Location + new Size(40, 2));
                 Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 40, 2, 0));
                 Assert.Equal("spry", Field<LabelItem>("ContextWordItem").Text);
-                Field<ButtonItem>("ButtonItem56").PerformClick();
-                Field<ButtonItem>("ButtonItem55").Expanded = false;
+                Field<ButtonItem>("btnQuickSpinFavorite").PerformClick();
+                Field<ButtonItem>("popupQuickSpinMenu").Expanded = false;
                 Assert.Equal(QualityRating.Favorite, SCThesaurus.GetSingleSynonymDetails("brisk", "spry") & QualityRating.Favorite);
 
                 Key(Keys.Control | Keys.Q);
@@ -285,12 +285,12 @@ namespace TalvoDex.Tests
                 Assert.Equal("A {brisk|spry} bird. {The cat naps.|The cat sleeps.}", doc.SpinEditor.Text);
                 Assert.True(Field<ListBoxX>("ListBoxX02").Enabled);
 
-                ButtonItem remove = Field<ButtonItem>("ButtonItem65");
+                ButtonItem remove = Field<ButtonItem>("btnSynonymsMenuRemove");
                 ListBoxX list = Field<ListBoxX>("ListBoxX02");
                 Cursor.Position = list.PointToScreen(list.GetItemRectangle(0).Location + new Size(20, 2));
                 Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 20, 2, 0));
                 remove.PerformClick();
-                Field<ButtonItem>("ButtonItem63").Expanded = false;
+                Field<ButtonItem>("popupSynonymsMenu").Expanded = false;
                 TestSupport.Pump();
                 Assert.Equal("A {brisk|spry} bird. The cat naps.", doc.SpinEditor.Text);
 
@@ -407,13 +407,13 @@ namespace TalvoDex.Tests
                 try
                 {
                     frmDocument first = NewDocument("A brisk dog. {A|One} dog.", 0);
-                    Field<ButtonItem>("ButtonItem102").PerformClick();
+                    Field<ButtonItem>("btnSpinDocument").PerformClick();
                     TestSupport.Pump();
                     Assert.Equal("A brisk {dog|hound}. {A|One} {dog|hound}.", first.SpinEditor.Text);
 
                     first.SpinEditor.Text = "Dog.";
                     frmDocument second = NewDocument("A dog.", 0);
-                    Field<ButtonItem>("ButtonItem69").PerformClick();
+                    Field<ButtonItem>("btnSpinAll").PerformClick();
                     TestSupport.Pump();
                     Assert.Equal("{Dog|Hound}.", first.SpinEditor.Text);
                     Assert.Equal("A {dog|hound}.", second.SpinEditor.Text);
@@ -435,20 +435,20 @@ namespace TalvoDex.Tests
                 frmDocument doc = NewDocument("A brisk dog.", 0);
                 doc.SpinEditor.Select(2, 5);
                 TestSupport.Main.UpdateButtonEnables(doc);
-                Field<ButtonItem>("ButtonItem99").PerformClick();
+                Field<ButtonItem>("btnSpinFavorites").PerformClick();
                 TestSupport.Pump();
                 Assert.Equal("A {brisk|spry} dog.", doc.SpinEditor.Text);
 
                 doc.SpinEditor.Text = "A brisk dog.";
                 doc.SpinEditor.Select(2, 5);
                 TestSupport.Main.UpdateButtonEnables(doc);
-                Field<ButtonItem>("ButtonItem120").PerformClick();
+                Field<ButtonItem>("btnSpinBest").PerformClick();
                 TestSupport.Pump();
                 Assert.Equal("A {brisk|spry|nimble} dog.", doc.SpinEditor.Text);
 
                 // Run with no button (as the pipe's commands are), the command takes the active document.
                 doc.SpinEditor.Text = "A brisk dog.";
-                Field<Command>("Command24").Execute();
+                Field<Command>("cmdSpinFavorites").Execute();
                 Assert.Equal("A {brisk|spry} dog.", doc.SpinEditor.Text);
             }
         }

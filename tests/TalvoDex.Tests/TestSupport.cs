@@ -44,7 +44,7 @@ namespace TalvoDex.Tests
                     main = new frmMain();
                     main.Show();
                     Application.DoEvents();
-                    UpdatesAtStart = new[] { "ButtonItem95", "ButtonItem103" }.All(name => ((DevComponents.DotNetBar.BaseItem)typeof(frmMain).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main)).Enabled);
+                    UpdatesAtStart = new[] { "btnGetUpdates", "btnUpdates" }.All(name => ((DevComponents.DotNetBar.BaseItem)typeof(frmMain).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(main)).Enabled);
                     // The updater's timer (first tick 10 s after the start) checks the licence and asks the
                     // server in the middle of other tests: it is held; the test of that tick starts a new one.
                     object updater = typeof(TalvoDex.Thesaurus.SCThesaurus).GetField("updater", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);

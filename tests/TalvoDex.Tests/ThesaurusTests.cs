@@ -105,9 +105,9 @@ namespace TalvoDex.Tests
                 {
                     Assert.True(SCThesaurus.CheckUpdates());
                     Assert.True(WaitFor(() => Application.OpenForms.OfType<frmUpdatesAvailable>().Any(f => f.Visible && !(f is frmUpdatesFailed))));
-                    Assert.True(Field<ButtonItem>(TestSupport.Main, "ButtonItem103").Enabled);
+                    Assert.True(Field<ButtonItem>(TestSupport.Main, "btnUpdates").Enabled);
 
-                    Field<ButtonItem>(TestSupport.Main, "ButtonItem103").PerformClick();
+                    Field<ButtonItem>(TestSupport.Main, "btnUpdates").PerformClick();
                     Assert.True(WaitFor(() => done != null));
                 }
                 finally
@@ -226,7 +226,7 @@ namespace TalvoDex.Tests
                 MainThesaurus("dog", "hound", QualityRating.Good);
                 SetQuality(QualityRating.All);
                 frmMain main = TestSupport.Main;
-                Field<ButtonItem>(main, "ButtonItem03").PerformClick();
+                Field<ButtonItem>(main, "btnMenuNew").PerformClick();
                 TestSupport.Pump();
                 frmDocument doc = (frmDocument)main.ActiveMdiChild;
                 try
@@ -271,7 +271,7 @@ namespace TalvoDex.Tests
             {
                 MainThesaurus();
                 List<string> rows = null, again = null;
-                WhileOpen<frmSynManage>(() => Field<ButtonItem>(TestSupport.Main, "ButtonItem110").PerformClick(), form =>
+                WhileOpen<frmSynManage>(() => Field<ButtonItem>(TestSupport.Main, "btnSynonymManager").PerformClick(), form =>
                 {
                     ListView list = Field<ListView>(form, "lvSynonyms");
                     Action<string, string> click = (row, button) =>
@@ -483,7 +483,7 @@ namespace TalvoDex.Tests
         /// </summary>
         private static void Import(string file, string mode)
         {
-            WhileOpen<frmSynManage>(() => Field<ButtonItem>(TestSupport.Main, "ButtonItem110").PerformClick(), manager =>
+            WhileOpen<frmSynManage>(() => Field<ButtonItem>(TestSupport.Main, "btnSynonymManager").PerformClick(), manager =>
                 WhileOpen<frmSynImport>(() => Field<Button>(manager, "btnImport").PerformClick(), form =>
                 {
                     Field<RadioButton>(form, mode).Checked = true;
@@ -537,8 +537,8 @@ namespace TalvoDex.Tests
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f is frmUpdatesAvailable || f is frmUpdatesFailed).ToList())
                 form.Close();
-            Field<ButtonItem>(TestSupport.Main, "ButtonItem95").Enabled = true;
-            Field<ButtonItem>(TestSupport.Main, "ButtonItem103").Enabled = true;
+            Field<ButtonItem>(TestSupport.Main, "btnGetUpdates").Enabled = true;
+            Field<ButtonItem>(TestSupport.Main, "btnUpdates").Enabled = true;
         }
 
         private static T Field<T>(object owner, string name)
