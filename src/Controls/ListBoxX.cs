@@ -268,20 +268,20 @@ namespace TalvoDex.Controls
         /// <param name="e">A MouseEventArgs containing the event data.</param>
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            int PictureWidth = 0;
+            int pictureWidth = 0;
             if (_EnableImage)
-                PictureWidth += _ImageSize.Width;
+                pictureWidth += _ImageSize.Width;
             if (_EnableImage2)
-                PictureWidth += _ImageSize.Width;
+                pictureWidth += _ImageSize.Width;
             // A press counts as an icon click only when at least one icon column is enabled and X
             // falls within the icon widths. With 16-pixel icons and both enabled, X from 0 to 32
             // qualifies. This test leaves out the 1-pixel gaps that drawing adds, so it is up to 2
             // pixels narrower than the drawn icon area (34 pixels).
-            if (e.X <= PictureWidth && (_EnableImage || _EnableImage2))
-                _Flag = true;
+            if (e.X <= pictureWidth && (_EnableImage || _EnableImage2))
+                _IconClicked = true;
             else
-                _Flag = false;
-            // _Flag must be set before base.OnMouseDown, because the base handler changes the
+                _IconClicked = false;
+            // _IconClicked must be set before base.OnMouseDown, because the base handler changes the
             // selection and raises OnSelectedIndexChanged, which reads the flag.
             base.OnMouseDown(e);
         }
@@ -294,7 +294,7 @@ namespace TalvoDex.Controls
         {
             // Clears the flag so a later keyboard or programmatic selection change is not treated
             // as an icon click.
-            _Flag = false;
+            _IconClicked = false;
             base.OnMouseUp(e);
         }
 
@@ -368,14 +368,14 @@ namespace TalvoDex.Controls
             {
                 // Clicks in the icon area toggle the focused row instead of taking the click's
                 // normal selection. The _ResetSelectionEvent guard stops the nested
-                // SelectedIndexChanged from SetSelected from re-entering this branch. _Flag is
+                // SelectedIndexChanged from SetSelected from re-entering this branch. _IconClicked is
                 // cleared so one click toggles only once.
-                if (_Flag && _CurrentIndex >= 0)
+                if (_IconClicked && _CurrentIndex >= 0)
                 {
                     _ResetSelectionEvent = true;
                     this.SetSelected(_CurrentIndex, !this.GetSelected(_CurrentIndex));
                     _ResetSelectionEvent = false;
-                    _Flag = false;
+                    _IconClicked = false;
                 }
                 // SelectionChanged is raised only when the selected count or the primary index
                 // differs from the last notification. Repeated SelectedIndexChanged calls with the
@@ -456,12 +456,12 @@ namespace TalvoDex.Controls
 
                 // The separator band of SeparatorWidth + 2 pixels sits at the top of the row's
                 // bounds. The selection fill and the focus rectangle use only the area below it.
-                int tempTop = e.Bounds.Top;
-                int tempHeight = e.Bounds.Height;
+                int rowTop = e.Bounds.Top;
+                int rowHeight = e.Bounds.Height;
                 if (listBoxXRow != null && listBoxXRow.Separator)
                 {
-                    tempTop += _SeparatorWidth + 2;
-                    tempHeight -= (_SeparatorWidth + 2);
+                    rowTop += _SeparatorWidth + 2;
+                    rowHeight -= (_SeparatorWidth + 2);
                 }
 
                 #region Item background
@@ -483,11 +483,11 @@ namespace TalvoDex.Controls
                     {
                         // A focused selection is inset by 1 pixel so the dotted focus rectangle
                         // drawn later stays visible around it.
-                        g.FillRectangle(selectionBrush, e.Bounds.Left + pictureWidth + 1, tempTop + 1, e.Bounds.Width - pictureWidth - 2, tempHeight - 2);
+                        g.FillRectangle(selectionBrush, e.Bounds.Left + pictureWidth + 1, rowTop + 1, e.Bounds.Width - pictureWidth - 2, rowHeight - 2);
                     }
                     else
                     {
-                        g.FillRectangle(selectionBrush, e.Bounds.Left + pictureWidth, tempTop, e.Bounds.Width - pictureWidth, tempHeight);
+                        g.FillRectangle(selectionBrush, e.Bounds.Left + pictureWidth, rowTop, e.Bounds.Width - pictureWidth, rowHeight);
                     }
                 }
                 #endregion
@@ -547,7 +547,7 @@ namespace TalvoDex.Controls
                 #endregion
 
                 #region Item separator
-                int temp = e.Bounds.Top;
+                int textTop = e.Bounds.Top;
                 if (listBoxXRow != null && listBoxXRow.Separator)
                 {
                     using (Pen pen = new Pen(_SeparatorColor, _SeparatorWidth))
@@ -556,11 +556,11 @@ namespace TalvoDex.Controls
                         // The line is drawn 1 pixel below the row top. The right end is at
                         // Bounds.Width - SeparatorMargin, measured from the control's left edge
                         // rather than from Bounds.Left.
-                        g.DrawLine(pen, e.Bounds.Left + _SeparatorMargin, temp + 1, e.Bounds.Width - _SeparatorMargin, temp + 1);
+                        g.DrawLine(pen, e.Bounds.Left + _SeparatorMargin, textTop + 1, e.Bounds.Width - _SeparatorMargin, textTop + 1);
                     }
                     // The text baseline moves below the separator band so the text does not
                     // overlap the line.
-                    temp += _SeparatorWidth + 2;
+                    textTop += _SeparatorWidth + 2;
                 }
                 #endregion
 
@@ -591,7 +591,7 @@ namespace TalvoDex.Controls
 
                 // Newlines are replaced with NUL characters so each row stays on a single line,
                 // within the height measured above.
-                g.DrawString(text.Replace('\n', '\0'), e.Font, brush, e.Bounds.Left + pictureWidth, temp + 1);
+                g.DrawString(text.Replace('\n', '\0'), e.Font, brush, e.Bounds.Left + pictureWidth, textTop + 1);
                 if (Enabled && (e.State & DrawItemState.Selected) != DrawItemState.Selected) brush.Dispose();
                 #endregion
 
@@ -604,7 +604,7 @@ namespace TalvoDex.Controls
                     using (Pen pen = new Pen(SystemPens.ControlDark.Color, SystemPens.ControlDark.Width))
                     {
                         pen.DashStyle = DashStyle.Dot;
-                        g.DrawRectangle(pen, e.Bounds.Left + pictureWidth, tempTop, e.Bounds.Width - 1 - pictureWidth, tempHeight - 1);
+                        g.DrawRectangle(pen, e.Bounds.Left + pictureWidth, rowTop, e.Bounds.Width - 1 - pictureWidth, rowHeight - 1);
                     }
                 }
                 #endregion
@@ -644,7 +644,7 @@ namespace TalvoDex.Controls
 
         private int _CurrentIndex = -1;
 
-        private bool _Flag = false;
+        private bool _IconClicked = false;
         private bool _EnableImage = false; // Flag to indicate if icon should be drawn
         private bool _EnableImage2 = false; // Flag to indicate if second icon should be drawn
         private bool _ResetSelectionEvent = false;
