@@ -162,7 +162,7 @@ namespace TalvoDex.Thesaurus
 			return true;
 		}
 
-		private static bool is_network(string project)
+		private static bool is_all_projects(string project)
 		{
 			if (Options.Instance == null || Options.Instance.Project == null)
 				return false;
@@ -223,23 +223,23 @@ namespace TalvoDex.Thesaurus
 
 			lock (synlock)
 			{
-				// The network project collects words from the all-projects entry first, then from
-				// every other non-network project; those later projects don't pass listfav, so
+				// Asked for all projects, this collects words from the all-projects entry first,
+				// then from every other project; those later projects don't pass listfav, so
 				// they can neither exclude nor lift exclusions.
-				if (LocalThes.is_network(project))
+				if (LocalThes.is_all_projects(project))
 				{
 					string all_project = LocalThes.GetAllProjectGuidAsString();
 					if (!string.IsNullOrEmpty(all_project))
 					{
-						this.boughtwords(minquality, all_project, ref columns, ref excludewords, true);
+						this.collect_words(minquality, all_project, ref columns, ref excludewords, true);
 					}
 
-					foreach(string network_project in this.Projects)
+					foreach(string other_project in this.Projects)
 					{
-						if(LocalThes.is_network(network_project))
+						if(LocalThes.is_all_projects(other_project))
 							continue;
 
-						this.boughtwords(minquality, network_project, ref columns, ref excludewords, false);
+						this.collect_words(minquality, other_project, ref columns, ref excludewords, false);
 					}
 				}
 				else
@@ -247,9 +247,9 @@ namespace TalvoDex.Thesaurus
 					string all_project = LocalThes.GetAllProjectGuidAsString();
 					if (!string.IsNullOrEmpty(all_project))
 					{
-						this.boughtwords(minquality, all_project, ref columns, ref excludewords, true);
+						this.collect_words(minquality, all_project, ref columns, ref excludewords, true);
 					}
-					this.boughtwords(minquality, project, ref columns, ref excludewords, true);
+					this.collect_words(minquality, project, ref columns, ref excludewords, true);
 				}
 			}
 			return columns;
@@ -260,7 +260,7 @@ namespace TalvoDex.Thesaurus
 		/// one when minquality allows local. With listfav, hated synonyms are added to excludewords
 		/// and a word whose synonyms are all excluded is removed from columns again.
 		/// </summary>
-		private void boughtwords(QualityRating minquality, string project, ref Hashtable columns, ref Dictionary<string, List<string>> excludewords, bool listfav)
+		private void collect_words(QualityRating minquality, string project, ref Hashtable columns, ref Dictionary<string, List<string>> excludewords, bool listfav)
 		{
 			List<string> excludedwords = null;
 
@@ -270,35 +270,35 @@ namespace TalvoDex.Thesaurus
 			// Hated synonyms of the current word
 			List<string> hatedwords = new List<string>();
 
-			foreach (KeyValuePair<string, LocalThesResult> dictr_word in thesaurus[project])
+			foreach (KeyValuePair<string, LocalThesResult> word_result in thesaurus[project])
 			{
 				hatedwords.Clear();
 				bool hatedexists = false;
-				LocalThesResult dictr = dictr_word.Value;
+				LocalThesResult result = word_result.Value;
 
-				foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in dictr.Synonyms)
+				foreach (KeyValuePair<string, LocalSynonymInfo> available in result.Synonyms)
 				{
 					// A local or favorite synonym lifts an earlier exclusion
 					if (listfav &&
-						excludewords.ContainsKey(dictr_word.Key) &&
-						excludewords[dictr_word.Key].Contains(avaliable.Key) &&
-						(avaliable.Value.IsLocal || avaliable.Value.IsFav))
-						excludewords[dictr_word.Key].Remove(avaliable.Key);
+						excludewords.ContainsKey(word_result.Key) &&
+						excludewords[word_result.Key].Contains(available.Key) &&
+						(available.Value.IsLocal || available.Value.IsFav))
+						excludewords[word_result.Key].Remove(available.Key);
 
 					// A hated synonym that is already excluded is not counted again, so it doesn't
 					// trigger the removal check below.
-					if (avaliable.Value.IsHated &&
-						(!excludewords.ContainsKey(dictr_word.Key) || !excludewords[dictr_word.Key].Contains(avaliable.Key)))
+					if (available.Value.IsHated &&
+						(!excludewords.ContainsKey(word_result.Key) || !excludewords[word_result.Key].Contains(available.Key)))
 					{
 						hatedexists = true;
-						if (!hatedwords.Contains(avaliable.Key))
-							hatedwords.Add(avaliable.Key);
+						if (!hatedwords.Contains(available.Key))
+							hatedwords.Add(available.Key);
 						continue;
 					}
 
-					if (!avaliable.Value.IsFav)
+					if (!available.Value.IsFav)
 					{
-						if (!avaliable.Value.IsLocal)
+						if (!available.Value.IsLocal)
 							continue;
 
 						if (minquality > QualityRating.Local)
@@ -306,28 +306,28 @@ namespace TalvoDex.Thesaurus
 					}
 
 					// We already added this one
-					if (columns.Contains(dictr_word.Key))
+					if (columns.Contains(word_result.Key))
 						continue;
 
 					// Add to columns to show; the later synonyms are still read, so that hated ones
 					// are excluded and earlier exclusions lifted.
-					columns[dictr_word.Key] = true;
+					columns[word_result.Key] = true;
 				}
 
 				if (listfav && hatedwords.Count > 0)
 				{
-					if (excludewords.TryGetValue(dictr_word.Key, out excludedwords))
+					if (excludewords.TryGetValue(word_result.Key, out excludedwords))
 					{
 						foreach (string hated in hatedwords)
 						{
 							if (!excludedwords.Contains(hated))
 								excludedwords.Add(hated);
 						}
-						excludewords[dictr_word.Key] = excludedwords;
+						excludewords[word_result.Key] = excludedwords;
 					}
 					else
 					{
-						excludewords.Add(dictr_word.Key, new List<string>(hatedwords));
+						excludewords.Add(word_result.Key, new List<string>(hatedwords));
 					}
 				}
 
@@ -336,9 +336,9 @@ namespace TalvoDex.Thesaurus
 
 				// Drop the word when all of its synonyms are excluded
 				bool remaining = false;
-				foreach (KeyValuePair<string, LocalSynonymInfo> synonym in dictr.Synonyms)
+				foreach (KeyValuePair<string, LocalSynonymInfo> synonym in result.Synonyms)
 				{
-					if (!excludewords.ContainsKey(dictr_word.Key) || !excludewords[dictr_word.Key].Contains(synonym.Key))
+					if (!excludewords.ContainsKey(word_result.Key) || !excludewords[word_result.Key].Contains(synonym.Key))
 					{
 						remaining = true;
 						break;
@@ -348,8 +348,8 @@ namespace TalvoDex.Thesaurus
 				if (remaining)
 					continue;
 
-				if (columns.Contains(dictr_word.Key))
-					columns.Remove(dictr_word.Key);
+				if (columns.Contains(word_result.Key))
+					columns.Remove(word_result.Key);
 			}
 		}
 
@@ -410,10 +410,10 @@ namespace TalvoDex.Thesaurus
 			LocalThesResult result;
 			LocalSynonymInfo detail;
 
-			foreach (string network_project in this.Projects)
+			foreach (string each_project in this.Projects)
 			{
 				// A project without the word or synonym is passed over.
-				if (!thesaurus[network_project].TryGetValue(word, out result))
+				if (!thesaurus[each_project].TryGetValue(word, out result))
 					continue;
 
 				if (!result.Synonyms.TryGetValue(synonym, out detail))
@@ -429,7 +429,7 @@ namespace TalvoDex.Thesaurus
 				result.Synonyms.Remove(synonym);
 
 				if (result.Synonyms.Count == 0)
-					thesaurus[network_project].Remove(word);
+					thesaurus[each_project].Remove(word);
 			}
 			return true;
 		}
@@ -444,7 +444,7 @@ namespace TalvoDex.Thesaurus
 
 		/// <summary>
 		/// Synonyms come from the all-projects entry and then the given project, or from all
-		/// projects for the network project. A hated or excluded synonym never shows, and one seen
+		/// projects for the all-projects entry. A hated or excluded synonym never shows, and one seen
 		/// in an earlier project is not added again. maxfavs and maxresults use -1 for no limit.
 		/// </summary>
 		public Dictionary<string, QualityRating> GetSynonyms(string word, string project, out List<string> excludedwords, QualityRating minquality, int maxfavs, int maxresults, bool OrderBy)
@@ -454,20 +454,20 @@ namespace TalvoDex.Thesaurus
 			excludedwords = new List<string>();
 			word = Strings.SingleLine(word);
 
-			if (LocalThes.is_network(project))
+			if (LocalThes.is_all_projects(project))
 			{
 				string all_project = LocalThes.GetAllProjectGuidAsString();
 				if (!string.IsNullOrEmpty(all_project))
 				{
-					this.specdict(word, all_project, ref favorites, ref results, ref excludedwords, minquality, true);
+					this.collect_synonyms(word, all_project, ref favorites, ref results, ref excludedwords, minquality, true);
 				}
 
-				foreach(string network_project in this.Projects)
+				foreach(string other_project in this.Projects)
 				{
-					if(LocalThes.is_network(network_project))
+					if(LocalThes.is_all_projects(other_project))
 						continue;
 
-					this.specdict(word, network_project, ref favorites, ref results, ref excludedwords, minquality, false);
+					this.collect_synonyms(word, other_project, ref favorites, ref results, ref excludedwords, minquality, false);
 				}
 			}
 			else
@@ -475,10 +475,10 @@ namespace TalvoDex.Thesaurus
 				string all_project = LocalThes.GetAllProjectGuidAsString();
 				if (!string.IsNullOrEmpty(all_project))
 				{
-					this.specdict(word, all_project, ref favorites, ref results, ref excludedwords, minquality, true);
+					this.collect_synonyms(word, all_project, ref favorites, ref results, ref excludedwords, minquality, true);
 				}
 
-				this.specdict(word, project, ref favorites, ref results, ref excludedwords, minquality, true);
+				this.collect_synonyms(word, project, ref favorites, ref results, ref excludedwords, minquality, true);
 			}
 			
 			Dictionary<string, QualityRating> returnwords;
@@ -489,7 +489,7 @@ namespace TalvoDex.Thesaurus
 
 				sortedfavorites.Sort(delegate(KeyValuePair<string, LocalSynonymInfo> first, KeyValuePair<string, LocalSynonymInfo> second)
 				{
-					// Favorites are sorted by revision from highest to lowest; the other results
+					// Favorites are sorted by uses from highest to lowest; the other results
 					// from lowest to highest.
 					return second.Value.Uses.CompareTo(first.Value.Uses);
 				});
@@ -519,16 +519,16 @@ namespace TalvoDex.Thesaurus
 			if (!this.contains_project(project) || !thesaurus[project].TryGetValue(word, out searchresult))
 				return project == LocalThes.GetAllProjectGuidAsString() ? QualityRating.None : this.GetSynonymDetails(word, synonym, LocalThes.GetAllProjectGuidAsString());
 
-			foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in searchresult.Synonyms)
+			foreach (KeyValuePair<string, LocalSynonymInfo> available in searchresult.Synonyms)
 			{
-				if (Strings.SingleLine(avaliable.Key).Equals(synonym))
+				if (Strings.SingleLine(available.Key).Equals(synonym))
 				{
 					QualityRating info = QualityRating.None;
-					if (avaliable.Value.IsHated)
+					if (available.Value.IsHated)
 						info |= QualityRating.Hated;
-					if (avaliable.Value.IsFav)
+					if (available.Value.IsFav)
 						info |= QualityRating.Favorite;
-					if (avaliable.Value.IsLocal)
+					if (available.Value.IsLocal)
 						info |= QualityRating.Local;
 					return info;
 				}
@@ -536,13 +536,13 @@ namespace TalvoDex.Thesaurus
 
 			// A synonym not found under the word in a normal project is looked up again in the
 			// all-projects entry.
-			if (!LocalThes.is_network(project))
+			if (!LocalThes.is_all_projects(project))
 				return this.GetSynonymDetails(word, synonym, LocalThes.GetAllProjectGuidAsString());
 
 			return QualityRating.None;
 		}
 
-		private bool specdict(string word, string project, ref Dictionary<string, LocalSynonymInfo> favorites, ref Dictionary<string, LocalSynonymInfo> results, ref List<string> excludedwords, QualityRating minquality, bool listfav)
+		private bool collect_synonyms(string word, string project, ref Dictionary<string, LocalSynonymInfo> favorites, ref Dictionary<string, LocalSynonymInfo> results, ref List<string> excludedwords, QualityRating minquality, bool listfav)
 		{
 			LocalThesResult searchresult;
 			string searchword = Strings.SingleLine(word);
@@ -562,31 +562,31 @@ namespace TalvoDex.Thesaurus
 			if (!thesaurus[project].TryGetValue(searchword, out searchresult))
 				return false;
 
-			foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in searchresult.Synonyms)
+			foreach (KeyValuePair<string, LocalSynonymInfo> available in searchresult.Synonyms)
 			{
 				// A local or favorite synonym lifts an earlier exclusion
 				if (listfav &&
-					excludedwords.Contains(avaliable.Key) &&
-					(avaliable.Value.IsLocal || avaliable.Value.IsFav))
-					excludedwords.Remove(avaliable.Key);
+					excludedwords.Contains(available.Key) &&
+					(available.Value.IsLocal || available.Value.IsFav))
+					excludedwords.Remove(available.Key);
 
 				// A synonym that is neither hated nor excluded is collected; otherwise, with
 				// listfav, it is excluded and removed from anything already collected.
-				if (!avaliable.Value.IsHated && !excludedwords.Contains(avaliable.Key))
+				if (!available.Value.IsHated && !excludedwords.Contains(available.Key))
 				{
-					if (avaliable.Value.IsFav)
+					if (available.Value.IsFav)
 					{
-						if (favorites.ContainsKey(avaliable.Key))
+						if (favorites.ContainsKey(available.Key))
 							continue;
 
-						favorites[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Uses, true, false, avaliable.Value.IsLocal);
+						favorites[available.Key] = new LocalSynonymInfo(available.Value.Uses, true, false, available.Value.IsLocal);
 					}
 					else if (minquality <= QualityRating.Local)
 					{
-						if (results.ContainsKey(avaliable.Key))
+						if (results.ContainsKey(available.Key))
 							continue;
 
-						results[avaliable.Key] = new LocalSynonymInfo(avaliable.Value.Uses, false, false, avaliable.Value.IsLocal);
+						results[available.Key] = new LocalSynonymInfo(available.Value.Uses, false, false, available.Value.IsLocal);
 					}
 					continue;
 				}
@@ -594,14 +594,14 @@ namespace TalvoDex.Thesaurus
 				if (!listfav)
 					continue;
 
-				if (!excludedwords.Contains(avaliable.Key))
-					excludedwords.Add(avaliable.Key);
+				if (!excludedwords.Contains(available.Key))
+					excludedwords.Add(available.Key);
 
-				if (favorites.ContainsKey(avaliable.Key))
-					favorites.Remove(avaliable.Key);
+				if (favorites.ContainsKey(available.Key))
+					favorites.Remove(available.Key);
 
-				if (results.ContainsKey(avaliable.Key))
-					results.Remove(avaliable.Key);
+				if (results.ContainsKey(available.Key))
+					results.Remove(available.Key);
 			}
 			return true;
 		}
@@ -655,22 +655,22 @@ namespace TalvoDex.Thesaurus
 		{
 			List<SynonymDetails> ret = new List<SynonymDetails>();
 
-			foreach (string network_project in this.Projects)
+			foreach (string each_project in this.Projects)
 			{
-				foreach (KeyValuePair<string, LocalThesResult> dictr_word in thesaurus[network_project])
+				foreach (KeyValuePair<string, LocalThesResult> word_result in thesaurus[each_project])
 				{
-					LocalThesResult dictr = dictr_word.Value;
+					LocalThesResult result = word_result.Value;
 
-					foreach (KeyValuePair<string, LocalSynonymInfo> avaliable in dictr.Synonyms)
+					foreach (KeyValuePair<string, LocalSynonymInfo> available in result.Synonyms)
 					{
 						QualityRating info = QualityRating.None;
-						if (avaliable.Value.IsHated)
+						if (available.Value.IsHated)
 							info |= QualityRating.Hated;
-						if (avaliable.Value.IsFav)
+						if (available.Value.IsFav)
 							info |= QualityRating.Favorite;
-						if (avaliable.Value.IsLocal)
+						if (available.Value.IsLocal)
 							info |= QualityRating.Local;
-						ret.Add(new SynonymDetails(dictr_word.Key, avaliable.Key, network_project, info));
+						ret.Add(new SynonymDetails(word_result.Key, available.Key, each_project, info));
 					}
 				}
 			}
@@ -679,12 +679,12 @@ namespace TalvoDex.Thesaurus
 
 		public bool RateUp(string word, string synonym, string project)
 		{
-			LocalThesResult dictr;
+			LocalThesResult result;
 			if (!this.contains_project(project))
 				return false;
-			if (!thesaurus[project].TryGetValue(word, out dictr))
+			if (!thesaurus[project].TryGetValue(word, out result))
 				return false;
-			if (!dictr.IncrementUses(synonym))
+			if (!result.IncrementUses(synonym))
 				return false;
 			return true;
 		}
@@ -696,7 +696,7 @@ namespace TalvoDex.Thesaurus
 
 		public bool MarkFav(string word, string synonym, string project, bool fav)
 		{
-			LocalThesResult dictr;			
+			LocalThesResult result;			
 			if (fav == true)
 			{
 				this.create_project(project);
@@ -718,15 +718,15 @@ namespace TalvoDex.Thesaurus
 			}
 
 			// Not reached after the check above; the word is known to be present.
-			if (!thesaurus[project].TryGetValue(word, out dictr))
+			if (!thesaurus[project].TryGetValue(word, out result))
 				return true;
 
-			if (!dictr.MarkFav(synonym, fav))
+			if (!result.MarkFav(synonym, fav))
 			{
 				// A synonym missing from the word is added as a favorite not marked local, and
 				// false is returned.
 				if (fav)
-					dictr.AddNewSyn(synonym, fav, false, false);
+					result.AddNewSyn(synonym, fav, false, false);
 
 				return false;
 			}
@@ -736,16 +736,16 @@ namespace TalvoDex.Thesaurus
 
 		public bool ToggleFav(string word, string synonym, string project)
 		{	
-			LocalThesResult dictr;
+			LocalThesResult result;
 			this.create_project(project);
 
-			if (!thesaurus[project].TryGetValue(word, out dictr))
+			if (!thesaurus[project].TryGetValue(word, out result))
 			{
 				this.AddWordToDict(word, synonym, project, true, false, false);
 				return true;
 			}
 
-			return dictr.ToggleFav(synonym);
+			return result.ToggleFav(synonym);
 		}
 
 		public bool MarkHated(string word, string synonym, string project)
@@ -755,7 +755,7 @@ namespace TalvoDex.Thesaurus
 
 		public bool MarkHated(string word, string synonym, string project, bool hated)
 		{
-			LocalThesResult dictr;
+			LocalThesResult result;
 			bool ret = true;
 
 			if (!this.contains_project(project))
@@ -766,7 +766,7 @@ namespace TalvoDex.Thesaurus
 				return false;
 			}
 
-			if (!thesaurus[project].TryGetValue(word, out dictr))
+			if (!thesaurus[project].TryGetValue(word, out result))
 			{
 				if (hated)
 					this.AddWordToDict(word, synonym, project, false, hated, false);
@@ -774,16 +774,16 @@ namespace TalvoDex.Thesaurus
 				return false;
 			}
 
-			if (!dictr.MarkHated(synonym, hated))
+			if (!result.MarkHated(synonym, hated))
 			{
 				if (hated)
-					dictr.AddNewSyn(synonym, false, hated, false);
+					result.AddNewSyn(synonym, false, hated, false);
 				
 				return false;
 			}
 			
 			// Clearing the hated mark can leave a word without synonyms; such a word is removed.
-			if(dictr.Synonyms.Count == 0)
+			if(result.Synonyms.Count == 0)
 				thesaurus[project].Remove(word);
 
 			return ret;
@@ -791,11 +791,11 @@ namespace TalvoDex.Thesaurus
 
 		public void AddLineToDict(byte[] line, string project)
 		{
-			LocalThesResult trd;
+			LocalThesResult result;
 
 			string word;
 			List<string> synonyms = new List<string>();
-			List<uint> revisions = new List<uint>();
+			List<uint> uses = new List<uint>();
 			List<bool> favorites = new List<bool>();
 			List<bool> ishated = new List<bool>();
 			List<bool> islocal = new List<bool>();
@@ -810,7 +810,7 @@ namespace TalvoDex.Thesaurus
 			int blockcount = line[position++];
 			// Line layout, as written by DictByteLines: 1 byte character count, the word in UTF-16
 			// (2 bytes per character), a 2-byte big-endian synonym count, then per synonym 1 byte
-			// character count, UTF-16 text, a 4-byte big-endian revision and 1 flag byte.
+			// character count, UTF-16 text, a 4-byte big-endian use count and 1 flag byte.
 			word = Encoding.Unicode.GetString(line, 1, blockcount * 2).Trim();
 			position += blockcount * 2;
 
@@ -823,7 +823,7 @@ namespace TalvoDex.Thesaurus
 				synonyms.Add(Encoding.Unicode.GetString(line, position + 1, wordlength * 2));
 				position += wordlength * 2 + 1;
 
-				revisions.Add((uint)((line[position++] << 24) | (line[position++] << 16) | (line[position++] << 8) | line[position++]));
+				uses.Add((uint)((line[position++] << 24) | (line[position++] << 16) | (line[position++] << 8) | line[position++]));
 				// Flag byte bits: 0x01 favorite, 0x02 hated, 0x04 local; the position only
 				// advances on the last test.
 				if ((line[position] & 0x01) != 0)
@@ -842,7 +842,7 @@ namespace TalvoDex.Thesaurus
 					islocal.Add(false);
 			}
 
-			trd = new LocalThesResult(synonyms, revisions, favorites, ishated, islocal);
+			result = new LocalThesResult(synonyms, uses, favorites, ishated, islocal);
 
 			// A line with no synonyms adds nothing, so no empty word entry is created.
 			if(synonyms.Count <= 0)
@@ -857,17 +857,17 @@ namespace TalvoDex.Thesaurus
 				if (!this.contains_project(project))
 					this.create_project(project);
 
-				thesaurus[project][Strings.SingleLine(word)] = trd;
+				thesaurus[project][Strings.SingleLine(word)] = result;
 			}
 		}
 
 		public void AddLineToDictASCII(byte[] line, string project)
 		{
-			LocalThesResult trd;
+			LocalThesResult result;
 
 			string word;
 			List<string> synonyms = new List<string>();
-			List<uint> revisions = new List<uint>();
+			List<uint> uses = new List<uint>();
 			List<bool> favorites = new List<bool>();
 			List<bool> ishated = new List<bool>();
 			List<bool> islocal = new List<bool>();
@@ -892,7 +892,7 @@ namespace TalvoDex.Thesaurus
 				synonyms.Add(Encoding.ASCII.GetString(line, position + 1, wordlength));
 				position += wordlength + 1;
 
-				revisions.Add((uint)((line[position++] << 24) | (line[position++] << 16) | (line[position++] << 8) | line[position++]));
+				uses.Add((uint)((line[position++] << 24) | (line[position++] << 16) | (line[position++] << 8) | line[position++]));
 				if ((line[position] & 0x01) != 0)
 					favorites.Add(true);
 				else
@@ -909,7 +909,7 @@ namespace TalvoDex.Thesaurus
 					islocal.Add(false);
 			}
 
-			trd = new LocalThesResult(synonyms, revisions, favorites, ishated, islocal);
+			result = new LocalThesResult(synonyms, uses, favorites, ishated, islocal);
 
 			if (synonyms.Count <= 0)
 				return;
@@ -922,7 +922,7 @@ namespace TalvoDex.Thesaurus
 				if (!this.contains_project(project))
 					this.create_project(project);
 
-				thesaurus[project][Strings.SingleLine(word)] = trd;
+				thesaurus[project][Strings.SingleLine(word)] = result;
 			}
 		}
 
@@ -969,23 +969,23 @@ namespace TalvoDex.Thesaurus
 					synonymcount = 25535;
 
 				// Fixed part of the line: 1 byte word length + 2 bytes count, plus 5 bytes
-				// (revision and flags) per synonym; each synonym then adds 1 + 2 * length below.
+				// (uses and flags) per synonym; each synonym then adds 1 + 2 * length below.
 				// For "car" with one synonym "auto": 6 + 3 + 5 = 14, then 14 + 9 = 23 bytes.
 				int wordvalues = (word_dict.Key.Length * 2) + 3 + (synonymcount * 5);
 
-				// Quality: 1 (bool) + 1 (bool) + 1 (bool)
+				// Flags: 1 (bool) + 1 (bool) + 1 (bool)
 				int curvalue = 0;
 				string[] curword = new string[synonymcount];
-				uint[] currevision = new uint[synonymcount];
-				byte[] curquality = new byte[synonymcount];
+				uint[] curuses = new uint[synonymcount];
+				byte[] curflags = new byte[synonymcount];
 
 				foreach (KeyValuePair<string, LocalSynonymInfo> result in word_dict.Value.Synonyms)
 				{
 					curword[curvalue] = result.Key;
 					wordvalues += (result.Key.Length * 2) + 1;
-					currevision[curvalue] = result.Value.Uses;
+					curuses[curvalue] = result.Value.Uses;
 					// Bit 0 favorite, bit 1 hated, bit 2 local, the same bits the readers test.
-					curquality[curvalue] = (byte)((result.Value.IsFav ? (byte)1 : (byte)0) + ((result.Value.IsHated ? (byte)1 : (byte)0) << 1) + ((result.Value.IsLocal ? (byte)1 : (byte)0) << 2));
+					curflags[curvalue] = (byte)((result.Value.IsFav ? (byte)1 : (byte)0) + ((result.Value.IsHated ? (byte)1 : (byte)0) << 1) + ((result.Value.IsLocal ? (byte)1 : (byte)0) << 2));
 					curvalue++;
 					if (curvalue >= synonymcount)
 						break;
@@ -1005,17 +1005,17 @@ namespace TalvoDex.Thesaurus
 				byteset[position++] = (byte)(synonymcount >> 8);
 				byteset[position++] = (byte)(synonymcount);
 
-				for (int i = 0; i < currevision.Length; i++)
+				for (int i = 0; i < curuses.Length; i++)
 				{
 					int wordlength = curword[i].Length;
 					byteset[position++] = Convert.ToByte(wordlength);
 					Array.Copy(byte_convert.GetBytes(curword[i]), 0, byteset, position, wordlength * 2);
 					position += wordlength * 2;
-					byteset[position++] = (byte)(currevision[i] >> 24);
-					byteset[position++] = (byte)(currevision[i] >> 16);
-					byteset[position++] = (byte)(currevision[i] >> 8);
-					byteset[position++] = (byte)(currevision[i]);
-					byteset[position++] = curquality[i];
+					byteset[position++] = (byte)(curuses[i] >> 24);
+					byteset[position++] = (byte)(curuses[i] >> 16);
+					byteset[position++] = (byte)(curuses[i] >> 8);
+					byteset[position++] = (byte)(curuses[i]);
+					byteset[position++] = curflags[i];
 				}
 				yield return byteset;
 			}
