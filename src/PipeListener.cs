@@ -17,7 +17,7 @@ namespace TalvoDex
     public sealed class PipeListener
     {
         /** <summary>Defines that signature required of a method to handle "CommandReceived" events</summary> */
-        public delegate void ListenerEventHandler(Object sender, ListerEventArgs e);
+        public delegate void ListenerEventHandler(Object sender, ListenerEventArgs e);
         /** <summary>Raised when a command is received from Talvodex</summary> */
         public event ListenerEventHandler CommandReceived;
 
@@ -120,7 +120,7 @@ namespace TalvoDex
             {
                 //if there is actually something to respond to
                 if (CommandReceived != null)
-                    CommandReceived(this, (new PipeListener.ListerEventArgs(command, parameter)));
+                    CommandReceived(this, (new PipeListener.ListenerEventArgs(command, parameter)));
             }
         }
 
@@ -189,7 +189,7 @@ namespace TalvoDex
          *  Information structure to pass data with an event
          * </summary>
          */
-        public sealed class ListerEventArgs : EventArgs
+        public sealed class ListenerEventArgs : EventArgs
         {
             /// <summary>
             /// Command is the registered prefix that matched, not the full message.
@@ -200,7 +200,7 @@ namespace TalvoDex
             /// </summary>
             public string Parameter;
 
-            public ListerEventArgs(string command, string parameter)
+            public ListenerEventArgs(string command, string parameter)
             {
                 Command = command;
                 Parameter = parameter;

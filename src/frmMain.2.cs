@@ -628,7 +628,7 @@ namespace TalvoDex
             SCThesaurus.Close();
         }
 
-        private void HandlePipeCommand(object sender, PipeListener.ListerEventArgs e)
+        private void HandlePipeCommand(object sender, PipeListener.ListenerEventArgs e)
         {
             frmDocument document = this.ActiveMdiChild as frmDocument;
             // Each command received is logged to the pipe log before it is dispatched.

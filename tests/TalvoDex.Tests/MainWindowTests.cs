@@ -276,7 +276,7 @@ namespace TalvoDex.Tests
             Click(Field<ButtonX>("ButtonX15"));
             string[] commands = { Constant("SpinFavCommand"), Constant("SpinExportCommand") };
             foreach (string command in commands)
-                Call("HandlePipeCommand", null, new PipeListener.ListerEventArgs(command, null));
+                Call("HandlePipeCommand", null, new PipeListener.ListenerEventArgs(command, null));
             Assert.Equal(new[] { commands[1], commands[0] }, Log.MemoryEntries.Select(e => e.Message.Split(' ').Last()));
             Click(Field<ButtonX>("ButtonX15"));
         }

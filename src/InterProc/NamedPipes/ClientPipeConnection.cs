@@ -61,8 +61,7 @@ namespace TalvoDex.InterProc.NamedPipes
             EnsureNotDisposed();
             // Handle is passed as an out argument, so it must stay a field; C# does not allow a
             // property there.
-            bool working = NativeMethods.TryCreateFileConnection(this.Name, this.server, out this.Handle);
-            return working;
+            return NativeMethods.TryCreateFileConnection(this.Name, this.server, out this.Handle);
         }
 
         #endregion
