@@ -289,22 +289,22 @@ namespace TalvoDex
             // Remembers the tab and auto-hide state only when the log is not already shown.
             // Otherwise a second ShowLog would record the log tab itself, and UnShowLog could not
             // restore the earlier tab.
-            if (Bar04.SelectedDockContainerItem != DockContainerItem05)
+            if (barLogPanels.SelectedDockContainerItem != dockLog)
             {
-                DockContainerItem07 = Bar04.SelectedDockContainerItem;
-                IsBusy = Bar04.AutoHide;
+                dockBeforeLog = barLogPanels.SelectedDockContainerItem;
+                wasLogBarAutoHidden = barLogPanels.AutoHide;
             }
 
-            Bar04.SelectedDockContainerItem = DockContainerItem05;
-            Bar04.AutoHide = false;
+            barLogPanels.SelectedDockContainerItem = dockLog;
+            barLogPanels.AutoHide = false;
         }
 
         public void UnShowLog()
         {
-            if (DockContainerItem07 != null)
+            if (dockBeforeLog != null)
             {
-                Bar04.SelectedDockContainerItem = DockContainerItem07;
-                Bar04.AutoHide = IsBusy;
+                barLogPanels.SelectedDockContainerItem = dockBeforeLog;
+                barLogPanels.AutoHide = wasLogBarAutoHidden;
             }
         }
 
@@ -351,7 +351,7 @@ namespace TalvoDex
             btnPublishPrint.Enabled = hasText;
             btnMenuPrint.Enabled = hasText;
             btnDocumentInfo.Enabled = hasText;
-            ButtonX09.Enabled = hasText;
+            btnCalculateDensity.Enabled = hasText;
 
             btnExport.Enabled = hasText && Importer.CanExportFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
             btnExportProject.Enabled = Importer.CanRebuildFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
@@ -413,7 +413,7 @@ namespace TalvoDex
                 if (!lblStatusSpin.Visible)
                 {
                     lblStatusSpin.Visible = true;
-                    Bar02.Refresh();
+                    barStatus.Refresh();
                 }
                 // Invariant formatting keeps the decimal point the same under any user locale.
                 lblStatusSpin.Text = spinPct.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo) + "%";
@@ -421,7 +421,7 @@ namespace TalvoDex
             else if (lblStatusSpin.Visible)
             {
                 lblStatusSpin.Visible = false;
-                Bar02.Refresh();
+                barStatus.Refresh();
             }
 
             if (IsTrialExpired && !LicenseManager.IsEvaluating && !IsRunning)
@@ -429,20 +429,20 @@ namespace TalvoDex
                 if (!lblStatusTrial.Visible)
                 {
                     lblStatusTrial.Visible = true;
-                    Bar02.Refresh();
+                    barStatus.Refresh();
                 }
             }
             else if (lblStatusTrial.Visible)
             {
                 lblStatusTrial.Visible = false;
-                Bar02.Refresh();
+                barStatus.Refresh();
             }
 
             float perc = Options.Instance.GUI.ZoomFactor;
-            // Ratio keeps the slider-scale value from the last sync, while perc is read as a raw
+            // lastZoomScale keeps the slider-scale value from the last sync, while perc is read as a raw
             // factor. The two agree only at 1.0 and where a factor equals its own mapped value, so
             // at other factors this block runs again on every status update.
-            if (Ratio != perc)
+            if (lastZoomScale != perc)
             {
                 SliderItem.Text = perc.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo);
 
@@ -456,7 +456,7 @@ namespace TalvoDex
                     perc = (perc - 1.0f) / 4.0f + 1.0f;
 
                 SliderItem.Value = (int)(perc * 100);
-                Ratio = perc;
+                lastZoomScale = perc;
             }
         }
 
@@ -471,22 +471,22 @@ namespace TalvoDex
             QualityRating quality = (QualityRating)Options.Instance.Miscellaneous.MinSpinQuality;
             ProjectDataOptions options = Options.Instance.Project.GetProjectData(Options.Instance.Project.ActiveProject);
 
-            // EmptyGuid and QualityRating cache the last project and quality applied. The
+            // lastProject and lastQualityRating cache the last project and quality applied. The
             // thesaurus threshold is reset only when either one changes.
-            if (EmptyGuid != Options.Instance.Project.ActiveProject || QualityRating != quality)
+            if (lastProject != Options.Instance.Project.ActiveProject || lastQualityRating != quality)
             {
                 lblStatusProject.Text = Resources.TextProject + ": " + (options != null ? options.Name : Resources.TextDefault);
 
                 SCThesaurus.ChangeQualityAndProject(quality, Options.Instance.Project.ActiveProject.ToString());
-                EmptyGuid = Options.Instance.Project.ActiveProject;
-                QualityRating = quality;
+                lastProject = Options.Instance.Project.ActiveProject;
+                lastQualityRating = quality;
             }
 
             // Check for updated keywords in the project file.
 
-            if (options != null && options.Keywords != SelectedFilePath)
+            if (options != null && options.Keywords != lastKeywords)
             {
-                WordList = new List<string>(options.Keywords.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                protectedKeywords = new List<string>(options.Keywords.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 
                 foreach (Form form in this.MdiChildren)
                 {
@@ -497,7 +497,7 @@ namespace TalvoDex
                     }
                 }
 
-                SelectedFilePath = options.Keywords;
+                lastKeywords = options.Keywords;
             }
 
             // Update current active document.
@@ -573,7 +573,7 @@ namespace TalvoDex
 
         public List<string> ProtectedKeywords
         {
-            get { return WordList; }
+            get { return protectedKeywords; }
             set { }
         }
 

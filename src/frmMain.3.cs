@@ -220,9 +220,9 @@ namespace TalvoDex
                 btnSynonymWord.Command = null;
                 btnMenuPrintPreview.Command = null;
                 btnMenuProperties.Command = null;
-                ButtonX02.Command = null;
-                ButtonX03.Command = null;
-                ButtonX09.Command = null;
+                btnQuickSpinNext.Command = null;
+                btnQuickSpinPrevious.Command = null;
+                btnCalculateDensity.Command = null;
                 btnStatusViewEditor.Command = null;
                 btnStatusViewOriginal.Command = null;
                 btnStatusViewSpun.Command = null;
@@ -283,9 +283,9 @@ namespace TalvoDex
                 btnSynonymWord.Command = document.docCommandManualSynonym;
                 btnMenuPrintPreview.Command = cmdPrintPreview;
                 btnMenuProperties.Command = cmdDocumentProperties;
-                ButtonX02.Command = document.docCommandNext;
-                ButtonX03.Command = document.docCommandPrevious;
-                ButtonX09.Command = cmdDensityReport;
+                btnQuickSpinNext.Command = document.docCommandNext;
+                btnQuickSpinPrevious.Command = document.docCommandPrevious;
+                btnCalculateDensity.Command = cmdDensityReport;
                 btnStatusViewEditor.Command = document.docCommandEditor;
                 btnStatusViewOriginal.Command = document.docCommandEditor;
                 btnStatusViewSpun.Command = document.docCommandEditor;
@@ -334,17 +334,17 @@ namespace TalvoDex
         private void ResetColorPreview(object sender, EventArgs e)
         {
             // While the drop-down is open, the dirty flag is reset and the preview target is
-            // captured. Once it closes without a selection (IsDirty still false), the preview
+            // captured. Once it closes without a selection (isTintPicked still false), the preview
             // colour is cleared. A colour picked through SetColorPickerState is kept.
             if (colorTint.Expanded)
             {
-                IsDirty = false;
-                DisplayStyle = ColorPreview.Target;
+                isTintPicked = false;
+                styleBeforePreview = ColorPreview.Target;
                 return;
             }
-            if (!IsDirty)
+            if (!isTintPicked)
             {
-                ThemeManager.SetAppStyles(DisplayStyle);
+                ThemeManager.SetAppStyles(styleBeforePreview);
                 ThemeManager.SetTintStyles(Color.Empty);
             }
         }
@@ -358,7 +358,7 @@ namespace TalvoDex
         {
             // Marks that a real selection happened, so closing the drop-down keeps the colour
             // instead of resetting the preview. The selection is also stored in Tag.
-            IsDirty = true;
+            isTintPicked = true;
             colorTint.Tag = colorTint.SelectedColor;
         }
 

@@ -28,13 +28,13 @@ namespace TalvoDex
                { return objTwo.Value.CompareTo(objOne.Value); });
          // Rows are ordered by descending density value, so the densest word appears first in the
          // grid.
-         DataGridView01.DataSource = Collectionz.ToDataTable(objKeyValuePair, null);
+         gridDensity.DataSource = Collectionz.ToDataTable(objKeyValuePair, null);
 
          // The format is only applied when a second column exists; an empty word list can yield a
          // table without the value column.
-         int i = DataGridView01.Columns.Count;
+         int i = gridDensity.Columns.Count;
          if (i > 1)
-            DataGridView01.Columns[1].DefaultCellStyle.Format = Strings.DensityFormat;
+            gridDensity.Columns[1].DefaultCellStyle.Format = Strings.DensityFormat;
          AddLogEntry(LogMessageTypes.Information,
                           string.Format(Strings.DensityCalculated, objDoc.Text));
       }
@@ -56,7 +56,7 @@ namespace TalvoDex
          OnReplaceClicked(btnReplace, EventArgs.Empty);
 
          ReplaceForm.SetSearchText(
-            DataGridView01[evtArgs.ColumnIndex, evtArgs.RowIndex].Value.ToString());
+            gridDensity[evtArgs.ColumnIndex, evtArgs.RowIndex].Value.ToString());
       }
 
       private void OnSidebarToggled(object objSender, EventArgs evtArgs)
@@ -486,7 +486,7 @@ namespace TalvoDex
          if (!ProgressBarItem.Visible)
          {
             ProgressBarItem.Visible = true;
-            Bar02.RecalcLayout();
+            barStatus.RecalcLayout();
          }
          ProgressBarItem.Value = objArgs.PercentComplete;
       }

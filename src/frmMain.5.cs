@@ -279,7 +279,7 @@ namespace TalvoDex
         /// </summary>
         private void ClearLog(object sender, EventArgs e)
         {
-            DataGridViewX.Rows.Clear();
+            gridLog.Rows.Clear();
             Log.ClearMemoryEntries();
         }
         /// <summary>
@@ -288,18 +288,18 @@ namespace TalvoDex
         /// </summary>
         private void LoadLogEntries()
         {
-            DataGridViewX.SuspendLayout();
-            DataGridViewX.Rows.Clear();
+            gridLog.SuspendLayout();
+            gridLog.Rows.Clear();
             foreach (LogEntry logEntry in Log.MemoryEntries)
             {
-                bool show = (ButtonX16.Checked && logEntry.Type == LogMessageTypes.Error)
-                    || (ButtonX18.Checked && logEntry.Type == LogMessageTypes.Information)
-                    || (ButtonX17.Checked && logEntry.Type == LogMessageTypes.Warning);
+                bool show = (btnLogErrors.Checked && logEntry.Type == LogMessageTypes.Error)
+                    || (btnLogInformation.Checked && logEntry.Type == LogMessageTypes.Information)
+                    || (btnLogWarnings.Checked && logEntry.Type == LogMessageTypes.Warning);
                 if (!show)
                 {
                     continue;
                 }
-                DataGridViewRowCollection rows = this.DataGridViewX.Rows;
+                DataGridViewRowCollection rows = this.gridLog.Rows;
                 // The value order must match the grid's column order: icon, date, time, message.
                 object[] values = new object[4];
                 values[0] = logEntry.MessageTypeIcon;
@@ -308,8 +308,8 @@ namespace TalvoDex
                 values[3] = logEntry.Message;
                 int index = rows.Add(values);
             }
-            this.DataGridViewX.ResumeLayout();
-            this.DataGridViewX.Refresh();
+            this.gridLog.ResumeLayout();
+            this.gridLog.Refresh();
         }
         private void SetDragMoveEffect(object sender, DragEventArgs e)
         {
@@ -557,43 +557,43 @@ namespace TalvoDex
         /// </summary>
         private void WireUpEvents()
         {
-            ListBoxX01.VisibleChanged += new EventHandler(this.HandleTimerTick);
+            lstQuickSpin.VisibleChanged += new EventHandler(this.HandleTimerTick);
             // Entering the word list, its button, apply button or filter box all trigger
             // ReplaceSelection, so focus moving among them re-runs it each time.
-            ListBoxX01.Enter += new EventHandler(this.ReplaceSelection);
-            ButtonX01.Enter += new EventHandler(this.ReplaceSelection);
-            ApplyButton.Enter += new EventHandler(this.ReplaceSelection);
-            FilterTextBox.Enter += new EventHandler(this.ReplaceSelection);
-            ListBoxX01.MouseClick += new MouseEventHandler(this.HandleListMouseHover);
-            ListBoxX01.MouseDown += new MouseEventHandler(this.ShowRowContextMenu);
-            ListBoxX01.KeyDown += new KeyEventHandler(this.HandleListKeyDown);
-            ButtonX06.Click += new EventHandler(this.UpdateToggleButtons);
-            AddButton.Click += new EventHandler(this.UpdateToggleButtons);
-            ButtonX08.Click += new EventHandler(this.UpdateToggleButtons);
-            ButtonX05.Click += new EventHandler(this.UpdateToggleButtons);
+            lstQuickSpin.Enter += new EventHandler(this.ReplaceSelection);
+            btnQuickSpinRateUp.Enter += new EventHandler(this.ReplaceSelection);
+            btnQuickSpinAdd.Enter += new EventHandler(this.ReplaceSelection);
+            txtQuickSpinSynonym.Enter += new EventHandler(this.ReplaceSelection);
+            lstQuickSpin.MouseClick += new MouseEventHandler(this.HandleListMouseHover);
+            lstQuickSpin.MouseDown += new MouseEventHandler(this.ShowRowContextMenu);
+            lstQuickSpin.KeyDown += new KeyEventHandler(this.HandleListKeyDown);
+            btnModeAll.Click += new EventHandler(this.UpdateToggleButtons);
+            btnModeSingle.Click += new EventHandler(this.UpdateToggleButtons);
+            btnModeWords.Click += new EventHandler(this.UpdateToggleButtons);
+            btnModeWord.Click += new EventHandler(this.UpdateToggleButtons);
             cmdQuickSpinRateUp.Executed += new EventHandler(this.ReloadDocumentWords);
             cmdQuickSpinMenu.Executed += new EventHandler(this.HandleCommandClick);
             cmdQuickSpinAdd.Executed += new EventHandler(this.ApplyFilterText);
-            FilterTextBox.KeyDown += new KeyEventHandler(this.HandleEnterKey);
-            ListBoxX02.VisibleChanged += new EventHandler(this.RefreshSentenceSynonyms);
-            ListBoxX02.Enter += new EventHandler(this.SelectSentenceSynonymText);
+            txtQuickSpinSynonym.KeyDown += new KeyEventHandler(this.HandleEnterKey);
+            lstSentenceSynonyms.VisibleChanged += new EventHandler(this.RefreshSentenceSynonyms);
+            lstSentenceSynonyms.Enter += new EventHandler(this.SelectSentenceSynonymText);
             AddSynonymButton.Enter += new EventHandler(this.SelectSentenceSynonymText);
             replaceTextBox.Enter += new EventHandler(this.SelectSentenceSynonymText);
             cmdAddSentenceSynonym.Executed += new EventHandler(this.ApplySynonymSelection);
             cmdSpinSentenceSynonym.Executed += new EventHandler(this.LookupSentenceSynonyms);
             replaceTextBox.KeyDown += new KeyEventHandler(this.OnSynonymTextKeyDown);
             replaceTextBox.TextChanged += new EventHandler(this.UpdateSentenceButtons);
-            ListBoxX02.MouseDown += new MouseEventHandler(this.ShowSynonymContextMenu);
-            ListBoxX03.Enter += new EventHandler(this.SelectParagraphSynonymText);
+            lstSentenceSynonyms.MouseDown += new MouseEventHandler(this.ShowSynonymContextMenu);
+            lstParagraphSynonyms.Enter += new EventHandler(this.SelectParagraphSynonymText);
             ParagraphTextBox.Enter += new EventHandler(this.SelectParagraphSynonymText);
             AddParagraphSynonymButton.Enter += new EventHandler(this.SelectParagraphSynonymText);
             ParagraphTextBox.TextChanged += new EventHandler(textBoxParagraphSpin_TextChanged);
             ParagraphTextBox.KeyDown += new KeyEventHandler(this.OnParagraphTextKeyDown);
             cmdAddParagraphSynonym.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
             cmdSpinParagraphSynonym.Executed += new EventHandler(this.LookupParagraphSynonyms);
-            ListBoxX03.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
-            ListBoxX03.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
-            PanelDockContainer04.VisibleChanged += new EventHandler(this.OnSynonymPanelShown);
+            lstParagraphSynonyms.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
+            lstParagraphSynonyms.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
+            panelSentence.VisibleChanged += new EventHandler(this.OnSynonymPanelShown);
             cmdRemoveSynonym.Executed += new EventHandler(this.OnSynonymMenuItemApply);
             cmdFindSynonym.Executed += new EventHandler(this.OnSynonymMenuItemClick);
 

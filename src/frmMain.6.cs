@@ -22,7 +22,7 @@ namespace TalvoDex
 		/// </summary>
 		public void buildQuickSpin(bool forceUpdate)
 		{
-			if (!this.ListBoxX01.Visible)
+			if (!this.lstQuickSpin.Visible)
 			{
 				return;
 			}
@@ -58,16 +58,16 @@ namespace TalvoDex
 						}
 					}
 					TextMarker paragraphCharacterRange = frmDocument.SpinEditor.FindDelimitedText(num, RichTextBoxX.TextDelimiterType.Paragraph);
-					// The cursor position is passed relative to the paragraph start. Counter01 and
-					// Counter02 come back as the word area inside that paragraph text.
-					strDelimitedTextLcase = SpinEngine.GetCurrentWord(frmDocument.SpinEditor.Substring(paragraphCharacterRange), num - paragraphCharacterRange.StartPos, frmDocument.SpinEditor.SelectionLength, out this.Counter01, out this.Counter02, out list);
-					int num2 = this.Counter01;
-					// A negative Counter01 is left as is, so it keeps its not-found meaning. Only
+					// The cursor position is passed relative to the paragraph start. quickSpinWordStart and
+					// quickSpinWordLength come back as the word area inside that paragraph text.
+					strDelimitedTextLcase = SpinEngine.GetCurrentWord(frmDocument.SpinEditor.Substring(paragraphCharacterRange), num - paragraphCharacterRange.StartPos, frmDocument.SpinEditor.SelectionLength, out this.quickSpinWordStart, out this.quickSpinWordLength, out list);
+					int num2 = this.quickSpinWordStart;
+					// A negative quickSpinWordStart is left as is, so it keeps its not-found meaning. Only
 					// a found start is moved back into document coordinates. For example,
 					// paragraph start 120 plus local 7 gives 127.
 					if (num2 >= 0)
 					{
-						this.Counter01 = num2 + paragraphCharacterRange.StartPos;
+						this.quickSpinWordStart = num2 + paragraphCharacterRange.StartPos;
 					}
 				}
 			}
@@ -79,21 +79,21 @@ namespace TalvoDex
 			{
 				flag = !string.IsNullOrEmpty(strDelimitedTextLcase);
 			}
-			this.ButtonX01.Enabled = flag;
-			this.ButtonX03.Enabled = flag;
-			this.ButtonX02.Enabled = flag;
-			this.FilterTextBox.Enabled = flag;
-			this.ApplyButton.Enabled = flag;
-			this.AddButton.Enabled = flag;
-			this.ButtonX05.Enabled = flag;
-			this.ButtonX06.Enabled = flag;
-			this.ButtonX08.Enabled = flag;
-			this.ListBoxX01.Enabled = flag;
+			this.btnQuickSpinRateUp.Enabled = flag;
+			this.btnQuickSpinPrevious.Enabled = flag;
+			this.btnQuickSpinNext.Enabled = flag;
+			this.txtQuickSpinSynonym.Enabled = flag;
+			this.btnQuickSpinAdd.Enabled = flag;
+			this.btnModeSingle.Enabled = flag;
+			this.btnModeWord.Enabled = flag;
+			this.btnModeAll.Enabled = flag;
+			this.btnModeWords.Enabled = flag;
+			this.lstQuickSpin.Enabled = flag;
 			this.ContextLabel.Enabled = flag;
 			string spinTextByAreaLcase = "";
 			if (frmDocument != null)
 			{
-				spinTextByAreaLcase = frmDocument.SpinEditor.Substring(this.Counter01, this.Counter02);
+				spinTextByAreaLcase = frmDocument.SpinEditor.Substring(this.quickSpinWordStart, this.quickSpinWordLength);
 			}
 			if (!flag)
 			{
@@ -167,17 +167,17 @@ namespace TalvoDex
 					}
 				}
 			}
-			// IsEnabled02 stays true while the list is rebuilt and its selection is set.
+			// isFillingQuickSpinList stays true while the list is rebuilt and its selection is set.
 			// HandleListChanged checks it to skip replacements caused by this method rather than
 			// by the user. The handler is also detached for the same span.
 			this.ContextLabel.Text = strDelimitedTextLcase;
-			this.IsEnabled02 = true;
-			this.ListBoxX01.SelectedItems.Clear();
-			this.ListBoxX01.SelectedIndexChanged -= this.HandleListChanged;
-			this.ListBoxX01.BeginUpdate();
+			this.isFillingQuickSpinList = true;
+			this.lstQuickSpin.SelectedItems.Clear();
+			this.lstQuickSpin.SelectedIndexChanged -= this.HandleListChanged;
+			this.lstQuickSpin.BeginUpdate();
 			ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
-			this.ListBoxX01.EnableImage = Options.Instance.Miscellaneous.QuickSynShowQuality;
-			this.ListBoxX01.EnableImage2 = Options.Instance.Miscellaneous.QuickSynShowFav;
+			this.lstQuickSpin.EnableImage = Options.Instance.Miscellaneous.QuickSynShowQuality;
+			this.lstQuickSpin.EnableImage2 = Options.Instance.Miscellaneous.QuickSynShowFav;
 			Dictionary<string, QualityRating> srcDict = SCThesaurus.GetSynonymDetails(strDelimitedTextLcase);
 			this.ListRows = new List<ListBoxXRow>();
 			// Words returned by the text lookup that are not already keys of the source dictionary
@@ -299,15 +299,15 @@ namespace TalvoDex
 					}
 				}
 			}
-			this.ListBoxX01.Clear();
-			this.ListBoxX01.Items.AddRange(this.ListRows.ToArray());
-			this.ListBoxX01.EndUpdate();
+			this.lstQuickSpin.Clear();
+			this.lstQuickSpin.Items.AddRange(this.ListRows.ToArray());
+			this.lstQuickSpin.EndUpdate();
 			if (list != null)
 			{
 				// Items are walked from the end, and each one that matches a word from the text
 				// lookup becomes selected. In single-selection mode the lowest matching index wins
 				// because it is set last.
-				int num3 = this.ListBoxX01.Items.Count - 1;
+				int num3 = this.lstQuickSpin.Items.Count - 1;
 				while (num3 >= 0)
 				{
 					using (List<string>.Enumerator enumerator4 = list.GetEnumerator())
@@ -315,9 +315,9 @@ namespace TalvoDex
 						while (enumerator4.MoveNext())
 						{
 							string current6 = enumerator4.Current;
-							if (current6 == ((ListBoxXRow)this.ListBoxX01.Items[num3]).Value)
+							if (current6 == ((ListBoxXRow)this.lstQuickSpin.Items[num3]).Value)
 							{
-								this.ListBoxX01.SelectedIndex = num3;
+								this.lstQuickSpin.SelectedIndex = num3;
 								break;
 							}
 						}
@@ -325,19 +325,19 @@ namespace TalvoDex
 					num3--;
 				}
 			}
-			this.ListBoxX01.Refresh();
+			this.lstQuickSpin.Refresh();
 			// The handler is reattached only after all selection changes are done, so none of them
 			// trigger a replacement.
-			this.ListBoxX01.SelectedIndexChanged += this.HandleListChanged;
-			this.IsEnabled02 = false;
+			this.lstQuickSpin.SelectedIndexChanged += this.HandleListChanged;
+			this.isFillingQuickSpinList = false;
 		}
 		private void UpdateLabelPosition(object sender, EventArgs e)
 		{
 			// The label starts right after the picture, which may have zero width, and stretches
-			// up to ButtonX03.
+			// up to btnQuickSpinPrevious.
 			this.ContextLabel.Left = this.PictureBox.Left + this.PictureBox.Width;
 			this.ContextLabel.Top = this.PictureBox.Top;
-			this.ContextLabel.Width = this.ButtonX03.Left - this.ContextLabel.Left;
+			this.ContextLabel.Width = this.btnQuickSpinPrevious.Left - this.ContextLabel.Left;
 		}
 		private void HandleListKeyDown(object sender, KeyEventArgs e)
 		{
@@ -348,9 +348,9 @@ namespace TalvoDex
 			}
 			// The Delete key removes the selected alternative from what has been learned for the
 			// current word, going through the confirmation path.
-			if (this.ListBoxX01.SelectedIndex >= 0 && this.ListBoxX01.SelectedIndex < this.ListBoxX01.Items.Count && !string.IsNullOrEmpty(this.ContextLabel.Text) && !string.IsNullOrEmpty(((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex]).Value))
+			if (this.lstQuickSpin.SelectedIndex >= 0 && this.lstQuickSpin.SelectedIndex < this.lstQuickSpin.Items.Count && !string.IsNullOrEmpty(this.ContextLabel.Text) && !string.IsNullOrEmpty(((ListBoxXRow)this.lstQuickSpin.Items[this.lstQuickSpin.SelectedIndex]).Value))
 			{
-				this.ConfirmReplacement(this.ContextLabel.Text, ((ListBoxXRow)this.ListBoxX01.Items[this.ListBoxX01.SelectedIndex]).Value);
+				this.ConfirmReplacement(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[this.lstQuickSpin.SelectedIndex]).Value);
 			}
 		}
 		private void HandleEnterKey(object sender, KeyEventArgs e)
@@ -364,26 +364,26 @@ namespace TalvoDex
 		}
 		private void ApplyFilterText(object sender, EventArgs e)
 		{
-			if (!string.IsNullOrEmpty(this.FilterTextBox.Text) && !string.IsNullOrEmpty(this.ContextLabel.Text))
+			if (!string.IsNullOrEmpty(this.txtQuickSpinSynonym.Text) && !string.IsNullOrEmpty(this.ContextLabel.Text))
 			{
 				// If the typed word equals its own capitalised form for the current word, the
 				// simple forms of both words are learned. Otherwise both texts are learned exactly
 				// as shown.
-				if (CaseTools.Map(this.ContextLabel.Text, this.FilterTextBox.Text) == this.FilterTextBox.Text)
+				if (CaseTools.Map(this.ContextLabel.Text, this.txtQuickSpinSynonym.Text) == this.txtQuickSpinSynonym.Text)
 				{
-					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text.ToLower(), this.FilterTextBox.Text.ToLower());
+					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text.ToLower(), this.txtQuickSpinSynonym.Text.ToLower());
 				}
 				else
 				{
-					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, this.FilterTextBox.Text);
+					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, this.txtQuickSpinSynonym.Text);
 				}
 				frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
 				frmDocument frmDocument2 = frmDocument;
 				if (frmDocument2 != null)
 				{
-					this.ReplaceAllMatches(frmDocument, this.FilterTextBox.Text, this.ButtonX06.Checked || this.ButtonX08.Checked, this.ButtonX05.Checked || this.ButtonX08.Checked);
+					this.ReplaceAllMatches(frmDocument, this.txtQuickSpinSynonym.Text, this.btnModeAll.Checked || this.btnModeWords.Checked, this.btnModeWord.Checked || this.btnModeWords.Checked);
 				}
-				this.FilterTextBox.Text = "";
+				this.txtQuickSpinSynonym.Text = "";
 				// Only calls with a sender rebuild the list. A null sender applies the text
 				// without refreshing.
 				object sender2 = sender;
@@ -397,13 +397,13 @@ namespace TalvoDex
 		{
 			if (e.Button == MouseButtons.Right)
 			{
-				int num = this.ListBoxX01.IndexFromPoint(this.ListBoxX01.PointToClient(Control.MousePosition));
-				if (num < 0 || num >= this.ListBoxX01.Items.Count)
+				int num = this.lstQuickSpin.IndexFromPoint(this.lstQuickSpin.PointToClient(Control.MousePosition));
+				if (num < 0 || num >= this.lstQuickSpin.Items.Count)
 				{
 					return;
 				}
 				ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
-				QualityRating rating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, ((ListBoxXRow)this.ListBoxX01.Items[num]).Value);
+				QualityRating rating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[num]).Value);
 				if ((rating & QualityRating.Favorite) == QualityRating.Favorite)
 				{
 					this.btnQuickSpinFavorite.Text = "Add to &Favorites";
@@ -415,29 +415,29 @@ namespace TalvoDex
 					this.btnQuickSpinFavorite.Image = (Image)resources.GetObject("bookPencil");
 				}
 				this.btnQuickSpinRemoveLearned.Visible = (rating == QualityRating.None);
-				this.ContextWordItem.Text = ((ListBoxXRow)this.ListBoxX01.Items[num]).Value;
+				this.ContextWordItem.Text = ((ListBoxXRow)this.lstQuickSpin.Items[num]).Value;
 				this.popupQuickSpinMenu.Expanded = false;
 				this.popupQuickSpinMenu.Popup(Control.MousePosition);
 			}
 		}
 		private void HandleListMouseHover(object sender, MouseEventArgs e)
 		{
-			int num = this.ListBoxX01.IndexFromPoint(this.ListBoxX01.PointToClient(Control.MousePosition));
-			if (num < 0 || num >= this.ListBoxX01.Items.Count)
+			int num = this.lstQuickSpin.IndexFromPoint(this.lstQuickSpin.PointToClient(Control.MousePosition));
+			if (num < 0 || num >= this.lstQuickSpin.Items.Count)
 			{
 				return;
 			}
-			if (!this.ListBoxX01.EnableImage)
+			if (!this.lstQuickSpin.EnableImage)
 			{
 				return;
 			}
-			int height = this.ListBoxX01.ImageSize.Height;
+			int height = this.lstQuickSpin.ImageSize.Height;
 			// A click counts as a rating toggle only inside the quality icon column. That column
 			// is the first icon-width when favourites are hidden, and the second when they are
 			// shown. The +1 leaves a one-pixel margin.
-			if ((!this.ListBoxX01.EnableImage2 && e.X < height + 1) || (this.ListBoxX01.EnableImage2 && e.X > height + 1 && e.X < height * 2 + 1))
+			if ((!this.lstQuickSpin.EnableImage2 && e.X < height + 1) || (this.lstQuickSpin.EnableImage2 && e.X > height + 1 && e.X < height * 2 + 1))
 			{
-				SCThesaurus.ToggleFav(this.ContextLabel.Text, ((ListBoxXRow)this.ListBoxX01.Items[num]).Value);
+				SCThesaurus.ToggleFav(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[num]).Value);
 			}
 		}
 		private void HandleCommandClick(object sender, EventArgs e)
@@ -474,7 +474,7 @@ namespace TalvoDex
 		private void ReloadDocumentWords(object sender, EventArgs e)
 		{
 			List<string> list = new List<string>();
-			foreach (ListBoxXRow row in this.ListBoxX01.Items)
+			foreach (ListBoxXRow row in this.lstQuickSpin.Items)
 			{
 				list.Add(row.Value);
 			}
@@ -490,33 +490,33 @@ namespace TalvoDex
 			this.IsButtonsUpdating = true;
 			// The four mode buttons act as a radio group, and the clicked button is identified by
 			// its name. IsButtonsUpdating stops the Checked changes made here from re-entering
-			// this method. When everything ends up unchecked, AddButton is checked again, so one
+			// this method. When everything ends up unchecked, btnModeSingle is checked again, so one
 			// mode is always active.
-			this.AddButton.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49321) && buttonX.Checked;
-			this.ButtonX05.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49605) && buttonX.Checked;
-			this.ButtonX06.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49161) && buttonX.Checked;
-			this.ButtonX08.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49421) && buttonX.Checked;
-			if (!this.AddButton.Checked && !this.ButtonX05.Checked && !this.ButtonX06.Checked && !this.ButtonX08.Checked)
+			this.btnModeSingle.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49321) && buttonX.Checked;
+			this.btnModeWord.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49605) && buttonX.Checked;
+			this.btnModeAll.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49161) && buttonX.Checked;
+			this.btnModeWords.Checked = buttonX.Name == ResourceStrings.GetLocalizedString(49421) && buttonX.Checked;
+			if (!this.btnModeSingle.Checked && !this.btnModeWord.Checked && !this.btnModeAll.Checked && !this.btnModeWords.Checked)
 			{
-				this.AddButton.Checked = true;
+				this.btnModeSingle.Checked = true;
 			}
-			// Modes ButtonX05 and ButtonX08 allow only a single selection. The other modes allow
+			// Modes btnModeWord and btnModeWords allow only a single selection. The other modes allow
 			// several.
-			if (this.ButtonX05.Checked || this.ButtonX08.Checked)
+			if (this.btnModeWord.Checked || this.btnModeWords.Checked)
 			{
-				this.ListBoxX01.SelectedItem = null;
-				this.ListBoxX01.SelectionMode = SelectionMode.One;
+				this.lstQuickSpin.SelectedItem = null;
+				this.lstQuickSpin.SelectionMode = SelectionMode.One;
 			}
 			else
 			{
-				this.ListBoxX01.SelectionMode = SelectionMode.MultiSimple;
+				this.lstQuickSpin.SelectionMode = SelectionMode.MultiSimple;
 			}
 			this.IsButtonsUpdating = false;
 		}
 		private void RefreshDocumentState()
 		{
 			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
-			if (frmDocument == null || !frmDocument.SpinEditor.Visible || !this.ListBoxX01.Visible)
+			if (frmDocument == null || !frmDocument.SpinEditor.Visible || !this.lstQuickSpin.Visible)
 			{
 				return;
 			}
@@ -525,7 +525,7 @@ namespace TalvoDex
 			if (frmDocument.SpinEditor.Focused)
 			{
 				this.CloseTooltips();
-				this.ListBoxX01.Focus();
+				this.lstQuickSpin.Focus();
 				return;
 			}
 			frmDocument.SpinEditor.Focus();
@@ -533,7 +533,7 @@ namespace TalvoDex
 		}
 		private void HandleTimerTick(object sender, EventArgs e)
 		{
-			if (this.ListBoxX01.Visible)
+			if (this.lstQuickSpin.Visible)
 			{
 				this.buildQuickSpin(true);
 			}
@@ -541,21 +541,21 @@ namespace TalvoDex
 		private void HandleListChanged(object sender, EventArgs e)
 		{
 			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
-			if (frmDocument == null || !this.ListBoxX01.Visible)
+			if (frmDocument == null || !this.lstQuickSpin.Visible)
 			{
 				return;
 			}
 			// No replacement is made unless a mode is active. Replacement is also skipped while
 			// buildQuickSpin is filling the list.
-			if (!this.AddButton.Checked && !this.ButtonX06.Checked && !this.ButtonX05.Checked && !this.ButtonX08.Checked)
+			if (!this.btnModeSingle.Checked && !this.btnModeAll.Checked && !this.btnModeWord.Checked && !this.btnModeWords.Checked)
 			{
 				return;
 			}
-			if (this.IsEnabled02)
+			if (this.isFillingQuickSpinList)
 			{
 				return;
 			}
-			this.ReplaceAllMatches(frmDocument, null, this.ButtonX06.Checked || this.ButtonX08.Checked, this.ButtonX05.Checked || this.ButtonX08.Checked);
+			this.ReplaceAllMatches(frmDocument, null, this.btnModeAll.Checked || this.btnModeWords.Checked, this.btnModeWord.Checked || this.btnModeWords.Checked);
 			if (sender != null)
 			{
 				this.buildQuickSpin(true);
@@ -571,7 +571,7 @@ namespace TalvoDex
 			{
 				return;
 			}
-			frmDocument.SpinEditor.Select(this.Counter01, this.Counter02);
+			frmDocument.SpinEditor.Select(this.quickSpinWordStart, this.quickSpinWordLength);
 			this.buildQuickSpin(true);
 		}
 		/// <summary>
@@ -620,9 +620,9 @@ namespace TalvoDex
 			}
 			else
 			{
-				if (this.ListBoxX01.SelectedItem != null)
+				if (this.lstQuickSpin.SelectedItem != null)
 				{
-					result = this.ListBoxX01.SelectedItem.ToString();
+					result = this.lstQuickSpin.SelectedItem.ToString();
 				}
 			}
 			return result;

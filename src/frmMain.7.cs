@@ -135,7 +135,7 @@ namespace TalvoDex {
 			string newArticle = string.Empty;
 			int startSelect = document.SpinEditor.SelectionStart;
 
-			List<string> nouns = GetSelectedSynonyms(ListBoxX01);
+			List<string> nouns = GetSelectedSynonyms(lstQuickSpin);
 			if (!string.IsNullOrEmpty(findWord) && nouns != null) {
 				// A word the user typed comes first among the checked synonyms.
 				nouns.Remove(findWord);
@@ -173,7 +173,7 @@ namespace TalvoDex {
 
 			// get document window
 			frmDocument document = ActiveMdiChild as frmDocument;
-			if (document == null || !PanelDockContainer04.Visible) {
+			if (document == null || !panelSentence.Visible) {
 				// done
 				return;
 			}
@@ -182,15 +182,15 @@ namespace TalvoDex {
 			string sentence = GetTextAtCursor(document, out line, RichTextBoxX.TextDelimiterType.Sentence, false);
 
 			// refine line
-			List<string> splitSentence = SpinEngine.GetSynsFromSpin(sentence, 0, -1, true, true, out Counter03, out Counter04);
+			List<string> splitSentence = SpinEngine.GetSynsFromSpin(sentence, 0, -1, true, true, out sentencePanelStart, out sentencePanelLength);
 			string spinSentence = "";
 			if (line.Length > 0) {
 				// If the split result misses more than the last two characters of the sentence,
 				// the whole raw sentence and its line marker are used.
-				if (splitSentence == null || Counter04 < sentence.Length - 2) {
+				if (splitSentence == null || sentencePanelLength < sentence.Length - 2) {
 					spinSentence = sentence;
-					Counter03 = line.StartPos;
-					Counter04 = line.Length;
+					sentencePanelStart = line.StartPos;
+					sentencePanelLength = line.Length;
 				} else {
 					spinSentence = splitSentence[0];
 					// The marker is narrowed by one character at the start, unless it already sits
@@ -199,14 +199,14 @@ namespace TalvoDex {
 						line.StartPos = line.StartPos + 1;
 						line.Length -= 1;
 					}
-					if (Counter03 >= 0) {
-						Counter03 += line.StartPos;
+					if (sentencePanelStart >= 0) {
+						sentencePanelStart += line.StartPos;
 					}
 				}
 			}
 
 			bool hasSentence = document != null && !string.IsNullOrEmpty(spinSentence);
-			foreach (Control control in PanelDockContainer04.Controls) {
+			foreach (Control control in panelSentence.Controls) {
 				control.Enabled = hasSentence;
 			}
 			if (!hasSentence) {
@@ -215,13 +215,13 @@ namespace TalvoDex {
 			if (!force) {
 				// Without force the panel is rebuilt only when the sentence changed and the editor
 				// has focus, so moving the caret within one sentence does not clear the lists.
-				if (spinSentence == TextValue03 || !document.SpinEditor.Focused || !PanelDockContainer04.Visible) {
+				if (spinSentence == lastSentencePanelText || !document.SpinEditor.Focused || !panelSentence.Visible) {
 					return;
 				}
 			}
 
 			// spin the sentence and collect its parts
-			TextValue03 = spinSentence;
+			lastSentencePanelText = spinSentence;
 			SpinRecords = new List<SpinRecord>();
 			SpinEngine.AnalyseDocumentContent(spinSentence + ResourceStrings.GetLocalizedString(54245), false, false, -1, random, new SpinEngine.SpinContentFound(AddSpunSegments), new SpinEngine.HTMLContentFound(AddUnspunSegment), new SpinEngine.WordContentFound(AddPlainSegment), null);
 
@@ -278,9 +278,9 @@ namespace TalvoDex {
 			string spinSeparator = ResourceStrings.GetLocalizedString(54267);
 			string sentenceName = ResourceStrings.GetLocalizedString(54270);
 
-			PanelDockContainer04.SuspendLayout();
-			PanelDockContainer04.UseWaitCursor = true;
-			Point scroll = PanelDockContainer04.AutoScrollPosition;
+			panelSentence.SuspendLayout();
+			panelSentence.UseWaitCursor = true;
+			Point scroll = panelSentence.AutoScrollPosition;
 			List<int> rowSpans = new List<int>();
 			int column = -1;
 			int row = 0;
@@ -290,13 +290,13 @@ namespace TalvoDex {
 				if (record.WordCount == 1) {
 
 					// remove surplus lists of the previous column
-					for (int controlIndex = 0; controlIndex < PanelDockContainer04.Controls.Count; controlIndex++) {
-						Control control = PanelDockContainer04.Controls[controlIndex];
+					for (int controlIndex = 0; controlIndex < panelSentence.Controls.Count; controlIndex++) {
+						Control control = panelSentence.Controls[controlIndex];
 						string columnName = spinPrefix + column + spinSeparator;
 						if (control.GetType() == typeof(ListBoxX) && control.Name.StartsWith(columnName)) {
 							int controlRow = int.Parse(control.Name.Substring(columnName.Length, control.Name.Length - columnName.Length));
 							if (controlRow > row) {
-								PanelDockContainer04.Controls.Remove(control);
+								panelSentence.Controls.Remove(control);
 								control.Dispose();
 								controlIndex--;
 							}
@@ -314,9 +314,9 @@ namespace TalvoDex {
 					row = 0;
 					column++;
 					string labelName = spinPrefix + column;
-					if (PanelDockContainer04.Controls.ContainsKey(labelName)) {
-						if (PanelDockContainer04.Controls[labelName].Text != record.Text) {
-							PanelDockContainer04.Controls[labelName].Text = record.Text;
+					if (panelSentence.Controls.ContainsKey(labelName)) {
+						if (panelSentence.Controls[labelName].Text != record.Text) {
+							panelSentence.Controls[labelName].Text = record.Text;
 						}
 					} else {
 						Label label = new Label();
@@ -328,7 +328,7 @@ namespace TalvoDex {
 						label.Size = new Size(100, 17);
 						label.Font = new Font(ResourceStrings.GetLocalizedString(1), 10f, FontStyle.Bold, GraphicsUnit.Point, 0);
 						label.Name = labelName;
-						PanelDockContainer04.Controls.Add(label);
+						panelSentence.Controls.Add(label);
 					}
 				} else {
 
@@ -352,8 +352,8 @@ namespace TalvoDex {
 					}
 
 					// remove lists covered by the phrase
-					for (int controlIndex = 0; controlIndex < PanelDockContainer04.Controls.Count; controlIndex++) {
-						Control control = PanelDockContainer04.Controls[controlIndex];
+					for (int controlIndex = 0; controlIndex < panelSentence.Controls.Count; controlIndex++) {
+						Control control = panelSentence.Controls[controlIndex];
 						if (control.Name.StartsWith(spinPrefix) && control.Name.IndexOf(spinSeparator) >= 0) {
 							int separatorIndex = control.Name.IndexOf(spinSeparator);
 							int controlColumn = int.Parse(control.Name.Substring(spinPrefix.Length, separatorIndex - spinPrefix.Length));
@@ -361,7 +361,7 @@ namespace TalvoDex {
 							// Lists in the phrase's row under the later columns it spans are
 							// removed, since the wide list covers them.
 							if (controlRow == row && controlColumn > column && controlColumn < column + record.WordCount) {
-								PanelDockContainer04.Controls.Remove(control);
+								panelSentence.Controls.Remove(control);
 								control.Dispose();
 								controlIndex--;
 							}
@@ -374,8 +374,8 @@ namespace TalvoDex {
 				if (row <= 1) {
 					string listName = spinPrefix + column + spinSeparator + row;
 					ListBoxX list = null;
-					if (PanelDockContainer04.Controls.ContainsKey(listName)) {
-						list = (ListBoxX)PanelDockContainer04.Controls[listName];
+					if (panelSentence.Controls.ContainsKey(listName)) {
+						list = (ListBoxX)panelSentence.Controls[listName];
 						// The handler is detached while the items and selection change, so
 						// refilling the list does not start a replace.
 						list.SelectedIndexChanged -= ReplaceWordWithSynonym;
@@ -405,7 +405,7 @@ namespace TalvoDex {
 						if (record.Synonyms != null) {
 							list.Items.AddRange(record.Synonyms.ToArray());
 						}
-						PanelDockContainer04.Controls.Add(list);
+						panelSentence.Controls.Add(list);
 					}
 					list.Tag = record;
 
@@ -432,9 +432,9 @@ namespace TalvoDex {
 			}
 
 			// spacer after the last column
-			if (PanelDockContainer04.Controls.ContainsKey(sentenceName)) {
-				PanelDockContainer04.Controls[sentenceName].Dispose();
-				PanelDockContainer04.Controls.RemoveByKey(sentenceName);
+			if (panelSentence.Controls.ContainsKey(sentenceName)) {
+				panelSentence.Controls[sentenceName].Dispose();
+				panelSentence.Controls.RemoveByKey(sentenceName);
 			}
 			// The spacer is added again after the last column to keep the scrollable area wide
 			// enough.
@@ -443,11 +443,11 @@ namespace TalvoDex {
 			spacer.Size = new Size(20, 1);
 			spacer.Location = new Point((column + 1) * 100 + 20 + scroll.X, 1 + scroll.Y);
 			spacer.Name = sentenceName;
-			PanelDockContainer04.Controls.Add(spacer);
+			panelSentence.Controls.Add(spacer);
 
 			// remove controls left over from a longer sentence
-			for (int controlIndex = 0; controlIndex < PanelDockContainer04.Controls.Count; controlIndex++) {
-				Control control = PanelDockContainer04.Controls[controlIndex];
+			for (int controlIndex = 0; controlIndex < panelSentence.Controls.Count; controlIndex++) {
+				Control control = panelSentence.Controls[controlIndex];
 				if (control.Name.StartsWith(spinPrefix)) {
 					string name = control.Name;
 					int separatorIndex = name.IndexOf(spinSeparator);
@@ -457,15 +457,15 @@ namespace TalvoDex {
 					// over from an earlier sentence. Headers have no separator and take a fixed
 					// localized row value.
 					if (controlColumn > column || (controlColumn == column && controlRow > row && controlRow > 0)) {
-						PanelDockContainer04.Controls.Remove(control);
+						panelSentence.Controls.Remove(control);
 						control.Dispose();
 						controlIndex--;
 					}
 				}
 			}
 
-			PanelDockContainer04.ResumeLayout();
-			PanelDockContainer04.UseWaitCursor = false;
+			panelSentence.ResumeLayout();
+			panelSentence.UseWaitCursor = false;
 		}
 
 		// record a single word

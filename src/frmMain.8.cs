@@ -17,7 +17,7 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || !document.SpinEditor.Visible || !this.PanelDockContainer04.Visible || this.PanelDockContainer04.Controls.Count <= 3)
+			if (document == null || !document.SpinEditor.Visible || !this.panelSentence.Visible || this.panelSentence.Controls.Count <= 3)
 			{
 				return;
 			}
@@ -25,7 +25,7 @@ namespace TalvoDex
 			if (document.SpinEditor.Focused)
 			{
 				this.StoreEditorSelection();
-				this.PanelDockContainer04.Controls[3].Focus();
+				this.panelSentence.Controls[3].Focus();
 				return;
 			}
 
@@ -34,7 +34,7 @@ namespace TalvoDex
 
 		void OnSynonymPanelShown(object sender, EventArgs e)
 		{
-			if (this.PanelDockContainer04.Visible)
+			if (this.panelSentence.Visible)
 			{
 				this.SpinCurrentText(true);
 			}
@@ -44,12 +44,12 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || this.Counter03 < 0 || this.Counter04 <= 0)
+			if (document == null || this.sentencePanelStart < 0 || this.sentencePanelLength <= 0)
 			{
 				return;
 			}
 
-			document.SpinEditor.Select(this.Counter03, this.Counter04);
+			document.SpinEditor.Select(this.sentencePanelStart, this.sentencePanelLength);
 		}
 
 		void ReplaceWordWithSynonym(object sender, EventArgs e)
@@ -57,7 +57,7 @@ namespace TalvoDex
 			ListBoxX list = sender as ListBoxX;
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (list == null || document == null || !this.PanelDockContainer04.Visible)
+			if (list == null || document == null || !this.panelSentence.Visible)
 			{
 				return;
 			}
@@ -120,7 +120,7 @@ namespace TalvoDex
 
 		void LoadSentenceSynonyms(bool force)
 		{
-			if (!this.ListBoxX02.Visible && !this.PanelDockContainer04.Visible)
+			if (!this.lstSentenceSynonyms.Visible && !this.panelSentence.Visible)
 			{
 				return;
 			}
@@ -143,15 +143,15 @@ namespace TalvoDex
 
 				string text = this.CleanSpinText(document.SpinEditor.Substring(marker));
 				int offset;
-				choices = SpinEngine.GetSynsFromSpin(text, 0, -1, true, true, out offset, out this.Counter06);
+				choices = SpinEngine.GetSynsFromSpin(text, 0, -1, true, true, out offset, out this.sentenceSynonymLength);
 				// GetSynsFromSpin returns an offset within the cleaned text, so the marker start is
 				// added to make it an editor position.
-				this.Counter05 = marker.StartPos + offset;
+				this.sentenceSynonymStart = marker.StartPos + offset;
 
 				// The parsed block is used only when it spans (nearly) the whole marked text,
 				// allowing two trailing characters; otherwise the text is treated as plain with no
 				// choices and the stored range covers the whole marker.
-				if (choices != null && this.Counter06 >= text.Length - 2)
+				if (choices != null && this.sentenceSynonymLength >= text.Length - 2)
 				{
 					original = choices[0];
 					choices.RemoveAt(0);
@@ -160,27 +160,27 @@ namespace TalvoDex
 				{
 					original = text;
 					choices = new List<string>();
-					this.Counter05 = marker.StartPos;
-					this.Counter06 = marker.Length;
+					this.sentenceSynonymStart = marker.StartPos;
+					this.sentenceSynonymLength = marker.Length;
 				}
 			}
 
 			bool enabled = document != null && !string.IsNullOrEmpty(original);
-			this.ButtonX11.Enabled = enabled;
-			this.ButtonX10.Enabled = enabled;
+			this.btnSynonymsPrevious.Enabled = enabled;
+			this.btnSynonymsNext.Enabled = enabled;
 			this.replaceTextBox.Enabled = enabled;
-			this.Label02.Enabled = enabled;
-			this.ListBoxX02.Enabled = enabled;
+			this.lblSentenceOriginal.Enabled = enabled;
+			this.lstSentenceSynonyms.Enabled = enabled;
 
 			if (!enabled)
 			{
 				this.AddSynonymButton.Enabled = false;
-				this.ButtonX23.Enabled = false;
+				this.btnSpinSentenceSynonym.Enabled = false;
 			}
 
 			// Read before the early return so the comparison below sees the current editor text
 			// for the stored range.
-			string current = document != null ? document.SpinEditor.Substring(this.Counter05, this.Counter06) : "";
+			string current = document != null ? document.SpinEditor.Substring(this.sentenceSynonymStart, this.sentenceSynonymLength) : "";
 
 			if (!enabled)
 			{
@@ -189,27 +189,27 @@ namespace TalvoDex
 
 			// Skips reloading when the text under the range is unchanged or the editor has lost
 			// focus, unless forced or the documents popup is open.
-			if (!force && (current == this.TextValue02 || (!document.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
+			if (!force && (current == this.lastSentenceSynonymText || (!document.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
 			{
 				return;
 			}
 
-			this.TextValue02 = current;
-			this.Label02.Text = original;
-			this.ListBoxX02.Refresh();
+			this.lastSentenceSynonymText = current;
+			this.lblSentenceOriginal.Text = original;
+			this.lstSentenceSynonyms.Refresh();
 			// The handler is detached while the data source is swapped so binding and clearing the
 			// selection do not fill the text box from a stale item.
-			this.ListBoxX02.SelectedIndexChanged -= this.OnSentenceSynonymsChanged;
-			this.ListBoxX02.DataSource = choices;
-			this.ListBoxX02.ClearSelected();
-			this.ListBoxX02.SelectedIndexChanged += this.OnSentenceSynonymsChanged;
+			this.lstSentenceSynonyms.SelectedIndexChanged -= this.OnSentenceSynonymsChanged;
+			this.lstSentenceSynonyms.DataSource = choices;
+			this.lstSentenceSynonyms.ClearSelected();
+			this.lstSentenceSynonyms.SelectedIndexChanged += this.OnSentenceSynonymsChanged;
 			this.replaceTextBox.Text = "";
 			this.UpdateSentenceButtons(this, EventArgs.Empty);
 		}
 
 		void RefreshSentenceSynonyms(object sender, EventArgs e)
 		{
-			if (this.ListBoxX02.Visible)
+			if (this.lstSentenceSynonyms.Visible)
 			{
 				this.LoadSentenceSynonyms(true);
 			}
@@ -219,14 +219,14 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || this.Counter05 < 0)
+			if (document == null || this.sentenceSynonymStart < 0)
 			{
 				return;
 			}
 
 			if (document.SpinEditor.SelectionLength == 0)
 			{
-				document.SpinEditor.Select(this.Counter05, this.Counter06);
+				document.SpinEditor.Select(this.sentenceSynonymStart, this.sentenceSynonymLength);
 				return;
 			}
 
@@ -246,13 +246,13 @@ namespace TalvoDex
 
 		void ApplySynonymSelection(object sender, EventArgs e)
 		{
-			List<string> choices = (List<string>)this.ListBoxX02.DataSource;
+			List<string> choices = (List<string>)this.lstSentenceSynonyms.DataSource;
 
-			if (this.ListBoxX02.SelectedIndex >= 0)
+			if (this.lstSentenceSynonyms.SelectedIndex >= 0)
 			{
 				// Inserting at the selected index places the new synonym before the selected one;
 				// with nothing selected it goes last.
-				choices.Insert(this.ListBoxX02.SelectedIndex, this.replaceTextBox.Text);
+				choices.Insert(this.lstSentenceSynonyms.SelectedIndex, this.replaceTextBox.Text);
 			}
 			else
 			{
@@ -260,7 +260,7 @@ namespace TalvoDex
 			}
 
 			this.replaceTextBox.Text = "";
-			this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter06);
+			this.InsertSynonymChoices(this.lblSentenceOriginal.Text, choices, this.sentenceSynonymStart, this.sentenceSynonymLength);
 		}
 
 		void LookupSentenceSynonyms(object sender, EventArgs e)
@@ -270,7 +270,7 @@ namespace TalvoDex
 				return;
 			}
 
-			string spun = SpinEngine.SpinAll(this.replaceTextBox.Text, false, 0, QualityRating.Best, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.WordList);
+			string spun = SpinEngine.SpinAll(this.replaceTextBox.Text, false, 0, QualityRating.Best, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.protectedKeywords);
 			this.replaceTextBox.Clear();
 			this.replaceTextBox.AppendText(spun);
 			this.replaceTextBox.Select(0, 0);
@@ -290,9 +290,9 @@ namespace TalvoDex
 			}
 
 			this.AddSynonymButton.Enabled = this.replaceTextBox.Enabled && this.replaceTextBox.Text.Length > 0;
-			this.ButtonX23.Enabled = this.AddSynonymButton.Enabled;
+			this.btnSpinSentenceSynonym.Enabled = this.AddSynonymButton.Enabled;
 
-			if (this.ListBoxX02.SelectedItems.Count == 0)
+			if (this.lstSentenceSynonyms.SelectedItems.Count == 0)
 			{
 				// The button caption switches between its add and its replace-style wording
 				// depending on whether a list item is selected.
@@ -313,44 +313,44 @@ namespace TalvoDex
 
 			// The hit test uses the current mouse position; clicks outside any item are ignored so
 			// the menu never gets an invalid index.
-			int index = this.ListBoxX02.IndexFromPoint(this.ListBoxX02.PointToClient(Control.MousePosition));
-			if (index < 0 || index >= this.ListBoxX02.Items.Count)
+			int index = this.lstSentenceSynonyms.IndexFromPoint(this.lstSentenceSynonyms.PointToClient(Control.MousePosition));
+			if (index < 0 || index >= this.lstSentenceSynonyms.Items.Count)
 			{
 				return;
 			}
 
 			// Both menu items share one popup, so the list and index are stored on them to tell
 			// the handlers which list and entry to act on.
-			this.btnSynonymsMenuFind.Tag = this.ListBoxX02;
-			this.btnSynonymsMenuRemove.Tag = this.ListBoxX02;
+			this.btnSynonymsMenuFind.Tag = this.lstSentenceSynonyms;
+			this.btnSynonymsMenuRemove.Tag = this.lstSentenceSynonyms;
 			this.btnSynonymsMenuFind.CommandParameter = index;
 			this.btnSynonymsMenuRemove.CommandParameter = index;
 			this.popupSynonymsMenu.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(44038);
 			this.popupSynonymsMenu.Expanded = false;
 			this.popupSynonymsMenu.Popup(Control.MousePosition);
-			this.ListBoxX02.SelectedIndex = index;
+			this.lstSentenceSynonyms.SelectedIndex = index;
 			this.SelectSentenceSynonymText(this, EventArgs.Empty);
 		}
 
 		void OnSentenceSynonymsChanged(object sender, EventArgs e)
 		{
-			if (!this.ListBoxX02.Visible)
+			if (!this.lstSentenceSynonyms.Visible)
 			{
 				return;
 			}
 
 			// Only single selection is honoured here; a multi-select is collapsed back to the item
 			// under the caret.
-			if (this.ListBoxX02.SelectedItems.Count > 1)
+			if (this.lstSentenceSynonyms.SelectedItems.Count > 1)
 			{
-				this.ListBoxX02.ClearSelected();
-				this.ListBoxX02.SelectedIndex = this.ListBoxX02.CurrentIndex;
+				this.lstSentenceSynonyms.ClearSelected();
+				this.lstSentenceSynonyms.SelectedIndex = this.lstSentenceSynonyms.CurrentIndex;
 				return;
 			}
 
-			if (this.ListBoxX02.SelectedIndex >= 0)
+			if (this.lstSentenceSynonyms.SelectedIndex >= 0)
 			{
-				this.replaceTextBox.Text = this.ListBoxX02.SelectedItem.ToString();
+				this.replaceTextBox.Text = this.lstSentenceSynonyms.SelectedItem.ToString();
 			}
 
 			this.UpdateSentenceButtons(this, EventArgs.Empty);
@@ -380,7 +380,7 @@ namespace TalvoDex
 
 		void LoadParagraphSynonyms(bool force)
 		{
-			if (!this.ListBoxX03.Visible)
+			if (!this.lstParagraphSynonyms.Visible)
 			{
 				return;
 			}
@@ -402,82 +402,82 @@ namespace TalvoDex
 				}
 
 				string text = this.CleanSpinText(document.SpinEditor.Substring(marker));
-				choices = SpinEngine.GetSynsFromSpin(text, 0, -1, true, true, out this.Counter07, out this.Counter08);
+				choices = SpinEngine.GetSynsFromSpin(text, 0, -1, true, true, out this.paragraphSynonymStart, out this.paragraphSynonymLength);
 
-				if (choices != null && this.Counter08 >= text.Length - 2)
+				if (choices != null && this.paragraphSynonymLength >= text.Length - 2)
 				{
 					original = choices[0];
 					choices.RemoveAt(0);
 
 					// Only a non-negative start is shifted into editor coordinates; a negative
 					// value is left so later checks can treat it as no range.
-					if (this.Counter07 >= 0)
+					if (this.paragraphSynonymStart >= 0)
 					{
-						this.Counter07 += marker.StartPos;
+						this.paragraphSynonymStart += marker.StartPos;
 					}
 				}
 				else
 				{
 					original = text;
 					choices = new List<string>();
-					this.Counter07 = marker.StartPos;
-					this.Counter08 = marker.Length;
+					this.paragraphSynonymStart = marker.StartPos;
+					this.paragraphSynonymLength = marker.Length;
 				}
 			}
 
 			bool enabled = document != null && !string.IsNullOrEmpty(original);
-			this.ButtonX19.Enabled = enabled;
-			this.ButtonX20.Enabled = enabled;
+			this.btnParagraphNext.Enabled = enabled;
+			this.btnParagraphPrevious.Enabled = enabled;
 			this.ParagraphTextBox.Enabled = enabled;
-			this.ListBoxX03.Enabled = enabled;
-			this.Label03.Enabled = enabled;
+			this.lstParagraphSynonyms.Enabled = enabled;
+			this.lblParagraphOriginal.Enabled = enabled;
 
 			if (!enabled)
 			{
 				this.AddParagraphSynonymButton.Enabled = false;
-				this.ButtonX22.Enabled = false;
+				this.btnSpinParagraphSynonym.Enabled = false;
 			}
 
-			string current = document != null ? document.SpinEditor.Substring(this.Counter07, this.Counter08) : "";
+			string current = document != null ? document.SpinEditor.Substring(this.paragraphSynonymStart, this.paragraphSynonymLength) : "";
 
 			if (!enabled)
 			{
 				return;
 			}
 
-			if (!force && (current == this.TextValue04 || (!document.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
+			if (!force && (current == this.lastParagraphSynonymText || (!document.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
 			{
 				return;
 			}
 
-			this.TextValue04 = current;
-			this.Label03.Text = original;
-			this.ListBoxX03.Refresh();
-			this.ListBoxX03.SelectedIndexChanged -= this.OnParagraphSynonymsChanged;
-			this.ListBoxX03.DataSource = choices;
-			this.ListBoxX03.ClearSelected();
-			this.ListBoxX03.SelectedIndexChanged += this.OnParagraphSynonymsChanged;
+			this.lastParagraphSynonymText = current;
+			this.lblParagraphOriginal.Text = original;
+			this.lstParagraphSynonyms.Refresh();
+			this.lstParagraphSynonyms.SelectedIndexChanged -= this.OnParagraphSynonymsChanged;
+			this.lstParagraphSynonyms.DataSource = choices;
+			this.lstParagraphSynonyms.ClearSelected();
+			this.lstParagraphSynonyms.SelectedIndexChanged += this.OnParagraphSynonymsChanged;
 			this.ParagraphTextBox.Text = "";
 			this.textBoxParagraphSpin_TextChanged(this, EventArgs.Empty);
 		}
 
 		void OnParagraphSynonymsChanged(object sender, EventArgs e)
 		{
-			if (!this.ListBoxX03.Visible)
+			if (!this.lstParagraphSynonyms.Visible)
 			{
 				return;
 			}
 
-			if (this.ListBoxX03.SelectedItems.Count > 1)
+			if (this.lstParagraphSynonyms.SelectedItems.Count > 1)
 			{
-				this.ListBoxX03.ClearSelected();
-				this.ListBoxX03.SelectedIndex = this.ListBoxX03.CurrentIndex;
+				this.lstParagraphSynonyms.ClearSelected();
+				this.lstParagraphSynonyms.SelectedIndex = this.lstParagraphSynonyms.CurrentIndex;
 				return;
 			}
 
-			if (this.ListBoxX03.SelectedIndex >= 0)
+			if (this.lstParagraphSynonyms.SelectedIndex >= 0)
 			{
-				this.ParagraphTextBox.Text = this.ListBoxX03.SelectedItem.ToString();
+				this.ParagraphTextBox.Text = this.lstParagraphSynonyms.SelectedItem.ToString();
 			}
 
 			this.textBoxParagraphSpin_TextChanged(this, EventArgs.Empty);
@@ -487,14 +487,14 @@ namespace TalvoDex
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
-			if (document == null || this.Counter08 < 0)
+			if (document == null || this.paragraphSynonymLength < 0)
 			{
 				return;
 			}
 
 			if (document.SpinEditor.SelectionLength == 0)
 			{
-				document.SpinEditor.Select(this.Counter07, this.Counter08);
+				document.SpinEditor.Select(this.paragraphSynonymStart, this.paragraphSynonymLength);
 				return;
 			}
 
@@ -513,9 +513,9 @@ namespace TalvoDex
 			}
 
 			this.AddParagraphSynonymButton.Enabled = this.ParagraphTextBox.Enabled && this.ParagraphTextBox.Text.Length > 0;
-			this.ButtonX22.Enabled = this.AddParagraphSynonymButton.Enabled;
+			this.btnSpinParagraphSynonym.Enabled = this.AddParagraphSynonymButton.Enabled;
 
-			if (this.ListBoxX03.SelectedItems.Count == 0)
+			if (this.lstParagraphSynonyms.SelectedItems.Count == 0)
 			{
 				this.AddParagraphSynonymButton.Text = ResourceStrings.GetLocalizedString(47375);
 			}
@@ -536,7 +536,7 @@ namespace TalvoDex
 
 		void RefreshParagraphSynonyms(object sender, EventArgs e)
 		{
-			if (this.ListBoxX03.Visible)
+			if (this.lstParagraphSynonyms.Visible)
 			{
 				this.LoadParagraphSynonyms(true);
 			}
@@ -549,30 +549,30 @@ namespace TalvoDex
 				return;
 			}
 
-			int index = this.ListBoxX03.IndexFromPoint(this.ListBoxX03.PointToClient(Control.MousePosition));
-			if (index < 0 || index >= this.ListBoxX03.Items.Count)
+			int index = this.lstParagraphSynonyms.IndexFromPoint(this.lstParagraphSynonyms.PointToClient(Control.MousePosition));
+			if (index < 0 || index >= this.lstParagraphSynonyms.Items.Count)
 			{
 				return;
 			}
 
-			this.btnSynonymsMenuFind.Tag = this.ListBoxX03;
-			this.btnSynonymsMenuRemove.Tag = this.ListBoxX03;
+			this.btnSynonymsMenuFind.Tag = this.lstParagraphSynonyms;
+			this.btnSynonymsMenuRemove.Tag = this.lstParagraphSynonyms;
 			this.btnSynonymsMenuFind.CommandParameter = index;
 			this.btnSynonymsMenuRemove.CommandParameter = index;
 			this.popupSynonymsMenu.SubItems[ResourceStrings.GetLocalizedString(43983)].Text = ResourceStrings.GetLocalizedString(48839);
 			this.popupSynonymsMenu.Expanded = false;
 			this.popupSynonymsMenu.Popup(Control.MousePosition);
-			this.ListBoxX03.SelectedIndex = index;
+			this.lstParagraphSynonyms.SelectedIndex = index;
 			this.SelectParagraphSynonymText(this, EventArgs.Empty);
 		}
 
 		void ApplyParagraphSynonymSelection(object sender, EventArgs e)
 		{
-			List<string> choices = (List<string>)this.ListBoxX03.DataSource;
+			List<string> choices = (List<string>)this.lstParagraphSynonyms.DataSource;
 
-			if (this.ListBoxX03.SelectedIndex >= 0)
+			if (this.lstParagraphSynonyms.SelectedIndex >= 0)
 			{
-				choices.Insert(this.ListBoxX03.SelectedIndex, this.ParagraphTextBox.Text);
+				choices.Insert(this.lstParagraphSynonyms.SelectedIndex, this.ParagraphTextBox.Text);
 			}
 			else
 			{
@@ -580,7 +580,7 @@ namespace TalvoDex
 			}
 
 			this.ParagraphTextBox.Text = "";
-			this.InsertSynonymChoices(this.Label03.Text, choices, this.Counter07, this.Counter08);
+			this.InsertSynonymChoices(this.lblParagraphOriginal.Text, choices, this.paragraphSynonymStart, this.paragraphSynonymLength);
 		}
 
 		void LookupParagraphSynonyms(object sender, EventArgs e)
@@ -590,7 +590,7 @@ namespace TalvoDex
 				return;
 			}
 
-			string spun = SpinEngine.SpinAll(this.ParagraphTextBox.Text, false, 0, QualityRating.Best, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.WordList);
+			string spun = SpinEngine.SpinAll(this.ParagraphTextBox.Text, false, 0, QualityRating.Best, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.protectedKeywords);
 			this.ParagraphTextBox.Clear();
 			this.ParagraphTextBox.AppendText(spun);
 			this.ParagraphTextBox.Select(0, 0);
@@ -657,7 +657,7 @@ namespace TalvoDex
 			document.SpinEditor.Select(0, document.SpinEditor.Text.Length);
 			// Spins the entire plain text with the given rating; the 8 is passed straight to the
 			// engine.
-			string spun = SpinEngine.SpinAll(document.SpinEditor.SelectedText, false, 8, rating, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.WordList);
+			string spun = SpinEngine.SpinAll(document.SpinEditor.SelectedText, false, 8, rating, this.random, Options.Instance.Miscellaneous.ProtectedWords, this.protectedKeywords);
 			document.SpinEditor.HideSelection = false;
 			document.SpinEditor.InsertUndoMarker();
 			document.SpinEditor.SelectedText = spun;
@@ -715,13 +715,13 @@ namespace TalvoDex
 				// from the remaining choices.
 				choices.RemoveAt((int)source.CommandParameter);
 
-				if (list.Name == this.ListBoxX02.Name)
+				if (list.Name == this.lstSentenceSynonyms.Name)
 				{
-					this.InsertSynonymChoices(this.Label02.Text, choices, this.Counter05, this.Counter06);
+					this.InsertSynonymChoices(this.lblSentenceOriginal.Text, choices, this.sentenceSynonymStart, this.sentenceSynonymLength);
 				}
 				else
 				{
-					this.InsertSynonymChoices(this.Label03.Text, choices, this.Counter07, this.Counter08);
+					this.InsertSynonymChoices(this.lblParagraphOriginal.Text, choices, this.paragraphSynonymStart, this.paragraphSynonymLength);
 				}
 			}
 

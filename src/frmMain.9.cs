@@ -58,13 +58,13 @@ namespace TalvoDex {
             // more.
             this.BuildSpinners(true);
             if (!wordMode) {
-                if (this.Counter05 >= 0) {
-                    frm.SpinEditor.Select(this.Counter05, this.Counter06);
+                if (this.sentenceSynonymStart >= 0) {
+                    frm.SpinEditor.Select(this.sentenceSynonymStart, this.sentenceSynonymLength);
                 }
             }
             else {
-                if (this.Counter01 >= 0) {
-                    frm.SpinEditor.Select(this.Counter01, this.Counter02);
+                if (this.quickSpinWordStart >= 0) {
+                    frm.SpinEditor.Select(this.quickSpinWordStart, this.quickSpinWordLength);
                 }
             }
         }
@@ -100,13 +100,13 @@ namespace TalvoDex {
             rtbSpinText.Select(offset, 0);
             this.BuildSpinners(true);
             if (!wordMode) {
-                if (this.Counter05 >= 0) {
-                    frm.SpinEditor.Select(this.Counter05, this.Counter06);
+                if (this.sentenceSynonymStart >= 0) {
+                    frm.SpinEditor.Select(this.sentenceSynonymStart, this.sentenceSynonymLength);
                 }
             }
             else {
-                if (this.Counter01 >= 0) {
-                    frm.SpinEditor.Select(this.Counter01, this.Counter02);
+                if (this.quickSpinWordStart >= 0) {
+                    frm.SpinEditor.Select(this.quickSpinWordStart, this.quickSpinWordLength);
                 }
             }
         }

@@ -99,24 +99,24 @@ namespace TalvoDex
 
       // Docking, status bar and pop-up menus.
       DotNetBarManager = new DotNetBarManager(Components);
-      DockSite01 = new DockSite(); DockSite02 = new DockSite(); DockSite04 = new DockSite(); DockSite08 = new DockSite();
-      Bar01 = new Bar(); Bar02 = new Bar(); Bar03 = new Bar(); Bar04 = new Bar(); ContextMenuBar = new ContextMenuBar();
-      PanelDockContainer01 = new PanelDockContainer(); PanelDockContainer02 = new PanelDockContainer(); PanelDockContainer03 = new PanelDockContainer();
-      PanelDockContainer04 = new PanelDockContainer(); PanelDockContainer05 = new PanelDockContainer(); PanelDockContainer06 = new PanelDockContainer();
-      DockContainerItem01 = new DockContainerItem(); DockContainerItem02 = new DockContainerItem(); DockContainerItem03 = new DockContainerItem();
-      DockContainerItem04 = new DockContainerItem(); DockContainerItem05 = new DockContainerItem(); DockContainerItem06 = new DockContainerItem();
+      dockSiteLeft = new DockSite(); dockSiteRight = new DockSite(); dockSiteBottom = new DockSite(); dockSiteStatusBar = new DockSite();
+      barSpinPanels = new Bar(); barStatus = new Bar(); barParagraph = new Bar(); barLogPanels = new Bar(); ContextMenuBar = new ContextMenuBar();
+      panelQuickSpin = new PanelDockContainer(); panelDensity = new PanelDockContainer(); panelSynonyms = new PanelDockContainer();
+      panelSentence = new PanelDockContainer(); panelLog = new PanelDockContainer(); panelParagraph = new PanelDockContainer();
+      dockQuickSpin = new DockContainerItem(); dockDensity = new DockContainerItem(); dockSynonyms = new DockContainerItem();
+      dockSentence = new DockContainerItem(); dockLog = new DockContainerItem(); dockParagraph = new DockContainerItem();
       TabStrip = new TabStrip(); OpenFileDialog = new OpenFileDialog(); SaveFileDialog = new SaveFileDialog(); PictureBox = new PictureBox();
 
       // Panel controls.
-      ButtonX01 = new ButtonX(); ButtonX02 = new ButtonX(); ButtonX03 = new ButtonX(); ApplyButton = new ButtonX(); ButtonX05 = new ButtonX(); ButtonX06 = new ButtonX();
-      AddButton = new ButtonX(); ButtonX08 = new ButtonX(); ButtonX09 = new ButtonX(); ButtonX10 = new ButtonX(); ButtonX11 = new ButtonX(); AddSynonymButton = new ButtonX();
-      ButtonX15 = new ButtonX(); ButtonX16 = new ButtonX(); ButtonX17 = new ButtonX(); ButtonX18 = new ButtonX(); ButtonX19 = new ButtonX(); ButtonX20 = new ButtonX();
-      AddParagraphSynonymButton = new ButtonX(); ButtonX22 = new ButtonX(); ButtonX23 = new ButtonX();
-      FilterTextBox = new TextBoxX(); replaceTextBox = new TextBoxX(); ParagraphTextBox = new TextBoxX();
-      ContextLabel = new Label(); Label02 = new Label(); Label03 = new Label();
-      ListBoxX01 = new ListBoxX(); ListBoxX02 = new ListBoxX(); ListBoxX03 = new ListBoxX();
-      DataGridView01 = new DataGridView(); DataGridViewX = new DataGridViewX();
-      ImageColumn = new DataGridViewImageColumn(); TextColumn01 = new DataGridViewTextBoxColumn(); TextColumn02 = new DataGridViewTextBoxColumn(); TextColumn03 = new DataGridViewTextBoxColumn();
+      btnQuickSpinRateUp = new ButtonX(); btnQuickSpinNext = new ButtonX(); btnQuickSpinPrevious = new ButtonX(); btnQuickSpinAdd = new ButtonX(); btnModeWord = new ButtonX(); btnModeAll = new ButtonX();
+      btnModeSingle = new ButtonX(); btnModeWords = new ButtonX(); btnCalculateDensity = new ButtonX(); btnSynonymsNext = new ButtonX(); btnSynonymsPrevious = new ButtonX(); AddSynonymButton = new ButtonX();
+      btnClearLog = new ButtonX(); btnLogErrors = new ButtonX(); btnLogWarnings = new ButtonX(); btnLogInformation = new ButtonX(); btnParagraphNext = new ButtonX(); btnParagraphPrevious = new ButtonX();
+      AddParagraphSynonymButton = new ButtonX(); btnSpinParagraphSynonym = new ButtonX(); btnSpinSentenceSynonym = new ButtonX();
+      txtQuickSpinSynonym = new TextBoxX(); replaceTextBox = new TextBoxX(); ParagraphTextBox = new TextBoxX();
+      ContextLabel = new Label(); lblSentenceOriginal = new Label(); lblParagraphOriginal = new Label();
+      lstQuickSpin = new ListBoxX(); lstSentenceSynonyms = new ListBoxX(); lstParagraphSynonyms = new ListBoxX();
+      gridDensity = new DataGridView(); gridLog = new DataGridViewX();
+      colLogIcon = new DataGridViewImageColumn(); colLogDate = new DataGridViewTextBoxColumn(); colLogTime = new DataGridViewTextBoxColumn(); colLogMessage = new DataGridViewTextBoxColumn();
 
       // Application menu: new, open, save, print, the recent documents, clearing them.
       btnMenuNew = NewButton("New", cmdNewDocument, null); btnMenuOpen = NewButton("Open...", cmdOpenDocument, null);
@@ -266,101 +266,101 @@ namespace TalvoDex
       lblStatusSpin.Visible = false; ProgressBarItem.Visible = false; lblStatusTrial.Visible = false; lblStatusTrial.Text = "Trial";
       SliderItem.Maximum = 200; SliderItem.Value = 100; SliderItem.Text = "1";
       SliderItem.ValueChanged += delegate { SetZoomFromSlider(); };
-      Bar01.Name = "Bar01"; Bar02.Name = "Bar02"; Bar03.Name = "Bar03"; Bar04.Name = "Bar04";
-      Bar02.Items.AddRange(new BaseItem[] { lblStatusPosition, lblStatusCounts, lblStatusSpin, ProgressBarItem, lblStatusProject, lblStatusTrial, btnStatusViewEditor, btnStatusViewOriginal, btnStatusViewSpun, SliderItem });
+      barSpinPanels.Name = "Bar01"; barStatus.Name = "Bar02"; barParagraph.Name = "Bar03"; barLogPanels.Name = "Bar04";
+      barStatus.Items.AddRange(new BaseItem[] { lblStatusPosition, lblStatusCounts, lblStatusSpin, ProgressBarItem, lblStatusProject, lblStatusTrial, btnStatusViewEditor, btnStatusViewOriginal, btnStatusViewSpun, SliderItem });
 
       // Quick spin panel: the word at the caret, its synonyms, the filter and the replace modes.
-      foreach (Panel panel in new Panel[] { PanelDockContainer01, PanelDockContainer02, PanelDockContainer03, PanelDockContainer04, PanelDockContainer06 })
+      foreach (Panel panel in new Panel[] { panelQuickSpin, panelDensity, panelSynonyms, panelSentence, panelParagraph })
         panel.Size = new Size(240, 410);
-      PanelDockContainer05.Size = new Size(605, 130);
+      panelLog.Size = new Size(605, 130);
       PictureBox.SetBounds(2, 4, 16, 16);
-      Place(PanelDockContainer01, ContextLabel, "", 20, 4, 150, 18, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer01, ButtonX03, "<", 175, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
-      Place(PanelDockContainer01, ButtonX02, ">", 207, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
-      Place(PanelDockContainer01, FilterTextBox, "", 2, 28, 170, 22, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer01, ApplyButton, "Add", 175, 27, 62, 22, AnchorStyles.Top | AnchorStyles.Right);
-      Place(PanelDockContainer01, AddButton, "Single", 2, 54, 56, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer01, ButtonX05, "Word", 60, 54, 56, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer01, ButtonX06, "All", 118, 54, 56, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer01, ButtonX08, "Words", 176, 54, 61, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer01, ListBoxX01, "", 2, 80, 235, 300, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer01, ButtonX01, "Rate Up", 2, 384, 235, 22, AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      PanelDockContainer01.Controls.Add(PictureBox);
-      AddButton.Name = ResourceStrings.GetLocalizedString(49321); ButtonX05.Name = ResourceStrings.GetLocalizedString(49605);
-      ButtonX06.Name = ResourceStrings.GetLocalizedString(49161); ButtonX08.Name = ResourceStrings.GetLocalizedString(49421);
-      AddButton.Checked = true; ListBoxX01.SelectionMode = SelectionMode.MultiSimple;
-      AddButton.AutoCheckOnClick = true; ButtonX05.AutoCheckOnClick = true; ButtonX06.AutoCheckOnClick = true; ButtonX08.AutoCheckOnClick = true;
-      ButtonX01.Command = cmdQuickSpinRateUp; ApplyButton.Command = cmdQuickSpinAdd;
-      PanelDockContainer01.Resize += new EventHandler(UpdateLabelPosition);
+      Place(panelQuickSpin, ContextLabel, "", 20, 4, 150, 18, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelQuickSpin, btnQuickSpinPrevious, "<", 175, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
+      Place(panelQuickSpin, btnQuickSpinNext, ">", 207, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
+      Place(panelQuickSpin, txtQuickSpinSynonym, "", 2, 28, 170, 22, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelQuickSpin, btnQuickSpinAdd, "Add", 175, 27, 62, 22, AnchorStyles.Top | AnchorStyles.Right);
+      Place(panelQuickSpin, btnModeSingle, "Single", 2, 54, 56, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelQuickSpin, btnModeWord, "Word", 60, 54, 56, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelQuickSpin, btnModeAll, "All", 118, 54, 56, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelQuickSpin, btnModeWords, "Words", 176, 54, 61, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelQuickSpin, lstQuickSpin, "", 2, 80, 235, 300, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelQuickSpin, btnQuickSpinRateUp, "Rate Up", 2, 384, 235, 22, AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      panelQuickSpin.Controls.Add(PictureBox);
+      btnModeSingle.Name = ResourceStrings.GetLocalizedString(49321); btnModeWord.Name = ResourceStrings.GetLocalizedString(49605);
+      btnModeAll.Name = ResourceStrings.GetLocalizedString(49161); btnModeWords.Name = ResourceStrings.GetLocalizedString(49421);
+      btnModeSingle.Checked = true; lstQuickSpin.SelectionMode = SelectionMode.MultiSimple;
+      btnModeSingle.AutoCheckOnClick = true; btnModeWord.AutoCheckOnClick = true; btnModeAll.AutoCheckOnClick = true; btnModeWords.AutoCheckOnClick = true;
+      btnQuickSpinRateUp.Command = cmdQuickSpinRateUp; btnQuickSpinAdd.Command = cmdQuickSpinAdd;
+      panelQuickSpin.Resize += new EventHandler(UpdateLabelPosition);
 
       // Synonyms panel: the synonyms of the selected spin block, adding one.
-      Place(PanelDockContainer03, Label02, "", 2, 4, 170, 18, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer03, ButtonX11, "<", 175, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
-      Place(PanelDockContainer03, ButtonX10, ">", 207, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
-      Place(PanelDockContainer03, ListBoxX02, "", 2, 28, 235, 300, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer03, replaceTextBox, "", 2, 332, 235, 22, AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer03, AddSynonymButton, "Add", 2, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Left);
-      Place(PanelDockContainer03, ButtonX23, "Spin", 121, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Right);
-      ButtonX11.Command = appCommandPreviousDelimitedText; ButtonX10.Command = appCommandNextDelimitedText;
-      ButtonX11.CommandParameter = "sentence"; ButtonX10.CommandParameter = "sentence";
-      AddSynonymButton.Command = cmdAddSentenceSynonym; ButtonX23.Command = cmdSpinSentenceSynonym;
+      Place(panelSynonyms, lblSentenceOriginal, "", 2, 4, 170, 18, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelSynonyms, btnSynonymsPrevious, "<", 175, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
+      Place(panelSynonyms, btnSynonymsNext, ">", 207, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
+      Place(panelSynonyms, lstSentenceSynonyms, "", 2, 28, 235, 300, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelSynonyms, replaceTextBox, "", 2, 332, 235, 22, AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelSynonyms, AddSynonymButton, "Add", 2, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Left);
+      Place(panelSynonyms, btnSpinSentenceSynonym, "Spin", 121, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Right);
+      btnSynonymsPrevious.Command = appCommandPreviousDelimitedText; btnSynonymsNext.Command = appCommandNextDelimitedText;
+      btnSynonymsPrevious.CommandParameter = "sentence"; btnSynonymsNext.CommandParameter = "sentence";
+      AddSynonymButton.Command = cmdAddSentenceSynonym; btnSpinSentenceSynonym.Command = cmdSpinSentenceSynonym;
 
       // Paragraph panel: the synonyms of the paragraph spin block, adding one.
-      Place(PanelDockContainer06, Label03, "", 2, 4, 170, 18, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer06, ButtonX20, "<", 175, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
-      Place(PanelDockContainer06, ButtonX19, ">", 207, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
-      Place(PanelDockContainer06, ListBoxX03, "", 2, 28, 235, 250, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer06, ParagraphTextBox, "", 2, 282, 235, 72, AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer06, AddParagraphSynonymButton, "Add", 2, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Left);
-      Place(PanelDockContainer06, ButtonX22, "Spin", 121, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Right);
+      Place(panelParagraph, lblParagraphOriginal, "", 2, 4, 170, 18, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelParagraph, btnParagraphPrevious, "<", 175, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
+      Place(panelParagraph, btnParagraphNext, ">", 207, 2, 30, 22, AnchorStyles.Top | AnchorStyles.Right);
+      Place(panelParagraph, lstParagraphSynonyms, "", 2, 28, 235, 250, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelParagraph, ParagraphTextBox, "", 2, 282, 235, 72, AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelParagraph, AddParagraphSynonymButton, "Add", 2, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Left);
+      Place(panelParagraph, btnSpinParagraphSynonym, "Spin", 121, 358, 116, 22, AnchorStyles.Bottom | AnchorStyles.Right);
       ParagraphTextBox.Multiline = true;
-      ButtonX20.Command = appCommandPreviousDelimitedText; ButtonX19.Command = appCommandNextDelimitedText;
-      ButtonX20.CommandParameter = "sentence"; ButtonX19.CommandParameter = "sentence";
-      AddParagraphSynonymButton.Command = cmdAddParagraphSynonym; ButtonX22.Command = cmdSpinParagraphSynonym;
+      btnParagraphPrevious.Command = appCommandPreviousDelimitedText; btnParagraphNext.Command = appCommandNextDelimitedText;
+      btnParagraphPrevious.CommandParameter = "sentence"; btnParagraphNext.CommandParameter = "sentence";
+      AddParagraphSynonymButton.Command = cmdAddParagraphSynonym; btnSpinParagraphSynonym.Command = cmdSpinParagraphSynonym;
 
       // Sentence spinner panel: filled with one list per word of the sentence at the caret.
-      PanelDockContainer04.AutoScroll = true;
+      panelSentence.AutoScroll = true;
 
       // Density panel: the keyword density of the document.
-      Place(PanelDockContainer02, DataGridView01, "", 2, 28, 235, 350, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      Place(PanelDockContainer02, ButtonX09, "Calculate", 2, 2, 235, 22, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
-      ButtonX09.Command = cmdDensityReport;
-      DataGridView01.ReadOnly = true; DataGridView01.AllowUserToAddRows = false; DataGridView01.RowHeadersVisible = false;
-      DataGridView01.CellClick += new DataGridViewCellEventHandler(OnResultGridCellClick);
+      Place(panelDensity, gridDensity, "", 2, 28, 235, 350, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      Place(panelDensity, btnCalculateDensity, "Calculate", 2, 2, 235, 22, AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
+      btnCalculateDensity.Command = cmdDensityReport;
+      gridDensity.ReadOnly = true; gridDensity.AllowUserToAddRows = false; gridDensity.RowHeadersVisible = false;
+      gridDensity.CellClick += new DataGridViewCellEventHandler(OnResultGridCellClick);
 
       // Log panel: the entries of the memory log, filtered by type.
-      Place(PanelDockContainer05, ButtonX16, "Errors", 2, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer05, ButtonX17, "Warnings", 84, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer05, ButtonX18, "Information", 166, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer05, ButtonX15, "Clear", 248, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
-      Place(PanelDockContainer05, DataGridViewX, "", 2, 28, 600, 100, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
-      foreach (ButtonX toggle in new ButtonX[] { ButtonX16, ButtonX17, ButtonX18 })
+      Place(panelLog, btnLogErrors, "Errors", 2, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelLog, btnLogWarnings, "Warnings", 84, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelLog, btnLogInformation, "Information", 166, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelLog, btnClearLog, "Clear", 248, 2, 80, 22, AnchorStyles.Top | AnchorStyles.Left);
+      Place(panelLog, gridLog, "", 2, 28, 600, 100, AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+      foreach (ButtonX toggle in new ButtonX[] { btnLogErrors, btnLogWarnings, btnLogInformation })
       {
         toggle.AutoCheckOnClick = true;
         toggle.Checked = true;
         toggle.Click += new EventHandler(RefreshLog);
       }
-      ButtonX15.Click += new EventHandler(ClearLog);
-      ImageColumn.HeaderText = ""; ImageColumn.Width = 24; ImageColumn.DefaultCellStyle.NullValue = null; TextColumn01.HeaderText = "Date"; TextColumn02.HeaderText = "Time"; TextColumn03.HeaderText = "Message";
-      TextColumn03.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-      DataGridViewX.Columns.AddRange(new DataGridViewColumn[] { ImageColumn, TextColumn01, TextColumn02, TextColumn03 });
-      DataGridViewX.ReadOnly = true; DataGridViewX.AllowUserToAddRows = false; DataGridViewX.RowHeadersVisible = false;
+      btnClearLog.Click += new EventHandler(ClearLog);
+      colLogIcon.HeaderText = ""; colLogIcon.Width = 24; colLogIcon.DefaultCellStyle.NullValue = null; colLogDate.HeaderText = "Date"; colLogTime.HeaderText = "Time"; colLogMessage.HeaderText = "Message";
+      colLogMessage.AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+      gridLog.Columns.AddRange(new DataGridViewColumn[] { colLogIcon, colLogDate, colLogTime, colLogMessage });
+      gridLog.ReadOnly = true; gridLog.AllowUserToAddRows = false; gridLog.RowHeadersVisible = false;
 
       // Docked windows: the spinners at the right, the paragraph spinner at the left, density and log at the bottom.
-      DockPanels(Bar01, DockSite02, DockStyle.Right, DockContainerItem01, PanelDockContainer01, "Quick Spin", DockContainerItem03, PanelDockContainer03, "Synonyms", DockContainerItem04, PanelDockContainer04, "Sentence");
-      DockPanels(Bar03, DockSite01, DockStyle.Left, DockContainerItem06, PanelDockContainer06, "Paragraph");
-      DockPanels(Bar04, DockSite04, DockStyle.Bottom, DockContainerItem05, PanelDockContainer05, "Log", DockContainerItem02, PanelDockContainer02, "Density");
-      Bar03.AutoHide = true;
-      DockSite08.Dock = DockStyle.Bottom;
-      DockSite08.Controls.Add(Bar02);
-      DotNetBarManager.Bars.AddRange(new Bar[] { Bar01, Bar02, Bar03, Bar04 });
+      DockPanels(barSpinPanels, dockSiteRight, DockStyle.Right, dockQuickSpin, panelQuickSpin, "Quick Spin", dockSynonyms, panelSynonyms, "Synonyms", dockSentence, panelSentence, "Sentence");
+      DockPanels(barParagraph, dockSiteLeft, DockStyle.Left, dockParagraph, panelParagraph, "Paragraph");
+      DockPanels(barLogPanels, dockSiteBottom, DockStyle.Bottom, dockLog, panelLog, "Log", dockDensity, panelDensity, "Density");
+      barParagraph.AutoHide = true;
+      dockSiteStatusBar.Dock = DockStyle.Bottom;
+      dockSiteStatusBar.Controls.Add(barStatus);
+      DotNetBarManager.Bars.AddRange(new Bar[] { barSpinPanels, barStatus, barParagraph, barLogPanels });
 
       TabStrip.Dock = DockStyle.Top;
       OpenFileDialog.Filter = "Text files (*.txt)|*.txt|Rich text files (*.rtf)|*.rtf|All files (*.*)|*.*";
       SaveFileDialog.Filter = "Text files (*.txt)|*.txt|Rich text files (*.rtf)|*.rtf";
 
       // The form: MDI documents, the ribbon on top, the docked windows around them.
-      Controls.AddRange(new Control[] { TabStrip, DockSite01, DockSite02, DockSite04, DockSite08, RibbonControl, ContextMenuBar });
+      Controls.AddRange(new Control[] { TabStrip, dockSiteLeft, dockSiteRight, dockSiteBottom, dockSiteStatusBar, RibbonControl, ContextMenuBar });
       AllowDrop = true;
       KeyPreview = true;
       ClientSize = new Size(950, 700);

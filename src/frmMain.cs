@@ -156,34 +156,34 @@ namespace TalvoDex
     private ButtonItem btnStatusViewSpun;
     private LabelItem LabelItem06;
     private SliderItem SliderItem;
-    private DockSite DockSite01;
-    private DockSite DockSite02;
+    private DockSite dockSiteLeft;
+    private DockSite dockSiteRight;
     private DockSite DockSite03;
-    private DockSite DockSite04;
+    private DockSite dockSiteBottom;
     private DockSite DockSite05;
     private DockSite DockSite06;
     private DockSite DockSite07;
-    private DockSite DockSite08;
+    private DockSite dockSiteStatusBar;
     private DotNetBarManager DotNetBarManager;
-    private Bar Bar01;
-    private PanelDockContainer PanelDockContainer01;
-    private ButtonX ButtonX01;
-    private ButtonX ButtonX02;
-    private ButtonX ButtonX03;
-    private TextBoxX FilterTextBox;
+    private Bar barSpinPanels;
+    private PanelDockContainer panelQuickSpin;
+    private ButtonX btnQuickSpinRateUp;
+    private ButtonX btnQuickSpinNext;
+    private ButtonX btnQuickSpinPrevious;
+    private TextBoxX txtQuickSpinSynonym;
     private Label ContextLabel;
-    private DockContainerItem DockContainerItem01;
-    private Bar Bar02;
-    private ButtonX ApplyButton;
-    private ButtonX ButtonX05;
-    private ButtonX ButtonX06;
-    private ButtonX AddButton;
-    private ButtonX ButtonX08;
-    private PanelDockContainer PanelDockContainer02;
-    private DockContainerItem DockContainerItem02;
+    private DockContainerItem dockQuickSpin;
+    private Bar barStatus;
+    private ButtonX btnQuickSpinAdd;
+    private ButtonX btnModeWord;
+    private ButtonX btnModeAll;
+    private ButtonX btnModeSingle;
+    private ButtonX btnModeWords;
+    private PanelDockContainer panelDensity;
+    private DockContainerItem dockDensity;
     private Command cmdDensityReport;
-    private ButtonX ButtonX09;
-    private DataGridView DataGridView01;
+    private ButtonX btnCalculateDensity;
+    private DataGridView gridDensity;
     private ComboItem ComboItem01;
     private ComboItem ComboItem02;
     private ComboItem ComboItem03;
@@ -210,12 +210,12 @@ namespace TalvoDex
     private Command cmdToggleOption;
     private Command cmdResetWorkspace;
     private Command cmdDictionary;
-    private PanelDockContainer PanelDockContainer03;
-    private DockContainerItem DockContainerItem03;
-    private ButtonX ButtonX10;
-    private ButtonX ButtonX11;
+    private PanelDockContainer panelSynonyms;
+    private DockContainerItem dockSynonyms;
+    private ButtonX btnSynonymsNext;
+    private ButtonX btnSynonymsPrevious;
     private TextBoxX replaceTextBox;
-    private ListBoxX ListBoxX01;
+    private ListBoxX lstQuickSpin;
     private ButtonItem popupQuickSpinMenu;
     private ButtonItem btnQuickSpinFavorite;
     private ButtonItem btnQuickSpinAddSynonym;
@@ -289,10 +289,10 @@ namespace TalvoDex
     private Command cmdQuickSpinAdd;
     private Command cmdTaggingImport;
     private Command cmdTaggingExport;
-    private PanelDockContainer PanelDockContainer04;
-    private DockContainerItem DockContainerItem04;
-    private Bar Bar03;
-    private ListBoxX ListBoxX02;
+    private PanelDockContainer panelSentence;
+    private DockContainerItem dockSentence;
+    private Bar barParagraph;
+    private ListBoxX lstSentenceSynonyms;
     private ButtonX AddSynonymButton;
     private ProgressBarItem ProgressBarItem;
     private ItemContainer ItemContainer25;
@@ -339,34 +339,34 @@ namespace TalvoDex
     private ColorPickerDropDown colorProtected;
     private Command cmdNewProject;
     private Command cmdDocumentInfo;
-    private PanelDockContainer PanelDockContainer05;
-    private DataGridViewX DataGridViewX;
-    private ButtonX ButtonX15;
-    private ButtonX ButtonX16;
-    private ButtonX ButtonX17;
-    private ButtonX ButtonX18;
+    private PanelDockContainer panelLog;
+    private DataGridViewX gridLog;
+    private ButtonX btnClearLog;
+    private ButtonX btnLogErrors;
+    private ButtonX btnLogWarnings;
+    private ButtonX btnLogInformation;
     private Command cmdManageProjects;
     private Command cmdSelectProject;
-    private DataGridViewImageColumn ImageColumn;
-    private DataGridViewTextBoxColumn TextColumn01;
-    private DataGridViewTextBoxColumn TextColumn02;
-    private DataGridViewTextBoxColumn TextColumn03;
+    private DataGridViewImageColumn colLogIcon;
+    private DataGridViewTextBoxColumn colLogDate;
+    private DataGridViewTextBoxColumn colLogTime;
+    private DataGridViewTextBoxColumn colLogMessage;
     private ButtonItem btnWordpressPost;
     private Command cmdPrint;
-    private DockContainerItem DockContainerItem05;
-    private Bar Bar04;
-    private Label Label02;
+    private DockContainerItem dockLog;
+    private Bar barLogPanels;
+    private Label lblSentenceOriginal;
     private ButtonItem btnQuickSpinRemoveLearned;
     private ControlContainerItem ControlContainerItem;
     private RibbonBar RibbonBarPlagiarism;
     private ButtonItem btnCopyscape;
     private Command cmdOpenCopyscape;
-    private PanelDockContainer PanelDockContainer06;
-    private DockContainerItem DockContainerItem06;
-    private Label Label03;
-    private ListBoxX ListBoxX03;
-    private ButtonX ButtonX19;
-    private ButtonX ButtonX20;
+    private PanelDockContainer panelParagraph;
+    private DockContainerItem dockParagraph;
+    private Label lblParagraphOriginal;
+    private ListBoxX lstParagraphSynonyms;
+    private ButtonX btnParagraphNext;
+    private ButtonX btnParagraphPrevious;
     private ButtonX AddParagraphSynonymButton;
     private TextBoxX ParagraphTextBox;
     public Command appCommandNextDelimitedText;
@@ -432,9 +432,9 @@ namespace TalvoDex
     private LabelItem LabelItem16;
     private ButtonItem btnResetWorkspace;
     private LabelItem lblStatusTrial;
-    private ButtonX ButtonX22;
+    private ButtonX btnSpinParagraphSynonym;
     private Command cmdSpinParagraphSynonym;
-    private ButtonX ButtonX23;
+    private ButtonX btnSpinSentenceSynonym;
     private Command cmdSpinSentenceSynonym;
     private ButtonItem btnMenuSaveAs;
     private ButtonItem btnNoColoring;
@@ -465,14 +465,14 @@ namespace TalvoDex
 
     private Random random;
 
-    private DockContainerItem DockContainerItem07;
-    private QualityRating QualityRating;
-    private List<string> WordList;
+    private DockContainerItem dockBeforeLog;
+    private QualityRating lastQualityRating;
+    private List<string> protectedKeywords;
     private Stopwatch Stopwatch01;
-    private string SelectedFilePath;
+    private string lastKeywords;
 
-    private bool IsBusy;
-    private bool IsDirty;
+    private bool wasLogBarAutoHidden;
+    private bool isTintPicked;
     private bool IsLoaded;
     private bool IsRunning;
     private bool IsPaused;
@@ -482,35 +482,35 @@ namespace TalvoDex
     private List<ListBoxXRow> ListRows;
     private List<string> PreviousWords;
 
-    private int Counter01;
-    private int Counter02;
-    private int Counter03;
-    private int Counter04;
-    private int Counter05;
-    private int Counter06;
-    private int Counter07;
-    private int Counter08;
+    private int quickSpinWordStart;
+    private int quickSpinWordLength;
+    private int sentencePanelStart;
+    private int sentencePanelLength;
+    private int sentenceSynonymStart;
+    private int sentenceSynonymLength;
+    private int paragraphSynonymStart;
+    private int paragraphSynonymLength;
 
     private bool IsButtonsUpdating;
-    private bool IsEnabled02;
+    private bool isFillingQuickSpinList;
 
-    private eStyle DisplayStyle = eStyle.Windows7Blue;
+    private eStyle styleBeforePreview = eStyle.Windows7Blue;
 
-    private Guid EmptyGuid = Guid.Empty;
+    private Guid lastProject = Guid.Empty;
 
     /// <summary>
     /// Starts at -1, outside any ratio a division of non-negative counts gives, so it can be told
     /// apart from a computed value.
     /// </summary>
-    private float Ratio = -1f;
+    private float lastZoomScale = -1f;
 
     /// <summary>
     /// These text fields start empty rather than null.
     /// </summary>
     private string LastQuickSpinText = "";
-    private string TextValue02 = "";
-    private string TextValue03 = "";
-    private string TextValue04 = "";
+    private string lastSentenceSynonymText = "";
+    private string lastSentencePanelText = "";
+    private string lastParagraphSynonymText = "";
     private string CurrentWord = "";
 
     #endregion

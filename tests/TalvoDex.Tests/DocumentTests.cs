@@ -357,7 +357,7 @@ namespace TalvoDex.Tests
             WithDocument(Text1, doc =>
             {
                 TextBox side = Field<TextBox>("replaceTextBox");
-                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
+                Field<Bar>("barSpinPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockSynonyms");
                 try
                 {
                     side.Text = "side words";

@@ -35,8 +35,8 @@ namespace TalvoDex.Tests
             List<RibbonTabItem> tabs = ribbon.Items.OfType<RibbonTabItem>().Where(t => t.Visible).ToList();
             Assert.Equal(new[] { "Home", "View", "Tools", "Options" }, tabs.Select(t => t.Text));
             Assert.All(tabs, t => Assert.NotEmpty(t.Panel.Controls.OfType<RibbonBar>()));
-            Assert.True(Field<Bar>("Bar01").Visible);
-            Assert.Same(Field<Control>("PanelDockContainer05"), Field<DockContainerItem>("DockContainerItem05").Control);
+            Assert.True(Field<Bar>("barSpinPanels").Visible);
+            Assert.Same(Field<Control>("panelLog"), Field<DockContainerItem>("dockLog").Control);
 
             IEnumerable<string> projects = Options.Instance.Project.Projects.Select(p => p.Name);
             Assert.Contains(Hidden(1263), projects);
@@ -155,9 +155,9 @@ namespace TalvoDex.Tests
         public void LogEntriesShowByTypeAndGoToTheirLogFile()
         {
             frmMain main = TestSupport.Main;
-            DataGridView grid = Field<DataGridView>("DataGridViewX");
-            ButtonX warnings = Field<ButtonX>("ButtonX17");
-            Click(Field<ButtonX>("ButtonX15"));
+            DataGridView grid = Field<DataGridView>("gridLog");
+            ButtonX warnings = Field<ButtonX>("btnLogWarnings");
+            Click(Field<ButtonX>("btnClearLog"));
             main.AddLogEntry("MainWindowTests", LogMessageTypes.Error, "disk full");
             main.AddLogEntry(LogMessageTypes.Warning, "slow");
             main.AddLogEntry(LogMessageTypes.Information, "started");
@@ -172,7 +172,7 @@ namespace TalvoDex.Tests
             {
                 Click(warnings);
             }
-            Click(Field<ButtonX>("ButtonX15"));
+            Click(Field<ButtonX>("btnClearLog"));
             Assert.Empty(Messages(grid));
             Assert.Empty(Log.MemoryEntries);
             Assert.Contains("disk full", File.ReadAllText(Path.Combine(TestSupport.ConfigFolder, "TalvoDex", "logs", "MainWindowTests.xml")));
@@ -207,10 +207,10 @@ namespace TalvoDex.Tests
             Assert.True(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Equal("notes.txt", Options.Instance.Miscellaneous.FileList[0].Name);
 
-            Field<Bar>("Bar04").Visible = false;
+            Field<Bar>("barLogPanels").Visible = false;
             WhileOpen<frmWarning>(() => Field<ButtonItem>("btnResetWorkspace").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
             WhileOpen<frmWarning>(() => Field<ButtonItem>("btnMenuClearRecentDocuments").PerformClick(), warning => Button(warning, DialogResult.OK).PerformClick());
-            Assert.True(Field<Bar>("Bar04").Visible);
+            Assert.True(Field<Bar>("barLogPanels").Visible);
             Assert.False(Options.Instance.Miscellaneous.AutoLearn);
             Assert.Empty(Options.Instance.Miscellaneous.FileList);
             Assert.False(Field<ButtonItem>("btnRecentDocument1").Enabled);
@@ -273,12 +273,12 @@ namespace TalvoDex.Tests
         [Fact]
         public void PipeCommandsRunTheirCommandsWithNoDocument()
         {
-            Click(Field<ButtonX>("ButtonX15"));
+            Click(Field<ButtonX>("btnClearLog"));
             string[] commands = { Constant("SpinFavCommand"), Constant("SpinExportCommand") };
             foreach (string command in commands)
                 Call("HandlePipeCommand", null, new PipeListener.ListerEventArgs(command, null));
             Assert.Equal(new[] { commands[1], commands[0] }, Log.MemoryEntries.Select(e => e.Message.Split(' ').Last()));
-            Click(Field<ButtonX>("ButtonX15"));
+            Click(Field<ButtonX>("btnClearLog"));
         }
 
         // A failed thesaurus download shows its notice and enables the update buttons to try again.

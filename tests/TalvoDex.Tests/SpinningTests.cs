@@ -25,7 +25,7 @@ namespace TalvoDex.Tests
         static object Call(string name, params object[] args) { return typeof(frmMain).GetMethod(name, Any).Invoke(TestSupport.Main, args); }
         static void Raise(Control control, string method, EventArgs e) { typeof(Control).GetMethod(method, Any).Invoke(control, new object[] { e }); TestSupport.Pump(); }
 
-        static ListBoxX QuickList { get { return Field<ListBoxX>("ListBoxX01"); } }
+        static ListBoxX QuickList { get { return Field<ListBoxX>("lstQuickSpin"); } }
         static string Word { get { return Field<Label>("ContextLabel").Text; } }
         static string[] Rows { get { return QuickList.Items.Cast<ListBoxXRow>().Select(r => r.Value).ToArray(); } }
 
@@ -114,9 +114,9 @@ namespace TalvoDex.Tests
                     }
                     Options.Instance.Miscellaneous.ShowWarnings = warnings;
                     Options.Instance.Miscellaneous.AutoLearn = autoLearn;
-                    Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem01");
-                    Field<Bar>("Bar03").AutoHide = true;
-                    PressMode("AddButton");
+                    Field<Bar>("barSpinPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockQuickSpin");
+                    Field<Bar>("barParagraph").AutoHide = true;
+                    PressMode("btnModeSingle");
                     TestSupport.Pump();
                 }
                 finally
@@ -143,7 +143,7 @@ namespace TalvoDex.Tests
                 QuickList.SetSelected(0, true);
                 Assert.Equal("A {brisk|nimble} dog. The cat is brisk, too.", doc.SpinEditor.Text);
 
-                PressMode("ButtonX06");
+                PressMode("btnModeAll");
                 QuickList.SetSelected(1, true);
                 Assert.Equal("A {brisk|nimble|spry} dog. The cat is {brisk|nimble|spry}, too.", doc.SpinEditor.Text);
             }
@@ -158,19 +158,19 @@ namespace TalvoDex.Tests
             using (Session session = new Session("brisk=nimble", "brisk=spry"))
             {
                 frmDocument doc = NewDocument("A brisk dog. The brisk cat is brisk.", 4);
-                PressMode("ButtonX05");
+                PressMode("btnModeWord");
                 Key(Keys.Control | Keys.Q);
                 QuickList.SetSelected(1, true);
                 Assert.Equal("A spry dog. The brisk cat is brisk.", doc.SpinEditor.Text);
                 Assert.Equal(16, doc.SpinEditor.SelectionStart);
 
-                PressMode("ButtonX08");
+                PressMode("btnModeWords");
                 QuickList.SetSelected(0, true);
                 Assert.Equal("A spry dog. The nimble cat is nimble.", doc.SpinEditor.Text);
 
-                PressMode("AddButton");
+                PressMode("btnModeSingle");
                 MoveCaret(doc, 8);
-                TextBoxX box = Field<TextBoxX>("FilterTextBox");
+                TextBoxX box = Field<TextBoxX>("txtQuickSpinSynonym");
                 box.Focus();
                 box.Text = "hound";
                 session.Forget("dog", "hound");
@@ -187,7 +187,7 @@ namespace TalvoDex.Tests
         {
             using (new Session("brisk=nimble"))
             {
-                PressMode("ButtonX06");
+                PressMode("btnModeAll");
                 frmDocument doc = NewDocument("A {brisk|quick} (brisk). Brisk! unbrisk brisker", 4);
                 Assert.Equal("brisk", Word);
                 Assert.Equal(new[] { "quick", "nimble" }, Rows);
@@ -264,12 +264,12 @@ namespace TalvoDex.Tests
             {
                 frmDocument doc = NewDocument("A brisk bird. The cat naps.", 4);
                 // The bar is too narrow for its three tabs: the Sentence tab is reached through the overflow.
-                ToolStrip tabs = (ToolStrip)typeof(Bar).GetField("tabs", Any).GetValue(Field<Bar>("Bar01"));
+                ToolStrip tabs = (ToolStrip)typeof(Bar).GetField("tabs", Any).GetValue(Field<Bar>("barSpinPanels"));
                 ToolStripItem sentence = tabs.Items.Cast<ToolStripItem>().First(t => t.Text == "Sentence");
                 Assert.True(sentence.Placement == ToolStripItemPlacement.Main ? sentence.Bounds.Right <= tabs.Width : tabs.OverflowButton.Visible, "the Sentence tab is out of reach");
                 sentence.PerformClick();
                 TestSupport.Pump();
-                Panel panel = Field<Panel>("PanelDockContainer04");
+                Panel panel = Field<Panel>("panelSentence");
                 ListBox brisk = (ListBox)panel.Controls[Hidden(54248) + 1 + Hidden(54267) + 0];
                 Assert.Equal(new object[] { "nimble", "spry" }, brisk.Items.Cast<object>().ToArray());
                 brisk.Focus();
@@ -278,15 +278,15 @@ namespace TalvoDex.Tests
                 TestSupport.Pump();
                 Assert.Equal("A {brisk|spry} bird. The cat naps.", doc.SpinEditor.Text);
 
-                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
+                Field<Bar>("barSpinPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockSynonyms");
                 MoveCaret(doc, 25);
-                Assert.Equal("The cat naps.", Field<Label>("Label02").Text);
+                Assert.Equal("The cat naps.", Field<Label>("lblSentenceOriginal").Text);
                 AddSentenceAlternative("The cat sleeps.");
                 Assert.Equal("A {brisk|spry} bird. {The cat naps.|The cat sleeps.}", doc.SpinEditor.Text);
-                Assert.True(Field<ListBoxX>("ListBoxX02").Enabled);
+                Assert.True(Field<ListBoxX>("lstSentenceSynonyms").Enabled);
 
                 ButtonItem remove = Field<ButtonItem>("btnSynonymsMenuRemove");
-                ListBoxX list = Field<ListBoxX>("ListBoxX02");
+                ListBoxX list = Field<ListBoxX>("lstSentenceSynonyms");
                 Cursor.Position = list.PointToScreen(list.GetItemRectangle(0).Location + new Size(20, 2));
                 Raise(list, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 20, 2, 0));
                 remove.PerformClick();
@@ -295,7 +295,7 @@ namespace TalvoDex.Tests
                 Assert.Equal("A {brisk|spry} bird. The cat naps.", doc.SpinEditor.Text);
 
                 // A word said twice in a spin's option takes a column each time.
-                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem04");
+                Field<Bar>("barSpinPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockSentence");
                 NewDocument("A {very very big|huge} dog.", 4);
                 TestSupport.WaitFor(() => panel.Controls.ContainsKey(Hidden(54248) + 1) && panel.Controls[Hidden(54248) + 1].Text == "very");
                 Assert.Equal(new[] { "A", "very", "very" }, Enumerable.Range(0, 3).Select(c => panel.Controls[Hidden(54248) + c].Text));
@@ -322,7 +322,7 @@ namespace TalvoDex.Tests
                 frmDocument doc = NewDocument("Hi. The red car {drives|moves} over the bridge. {A dog ran.|A hound ran.}", 8);
                 doc.WindowState = FormWindowState.Normal;
                 doc.Width = 240;
-                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
+                Field<Bar>("barSpinPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockSynonyms");
                 MoveCaret(doc, 8);
                 Assert.True(doc.SpinEditor.GetLineFromCharIndex(46) > doc.SpinEditor.GetLineFromCharIndex(4), "the sentence does not wrap");
                 AddSentenceAlternative("A red auto crosses the bridge.");
@@ -337,20 +337,20 @@ namespace TalvoDex.Tests
         {
             using (new Session("brisk=nimble"))
             {
-                Field<Bar>("Bar03").AutoHide = false;
+                Field<Bar>("barParagraph").AutoHide = false;
                 frmDocument doc = NewDocument("A brisk dog. The cat naps.\nAnother line is here.", 4);
                 TextBoxX box = Field<TextBoxX>("ParagraphTextBox");
                 Key(Keys.Control | Keys.T);
                 Assert.True(box.Focused);
-                Assert.Equal("A brisk dog. The cat naps.", Field<Label>("Label03").Text);
+                Assert.Equal("A brisk dog. The cat naps.", Field<Label>("lblParagraphOriginal").Text);
                 box.Text = "Dogs and cats.";
                 Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
                 Assert.Equal("{A brisk dog. The cat naps.|Dogs and cats.}\nAnother line is here.", doc.SpinEditor.Text);
 
-                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem04");
+                Field<Bar>("barSpinPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockSentence");
                 MoveCaret(doc, 50);
                 Key(Keys.Control | Keys.D);
-                Panel panel = Field<Panel>("PanelDockContainer04");
+                Panel panel = Field<Panel>("panelSentence");
                 Assert.Contains(panel.Controls.Cast<Control>(), c => c is ListBox && c.Focused);
             }
         }
@@ -363,12 +363,12 @@ namespace TalvoDex.Tests
             using (new Session("brisk=nimble", "dog=hound"))
             {
                 frmDocument doc = NewDocument("A brisk cat and a dog run.", 3);
-                Field<ButtonX>("ButtonX02").PerformClick();
+                Field<ButtonX>("btnQuickSpinNext").PerformClick();
                 TestSupport.Pump();
                 Assert.Equal(18, doc.SpinEditor.SelectionStart);
                 Assert.Equal("dog", Word);
                 Assert.Equal(new[] { "hound" }, Rows);
-                Field<ButtonX>("ButtonX03").PerformClick();
+                Field<ButtonX>("btnQuickSpinPrevious").PerformClick();
                 TestSupport.Pump();
                 Assert.Equal(2, doc.SpinEditor.SelectionStart);
                 Assert.Equal("brisk", Word);
@@ -460,13 +460,13 @@ namespace TalvoDex.Tests
         {
             using (new Session())
             {
-                Field<Bar>("Bar04").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem02");
+                Field<Bar>("barLogPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockDensity");
                 try
                 {
                     frmDocument doc = NewDocument("Dogs bark. Cats nap. Dogs run and dogs play.", 0);
                     TestSupport.Main.UpdateButtonEnables(doc);
-                    Field<ButtonX>("ButtonX09").PerformClick();
-                    DataGridView grid = Field<DataGridView>("DataGridView01");
+                    Field<ButtonX>("btnCalculateDensity").PerformClick();
+                    DataGridView grid = Field<DataGridView>("gridDensity");
                     Assert.Equal("dogs", grid[0, 0].Value);
                     Assert.Equal(3f / 9f, Convert.ToSingle(grid[1, 0].Value), 3);
 
@@ -479,7 +479,7 @@ namespace TalvoDex.Tests
                 }
                 finally
                 {
-                    Field<Bar>("Bar04").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem05");
+                    Field<Bar>("barLogPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockLog");
                 }
             }
         }
@@ -496,9 +496,9 @@ namespace TalvoDex.Tests
                 Assert.Equal("dog", Word);
                 Assert.Equal(new[] { "hound" }, Rows);
 
-                Field<Bar>("Bar01").SelectedDockContainerItem = Field<DockContainerItem>("DockContainerItem03");
+                Field<Bar>("barSpinPanels").SelectedDockContainerItem = Field<DockContainerItem>("dockSynonyms");
                 MoveCaret(doc, 20);
-                Assert.Equal("The cat naps.", Field<Label>("Label02").Text);
+                Assert.Equal("The cat naps.", Field<Label>("lblSentenceOriginal").Text);
             }
         }
     }
