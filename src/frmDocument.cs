@@ -418,8 +418,7 @@ namespace TalvoDex
                 RichTextBoxX copy = new RichTextBoxX();
                 try {
                     copy.Rtf = this.SpinEditor.Rtf;
-                    StringBuilder tmpText = copy.StylizeBegin("");
-                    int charCount = copy.TextLength;
+                    copy.StylizeBegin("");
                     copy.StylizeClearColors();
                     copy.StylizeCommit();
                     copy.SaveFile(_fileName, RichTextBoxStreamType.RichNoOleObjs);
@@ -537,13 +536,13 @@ namespace TalvoDex
 
         public void SuggestSpelling() {
             frmSpellCheck spellCheck = new frmSpellCheck();
-            DialogResult result = spellCheck.ShowDialog(this.SpinEditor);
+            spellCheck.ShowDialog(this.SpinEditor);
             spellCheck.Dispose();
         }
 
         public void CheckSynonyms() {
             frmSynCheck synonymCheck = new frmSynCheck();
-            DialogResult result = synonymCheck.ShowDialog(this.SpinEditor);
+            synonymCheck.ShowDialog(this.SpinEditor);
             synonymCheck.Dispose();
         }
 
@@ -760,8 +759,7 @@ namespace TalvoDex
         }
 
         private void customText_KeyDown(object sender, KeyEventArgs e) {
-            Keys key = e.KeyCode;
-            if (key == Keys.Return) {
+            if (e.KeyCode == Keys.Return) {
                 this.docCommandPopupSelect_Executed(sender, EventArgs.Empty);
                 e.SuppressKeyPress = true;
             }
@@ -1136,7 +1134,6 @@ namespace TalvoDex
 
         private void docCommandPaste_Executed(object sender, EventArgs e) {
             if (this.SpinEditor.Focused) {
-                int selectionStart = this.SpinEditor.SelectionStart;
                 try {
                     // Plain text; Mono's control pastes only the Rtf and text formats by name.
                     this.SpinEditor.Paste(DataFormats.GetFormat(DataFormats.UnicodeText));
@@ -1346,7 +1343,7 @@ namespace TalvoDex
 
         private void docCommandHyperlink_Executed(object sender, EventArgs e) {
             frmHyperLink hyperlink = new frmHyperLink();
-            DialogResult result = hyperlink.ShowDialog();
+            hyperlink.ShowDialog();
             if (hyperlink.DialogResult == DialogResult.OK) {
                 // Trims the listed characters from both ends of the selection before wrapping it
                 // as a hyperlink.
@@ -1453,12 +1450,9 @@ namespace TalvoDex
             // Line numbers shown are 1-based. The character count is the caret offset.
             int lineCount = editor.GetLineFromCharIndex(editor.SelectionStart) + 1;
             int charCount = editor.SelectionStart;
-            RichTextBoxX.Statistics stats;
-            stats = editor.TextStatistics;
+            RichTextBoxX.Statistics stats = editor.TextStatistics;
             int wordCount = stats.Words;
-            stats = editor.TextStatistics;
             int sentenceCount = stats.Sentences;
-            stats = editor.TextStatistics;
             int paragraphCount = stats.Paragraphs;
             this.parentForm.UpdateStatusBar(lineCount, charCount, wordCount, sentenceCount, paragraphCount, this.spin);
         }
@@ -1499,8 +1493,7 @@ namespace TalvoDex
                     }
 
                     if (text.Length != pasted.Length) {
-                        DataObject obj1 = new DataObject(DataFormats.StringFormat, text);
-                        e.Data = obj1;
+                        e.Data = new DataObject(DataFormats.StringFormat, text);
                         e.Modified = true;
                     }
                 }
@@ -1879,7 +1872,6 @@ namespace TalvoDex
             bool clearUndo = !SpinEditor.CanUndo;
             StringBuilder rtf = SpinEditor.StylizeBegin(Utilities.GetRtfColor(), textMarker);
             SpinEditor.StylizeClearColors();
-            int len = SpinEditor.TextLength;
 
             SpinEngine.WordContentFound wordFound = null;
             // Without a word callback, words are not examined, so neither spelling nor no-synonym

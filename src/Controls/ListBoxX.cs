@@ -635,7 +635,7 @@ namespace TalvoDex.Controls
             }
             // Makes a pix transparent
             disabledImage.MakeTransparent(disabledImage.GetPixel(0, 0));
-            return (Image)disabledImage;
+            return disabledImage;
         }
 
         #endregion                                    // Public properties and methods

@@ -499,7 +499,7 @@ namespace TalvoDex.Controls
                 // A zero mask is sent, and the whole struct as returned by the control is passed
                 // on.
                 _lParaFormat.ParaMask = 0;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
                 return _lParaFormat;
             }
         }
@@ -509,7 +509,7 @@ namespace TalvoDex.Controls
             get
             {
                 _lCharFormat.dwMask = 0;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETCHARFORMAT, SCF_SELECTION, ref _lCharFormat);
                 return _lCharFormat;
             }
         }
@@ -527,7 +527,7 @@ namespace TalvoDex.Controls
             get
             {
                 _lParaFormat.ParaMask = PFM_ALIGNMENT;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
                 // If the alignment bit comes back cleared, the selection is reported as Left.
                 return ((_lParaFormat.ParaMask & PFM_ALIGNMENT) == 0) ? TextAlign.Left : (TextAlign)_lParaFormat.ParaAlignment;
             }
@@ -535,7 +535,7 @@ namespace TalvoDex.Controls
             {
                 _lParaFormat.ParaMask = PFM_ALIGNMENT;
                 _lParaFormat.ParaAlignment = (Int16)value;
-                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_SETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
             }
         }
 
@@ -548,14 +548,14 @@ namespace TalvoDex.Controls
             get
             {
                 _lParaFormat.ParaMask = PFM_NUMBERING;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
                 return (BulletType)_lParaFormat.ParaNumbering;
             }
             set
             {
                 _lParaFormat.ParaMask = PFM_NUMBERING;
                 _lParaFormat.ParaNumbering = (Int16)value;
-                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_SETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
             }
         }
 
@@ -568,14 +568,14 @@ namespace TalvoDex.Controls
             get
             {
                 _lParaFormat.ParaMask = PFM_NUMBERINGSTYLE;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
                 return (BulletStyle)_lParaFormat.ParaBulletStyle;
             }
             set
             {
                 _lParaFormat.ParaMask = PFM_NUMBERINGSTYLE;
                 _lParaFormat.ParaBulletStyle = (Int16)value;
-                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_SETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
             }
         }
 
@@ -585,7 +585,7 @@ namespace TalvoDex.Controls
             get
             {
                 _lParaFormat.ParaMask = PFM_NUMBERINGSTART;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
                 // A start of 0 is reported as 1.
                 return _lParaFormat.ParaNumberStart == 0 ? (Int16)1 : _lParaFormat.ParaNumberStart;
             }
@@ -593,7 +593,7 @@ namespace TalvoDex.Controls
             {
                 _lParaFormat.ParaMask = PFM_NUMBERINGSTART;
                 _lParaFormat.ParaNumberStart = value;
-                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_SETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
             }
         }
 
@@ -606,14 +606,14 @@ namespace TalvoDex.Controls
             get
             {
                 _lParaFormat.ParaMask = PFM_SPACEAFTER;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
                 return _lParaFormat.ParaSpaceAfter;
             }
             set
             {
                 _lParaFormat.ParaMask = PFM_SPACEAFTER;
                 _lParaFormat.ParaSpaceAfter = value;
-                SendMessage(new HandleRef(this, Handle), (int)EM_SETPARAFORMAT, (int)SCF_SELECTION, ref _lParaFormat);
+                SendMessage(new HandleRef(this, Handle), EM_SETPARAFORMAT, SCF_SELECTION, ref _lParaFormat);
             }
         }
 
@@ -622,7 +622,7 @@ namespace TalvoDex.Controls
             get
             {
                 _lCharFormat.dwMask = CFM_UNDERLINETYPE;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETCHARFORMAT, SCF_SELECTION, ref _lCharFormat);
                 // The low nibble of bUnderlineType holds the underline style and the high nibble
                 // holds the color. For example, Wave (8) with Red (80) is stored as 88.
                 return (UnderlineStyle)(_lCharFormat.bUnderlineType & 0x0f);
@@ -641,7 +641,7 @@ namespace TalvoDex.Controls
                 _lCharFormat.dwMask = CFM_UNDERLINETYPE;
                 _lCharFormat.bUnderlineType = (byte)((byte)value | (byte)newColor);
 
-                SendMessage(new HandleRef(this, Handle), (int)EM_SETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                SendMessage(new HandleRef(this, Handle), EM_SETCHARFORMAT, SCF_SELECTION, ref _lCharFormat);
             }
         }
 
@@ -650,7 +650,7 @@ namespace TalvoDex.Controls
             get
             {
                 _lCharFormat.dwMask = CFM_UNDERLINETYPE;
-                SendMessage(new HandleRef(this, Handle), (int)EM_GETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                SendMessage(new HandleRef(this, Handle), EM_GETCHARFORMAT, SCF_SELECTION, ref _lCharFormat);
                 return (UnderlineColor)(_lCharFormat.bUnderlineType & 0xF0);
             }
             set
@@ -668,7 +668,7 @@ namespace TalvoDex.Controls
                 _lCharFormat.bUnderlineType = (byte)((byte)ustyle | (byte)value);
 
 
-                SendMessage(new HandleRef(this, Handle), (int)EM_SETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+                SendMessage(new HandleRef(this, Handle), EM_SETCHARFORMAT, SCF_SELECTION, ref _lCharFormat);
             }
         }
 
@@ -681,7 +681,7 @@ namespace TalvoDex.Controls
             _lCharFormat.dwMask = CFM_BACKCOLOR;
             _lCharFormat.dwEffects = CFE_AUTOBACKCOLOR;
             _lCharFormat.crBackColor = -1;
-            SendMessage(new HandleRef(this, Handle), (int)EM_SETCHARFORMAT, (int)SCF_SELECTION, ref _lCharFormat);
+            SendMessage(new HandleRef(this, Handle), EM_SETCHARFORMAT, SCF_SELECTION, ref _lCharFormat);
         }
 
         [Description("Enables or disabled automatic brace and bracket matching.")]
