@@ -20,7 +20,7 @@ namespace TalvoDex
             SCThesaurus.DownloadComplete += new DownloadCompleteEventHandler(this.Thesaurus_DownloadComplete);
             SCThesaurus.DownloadFailed += new DownloadFailedEventHandler(this.Thesaurus_DownloadFailed);
 
-            if (!InternetTest.IsConnected()) {this.labelX6.Text = "No internet connection available.";}
+            if (!InternetTest.IsConnected()) {this.messageLabel.Text = "No internet connection available.";}
 
             stopwatch = new System.Diagnostics.Stopwatch();
             stopwatch.Start();
@@ -31,26 +31,26 @@ namespace TalvoDex
         private void InitializeComponent()
         {
             ComponentResourceManager resources = new(typeof(frmDownloadThes));
-            this.labelX1 = new DevComponents.DotNetBar.LabelX();
+            this.titleLabel = new DevComponents.DotNetBar.LabelX();
             this.imgLibre = new DevComponents.DotNetBar.Controls.ReflectionImage();
-            this.labelX2 = new DevComponents.DotNetBar.LabelX();
+            this.descriptionLabel = new DevComponents.DotNetBar.LabelX();
             this.progressLabel = new DevComponents.DotNetBar.LabelX();
             this.detailsLabel = new DevComponents.DotNetBar.LabelX();
             this.downloadProgressBar = new System.Windows.Forms.ProgressBar();
             this.btnCancel = new DevComponents.DotNetBar.ButtonX();
-            this.labelX6 = new DevComponents.DotNetBar.LabelX();
+            this.messageLabel = new DevComponents.DotNetBar.LabelX();
             this.SuspendLayout();
-            // labelX1
-            this.labelX1.AutoSize = true;
-            this.labelX1.BackgroundStyle.Class = "";
-            this.labelX1.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.labelX1.Font = new System.Drawing.Font("Calibri", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.labelX1.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.labelX1.Location = new System.Drawing.Point(144, 12);
-            this.labelX1.Name = "labelX1";
-            this.labelX1.Size = new System.Drawing.Size(272, 30);
-            this.labelX1.TabIndex = 1;
-            this.labelX1.Text = "Thesaurus Downloader";
+            // titleLabel
+            this.titleLabel.AutoSize = true;
+            this.titleLabel.BackgroundStyle.Class = "";
+            this.titleLabel.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+            this.titleLabel.Font = new System.Drawing.Font("Calibri", 15.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.titleLabel.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.titleLabel.Location = new System.Drawing.Point(144, 12);
+            this.titleLabel.Name = "labelX1";
+            this.titleLabel.Size = new System.Drawing.Size(272, 30);
+            this.titleLabel.TabIndex = 1;
+            this.titleLabel.Text = "Thesaurus Downloader";
             // imgLibre
             this.imgLibre.BackgroundStyle.Class = "";
             this.imgLibre.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
@@ -59,17 +59,17 @@ namespace TalvoDex
             this.imgLibre.Name = "imgLibre";
             this.imgLibre.Size = new System.Drawing.Size(122, 223);
             this.imgLibre.TabIndex = 19;
-            // labelX2
-            this.labelX2.BackgroundStyle.Class = "";
-            this.labelX2.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.labelX2.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.labelX2.Location = new System.Drawing.Point(144, 48);
-            this.labelX2.Name = "labelX2";
-            this.labelX2.Size = new System.Drawing.Size(285, 52);
-            this.labelX2.TabIndex = 29;
-            this.labelX2.Text = "The thesaurus will provide all the synonyms for a particular word.\r\n\r\nWhen your " +
+            // descriptionLabel
+            this.descriptionLabel.BackgroundStyle.Class = "";
+            this.descriptionLabel.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+            this.descriptionLabel.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.descriptionLabel.Location = new System.Drawing.Point(144, 48);
+            this.descriptionLabel.Name = "labelX2";
+            this.descriptionLabel.Size = new System.Drawing.Size(285, 52);
+            this.descriptionLabel.TabIndex = 29;
+            this.descriptionLabel.Text = "The thesaurus will provide all the synonyms for a particular word.\r\n\r\nWhen your " +
     "internet connection is slow this can take a long time to download.";
-            this.labelX2.WordWrap = true;
+            this.descriptionLabel.WordWrap = true;
             // progressLabel
             this.progressLabel.BackgroundStyle.Class = "";
             this.progressLabel.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
@@ -102,32 +102,32 @@ namespace TalvoDex
             this.btnCancel.Style = eDotNetBarStyle.Office2010;
             this.btnCancel.TabIndex = 33;
             this.btnCancel.Text = "Cancel";
-            // labelX6
-            this.labelX6.BackColor = System.Drawing.Color.Transparent;
-            this.labelX6.BackgroundStyle.Class = "";
-            this.labelX6.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-            this.labelX6.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.labelX6.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.labelX6.Location = new System.Drawing.Point(146, 159);
-            this.labelX6.Name = "labelX6";
-            this.labelX6.PaddingRight = 2;
-            this.labelX6.Size = new System.Drawing.Size(282, 47);
-            this.labelX6.TabIndex = 34;
-            this.labelX6.TextAlignment = System.Drawing.StringAlignment.Far;
-            this.labelX6.WordWrap = true;
+            // messageLabel
+            this.messageLabel.BackColor = System.Drawing.Color.Transparent;
+            this.messageLabel.BackgroundStyle.Class = "";
+            this.messageLabel.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+            this.messageLabel.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.messageLabel.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.messageLabel.Location = new System.Drawing.Point(146, 159);
+            this.messageLabel.Name = "labelX6";
+            this.messageLabel.PaddingRight = 2;
+            this.messageLabel.Size = new System.Drawing.Size(282, 47);
+            this.messageLabel.TabIndex = 34;
+            this.messageLabel.TextAlignment = System.Drawing.StringAlignment.Far;
+            this.messageLabel.WordWrap = true;
             // frmDownloadThes
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.CancelButton = this.btnCancel;
             this.ClientSize = new System.Drawing.Size(440, 247);
-            this.Controls.Add(this.labelX6);
+            this.Controls.Add(this.messageLabel);
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.progressLabel);
             this.Controls.Add(this.detailsLabel);
             this.Controls.Add(this.downloadProgressBar);
-            this.Controls.Add(this.labelX2);
+            this.Controls.Add(this.descriptionLabel);
             this.Controls.Add(this.imgLibre);
-            this.Controls.Add(this.labelX1);
+            this.Controls.Add(this.titleLabel);
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -144,14 +144,14 @@ namespace TalvoDex
         #region Variables
 
         private System.ComponentModel.IContainer components;
-        private LabelX labelX1;
+        private LabelX titleLabel;
         private DevComponents.DotNetBar.Controls.ReflectionImage imgLibre;
-        private LabelX labelX2;
+        private LabelX descriptionLabel;
         internal LabelX progressLabel;
         internal LabelX detailsLabel;
         internal ProgressBar downloadProgressBar;
         private ButtonX btnCancel;
-        private LabelX labelX6;
+        private LabelX messageLabel;
         private static System.Diagnostics.Stopwatch stopwatch;
 
         #endregion
@@ -170,7 +170,7 @@ namespace TalvoDex
 
         private void Thesaurus_DownloadFailed(object sender, UpdateArgs e)
         {
-            this.labelX6.Text = "The download failed.";
+            this.messageLabel.Text = "The download failed.";
         }
 
         private void Thesaurus_DownloadComplete(object sender, UpdateArgs e)
@@ -179,7 +179,7 @@ namespace TalvoDex
             this.detailsLabel.Text = "Download complete";
             new SCThesaurus.UpdateStatistics();
             this.btnCancel.Text = "Close";
-            this.labelX6.Text = "The thesaurus has been installed.";
+            this.messageLabel.Text = "The thesaurus has been installed.";
         }
 
         private void Thesaurus_DownloadProgress(object sender, ProgressArgs e)

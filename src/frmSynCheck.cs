@@ -18,13 +18,13 @@ namespace TalvoDex
 
 		private IContainer components;
 
-		private LabelX labelX3;
+		private LabelX lbl_context;
 
 		private ButtonX btn_Undo;
 
 		private ButtonX btn_ignore;
 
-		private LabelX labelX2;
+		private LabelX lbl_synonyms;
 
 		private ButtonX btn_add;
 
@@ -60,23 +60,23 @@ namespace TalvoDex
 
 		private void InitializeComponent()
 		{
-			labelX3 = new LabelX();
+			lbl_context = new LabelX();
 			btn_ignore = new ButtonX();
 			btn_add = new ButtonX();
-			labelX2 = new LabelX();
+			lbl_synonyms = new LabelX();
 			btn_Undo = new ButtonX();
 			highlighted_text_box = new RichTextBox();
 			btn_Cancel = new ButtonX();
 			btn_Replace = new ButtonX();
 			list_synonyms = new ListBoxX();
 			SuspendLayout();
-			labelX3.BackgroundStyle.Class = "";
-			labelX3.BackgroundStyle.CornerType = eCornerType.Square;
-			labelX3.Location = new Point(2, 4);
-			labelX3.Name = ResourceStrings.GetLocalizedString(1476);
-			labelX3.Size = new Size(286, 19);
-			labelX3.TabIndex = 0;
-			labelX3.Text = ResourceStrings.GetLocalizedString(59488);
+			lbl_context.BackgroundStyle.Class = "";
+			lbl_context.BackgroundStyle.CornerType = eCornerType.Square;
+			lbl_context.Location = new Point(2, 4);
+			lbl_context.Name = ResourceStrings.GetLocalizedString(1476);
+			lbl_context.Size = new Size(286, 19);
+			lbl_context.TabIndex = 0;
+			lbl_context.Text = ResourceStrings.GetLocalizedString(59488);
 			btn_ignore.AccessibleRole = AccessibleRole.PushButton;
 			btn_ignore.ColorTable = eButtonColor.OrangeWithBackground;
 			btn_ignore.Location = new Point(343, 23);
@@ -96,13 +96,13 @@ namespace TalvoDex
 			btn_add.TabIndex = 5;
 			btn_add.Text = ResourceStrings.GetLocalizedString(10649);
 			btn_add.Click += btn_add_Click;
-			labelX2.BackgroundStyle.Class = "";
-			labelX2.BackgroundStyle.CornerType = eCornerType.Square;
-			labelX2.Location = new Point(3, 123);
-			labelX2.Name = ResourceStrings.GetLocalizedString(3071);
-			labelX2.Size = new Size(286, 19);
-			labelX2.TabIndex = 5;
-			labelX2.Text = ResourceStrings.GetLocalizedString(59725);
+			lbl_synonyms.BackgroundStyle.Class = "";
+			lbl_synonyms.BackgroundStyle.CornerType = eCornerType.Square;
+			lbl_synonyms.Location = new Point(3, 123);
+			lbl_synonyms.Name = ResourceStrings.GetLocalizedString(3071);
+			lbl_synonyms.Size = new Size(286, 19);
+			lbl_synonyms.TabIndex = 5;
+			lbl_synonyms.Text = ResourceStrings.GetLocalizedString(59725);
 			btn_Undo.AccessibleRole = AccessibleRole.PushButton;
 			btn_Undo.ColorTable = eButtonColor.OrangeWithBackground;
 			btn_Undo.Location = new Point(1, 283);
@@ -159,9 +159,9 @@ namespace TalvoDex
 			Controls.Add(list_synonyms);
 			Controls.Add(btn_Undo);
 			Controls.Add(btn_add);
-			Controls.Add(labelX2);
+			Controls.Add(lbl_synonyms);
 			Controls.Add(btn_ignore);
-			Controls.Add(labelX3);
+			Controls.Add(lbl_context);
 			DoubleBuffered = true;
 			FormBorderStyle = FormBorderStyle.FixedSingle;
 			MaximizeBox = false;
@@ -262,8 +262,8 @@ namespace TalvoDex
 			// and attached again once the word is shown. Button states therefore change only on
 			// user clicks.
 			list_synonyms.SelectedIndexChanged -= checkSelectedIndex;
-			List<string> plst;
-			TextMarker q;
+			List<string> options;
+			TextMarker marker;
 			int nextpos = _rtbTextBox.SelectionStart;
 			// On the first run the search starts at -1, so a word at offset 0 is still checked.
 			if (_firstrun)
@@ -278,58 +278,58 @@ namespace TalvoDex
 			// loop ends at the first usable word or when no word is left.
 			while (true)
 			{
-				q = SpinEngine.FindNextWordPosition(_rtbTextBox.Text, nextpos, 0, out plst);
-				if (q.Length > 0 && plst != null)
+				marker = SpinEngine.FindNextWordPosition(_rtbTextBox.Text, nextpos, 0, out options);
+				if (marker.Length > 0 && options != null)
 				{
-					found = plst.Count > 1 || SCThesaurus.HasSynonym(plst[0]);
-					nextpos = q.StartPos;
+					found = options.Count > 1 || SCThesaurus.HasSynonym(options[0]);
+					nextpos = marker.StartPos;
 				}
-				if (found || plst == null || q.Length <= 0)
+				if (found || options == null || marker.Length <= 0)
 				{
 					break;
 				}
 			}
 			list_synonyms.Clear();
 			// No word is left, so the completion message goes in the list instead.
-			if (plst == null || q.Length <= 0)
+			if (options == null || marker.Length <= 0)
 			{
 				list_synonyms.Items.Add(ResourceStrings.GetLocalizedString(70049));
 				return;
 			}
-			_rtbTextBox.Select(q);
-			TextMarker wordForContext = _rtbTextBox.FindDelimitedText(q, RichTextBoxX.TextDelimiterType.Paragraph);
+			_rtbTextBox.Select(marker);
+			TextMarker wordForContext = _rtbTextBox.FindDelimitedText(marker, RichTextBoxX.TextDelimiterType.Paragraph);
 			highlighted_text_box.Text = _rtbTextBox.Substring(wordForContext);
 			highlighted_text_box.Select(0, highlighted_text_box.Text.Length - 1);
 			highlighted_text_box.SelectionColor = Color.Black;
 			// The word's offset inside the context, not inside the document.
-			highlighted_text_box.Select(q.StartPos - wordForContext.StartPos, q.Length);
+			highlighted_text_box.Select(marker.StartPos - wordForContext.StartPos, marker.Length);
 			highlighted_text_box.SelectionColor = Color.Blue;
 			highlighted_text_box.DeselectAll();
 			list_synonyms.SelectedIndexChanged += checkSelectedIndex;
-			// plst[0] is the word itself. The stored synonyms follow it and start out selected.
-			if (plst.Count > 1)
+			// options[0] is the word itself. The stored synonyms follow it and start out selected.
+			if (options.Count > 1)
 			{
-                int num4;
-                for (num4 = 1; num4 < plst.Count; num4++)
+                int i;
+                for (i = 1; i < options.Count; i++)
                 {
-                    list_synonyms.Items.Add(plst[num4]);
-                    list_synonyms.SelectedItems.Add(plst[num4]);
+                    list_synonyms.Items.Add(options[i]);
+                    list_synonyms.SelectedItems.Add(options[i]);
                 }
             }
-            List<string> words = SCThesaurus.GetSynonyms(plst[0], true);
+            List<string> words = SCThesaurus.GetSynonyms(options[0], true);
             if (words != null)
             {
                 foreach (string item in words)
                 {
-                    // Wordify results that are already in plst are not added a second time.
-                    if (!plst.Contains(item))
+                    // Thesaurus results that are already in options are not added a second time.
+                    if (!options.Contains(item))
                     {
                         list_synonyms.Items.Add(item);
                     }
                 }
             }
             // Kept for btn_add, which builds the spin group from it.
-            _lastWord = plst[0];
+            _lastWord = options[0];
 		}
 
 		private void btn_ignore_Click(object sender, EventArgs e)

@@ -17,7 +17,7 @@ namespace TalvoDex
 
 		private ButtonX btn_Cancel;
 
-		private GroupPanel groupPanel1;
+		private GroupPanel grp_mode;
 
 		private RadioButton rdo_skipifexists;
 
@@ -27,7 +27,7 @@ namespace TalvoDex
 
 		private ButtonX btn_Import;
 
-		private LabelX labelX1;
+		private LabelX lbl_explanation;
 
 		private RadioButton rdo_combinevalues;
 
@@ -51,14 +51,14 @@ namespace TalvoDex
 		private void InitializeComponent()
 		{
 			btn_Import = new ButtonX();
-			groupPanel1 = new GroupPanel();
+			grp_mode = new GroupPanel();
 			rdo_replacevalues = new RadioButton();
 			rdo_skipifexists = new RadioButton();
 			rdo_combinevalues = new RadioButton();
 			btn_Cancel = new ButtonX();
-			labelX1 = new LabelX();
+			lbl_explanation = new LabelX();
 			rdo_overwritesetting = new RadioButton();
-			groupPanel1.SuspendLayout();
+			grp_mode.SuspendLayout();
 			SuspendLayout();
 			btn_Import.AccessibleRole = AccessibleRole.PushButton;
 			btn_Import.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
@@ -70,39 +70,39 @@ namespace TalvoDex
 			btn_Import.TabIndex = 1;
 			btn_Import.Text = ResourceStrings.GetLocalizedString(4360);
 			btn_Import.Click += btn_Import_Click;
-			groupPanel1.CanvasColor = SystemColors.Control;
-			groupPanel1.ColorSchemeStyle = eDotNetBarStyle.StyleManagerControlled;
-			groupPanel1.Controls.Add(rdo_overwritesetting);
-			groupPanel1.Controls.Add(rdo_replacevalues);
-			groupPanel1.Controls.Add(rdo_skipifexists);
-			groupPanel1.Controls.Add(rdo_combinevalues);
-			groupPanel1.Location = new Point(12, 12);
-			groupPanel1.Name = ResourceStrings.GetLocalizedString(56355);
-			groupPanel1.Size = new Size(231, 74);
-			groupPanel1.Style.BackColor2SchemePart = eColorSchemePart.PanelBackground2;
-			groupPanel1.Style.BackColorGradientAngle = 90;
-			groupPanel1.Style.BackColorSchemePart = eColorSchemePart.PanelBackground;
-			groupPanel1.Style.BorderBottom = eStyleBorderType.Solid;
-			groupPanel1.Style.BorderBottomWidth = 1;
-			groupPanel1.Style.BorderColorSchemePart = eColorSchemePart.PanelBorder;
-			groupPanel1.Style.BorderLeft = eStyleBorderType.Solid;
-			groupPanel1.Style.BorderLeftWidth = 1;
-			groupPanel1.Style.BorderRight = eStyleBorderType.Solid;
-			groupPanel1.Style.BorderRightWidth = 1;
-			groupPanel1.Style.BorderTop = eStyleBorderType.Solid;
-			groupPanel1.Style.BorderTopWidth = 1;
-			groupPanel1.Style.Class = "";
-			groupPanel1.Style.CornerDiameter = 4;
-			groupPanel1.Style.CornerType = eCornerType.Rounded;
-			groupPanel1.Style.TextAlignment = eStyleTextAlignment.Center;
-			groupPanel1.Style.TextColorSchemePart = eColorSchemePart.PanelText;
-			groupPanel1.Style.TextLineAlignment = eStyleTextAlignment.Near;
-			groupPanel1.StyleMouseDown.Class = "";
-			groupPanel1.StyleMouseDown.CornerType = eCornerType.Square;
-			groupPanel1.StyleMouseOver.Class = "";
-			groupPanel1.StyleMouseOver.CornerType = eCornerType.Square;
-			groupPanel1.TabIndex = 2;
-			groupPanel1.Text = ResourceStrings.GetLocalizedString(69170);
+			grp_mode.CanvasColor = SystemColors.Control;
+			grp_mode.ColorSchemeStyle = eDotNetBarStyle.StyleManagerControlled;
+			grp_mode.Controls.Add(rdo_overwritesetting);
+			grp_mode.Controls.Add(rdo_replacevalues);
+			grp_mode.Controls.Add(rdo_skipifexists);
+			grp_mode.Controls.Add(rdo_combinevalues);
+			grp_mode.Location = new Point(12, 12);
+			grp_mode.Name = ResourceStrings.GetLocalizedString(56355);
+			grp_mode.Size = new Size(231, 74);
+			grp_mode.Style.BackColor2SchemePart = eColorSchemePart.PanelBackground2;
+			grp_mode.Style.BackColorGradientAngle = 90;
+			grp_mode.Style.BackColorSchemePart = eColorSchemePart.PanelBackground;
+			grp_mode.Style.BorderBottom = eStyleBorderType.Solid;
+			grp_mode.Style.BorderBottomWidth = 1;
+			grp_mode.Style.BorderColorSchemePart = eColorSchemePart.PanelBorder;
+			grp_mode.Style.BorderLeft = eStyleBorderType.Solid;
+			grp_mode.Style.BorderLeftWidth = 1;
+			grp_mode.Style.BorderRight = eStyleBorderType.Solid;
+			grp_mode.Style.BorderRightWidth = 1;
+			grp_mode.Style.BorderTop = eStyleBorderType.Solid;
+			grp_mode.Style.BorderTopWidth = 1;
+			grp_mode.Style.Class = "";
+			grp_mode.Style.CornerDiameter = 4;
+			grp_mode.Style.CornerType = eCornerType.Rounded;
+			grp_mode.Style.TextAlignment = eStyleTextAlignment.Center;
+			grp_mode.Style.TextColorSchemePart = eColorSchemePart.PanelText;
+			grp_mode.Style.TextLineAlignment = eStyleTextAlignment.Near;
+			grp_mode.StyleMouseDown.Class = "";
+			grp_mode.StyleMouseDown.CornerType = eCornerType.Square;
+			grp_mode.StyleMouseOver.Class = "";
+			grp_mode.StyleMouseOver.CornerType = eCornerType.Square;
+			grp_mode.TabIndex = 2;
+			grp_mode.Text = ResourceStrings.GetLocalizedString(69170);
 			rdo_replacevalues.AutoSize = true;
 			rdo_replacevalues.BackColor = Color.Transparent;
 			rdo_replacevalues.Location = new Point(119, 26);
@@ -138,14 +138,14 @@ namespace TalvoDex
 			btn_Cancel.Style = eDotNetBarStyle.StyleManagerControlled;
 			btn_Cancel.TabIndex = 7;
 			btn_Cancel.Text = ResourceStrings.GetLocalizedString(1179);
-			labelX1.BackgroundStyle.Class = "";
-			labelX1.BackgroundStyle.CornerType = eCornerType.Square;
-			labelX1.Location = new Point(12, 92);
-			labelX1.Name = ResourceStrings.GetLocalizedString(1476);
-			labelX1.Size = new Size(231, 56);
-			labelX1.TabIndex = 8;
-			labelX1.Text = ResourceStrings.GetLocalizedString(69346);
-			labelX1.WordWrap = true;
+			lbl_explanation.BackgroundStyle.Class = "";
+			lbl_explanation.BackgroundStyle.CornerType = eCornerType.Square;
+			lbl_explanation.Location = new Point(12, 92);
+			lbl_explanation.Name = ResourceStrings.GetLocalizedString(1476);
+			lbl_explanation.Size = new Size(231, 56);
+			lbl_explanation.TabIndex = 8;
+			lbl_explanation.Text = ResourceStrings.GetLocalizedString(69346);
+			lbl_explanation.WordWrap = true;
 			rdo_overwritesetting.AutoSize = true;
 			rdo_overwritesetting.BackColor = Color.Transparent;
 			rdo_overwritesetting.Location = new Point(5, 26);
@@ -158,9 +158,9 @@ namespace TalvoDex
 			AutoScaleMode = AutoScaleMode.Font;
 			CancelButton = btn_Cancel;
 			ClientSize = new Size(255, 186);
-			Controls.Add(labelX1);
+			Controls.Add(lbl_explanation);
 			Controls.Add(btn_Cancel);
-			Controls.Add(groupPanel1);
+			Controls.Add(grp_mode);
 			Controls.Add(btn_Import);
 			FormBorderStyle = FormBorderStyle.FixedSingle;
 			MaximizeBox = false;
@@ -170,8 +170,8 @@ namespace TalvoDex
 			ShowInTaskbar = false;
 			StartPosition = FormStartPosition.CenterParent;
 			Text = ResourceStrings.GetLocalizedString(69640);
-			groupPanel1.ResumeLayout(false);
-			groupPanel1.PerformLayout();
+			grp_mode.ResumeLayout(false);
+			grp_mode.PerformLayout();
 			ResumeLayout(false);
 		}
 
@@ -210,26 +210,26 @@ namespace TalvoDex
 					if (text.Trim().Length > 0)
 					{
 						string text2 = text;
-						string[] array = text2.Split(new char[1]
+						string[] fields = text2.Split(new char[1]
 						{
 							','
 						}, StringSplitOptions.RemoveEmptyEntries);
-						if (array.Length >= 2)
+						if (fields.Length >= 2)
 						{
 							// In the skip, replace and combine modes, the first field is the key
 							// and each later field is paired with it.
 							if (!rdo_overwritesetting.Checked)
 							{
-								string text3 = array[0].ToString();
-								for (int i = 1; i < array.Length; i++)
+								string word = fields[0].ToString();
+								for (int i = 1; i < fields.Length; i++)
 								{
-									List<string> list = SynonymList.find_Synonyms(text3);
+									List<string> list = SynonymList.find_Synonyms(word);
 									// The pair is added only when the key has no list yet or the
 									// list lacks this synonym. In skip mode, only those additions
 									// count.
-									if (list == null || !list.Contains(array[i].ToString()))
+									if (list == null || !list.Contains(fields[i].ToString()))
 									{
-										SynonymList.AddOneSynonym(text3, array[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+										SynonymList.AddOneSynonym(word, fields[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
 										if (rdo_skipifexists.Checked)
 										{
 											linesAdded++;
@@ -239,7 +239,7 @@ namespace TalvoDex
 									// just added, and count each one.
 									if (rdo_replacevalues.Checked)
 									{
-                                        TalvoDex.dbSynonym.Ins.Upd_synonym(text3, array[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+                                        TalvoDex.dbSynonym.Ins.Upd_synonym(word, fields[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
 										linesAdded++;
 									}
 									else
@@ -248,7 +248,7 @@ namespace TalvoDex
 										{
 											continue;
 										}
-										TalvoDex.dbSynonym.Ins.Add_Synonym(text3, array[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+										TalvoDex.dbSynonym.Ins.Add_Synonym(word, fields[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
 										linesAdded++;
 									}
 								}
@@ -257,11 +257,11 @@ namespace TalvoDex
 							// In overwrite mode every field, the first one included, goes into
 							// Miscellaneous if absent. What is stored, and looked for, is the
 							// GetLeftOfSlash form of the field.
-							for (int j = 0; j < array.Length; j++)
+							for (int j = 0; j < fields.Length; j++)
 							{
-								if (!Project.GetProject().Miscellaneous.Contains(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), array[j].ToString())))
+								if (!Project.GetProject().Miscellaneous.Contains(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), fields[j].ToString())))
 								{
-									Project.GetProject().Miscellaneous.Add(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), array[j].ToString()));
+									Project.GetProject().Miscellaneous.Add(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), fields[j].ToString()));
 									linesAdded++;
 								}
 							}

@@ -229,14 +229,14 @@ namespace TalvoDex.Thesaurus
                     }
                 );
                 // create a new SCDictionary which will just be the sorted results
-                Dictionary<string, QualityRating> test = new Dictionary<string, QualityRating>();
+                Dictionary<string, QualityRating> ordered = new Dictionary<string, QualityRating>();
                 foreach (KeyValuePair<string, QualityRating> pair in myList)
                 {
-                    test.Add(pair.Key, pair.Value);
+                    ordered.Add(pair.Key, pair.Value);
                 }
 
 
-                return test;
+                return ordered;
             }
 
 

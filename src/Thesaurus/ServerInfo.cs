@@ -38,10 +38,10 @@ namespace TalvoDex.Thesaurus
         public ServerInfo(string filepath, string key, string IV)
         {
             //file reading delegate
-            StreamCallbacks.LineHandler __cRdr = new StreamCallbacks.LineHandler(this.ReadLineToList);
+            StreamCallbacks.LineHandler reader = new StreamCallbacks.LineHandler(this.ReadLineToList);
 
             //read in the raw bytes
-            if (StreamCallbacks.LoadFile(filepath, key, IV, __cRdr))
+            if (StreamCallbacks.LoadFile(filepath, key, IV, reader))
                 _sSummaryFilepath = filepath;
             //the summary file could not be read, so delete it
             else if (File.Exists(filepath))
@@ -196,12 +196,12 @@ namespace TalvoDex.Thesaurus
             if (_ccNewWords.Count > 0)
             {
                 //save to a local file
-                StreamCallbacks.LineProducer __cWr = new StreamCallbacks.LineProducer(CommandByteLine);
+                StreamCallbacks.LineProducer writer = new StreamCallbacks.LineProducer(CommandByteLine);
                 lock (_osCommandLock)
                 {
                     // The lock covers only the write, not AddCommand, so entries added
                     // concurrently can break the enumeration.
-                    retVal = StreamCallbacks.LoadFile(filepath, key, IV, __cWr);
+                    retVal = StreamCallbacks.LoadFile(filepath, key, IV, writer);
                 }
             }
             else
