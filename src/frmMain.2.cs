@@ -28,9 +28,9 @@ namespace TalvoDex
         {
             get
             {
-                if (ButtonItem123.Checked)
+                if (btnPreviewHtml.Checked)
                     return DocumentFormats.RawHtml;
-                else if (ButtonItem124.Checked)
+                else if (btnPreviewBrowser.Checked)
                     return DocumentFormats.WebBrowser;
                 else
                     return DocumentFormats.Text;
@@ -42,9 +42,9 @@ namespace TalvoDex
         {
             get
             {
-                if (ButtonItem97.Checked)
+                if (btnViewOriginal.Checked)
                     return DocumentViewModes.OriginalView;
-                else if (ButtonItem98.Checked)
+                else if (btnViewSpun.Checked)
                     return DocumentViewModes.SpinView;
                 else
                     return DocumentViewModes.SpinEditor;
@@ -78,14 +78,14 @@ namespace TalvoDex
 
             if (string.IsNullOrEmpty(headingText))
             {
-                LabelItem02.Visible = false;
-                ButtonItem47.Visible = true;
+                lblPopupHeading.Visible = false;
+                btnPopupSelectAll.Visible = true;
             }
             else
             {
-                LabelItem02.Text = headingText;
-                LabelItem02.Visible = true;
-                ButtonItem47.Visible = false;
+                lblPopupHeading.Text = headingText;
+                lblPopupHeading.Visible = true;
+                btnPopupSelectAll.Visible = false;
             }
 
             int x, y;
@@ -127,7 +127,7 @@ namespace TalvoDex
             // checked. The menu's own items stay; those a document added at the last right-click go.
             for (int i = 0; i < popupDocsMenu.SubItems.Count; i++)
             {
-                if (popupDocsMenu.SubItems[i].Name == "btnSpinRebuildSeparator" || Array.IndexOf(new DevComponents.DotNetBar.BaseItem[] { LabelItem02, ButtonItem47, ButtonItem12, ButtonItem13, ButtonItem14 }, popupDocsMenu.SubItems[i]) < 0)
+                if (popupDocsMenu.SubItems[i].Name == "btnSpinRebuildSeparator" || Array.IndexOf(new DevComponents.DotNetBar.BaseItem[] { lblPopupHeading, btnPopupSelectAll, btnPopupCut, btnPopupCopy, btnPopupPaste }, popupDocsMenu.SubItems[i]) < 0)
                 {
                     popupDocsMenu.SubItems.RemoveAt(i);
                     i--;
@@ -289,22 +289,22 @@ namespace TalvoDex
             // Remembers the tab and auto-hide state only when the log is not already shown.
             // Otherwise a second ShowLog would record the log tab itself, and UnShowLog could not
             // restore the earlier tab.
-            if (Bar04.SelectedDockContainerItem != DockContainerItem05)
+            if (barLogPanels.SelectedDockContainerItem != dockLog)
             {
-                DockContainerItem07 = Bar04.SelectedDockContainerItem;
-                IsBusy = Bar04.AutoHide;
+                dockBeforeLog = barLogPanels.SelectedDockContainerItem;
+                wasLogBarAutoHidden = barLogPanels.AutoHide;
             }
 
-            Bar04.SelectedDockContainerItem = DockContainerItem05;
-            Bar04.AutoHide = false;
+            barLogPanels.SelectedDockContainerItem = dockLog;
+            barLogPanels.AutoHide = false;
         }
 
         public void UnShowLog()
         {
-            if (DockContainerItem07 != null)
+            if (dockBeforeLog != null)
             {
-                Bar04.SelectedDockContainerItem = DockContainerItem07;
-                Bar04.AutoHide = IsBusy;
+                barLogPanels.SelectedDockContainerItem = dockBeforeLog;
+                barLogPanels.AutoHide = wasLogBarAutoHidden;
             }
         }
 
@@ -319,18 +319,18 @@ namespace TalvoDex
 
             if (document.DocumentChanged)
             {
-                ButtonItem50.Enabled = true;
-                ButtonItem48.Enabled = true;
-                ButtonItem49.Enabled = !string.IsNullOrEmpty(document.FileName);
+                btnMenuSaveAll.Enabled = true;
+                btnQatSave.Enabled = true;
+                btnMenuSave.Enabled = !string.IsNullOrEmpty(document.FileName);
 
                 // The parameter tells the save handler whether the document has never had a file
                 // name, marked as 1 (save as), or already has one, marked as 0 (save).
-                ButtonItem48.CommandParameter = string.IsNullOrEmpty(document.FileName) ? 1 : 0;
+                btnQatSave.CommandParameter = string.IsNullOrEmpty(document.FileName) ? 1 : 0;
             }
             else
             {
-                ButtonItem49.Enabled = false;
-                ButtonItem48.Enabled = false;
+                btnMenuSave.Enabled = false;
+                btnQatSave.Enabled = false;
             }
 
             // Text that is only whitespace counts as empty. hasSelText reads SpinEditor without
@@ -338,25 +338,25 @@ namespace TalvoDex
             bool hasText = document.SpinEditor != null && document.SpinEditor.Text != null && document.SpinEditor.Text.Trim().Length > 0;
             bool hasSelText = document.SpinEditor.SelectionLength > 0;
 
-            ButtonItem104.Enabled = hasText;
+            btnFind.Enabled = hasText;
 
-            ButtonItem105.Enabled = hasText && hasSelText;
-            ButtonItem99.Enabled = hasText && hasSelText;
-            ButtonItem100.Enabled = hasText && hasSelText;
-            ButtonItem120.Enabled = hasText && hasSelText;
-            ButtonItem121.Enabled = hasText && hasSelText;
-            ButtonItem101.Enabled = hasText && hasSelText;
+            btnReplace.Enabled = hasText && hasSelText;
+            btnSpinFavorites.Enabled = hasText && hasSelText;
+            btnSpinFavoritesAll.Enabled = hasText && hasSelText;
+            btnSpinBest.Enabled = hasText && hasSelText;
+            btnSpinBestAll.Enabled = hasText && hasSelText;
+            btnMultiSynonyms.Enabled = hasText && hasSelText;
 
-            ButtonItem78.Enabled = hasText;
-            ButtonItem72.Enabled = hasText;
-            ButtonItem05.Enabled = hasText;
-            ButtonItem73.Enabled = hasText;
-            ButtonX09.Enabled = hasText;
+            btnCopyscape.Enabled = hasText;
+            btnPublishPrint.Enabled = hasText;
+            btnMenuPrint.Enabled = hasText;
+            btnDocumentInfo.Enabled = hasText;
+            btnCalculateDensity.Enabled = hasText;
 
-            ButtonItem70.Enabled = hasText && Importer.CanExportFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
-            ButtonItem75.Enabled = Importer.CanRebuildFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
+            btnExport.Enabled = hasText && Importer.CanExportFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
+            btnExportProject.Enabled = Importer.CanRebuildFile(Options.Instance.Export.Profiles, Options.Instance.Project.ActiveProject);
 
-            ButtonItem68.Enabled = ButtonItem75.Enabled;
+            btnTaggingExportProject.Enabled = btnExportProject.Enabled;
         }
 
         #endregion Document Methods
@@ -403,46 +403,46 @@ namespace TalvoDex
         {
             // Line and position are zero-padded to five digits so the label width stays steady
             // while the caret moves.
-            LabelItem03.Text = Resources.TextLine + ": " + lineNo.ToString("00000") + " " + Resources.TextPosition + ": " + chaPos.ToString("00000");
-            LabelItem04.Text = wordCount + " " + Resources.TextWords + " - " + sentenceCount + " " + Resources.TextSentences + " - " + paragraphCount + " " + Resources.TextParagraphs;
+            lblStatusPosition.Text = Resources.TextLine + ": " + lineNo.ToString("00000") + " " + Resources.TextPosition + ": " + chaPos.ToString("00000");
+            lblStatusCounts.Text = wordCount + " " + Resources.TextWords + " - " + sentenceCount + " " + Resources.TextSentences + " - " + paragraphCount + " " + Resources.TextParagraphs;
 
             // A negative spin percentage hides the label. The bar is refreshed only when
             // visibility changes, which avoids a redraw on every caret move.
             if (spinPct >= 0)
             {
-                if (!LabelItem05.Visible)
+                if (!lblStatusSpin.Visible)
                 {
-                    LabelItem05.Visible = true;
-                    Bar02.Refresh();
+                    lblStatusSpin.Visible = true;
+                    barStatus.Refresh();
                 }
                 // Invariant formatting keeps the decimal point the same under any user locale.
-                LabelItem05.Text = spinPct.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo) + "%";
+                lblStatusSpin.Text = spinPct.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo) + "%";
             }
-            else if (LabelItem05.Visible)
+            else if (lblStatusSpin.Visible)
             {
-                LabelItem05.Visible = false;
-                Bar02.Refresh();
+                lblStatusSpin.Visible = false;
+                barStatus.Refresh();
             }
 
             if (IsTrialExpired && !LicenseManager.IsEvaluating && !IsRunning)
             {
-                if (!LabelItem17.Visible)
+                if (!lblStatusTrial.Visible)
                 {
-                    LabelItem17.Visible = true;
-                    Bar02.Refresh();
+                    lblStatusTrial.Visible = true;
+                    barStatus.Refresh();
                 }
             }
-            else if (LabelItem17.Visible)
+            else if (lblStatusTrial.Visible)
             {
-                LabelItem17.Visible = false;
-                Bar02.Refresh();
+                lblStatusTrial.Visible = false;
+                barStatus.Refresh();
             }
 
             float perc = Options.Instance.GUI.ZoomFactor;
-            // Ratio keeps the slider-scale value from the last sync, while perc is read as a raw
+            // lastZoomScale keeps the slider-scale value from the last sync, while perc is read as a raw
             // factor. The two agree only at 1.0 and where a factor equals its own mapped value, so
             // at other factors this block runs again on every status update.
-            if (Ratio != perc)
+            if (lastZoomScale != perc)
             {
                 SliderItem.Text = perc.ToString("0.##", System.Globalization.NumberFormatInfo.InvariantInfo);
 
@@ -456,7 +456,7 @@ namespace TalvoDex
                     perc = (perc - 1.0f) / 4.0f + 1.0f;
 
                 SliderItem.Value = (int)(perc * 100);
-                Ratio = perc;
+                lastZoomScale = perc;
             }
         }
 
@@ -471,22 +471,22 @@ namespace TalvoDex
             QualityRating quality = (QualityRating)Options.Instance.Miscellaneous.MinSpinQuality;
             ProjectDataOptions options = Options.Instance.Project.GetProjectData(Options.Instance.Project.ActiveProject);
 
-            // EmptyGuid and QualityRating cache the last project and quality applied. The
+            // lastProject and lastQualityRating cache the last project and quality applied. The
             // thesaurus threshold is reset only when either one changes.
-            if (EmptyGuid != Options.Instance.Project.ActiveProject || QualityRating != quality)
+            if (lastProject != Options.Instance.Project.ActiveProject || lastQualityRating != quality)
             {
-                LabelItem15.Text = Resources.TextProject + ": " + (options != null ? options.Name : Resources.TextDefault);
+                lblStatusProject.Text = Resources.TextProject + ": " + (options != null ? options.Name : Resources.TextDefault);
 
                 SCThesaurus.ChangeQualityAndProject(quality, Options.Instance.Project.ActiveProject.ToString());
-                EmptyGuid = Options.Instance.Project.ActiveProject;
-                QualityRating = quality;
+                lastProject = Options.Instance.Project.ActiveProject;
+                lastQualityRating = quality;
             }
 
             // Check for updated keywords in the project file.
 
-            if (options != null && options.Keywords != SelectedFilePath)
+            if (options != null && options.Keywords != lastKeywords)
             {
-                WordList = new List<string>(options.Keywords.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+                protectedKeywords = new List<string>(options.Keywords.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
 
                 foreach (Form form in this.MdiChildren)
                 {
@@ -497,7 +497,7 @@ namespace TalvoDex
                     }
                 }
 
-                SelectedFilePath = options.Keywords;
+                lastKeywords = options.Keywords;
             }
 
             // Update current active document.
@@ -530,19 +530,19 @@ namespace TalvoDex
 
         public void SetDocumentView(DocumentViewModes viewMode)
         {
-            ButtonItem51.Checked = viewMode == DocumentViewModes.SpinEditor;
-            ButtonItem52.Checked = viewMode == DocumentViewModes.OriginalView;
-            ButtonItem53.Checked = viewMode == DocumentViewModes.SpinView;
-            UpdateTooltip(ButtonItem51);
-            UpdateTooltip(ButtonItem52);
-            UpdateTooltip(ButtonItem53);
+            btnStatusViewEditor.Checked = viewMode == DocumentViewModes.SpinEditor;
+            btnStatusViewOriginal.Checked = viewMode == DocumentViewModes.OriginalView;
+            btnStatusViewSpun.Checked = viewMode == DocumentViewModes.SpinView;
+            UpdateTooltip(btnStatusViewEditor);
+            UpdateTooltip(btnStatusViewOriginal);
+            UpdateTooltip(btnStatusViewSpun);
             
-            ButtonItem96.Checked = viewMode == DocumentViewModes.SpinEditor;
-            ButtonItem97.Checked = viewMode == DocumentViewModes.OriginalView;
-            ButtonItem98.Checked = viewMode == DocumentViewModes.SpinView;
-            UpdateTooltip(ButtonItem96);
-            UpdateTooltip(ButtonItem97);
-            UpdateTooltip(ButtonItem98);
+            btnViewEditor.Checked = viewMode == DocumentViewModes.SpinEditor;
+            btnViewOriginal.Checked = viewMode == DocumentViewModes.OriginalView;
+            btnViewSpun.Checked = viewMode == DocumentViewModes.SpinView;
+            UpdateTooltip(btnViewEditor);
+            UpdateTooltip(btnViewOriginal);
+            UpdateTooltip(btnViewSpun);
 
             if (viewMode == DocumentViewModes.SpinEditor)
             {
@@ -550,7 +550,7 @@ namespace TalvoDex
 
                 this.SetTitle(null);
 
-                if (RibbonTabItem05.Checked)
+                if (RibbonTabPreview.Checked)
                     RibbonTabHome.Select();
 
                 RibbonTabItemGroup.Visible = false;
@@ -566,20 +566,20 @@ namespace TalvoDex
 
                 RibbonTabItemGroup.Visible = true;
                 // Makes sure one preview format is always checked when the preview tab appears.
-                if (!ButtonItem122.Checked && !ButtonItem123.Checked && !ButtonItem124.Checked)
-                    ButtonItem122.Checked = true;
+                if (!btnPreviewText.Checked && !btnPreviewHtml.Checked && !btnPreviewBrowser.Checked)
+                    btnPreviewText.Checked = true;
             }
         }
 
         public List<string> ProtectedKeywords
         {
-            get { return WordList; }
+            get { return protectedKeywords; }
             set { }
         }
 
         public bool isIdentifyMultiSyn
         {
-            get { return ButtonItem101.Checked; }
+            get { return btnMultiSynonyms.Checked; }
             set { }
         }
 
@@ -628,7 +628,7 @@ namespace TalvoDex
             SCThesaurus.Close();
         }
 
-        private void HandlePipeCommand(object sender, PipeListener.ListerEventArgs e)
+        private void HandlePipeCommand(object sender, PipeListener.ListenerEventArgs e)
         {
             frmDocument document = this.ActiveMdiChild as frmDocument;
             // Each command received is logged to the pipe log before it is dispatched.
@@ -669,11 +669,11 @@ namespace TalvoDex
             }
             else if (command == Resources.PipeCommandFirst)
             {
-                Command24.Execute();
+                cmdSpinFavorites.Execute();
             }
             else if (command == Resources.PipeCommandSecond)
             {
-                Command27.Execute();
+                cmdSpinBest.Execute();
             }
             else if (command == Resources.PipeCommandSpin)
             {

@@ -279,7 +279,7 @@ namespace TalvoDex
         /// </summary>
         private void ClearLog(object sender, EventArgs e)
         {
-            DataGridViewX.Rows.Clear();
+            gridLog.Rows.Clear();
             Log.ClearMemoryEntries();
         }
         /// <summary>
@@ -288,18 +288,18 @@ namespace TalvoDex
         /// </summary>
         private void LoadLogEntries()
         {
-            DataGridViewX.SuspendLayout();
-            DataGridViewX.Rows.Clear();
+            gridLog.SuspendLayout();
+            gridLog.Rows.Clear();
             foreach (LogEntry logEntry in Log.MemoryEntries)
             {
-                bool show = (ButtonX16.Checked && logEntry.Type == LogMessageTypes.Error)
-                    || (ButtonX18.Checked && logEntry.Type == LogMessageTypes.Information)
-                    || (ButtonX17.Checked && logEntry.Type == LogMessageTypes.Warning);
+                bool show = (btnLogErrors.Checked && logEntry.Type == LogMessageTypes.Error)
+                    || (btnLogInformation.Checked && logEntry.Type == LogMessageTypes.Information)
+                    || (btnLogWarnings.Checked && logEntry.Type == LogMessageTypes.Warning);
                 if (!show)
                 {
                     continue;
                 }
-                DataGridViewRowCollection rows = this.DataGridViewX.Rows;
+                DataGridViewRowCollection rows = this.gridLog.Rows;
                 // The value order must match the grid's column order: icon, date, time, message.
                 object[] values = new object[4];
                 values[0] = logEntry.MessageTypeIcon;
@@ -308,15 +308,15 @@ namespace TalvoDex
                 values[3] = logEntry.Message;
                 int index = rows.Add(values);
             }
-            this.DataGridViewX.ResumeLayout();
-            this.DataGridViewX.Refresh();
+            this.gridLog.ResumeLayout();
+            this.gridLog.Refresh();
         }
         private void SetDragMoveEffect(object sender, DragEventArgs e)
         {
             e.Effect = DragDropEffects.Move;
         }
         /// <summary>
-        /// When no document is open, Command01 is executed to create one and the drop goes to
+        /// When no document is open, cmdNewDocument is executed to create one and the drop goes to
         /// whatever becomes active; if still none, the drop is ignored.
         /// </summary>
         private void HandleDragDrop(object sender, DragEventArgs e)
@@ -324,7 +324,7 @@ namespace TalvoDex
             frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
             if (frmDocument == null)
             {
-                Command01.Execute();
+                cmdNewDocument.Execute();
                 frmDocument = (this.ActiveMdiChild as frmDocument);
             }
             if (frmDocument != null)
@@ -457,7 +457,7 @@ namespace TalvoDex
 
         private void Undo(object sender, EventArgs e)
         {
-            Command47.Execute();
+            cmdUndo.Execute();
         }
 
         /// <summary>
@@ -476,31 +476,31 @@ namespace TalvoDex
             string text = Convert.ToString(commandSource.CommandParameter);
             if (text == ResourceStrings.GetLocalizedString(29572))
             {
-                ButtonItem122.Checked = true;
-                ButtonItem123.Checked = false;
-                ButtonItem124.Checked = false;
+                btnPreviewText.Checked = true;
+                btnPreviewHtml.Checked = false;
+                btnPreviewBrowser.Checked = false;
             }
             else
             {
                 if (text == ResourceStrings.GetLocalizedString(29829))
                 {
-                    ButtonItem122.Checked = false;
-                    ButtonItem123.Checked = true;
-                    ButtonItem124.Checked = false;
+                    btnPreviewText.Checked = false;
+                    btnPreviewHtml.Checked = true;
+                    btnPreviewBrowser.Checked = false;
                 }
                 else
                 {
                     if (text == ResourceStrings.GetLocalizedString(30071))
                     {
-                        ButtonItem122.Checked = false;
-                        ButtonItem123.Checked = false;
-                        ButtonItem124.Checked = true;
+                        btnPreviewText.Checked = false;
+                        btnPreviewHtml.Checked = false;
+                        btnPreviewBrowser.Checked = true;
                     }
                 }
             }
-            this.UpdateTooltip(ButtonItem122);
-            this.UpdateTooltip(ButtonItem123);
-            this.UpdateTooltip(ButtonItem124);
+            this.UpdateTooltip(btnPreviewText);
+            this.UpdateTooltip(btnPreviewHtml);
+            this.UpdateTooltip(btnPreviewBrowser);
             doc.RefreshView();
         }
 
@@ -557,45 +557,45 @@ namespace TalvoDex
         /// </summary>
         private void WireUpEvents()
         {
-            ListBoxX01.VisibleChanged += new EventHandler(this.HandleTimerTick);
+            lstQuickSpin.VisibleChanged += new EventHandler(this.HandleTimerTick);
             // Entering the word list, its button, apply button or filter box all trigger
             // ReplaceSelection, so focus moving among them re-runs it each time.
-            ListBoxX01.Enter += new EventHandler(this.ReplaceSelection);
-            ButtonX01.Enter += new EventHandler(this.ReplaceSelection);
-            ApplyButton.Enter += new EventHandler(this.ReplaceSelection);
-            FilterTextBox.Enter += new EventHandler(this.ReplaceSelection);
-            ListBoxX01.MouseClick += new MouseEventHandler(this.HandleListMouseHover);
-            ListBoxX01.MouseDown += new MouseEventHandler(this.ShowRowContextMenu);
-            ListBoxX01.KeyDown += new KeyEventHandler(this.HandleListKeyDown);
-            ButtonX06.Click += new EventHandler(this.UpdateToggleButtons);
-            AddButton.Click += new EventHandler(this.UpdateToggleButtons);
-            ButtonX08.Click += new EventHandler(this.UpdateToggleButtons);
-            ButtonX05.Click += new EventHandler(this.UpdateToggleButtons);
-            Command19.Executed += new EventHandler(this.ReloadDocumentWords);
-            Command18.Executed += new EventHandler(this.HandleCommandClick);
-            Command20.Executed += new EventHandler(this.ApplyFilterText);
-            FilterTextBox.KeyDown += new KeyEventHandler(this.HandleEnterKey);
-            ListBoxX02.VisibleChanged += new EventHandler(this.RefreshSentenceSynonyms);
-            ListBoxX02.Enter += new EventHandler(this.SelectSentenceSynonymText);
+            lstQuickSpin.Enter += new EventHandler(this.ReplaceSelection);
+            btnQuickSpinRateUp.Enter += new EventHandler(this.ReplaceSelection);
+            btnQuickSpinAdd.Enter += new EventHandler(this.ReplaceSelection);
+            txtQuickSpinSynonym.Enter += new EventHandler(this.ReplaceSelection);
+            lstQuickSpin.MouseClick += new MouseEventHandler(this.HandleListMouseHover);
+            lstQuickSpin.MouseDown += new MouseEventHandler(this.ShowRowContextMenu);
+            lstQuickSpin.KeyDown += new KeyEventHandler(this.HandleListKeyDown);
+            btnModeAll.Click += new EventHandler(this.UpdateToggleButtons);
+            btnModeSingle.Click += new EventHandler(this.UpdateToggleButtons);
+            btnModeWords.Click += new EventHandler(this.UpdateToggleButtons);
+            btnModeWord.Click += new EventHandler(this.UpdateToggleButtons);
+            cmdQuickSpinRateUp.Executed += new EventHandler(this.ReloadDocumentWords);
+            cmdQuickSpinMenu.Executed += new EventHandler(this.HandleCommandClick);
+            cmdQuickSpinAdd.Executed += new EventHandler(this.ApplyFilterText);
+            txtQuickSpinSynonym.KeyDown += new KeyEventHandler(this.HandleEnterKey);
+            lstSentenceSynonyms.VisibleChanged += new EventHandler(this.RefreshSentenceSynonyms);
+            lstSentenceSynonyms.Enter += new EventHandler(this.SelectSentenceSynonymText);
             AddSynonymButton.Enter += new EventHandler(this.SelectSentenceSynonymText);
             replaceTextBox.Enter += new EventHandler(this.SelectSentenceSynonymText);
-            Command28.Executed += new EventHandler(this.ApplySynonymSelection);
-            Command49.Executed += new EventHandler(this.LookupSentenceSynonyms);
+            cmdAddSentenceSynonym.Executed += new EventHandler(this.ApplySynonymSelection);
+            cmdSpinSentenceSynonym.Executed += new EventHandler(this.LookupSentenceSynonyms);
             replaceTextBox.KeyDown += new KeyEventHandler(this.OnSynonymTextKeyDown);
             replaceTextBox.TextChanged += new EventHandler(this.UpdateSentenceButtons);
-            ListBoxX02.MouseDown += new MouseEventHandler(this.ShowSynonymContextMenu);
-            ListBoxX03.Enter += new EventHandler(this.SelectParagraphSynonymText);
+            lstSentenceSynonyms.MouseDown += new MouseEventHandler(this.ShowSynonymContextMenu);
+            lstParagraphSynonyms.Enter += new EventHandler(this.SelectParagraphSynonymText);
             ParagraphTextBox.Enter += new EventHandler(this.SelectParagraphSynonymText);
             AddParagraphSynonymButton.Enter += new EventHandler(this.SelectParagraphSynonymText);
             ParagraphTextBox.TextChanged += new EventHandler(textBoxParagraphSpin_TextChanged);
             ParagraphTextBox.KeyDown += new KeyEventHandler(this.OnParagraphTextKeyDown);
-            Command46.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
-            Command48.Executed += new EventHandler(this.LookupParagraphSynonyms);
-            ListBoxX03.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
-            ListBoxX03.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
-            PanelDockContainer04.VisibleChanged += new EventHandler(this.OnSynonymPanelShown);
-            Command29.Executed += new EventHandler(this.OnSynonymMenuItemApply);
-            Command30.Executed += new EventHandler(this.OnSynonymMenuItemClick);
+            cmdAddParagraphSynonym.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
+            cmdSpinParagraphSynonym.Executed += new EventHandler(this.LookupParagraphSynonyms);
+            lstParagraphSynonyms.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
+            lstParagraphSynonyms.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
+            panelSentence.VisibleChanged += new EventHandler(this.OnSynonymPanelShown);
+            cmdRemoveSynonym.Executed += new EventHandler(this.OnSynonymMenuItemApply);
+            cmdFindSynonym.Executed += new EventHandler(this.OnSynonymMenuItemClick);
 
             appCommandNextDelimitedText.Executed += new EventHandler(NextSentenceButton_Click);
             appCommandPreviousDelimitedText.Executed += new EventHandler(PreviousSentenceButton_Click);
