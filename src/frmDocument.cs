@@ -742,14 +742,14 @@ namespace TalvoDex
             // The custom-text box appears only when some span was found or selected. Its Return
             // key routes to the same handler as the menu items.
             if (selCharLen > 0) {
-                TextBoxItem editButton = new TextBoxItem(ResourceStrings.GetLocalizedString(72888));
-                editButton.WatermarkText = ResourceStrings.GetLocalizedString(72921);
-                editButton.WatermarkBehavior = eWatermarkBehavior.HideNonEmpty;
-                editButton.BeginGroup = true;
-                editButton.Click += new EventHandler(this.docCommandPopupSelect_Executed);
-                editButton.CommandParameter = string.Concat("4", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626));
-                editButton.KeyDown += new KeyEventHandler(customText_KeyDown);
-                this.parentForm.popupDocsMenu.SubItems.Insert(index, editButton);
+                TextBoxItem customText = new TextBoxItem(ResourceStrings.GetLocalizedString(72888));
+                customText.WatermarkText = ResourceStrings.GetLocalizedString(72921);
+                customText.WatermarkBehavior = eWatermarkBehavior.HideNonEmpty;
+                customText.BeginGroup = true;
+                customText.Click += new EventHandler(this.docCommandPopupSelect_Executed);
+                customText.CommandParameter = string.Concat("4", ResourceStrings.GetLocalizedString(72626), word, ResourceStrings.GetLocalizedString(72626));
+                customText.KeyDown += new KeyEventHandler(customText_KeyDown);
+                this.parentForm.popupDocsMenu.SubItems.Insert(index, customText);
             }
 
             // Selects the word or group span so the chosen menu action replaces exactly that text.
@@ -1903,7 +1903,7 @@ namespace TalvoDex
         /// every later index and put the suffix in the wrong place. insLen returns the total number
         /// of characters added so the parser can move its positions forward by that amount.
         /// </summary>
-        private void ProcessSpinContent(StringBuilder text, bool spunWord, int startPos, int endPos, out int insLen, int level, bool rBool, Random parmSeed, bool nested) {
+        private void ProcessSpinContent(StringBuilder text, bool isRtf, int startPos, int endPos, out int insLen, int level, bool isFormatEscaped, Random rand, bool nested) {
             string prefix = SyntaxHighlights.GetLevelColor(level);
             string suffix = Utilities.GetColor(level, nested);
             // Keep this order: end first, then start. Reversing it puts the suffix off by
@@ -1917,7 +1917,7 @@ namespace TalvoDex
         /// Same rule as ProcessSpinContent. The suffix is inserted before the prefix so endPos
         /// stays valid, and insLen is the sum of both lengths.
         /// </summary>
-        private void ProcessHtml(StringBuilder text, bool spunWord, int startPos, int endPos, out int insLen, int level, bool rBool) {
+        private void ProcessHtml(StringBuilder text, bool isRtf, int startPos, int endPos, out int insLen, int level, bool isHttp) {
             string prefix = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.HTML);
             string suffix = Utilities.GetColor(level, false);
             text.Insert(endPos, suffix);
@@ -1931,7 +1931,7 @@ namespace TalvoDex
         /// synonyms. insLen returns the characters added, including any change in the word's own
         /// span.
         /// </summary>
-        private void ProcessSpinWord(StringBuilder text, bool spunWord, int startPos, int endPos, out int insLen, int level) {
+        private void ProcessSpinWord(StringBuilder text, bool isRtf, int startPos, int endPos, out int insLen, int level) {
             bool protectWord = false;
             insLen = 0;
 
@@ -2018,7 +2018,7 @@ namespace TalvoDex
         /// Tag markup follows the same end-then-start insertion rule. The closing colour is for
         /// level + 1, so text after the tag goes back to its enclosing group's colour.
         /// </summary>
-        private void ProcessTag(StringBuilder text, bool spunWord, int startPos, int endPos, out int insLen, int level) {
+        private void ProcessTag(StringBuilder text, bool isRtf, int startPos, int endPos, out int insLen, int level) {
             string prefix = SyntaxHighlights.GetColor(SyntaxHighlights.ColorCommandItem.Tag);
             string suffix = Utilities.GetColor(level + 1, false);
             text.Insert(endPos, suffix);

@@ -65,10 +65,10 @@ namespace TalvoDex.Support
         /// Chains to the parameterless constructor so InitializeComponent runs before the context
         /// is assigned.
         /// </summary>
-        public SearchDialog(SearchContext e)
+        public SearchDialog(SearchContext context)
             : this()
         {
-            this.context = e;
+            this.context = context;
         }
 
         protected override void Dispose(bool disposing)
