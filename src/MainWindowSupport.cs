@@ -13,27 +13,27 @@ namespace TalvoDex
     /// </summary>
     public static partial class Strings
     {
-        // Names of the colour pickers on the options tab (ColorPickerDropDown.Name).
-        public const string ColorBoxColorDefault = "ColorBoxColorDefault";
-        public const string ColorBoxPunctuation = "ColorBoxPunctuation";
-        public const string ColorBoxBrackets = "ColorBoxBrackets";
-        public const string ColorBoxCharacters = "ColorBoxCharacters";
-        public const string ColorBoxPlaceholders = "ColorBoxPlaceholders";
-        public const string ColorBoxConditionals = "ColorBoxConditionals";
-        public const string ColorBoxMarkup = "ColorBoxMarkup";
-        public const string ColorBoxPragma = "ColorBoxPragma";
-        public const string ColorBoxComment = "ColorBoxComment";
-        public const string ColorBoxCustom = "ColorBoxCustom";
+        // Names of the colour pickers on the view tab (ColorPickerDropDown.Name).
+        public const string ColorBoxNormalText = "ColorBoxColorDefault";
+        public const string ColorBoxNoSynonym = "ColorBoxPunctuation";
+        public const string ColorBoxNoSpelling = "ColorBoxBrackets";
+        public const string ColorBoxHtmlTag = "ColorBoxCharacters";
+        public const string ColorBoxSpinLevel1 = "ColorBoxPlaceholders";
+        public const string ColorBoxSpinLevel2 = "ColorBoxConditionals";
+        public const string ColorBoxSpinLevel3 = "ColorBoxMarkup";
+        public const string ColorBoxSpinLevel4 = "ColorBoxPragma";
+        public const string ColorBoxTag = "ColorBoxComment";
+        public const string ColorBoxProtected = "ColorBoxCustom";
 
         // Command parameters of the option toggle buttons.
-        public const string SettingsAutoChecked = "SettingsAutoChecked";
-        public const string SettingsAutoFavorites = "SettingsAutoFavorites";
-        public const string SettingsSkipSelectedWords = "SettingsSkipSelectedWords";
-        public const string SettingsShowWarningsOnClose = "SettingsShowWarningsOnClose";
+        public const string SettingsShowQuality = "SettingsAutoChecked";
+        public const string SettingsShowFavorites = "SettingsAutoFavorites";
+        public const string SettingsSkipNonSynonyms = "SettingsSkipSelectedWords";
+        public const string SettingsShowWarnings = "SettingsShowWarningsOnClose";
         public const string SettingsAutoUpdate = "SettingsAutoUpdate";
         public const string SettingsAutolearn = "SettingsAutolearn";
         public const string SettingsShowProject = "SettingsShowProject";
-        public const string SettingsColoring = "SettingsColoring";
+        public const string SettingsDisableColoring = "SettingsColoring";
 
         // Names of the editor font combos (ComboBoxItem.Name).
         public const string FontEditorFonts = "FontEditorFonts";
@@ -135,7 +135,7 @@ namespace TalvoDex
         }
     }
 
-    public static class Collectionz
+    public static class Collections
     {
         /// <summary>
         /// A table with one row per pair; the columns are named Key and Value unless names are given.

@@ -32,7 +32,7 @@ namespace TalvoDex
         /// <summary>
         /// Calls made before show or after close are ignored.
         /// </summary>
-        public static void UpdateSpashScreenStatus(string text)
+        public static void UpdateSplashScreenStatus(string text)
         {
             if (splash != null)
             {

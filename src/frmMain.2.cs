@@ -200,7 +200,7 @@ namespace TalvoDex
                 return;
 
             bool success = document.OpenFile(filename);
-            UpdateMiscellaneousEntry(document.Text, filename, success);
+            UpdateRecentDocument(document.Text, filename, success);
 
             if (success)
                 AddLogEntry(LogMessageTypes.Success, Resources.TextLoadSucceeded + filename);
@@ -242,7 +242,7 @@ namespace TalvoDex
             document.FileName = SaveFileDialog.FileName;
             // The file is written under the new name, and the window takes that name.
             document.SaveFile(true);
-            UpdateMiscellaneousEntry(document.Text, document.FileName, true);
+            UpdateRecentDocument(document.Text, document.FileName, true);
 
             AddLogEntry(LogMessageTypes.Success, Resources.TextSaveSucceeded + document.FileName);
 
@@ -667,11 +667,11 @@ namespace TalvoDex
                 if (document != null)
                     document.Close();
             }
-            else if (command == Resources.PipeCommandFirst)
+            else if (command == Resources.PipeCommandSpinFav)
             {
                 cmdSpinFavorites.Execute();
             }
-            else if (command == Resources.PipeCommandSecond)
+            else if (command == Resources.PipeCommandSpinExport)
             {
                 cmdSpinBest.Execute();
             }

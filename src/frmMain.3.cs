@@ -34,17 +34,17 @@ namespace TalvoDex
                 }
                 if (e.Control && !e.Shift && !e.Alt && (e.KeyCode == Keys.Q))
                 {
-                    this.RefreshDocumentState();
+                    this.ToggleQuickSpinFocus();
                     e.Handled = true;
                 }
                 else if (e.Control && !e.Shift && !e.Alt && (e.KeyCode == Keys.D))
                 {
-                    this.UpdateSentenceControls();
+                    this.ToggleSentencePanelFocus();
                     e.Handled = true;
                 }
                 else if (e.Control && !e.Shift && !e.Alt && (e.KeyCode == Keys.T))
                 {
-                    this.UpdateParagraphControls();
+                    this.ToggleParagraphFocus();
                     e.Handled = true;
                 }
                 else if (e.Control && !e.Shift && e.Alt && (e.KeyCode == Keys.Right))
@@ -80,7 +80,7 @@ namespace TalvoDex
             }
         }
 
-        private void CloseDocumentWindows(object sender, EventArgs e)
+        private void OnMultiSynonymsClicked(object sender, EventArgs e)
         {
             foreach (Form child in this.MdiChildren)
             {
@@ -362,7 +362,7 @@ namespace TalvoDex
             colorTint.Tag = colorTint.SelectedColor;
         }
 
-        private void RefreshViews(object sender, EventArgs e)
+        private void CloseSearchForms(object sender, EventArgs e)
         {
             this.CloseSearchForm();
             this.CloseReplaceForm();
@@ -404,7 +404,7 @@ namespace TalvoDex
             this.LoadFile(fileName);
         }
 
-        private void CloseDocumentCommand(object sender, EventArgs e)
+        private void SaveDocuments(object sender, EventArgs e)
         {
             this.appMenuContainer.Expanded = false;
             ICommandSource source = sender as ICommandSource;
@@ -477,7 +477,7 @@ namespace TalvoDex
         /// Removes every entry whose name matches, adds one back when add is true, then redraws the
         /// snippet menu. Passing add as false acts as a delete.
         /// </summary>
-        private void UpdateMiscellaneousEntry(string name, string text, bool add)
+        private void UpdateRecentDocument(string name, string text, bool add)
         {
             // The count is read again on every pass and the index is stepped back after each
             // removal, so adjacent duplicates are all removed. Names are compared
@@ -497,10 +497,10 @@ namespace TalvoDex
                 // 1 after the rebuild.
                 Options.Instance.Miscellaneous.FileList.Insert(0, new NamedTextPair(name, text));
             }
-            RebuildMenuItems();
+            RebuildRecentDocumentItems();
         }
 
-        private void RebuildMenuItems()
+        private void RebuildRecentDocumentItems()
         {
             // Every sub-item from index 1 on is cast to ButtonItem, so any other item type placed
             // in that container throws here.
@@ -529,7 +529,7 @@ namespace TalvoDex
             }
         }
 
-        private void ResetWarnings(object sender, EventArgs e)
+        private void ClearRecentDocuments(object sender, EventArgs e)
         {
             // The warning dialog is only shown while warnings are enabled. Any result other than
             // OK leaves the entries untouched. Returning from inside the try still runs the
@@ -554,11 +554,11 @@ namespace TalvoDex
                 }
             }
 
-            // Clearing the list to null relies on RebuildMenuItems and later readers of Entries
+            // Clearing the list to null relies on RebuildRecentDocumentItems and later readers of Entries
             // handling a null list. The menu is rebuilt so the now-empty slots are cleared and
             // disabled.
             Options.Instance.Miscellaneous.FileList = null;
-            RebuildMenuItems();
+            RebuildRecentDocumentItems();
         }
 
         private void ShowHelpItem(object sender, EventArgs e)
@@ -681,7 +681,7 @@ namespace TalvoDex
             }
         }
 
-        private void ToggleAutoCorrect(object sender, EventArgs e)
+        private void ToggleAutoProofing(object sender, EventArgs e)
         {
             ICommandSource source = sender as ICommandSource;
             ButtonItem button = sender as ButtonItem;

@@ -28,7 +28,7 @@ namespace TalvoDex
                { return objTwo.Value.CompareTo(objOne.Value); });
          // Rows are ordered by descending density value, so the densest word appears first in the
          // grid.
-         gridDensity.DataSource = Collectionz.ToDataTable(objKeyValuePair, null);
+         gridDensity.DataSource = Collections.ToDataTable(objKeyValuePair, null);
 
          // The format is only applied when a second column exists; an empty word list can yield a
          // table without the value column.
@@ -59,7 +59,7 @@ namespace TalvoDex
             gridDensity[evtArgs.ColumnIndex, evtArgs.RowIndex].Value.ToString());
       }
 
-      private void OnSidebarToggled(object objSender, EventArgs evtArgs)
+      private void OnDocsMenuExpandChange(object objSender, EventArgs evtArgs)
       {
          btnPopupSelectAll.Visible = true;
       }
@@ -242,34 +242,34 @@ namespace TalvoDex
          // but still refreshes the tooltip.
          switch (strControl)
          {
-            case Strings.ColorBoxColorDefault:
+            case Strings.ColorBoxNormalText:
                Options.Instance.Colors.NormalText = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxPunctuation:
+            case Strings.ColorBoxNoSynonym:
                Options.Instance.Colors.NoSynonymFoundText = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxBrackets:
+            case Strings.ColorBoxNoSpelling:
                Options.Instance.Colors.NoSpellingFoundText = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxCharacters:
+            case Strings.ColorBoxHtmlTag:
                Options.Instance.Colors.HTMLTagText = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxPlaceholders:
+            case Strings.ColorBoxSpinLevel1:
                Options.Instance.Colors.SpinLevel1Text = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxConditionals:
+            case Strings.ColorBoxSpinLevel2:
                Options.Instance.Colors.SpinLevel2Text = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxMarkup:
+            case Strings.ColorBoxSpinLevel3:
                Options.Instance.Colors.SpinLevel3Text = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxPragma:
+            case Strings.ColorBoxSpinLevel4:
                Options.Instance.Colors.SpinLevel4Text = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxComment:
+            case Strings.ColorBoxTag:
                Options.Instance.Colors.TagText = cmdDropDown.SelectedColor;
                break;
-            case Strings.ColorBoxCustom:
+            case Strings.ColorBoxProtected:
                Options.Instance.Colors.Protect = cmdDropDown.SelectedColor;
                break;
          }
@@ -354,20 +354,20 @@ namespace TalvoDex
 
          switch (strSetting)
          {
-            case Strings.SettingsAutoChecked:
+            case Strings.SettingsShowQuality:
                Options.Instance.Miscellaneous.QuickSynShowQuality = bSetting;
                // The quick-synonym display options refresh the active document straight away; the
                // other toggles take effect without a refresh.
                BuildSpinners(true);
                break;
-            case Strings.SettingsAutoFavorites:
+            case Strings.SettingsShowFavorites:
                Options.Instance.Miscellaneous.QuickSynShowFav = bSetting;
                BuildSpinners(true);
                break;
-            case Strings.SettingsSkipSelectedWords:
+            case Strings.SettingsSkipNonSynonyms:
                Options.Instance.Miscellaneous.SpinSkipNonSyn = bSetting;
                break;
-            case Strings.SettingsShowWarningsOnClose:
+            case Strings.SettingsShowWarnings:
                Options.Instance.Miscellaneous.ShowWarnings = bSetting;
                break;
             case Strings.SettingsAutoUpdate:
@@ -379,7 +379,7 @@ namespace TalvoDex
             case Strings.SettingsShowProject:
                Options.Instance.Miscellaneous.ShowProjectOnForms = bSetting;
                break;
-            case Strings.SettingsColoring:
+            case Strings.SettingsDisableColoring:
                // The setting stores "disable", so editor highlighting is set to its inverse.
                Options.Instance.Colors.DisableColoring = bSetting;
                foreach (var objMdiChild in MdiChildren)
@@ -434,7 +434,7 @@ namespace TalvoDex
          SuperTooltip.SetSuperTooltip(objSender as IComponent, objSuperTooltipInfo);
       }
 
-      private void OnCloseAllDocuments(object objSender, EventArgs evtArgs)
+      private void OnRefreshDocumentsClicked(object objSender, EventArgs evtArgs)
       {
          foreach (Form objMdiChild in MdiChildren)
          {
@@ -587,14 +587,13 @@ namespace TalvoDex
          }
       }
 
-      private void OnIgnoreChangesEnabled(object objSender, EventArgs evtArgs)
+      private void OnMainWindowLoad(object objSender, EventArgs evtArgs)
       {
-         // IsLoaded is set while changes are being ignored and cleared when they are tracked
-         // again.
+         // IsLoaded is set once the window has loaded and cleared when it starts to close.
          IsLoaded = true;
       }
 
-      private void OnIgnoreChangesDisabled(object objSender, EventArgs evtArgs)
+      private void OnMainWindowClosing(object objSender, EventArgs evtArgs)
       {
          IsLoaded = false;
       }

@@ -205,7 +205,7 @@ namespace TalvoDex
         /// The command parameter decides the scope: true spins every open document, false only the
         /// active one; non-document MDI children are skipped.
         /// </summary>
-        private void ActivateDocuments(object sender, EventArgs e)
+        private void SpinDocuments(object sender, EventArgs e)
         {
             ICommandSource commandSource = sender as ICommandSource;
             // No matching end call is made in this method, so restoring the cursor depends on
@@ -465,7 +465,7 @@ namespace TalvoDex
         /// an unrecognised one leaves the checks unchanged but still refreshes tooltips and copies
         /// tags.
         /// </summary>
-        private void UpdateViewModeItems(object sender, EventArgs e)
+        private void SelectPreviewFormat(object sender, EventArgs e)
         {
             ICommandSource commandSource = sender as ICommandSource;
             frmDocument doc = this.ActiveMdiChild as frmDocument;
@@ -508,7 +508,7 @@ namespace TalvoDex
         /// Styling runs only when the active editor is the document's spin editor and holds text;
         /// the dialog chooses between the whole document and the tagging queue.
         /// </summary>
-        private void ToggleTextSelection(object sender, EventArgs e)
+        private void MarkSynonyms(object sender, EventArgs e)
         {
             frmDocument activeDocument = this.ActiveMdiChild as frmDocument;
             ButtonItem buttonItem = sender as ButtonItem;
@@ -547,7 +547,7 @@ namespace TalvoDex
         {
             buildQuickSpin(forceUpdate);
             LoadSentenceSynonyms(forceUpdate);
-            SpinCurrentText(forceUpdate);
+            BuildSentencePanel(forceUpdate);
             LoadParagraphSynonyms(forceUpdate);
         }
 
@@ -557,24 +557,24 @@ namespace TalvoDex
         /// </summary>
         private void WireUpEvents()
         {
-            lstQuickSpin.VisibleChanged += new EventHandler(this.HandleTimerTick);
+            lstQuickSpin.VisibleChanged += new EventHandler(this.OnQuickSpinListShown);
             // Entering the word list, its button, apply button or filter box all trigger
-            // ReplaceSelection, so focus moving among them re-runs it each time.
-            lstQuickSpin.Enter += new EventHandler(this.ReplaceSelection);
-            btnQuickSpinRateUp.Enter += new EventHandler(this.ReplaceSelection);
-            btnQuickSpinAdd.Enter += new EventHandler(this.ReplaceSelection);
-            txtQuickSpinSynonym.Enter += new EventHandler(this.ReplaceSelection);
-            lstQuickSpin.MouseClick += new MouseEventHandler(this.HandleListMouseHover);
+            // SelectQuickSpinWord, so focus moving among them re-runs it each time.
+            lstQuickSpin.Enter += new EventHandler(this.SelectQuickSpinWord);
+            btnQuickSpinRateUp.Enter += new EventHandler(this.SelectQuickSpinWord);
+            btnQuickSpinAdd.Enter += new EventHandler(this.SelectQuickSpinWord);
+            txtQuickSpinSynonym.Enter += new EventHandler(this.SelectQuickSpinWord);
+            lstQuickSpin.MouseClick += new MouseEventHandler(this.OnQuickSpinListClick);
             lstQuickSpin.MouseDown += new MouseEventHandler(this.ShowRowContextMenu);
             lstQuickSpin.KeyDown += new KeyEventHandler(this.HandleListKeyDown);
             btnModeAll.Click += new EventHandler(this.UpdateToggleButtons);
             btnModeSingle.Click += new EventHandler(this.UpdateToggleButtons);
             btnModeWords.Click += new EventHandler(this.UpdateToggleButtons);
             btnModeWord.Click += new EventHandler(this.UpdateToggleButtons);
-            cmdQuickSpinRateUp.Executed += new EventHandler(this.ReloadDocumentWords);
-            cmdQuickSpinMenu.Executed += new EventHandler(this.HandleCommandClick);
-            cmdQuickSpinAdd.Executed += new EventHandler(this.ApplyFilterText);
-            txtQuickSpinSynonym.KeyDown += new KeyEventHandler(this.HandleEnterKey);
+            cmdQuickSpinRateUp.Executed += new EventHandler(this.RateUpQuickSpinWords);
+            cmdQuickSpinMenu.Executed += new EventHandler(this.OnQuickSpinMenuClick);
+            cmdQuickSpinAdd.Executed += new EventHandler(this.AddQuickSpinSynonym);
+            txtQuickSpinSynonym.KeyDown += new KeyEventHandler(this.OnQuickSpinSynonymKeyDown);
             lstSentenceSynonyms.VisibleChanged += new EventHandler(this.RefreshSentenceSynonyms);
             lstSentenceSynonyms.Enter += new EventHandler(this.SelectSentenceSynonymText);
             AddSynonymButton.Enter += new EventHandler(this.SelectSentenceSynonymText);
@@ -587,15 +587,15 @@ namespace TalvoDex
             lstParagraphSynonyms.Enter += new EventHandler(this.SelectParagraphSynonymText);
             ParagraphTextBox.Enter += new EventHandler(this.SelectParagraphSynonymText);
             AddParagraphSynonymButton.Enter += new EventHandler(this.SelectParagraphSynonymText);
-            ParagraphTextBox.TextChanged += new EventHandler(textBoxParagraphSpin_TextChanged);
+            ParagraphTextBox.TextChanged += new EventHandler(UpdateParagraphButtons);
             ParagraphTextBox.KeyDown += new KeyEventHandler(this.OnParagraphTextKeyDown);
             cmdAddParagraphSynonym.Executed += new EventHandler(this.ApplyParagraphSynonymSelection);
             cmdSpinParagraphSynonym.Executed += new EventHandler(this.LookupParagraphSynonyms);
             lstParagraphSynonyms.VisibleChanged += new EventHandler(this.RefreshParagraphSynonyms);
             lstParagraphSynonyms.MouseDown += new MouseEventHandler(this.ShowParagraphContextMenu);
-            panelSentence.VisibleChanged += new EventHandler(this.OnSynonymPanelShown);
-            cmdRemoveSynonym.Executed += new EventHandler(this.OnSynonymMenuItemApply);
-            cmdFindSynonym.Executed += new EventHandler(this.OnSynonymMenuItemClick);
+            panelSentence.VisibleChanged += new EventHandler(this.OnSentencePanelShown);
+            cmdRemoveSynonym.Executed += new EventHandler(this.OnSynonymsMenuRemove);
+            cmdFindSynonym.Executed += new EventHandler(this.OnSynonymsMenuFind);
 
             appCommandNextDelimitedText.Executed += new EventHandler(NextSentenceButton_Click);
             appCommandPreviousDelimitedText.Executed += new EventHandler(PreviousSentenceButton_Click);

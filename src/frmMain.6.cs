@@ -168,12 +168,12 @@ namespace TalvoDex
 				}
 			}
 			// isFillingQuickSpinList stays true while the list is rebuilt and its selection is set.
-			// HandleListChanged checks it to skip replacements caused by this method rather than
+			// OnQuickSpinSelectionChanged checks it to skip replacements caused by this method rather than
 			// by the user. The handler is also detached for the same span.
 			this.ContextLabel.Text = strDelimitedTextLcase;
 			this.isFillingQuickSpinList = true;
 			this.lstQuickSpin.SelectedItems.Clear();
-			this.lstQuickSpin.SelectedIndexChanged -= this.HandleListChanged;
+			this.lstQuickSpin.SelectedIndexChanged -= this.OnQuickSpinSelectionChanged;
 			this.lstQuickSpin.BeginUpdate();
 			ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
 			this.lstQuickSpin.EnableImage = Options.Instance.Miscellaneous.QuickSynShowQuality;
@@ -328,7 +328,7 @@ namespace TalvoDex
 			this.lstQuickSpin.Refresh();
 			// The handler is reattached only after all selection changes are done, so none of them
 			// trigger a replacement.
-			this.lstQuickSpin.SelectedIndexChanged += this.HandleListChanged;
+			this.lstQuickSpin.SelectedIndexChanged += this.OnQuickSpinSelectionChanged;
 			this.isFillingQuickSpinList = false;
 		}
 		private void UpdateLabelPosition(object sender, EventArgs e)
@@ -350,19 +350,19 @@ namespace TalvoDex
 			// current word, going through the confirmation path.
 			if (this.lstQuickSpin.SelectedIndex >= 0 && this.lstQuickSpin.SelectedIndex < this.lstQuickSpin.Items.Count && !string.IsNullOrEmpty(this.ContextLabel.Text) && !string.IsNullOrEmpty(((ListBoxXRow)this.lstQuickSpin.Items[this.lstQuickSpin.SelectedIndex]).Value))
 			{
-				this.ConfirmReplacement(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[this.lstQuickSpin.SelectedIndex]).Value);
+				this.RemoveLearnedSynonym(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[this.lstQuickSpin.SelectedIndex]).Value);
 			}
 		}
-		private void HandleEnterKey(object sender, KeyEventArgs e)
+		private void OnQuickSpinSynonymKeyDown(object sender, KeyEventArgs e)
 		{
 			Keys keyCode = e.KeyCode;
 			if (keyCode != Keys.Return)
 			{
 				return;
 			}
-			this.ApplyFilterText(this, EventArgs.Empty);
+			this.AddQuickSpinSynonym(this, EventArgs.Empty);
 		}
-		private void ApplyFilterText(object sender, EventArgs e)
+		private void AddQuickSpinSynonym(object sender, EventArgs e)
 		{
 			if (!string.IsNullOrEmpty(this.txtQuickSpinSynonym.Text) && !string.IsNullOrEmpty(this.ContextLabel.Text))
 			{
@@ -420,7 +420,7 @@ namespace TalvoDex
 				this.popupQuickSpinMenu.Popup(Control.MousePosition);
 			}
 		}
-		private void HandleListMouseHover(object sender, MouseEventArgs e)
+		private void OnQuickSpinListClick(object sender, MouseEventArgs e)
 		{
 			int num = this.lstQuickSpin.IndexFromPoint(this.lstQuickSpin.PointToClient(Control.MousePosition));
 			if (num < 0 || num >= this.lstQuickSpin.Items.Count)
@@ -440,7 +440,7 @@ namespace TalvoDex
 				SCThesaurus.ToggleFav(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[num]).Value);
 			}
 		}
-		private void HandleCommandClick(object sender, EventArgs e)
+		private void OnQuickSpinMenuClick(object sender, EventArgs e)
 		{
 			ICommandSource commandSource = sender as ICommandSource;
 			ButtonItem buttonItem = sender as ButtonItem;
@@ -462,7 +462,7 @@ namespace TalvoDex
 				}
 				if (text == "btnRemoveLearnedWord")
 				{
-					this.ConfirmReplacement(this.ContextLabel.Text, this.ContextWordItem.Text);
+					this.RemoveLearnedSynonym(this.ContextLabel.Text, this.ContextWordItem.Text);
 					return;
 				}
 				if (text == "btnSetLearnTypeExactWord")
@@ -471,7 +471,7 @@ namespace TalvoDex
 				}
 			}
 		}
-		private void ReloadDocumentWords(object sender, EventArgs e)
+		private void RateUpQuickSpinWords(object sender, EventArgs e)
 		{
 			List<string> list = new List<string>();
 			foreach (ListBoxXRow row in this.lstQuickSpin.Items)
@@ -513,7 +513,7 @@ namespace TalvoDex
 			}
 			this.IsButtonsUpdating = false;
 		}
-		private void RefreshDocumentState()
+		private void ToggleQuickSpinFocus()
 		{
 			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
 			if (frmDocument == null || !frmDocument.SpinEditor.Visible || !this.lstQuickSpin.Visible)
@@ -531,14 +531,14 @@ namespace TalvoDex
 			frmDocument.SpinEditor.Focus();
 			frmDocument.docCommandNext.Execute();
 		}
-		private void HandleTimerTick(object sender, EventArgs e)
+		private void OnQuickSpinListShown(object sender, EventArgs e)
 		{
 			if (this.lstQuickSpin.Visible)
 			{
 				this.buildQuickSpin(true);
 			}
 		}
-		private void HandleListChanged(object sender, EventArgs e)
+		private void OnQuickSpinSelectionChanged(object sender, EventArgs e)
 		{
 			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
 			if (frmDocument == null || !this.lstQuickSpin.Visible)
@@ -561,7 +561,7 @@ namespace TalvoDex
 				this.buildQuickSpin(true);
 			}
 		}
-		private void ReplaceSelection(object sender, EventArgs e)
+		private void SelectQuickSpinWord(object sender, EventArgs e)
 		{
 			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
 			this.CloseTooltips();
@@ -578,7 +578,7 @@ namespace TalvoDex
 		/// This returns without any change for empty input, or when the warning dialog is shown and
 		/// not confirmed with OK.
 		/// </summary>
-		private void ConfirmReplacement(string strKeyWordText, string altStrWord)
+		private void RemoveLearnedSynonym(string strKeyWordText, string altStrWord)
 		{
 			if (string.IsNullOrEmpty(strKeyWordText) || string.IsNullOrEmpty(altStrWord))
 			{
@@ -589,7 +589,7 @@ namespace TalvoDex
 				frmWarning frmWarning = new frmWarning();
 				try
 				{
-					frmWarning.setMsg("Warning: You have entered data in the 'Add a Keyword Synonym' box.\n\nBut the keyword you entered '" + altStrWord + "'.\n\nIs this an error?\n\nAuto-Learning will be disabled if applicable, to prevent weird synonyms.");
+					frmWarning.SetMessage("Warning: You have entered data in the 'Add a Keyword Synonym' box.\n\nBut the keyword you entered '" + altStrWord + "'.\n\nIs this an error?\n\nAuto-Learning will be disabled if applicable, to prevent weird synonyms.");
 					frmWarning.ShowDialog();
 					if (frmWarning.DialogResult != DialogResult.OK)
 					{

@@ -169,7 +169,7 @@ namespace TalvoDex {
 		}
 
 		// build the synonym lists for the current sentence
-		private void SpinCurrentText(bool force) {
+		private void BuildSentencePanel(bool force) {
 
 			// get document window
 			frmDocument document = ActiveMdiChild as frmDocument;

@@ -13,7 +13,7 @@ namespace TalvoDex
 	{
 		#region Sentence synonyms
 
-		void UpdateSentenceControls()
+		void ToggleSentencePanelFocus()
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
@@ -32,11 +32,11 @@ namespace TalvoDex
 			document.SpinEditor.Focus();
 		}
 
-		void OnSynonymPanelShown(object sender, EventArgs e)
+		void OnSentencePanelShown(object sender, EventArgs e)
 		{
 			if (this.panelSentence.Visible)
 			{
-				this.SpinCurrentText(true);
+				this.BuildSentencePanel(true);
 			}
 		}
 
@@ -359,7 +359,7 @@ namespace TalvoDex
 
 		#region Paragraph synonyms
 
-		void UpdateParagraphControls()
+		void ToggleParagraphFocus()
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 
@@ -458,7 +458,7 @@ namespace TalvoDex
 			this.lstParagraphSynonyms.ClearSelected();
 			this.lstParagraphSynonyms.SelectedIndexChanged += this.OnParagraphSynonymsChanged;
 			this.ParagraphTextBox.Text = "";
-			this.textBoxParagraphSpin_TextChanged(this, EventArgs.Empty);
+			this.UpdateParagraphButtons(this, EventArgs.Empty);
 		}
 
 		void OnParagraphSynonymsChanged(object sender, EventArgs e)
@@ -480,7 +480,7 @@ namespace TalvoDex
 				this.ParagraphTextBox.Text = this.lstParagraphSynonyms.SelectedItem.ToString();
 			}
 
-			this.textBoxParagraphSpin_TextChanged(this, EventArgs.Empty);
+			this.UpdateParagraphButtons(this, EventArgs.Empty);
 		}
 
 		void SelectParagraphSynonymText(object sender, EventArgs e)
@@ -501,7 +501,7 @@ namespace TalvoDex
 			this.ResetEditorSelection();
 		}
 
-		public void textBoxParagraphSpin_TextChanged(object sender, EventArgs e)
+		public void UpdateParagraphButtons(object sender, EventArgs e)
 		{
 			if (this.ParagraphTextBox.Text.IndexOfAny(new char[] { '\r', '\n' }) >= 0)
 			{
@@ -668,7 +668,7 @@ namespace TalvoDex
 			document.UpdateDocumentChanged(true);
 		}
 
-		void OnSynonymMenuItemClick(object sender, EventArgs e)
+		void OnSynonymsMenuFind(object sender, EventArgs e)
 		{
 			frmDocument document = this.ActiveMdiChild as frmDocument;
 			ICommandSource source = sender as ICommandSource;
@@ -697,7 +697,7 @@ namespace TalvoDex
 			this.BuildSpinners(true);
 		}
 
-		void OnSynonymMenuItemApply(object sender, EventArgs e)
+		void OnSynonymsMenuRemove(object sender, EventArgs e)
 		{
 			ICommandSource source = sender as ICommandSource;
 			ButtonItem item = sender as ButtonItem;

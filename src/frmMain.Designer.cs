@@ -27,14 +27,14 @@ namespace TalvoDex
       // Commands shared by ribbon items, menus and panel buttons.
       cmdNewDocument = NewCommand(NewDocument);
       cmdOpenDocument = NewCommand(OpenDocumentFile);
-      cmdRefreshDocuments = NewCommand(OnCloseAllDocuments);
-      cmdClearRecentDocuments = NewCommand(ResetWarnings);
+      cmdRefreshDocuments = NewCommand(OnRefreshDocumentsClicked);
+      cmdClearRecentDocuments = NewCommand(ClearRecentDocuments);
       cmdHelpItem = NewCommand(ShowHelpItem);
       cmdPrintPreview = NewCommand(PrintPreviewDocument);
       cmdDocumentProperties = NewCommand(ShowDocumentProperties);
-      cmdSave = NewCommand(CloseDocumentCommand);
+      cmdSave = NewCommand(SaveDocuments);
       cmdDensityReport = NewCommand(OnDensityReportClicked);
-      cmdAutoProofing = NewCommand(ToggleAutoCorrect);
+      cmdAutoProofing = NewCommand(ToggleAutoProofing);
       cmdPageSetup = NewCommand(ShowPageSetup);
       cmdToggleOption = NewCommand(OnOptionToggled);
       cmdResetWorkspace = NewCommand(OnResetWorkspaceClicked);
@@ -59,7 +59,7 @@ namespace TalvoDex
       cmdWordpressPost = NewCommand(OpenWordpressSubmit);
       cmdExportProject = NewCommand(ExportWithWarnings);
       cmdExportProfiles = NewCommand(OpenExportProfile);
-      cmdSpinDocuments = NewCommand(ActivateDocuments);
+      cmdSpinDocuments = NewCommand(SpinDocuments);
       cmdExport = NewCommand(OpenExport);
       cmdNewProject = NewCommand(OpenProjectNew);
       cmdDocumentInfo = NewCommand(ShowDocumentInfo);
@@ -67,13 +67,13 @@ namespace TalvoDex
       cmdSelectProject = NewCommand(OpenProjectSelect);
       cmdPrint = NewCommand(PrintDocumentCommand);
       cmdOpenCopyscape = NewCommand(OpenCopyscape);
-      cmdMarkSynonyms = NewCommand(ToggleTextSelection);
+      cmdMarkSynonyms = NewCommand(MarkSynonyms);
       cmdAddParagraphSynonym = NewCommand(null);
       cmdUndo = NewCommand(null);
       cmdSpinParagraphSynonym = NewCommand(null);
       cmdSpinSentenceSynonym = NewCommand(null);
-      cmdMultiSynonyms = NewCommand(CloseDocumentWindows);
-      cmdPreviewFormat = NewCommand(UpdateViewModeItems);
+      cmdMultiSynonyms = NewCommand(OnMultiSynonymsClicked);
+      cmdPreviewFormat = NewCommand(SelectPreviewFormat);
       appCommandApplyUpdates = NewCommand(OnGetUpdatesClicked);
       appCommandNextDelimitedText = NewCommand(null);
       appCommandPreviousDelimitedText = NewCommand(null);
@@ -174,10 +174,10 @@ namespace TalvoDex
       AddBar(RibbonPanelView, RibbonBarEditorFont, "Editor Font", cboEditorFont, cboEditorFontSize);
       cboEditorFont.SelectedIndexChanged += new EventHandler(OnFontChanged);
       cboEditorFontSize.SelectedIndexChanged += new EventHandler(OnFontChanged);
-      colorNormalText.Name = Strings.ColorBoxColorDefault; colorNoSynonym.Name = Strings.ColorBoxPunctuation; colorNoSpelling.Name = Strings.ColorBoxBrackets;
-      colorHtmlTag.Name = Strings.ColorBoxCharacters; colorSpinLevel1.Name = Strings.ColorBoxPlaceholders; colorSpinLevel2.Name = Strings.ColorBoxConditionals;
-      colorSpinLevel3.Name = Strings.ColorBoxMarkup; colorSpinLevel4.Name = Strings.ColorBoxPragma; colorTag.Name = Strings.ColorBoxComment;
-      colorProtected.Name = Strings.ColorBoxCustom;
+      colorNormalText.Name = Strings.ColorBoxNormalText; colorNoSynonym.Name = Strings.ColorBoxNoSynonym; colorNoSpelling.Name = Strings.ColorBoxNoSpelling;
+      colorHtmlTag.Name = Strings.ColorBoxHtmlTag; colorSpinLevel1.Name = Strings.ColorBoxSpinLevel1; colorSpinLevel2.Name = Strings.ColorBoxSpinLevel2;
+      colorSpinLevel3.Name = Strings.ColorBoxSpinLevel3; colorSpinLevel4.Name = Strings.ColorBoxSpinLevel4; colorTag.Name = Strings.ColorBoxTag;
+      colorProtected.Name = Strings.ColorBoxProtected;
       colorNormalText.Text = "Normal"; colorNoSynonym.Text = "No Synonym"; colorNoSpelling.Text = "No Spelling"; colorHtmlTag.Text = "HTML";
       colorSpinLevel1.Text = "Level 1"; colorSpinLevel2.Text = "Level 2"; colorSpinLevel3.Text = "Level 3"; colorSpinLevel4.Text = "Level 4";
       colorTag.Text = "Tag"; colorProtected.Text = "Protected";
@@ -210,17 +210,17 @@ namespace TalvoDex
       AddBar(RibbonPanelTools, RibbonBarProjects, "Projects", btnNewProject, btnManageProjects, btnSelectProject, btnTags, btnSignatures, btnSynonymManager);
 
       // Options tab: quick synonym options, spinning options, general options.
-      btnShowQuality = Toggle("Show Quality", Strings.SettingsAutoChecked); btnShowFavorites = Toggle("Show Favorites", Strings.SettingsAutoFavorites);
-      btnSkipNonSynonyms = Toggle("Skip Non-Synonyms", Strings.SettingsSkipSelectedWords);
+      btnShowQuality = Toggle("Show Quality", Strings.SettingsShowQuality); btnShowFavorites = Toggle("Show Favorites", Strings.SettingsShowFavorites);
+      btnSkipNonSynonyms = Toggle("Skip Non-Synonyms", Strings.SettingsSkipNonSynonyms);
       AddBar(RibbonPanelOptions, RibbonBarQuickSynonyms, "Quick Synonyms", btnShowQuality, btnShowFavorites, btnSkipNonSynonyms);
       foreach (int length in new int[] { 2, 3, 4, 5, 6, 7 })
         cboDensityWordLength.Items.Add(new ComboItem(length.ToString(), length.ToString()));
-      btnShowWarnings = Toggle("Show Warnings", Strings.SettingsShowWarningsOnClose);
+      btnShowWarnings = Toggle("Show Warnings", Strings.SettingsShowWarnings);
       AddBar(RibbonPanelOptions, RibbonBarSpinning, "Spinning", cboDensityWordLength, cboMinSpinQuality, btnShowWarnings);
       cboDensityWordLength.SelectedIndexChanged += new EventHandler(OnDensityWordLengthChanged);
       cboMinSpinQuality.SelectedIndexChanged += new EventHandler(OnMinSpinQualityChanged);
       btnAutoUpdates = Toggle("Auto Updates", Strings.SettingsAutoUpdate); btnAutoLearn = Toggle("Auto Learn", Strings.SettingsAutolearn);
-      btnShowProject = Toggle("Show Project", Strings.SettingsShowProject); btnNoColoring = Toggle("No Coloring", Strings.SettingsColoring);
+      btnShowProject = Toggle("Show Project", Strings.SettingsShowProject); btnNoColoring = Toggle("No Coloring", Strings.SettingsDisableColoring);
       btnResetWorkspace = NewButton("Reset Workspace", cmdResetWorkspace, null);
       AddBar(RibbonPanelOptions, RibbonBarGeneral, "General", btnAutoUpdates, btnAutoLearn, btnShowProject, btnNoColoring, btnResetWorkspace);
 
@@ -249,7 +249,7 @@ namespace TalvoDex
       lblPopupHeading.Click += new EventHandler(HandleNoOp);
       popupDocsMenu = NewButton("Document", null, null);
       popupDocsMenu.SubItems.AddRange(new BaseItem[] { lblPopupHeading, btnPopupSelectAll, btnPopupCut, btnPopupCopy, btnPopupPaste });
-      popupDocsMenu.ExpandChange += new EventHandler(OnSidebarToggled);
+      popupDocsMenu.ExpandChange += new EventHandler(OnDocsMenuExpandChange);
       btnQuickSpinFavorite = NewButton("Add to Favorites", cmdQuickSpinMenu, "btnSetLearnTypeSimilarConcepts"); btnQuickSpinAddSynonym = NewButton("Add as Synonym", cmdQuickSpinMenu, "btnSetLearnTypeExactWord");
       btnQuickSpinRemoveLearned = NewButton("Replace Learned Word", cmdQuickSpinMenu, "btnRemoveLearnedWord");
       popupQuickSpinMenu = NewButton("Quick Spin", null, null);
@@ -373,9 +373,9 @@ namespace TalvoDex
       DragEnter += new DragEventHandler(SetDragMoveEffect);
       DragDrop += new DragEventHandler(HandleDragDrop);
       MdiChildActivate += new EventHandler(RefreshActiveDocument);
-      MdiChildActivate += new EventHandler(RefreshViews);
-      Load += new EventHandler(OnIgnoreChangesEnabled);
-      FormClosing += new FormClosingEventHandler(OnIgnoreChangesDisabled);
+      MdiChildActivate += new EventHandler(CloseSearchForms);
+      Load += new EventHandler(OnMainWindowLoad);
+      FormClosing += new FormClosingEventHandler(OnMainWindowClosing);
 
       // Thesaurus updates and licence state.
       SCThesaurus.UpdatesAvailableEvent += new UpdatesAvailableHandler(OnUpdateCheckFinished);

@@ -537,11 +537,11 @@ namespace TalvoDex
 
       // The status is set before and after InitializeComponent so the splash screen reports
       // progress while the form is built.
-      SplashScreen.UpdateSpashScreenStatus(ResourceStrings.GetLocalizedString(65));
+      SplashScreen.UpdateSplashScreenStatus(ResourceStrings.GetLocalizedString(65));
       // InitializeComponent creates the ribbon, docked panels and other controls. Nothing below
       // that touches controls may be moved above it.
       InitializeComponent();
-      SplashScreen.UpdateSpashScreenStatus(ResourceStrings.GetLocalizedString(54364));
+      SplashScreen.UpdateSplashScreenStatus(ResourceStrings.GetLocalizedString(54364));
 
       // Saved options are read from the application data folder. If the file is missing,
       // unreadable or not valid XML for Options, the exception is caught and the shared options
@@ -589,11 +589,11 @@ namespace TalvoDex
       DotNetBarManager.LayoutDefinition = Options.Instance.GUI.BarLayout;
       Options.Instance.GUI.RestoreWindowPosition(this);
       ApplyOptionsToControls();
-      RebuildMenuItems();
+      RebuildRecentDocumentItems();
 
       // Commands sent by other processes arrive through the pipe and run on this window's thread.
       PipeListener = new PipeListener(this, WriteBufferSize, ReadBufferSize, (int)ReadBufferSize, false);
-      foreach (string command in new string[] { Resources.PipeCommandLoad, Resources.PipeCommandSave, Resources.PipeCommandClose, Resources.PipeCommandSpin, Resources.PipeCommandFirst, Resources.PipeCommandSecond, Resources.PipeCommandExit })
+      foreach (string command in new string[] { Resources.PipeCommandLoad, Resources.PipeCommandSave, Resources.PipeCommandClose, Resources.PipeCommandSpin, Resources.PipeCommandSpinFav, Resources.PipeCommandSpinExport, Resources.PipeCommandExit })
         PipeListener.RegisterCommand(command);
       PipeListener.CommandReceived += new PipeListener.ListenerEventHandler(HandlePipeCommand);
 

@@ -57,7 +57,7 @@ namespace TalvoDex
             get { return DialogResult; }
         }
 
-        public void setMsg(string message)
+        public void SetMessage(string message)
         {
             lblMessage.Text = message;
         }

@@ -36,8 +36,8 @@ namespace TalvoDex.Properties
         internal static string PipeCommandSave { get { return AppConstants.FileSaveCommand; } }
         internal static string PipeCommandClose { get { return AppConstants.FileCloseCommand; } }
         internal static string PipeCommandSpin { get { return AppConstants.SpinGlobalCommand; } }
-        internal static string PipeCommandFirst { get { return AppConstants.SpinFavCommand; } }
-        internal static string PipeCommandSecond { get { return AppConstants.SpinExportCommand; } }
+        internal static string PipeCommandSpinFav { get { return AppConstants.SpinFavCommand; } }
+        internal static string PipeCommandSpinExport { get { return AppConstants.SpinExportCommand; } }
         internal static string PipeCommandExit { get { return AppConstants.AppCloseCommand; } }
 
         // Icons of the log entry types.

@@ -230,7 +230,7 @@ namespace TalvoDex.Tests
             {
                 doc.Text = Path.Combine(folder, "first.txt");
                 Answer(DialogResult.OK, dialog => ((IButtonControl)dialog.AcceptButton).PerformClick());
-                typeof(frmMain).GetMethod("CloseDocumentCommand", Any).Invoke(TestSupport.Main, new object[] { Field<ButtonItem>("btnMenuSave"), EventArgs.Empty });
+                typeof(frmMain).GetMethod("SaveDocuments", Any).Invoke(TestSupport.Main, new object[] { Field<ButtonItem>("btnMenuSave"), EventArgs.Empty });
                 TestSupport.Pump();
                 Assert.Equal("Saved {once|first}.", File.ReadAllText(doc.FileName));
                 Assert.Equal(2, Directory.GetFiles(folder).Length);

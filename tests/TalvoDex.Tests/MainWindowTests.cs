@@ -200,7 +200,7 @@ namespace TalvoDex.Tests
         {
             Options.Instance.Miscellaneous.ShowWarnings = true;
             Options.Instance.Miscellaneous.AutoLearn = true;
-            Call("UpdateMiscellaneousEntry", "notes.txt", "/tmp/notes.txt", true);
+            Call("UpdateRecentDocument", "notes.txt", "/tmp/notes.txt", true);
 
             WhileOpen<frmWarning>(() => Field<ButtonItem>("btnResetWorkspace").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
             WhileOpen<frmWarning>(() => Field<ButtonItem>("btnMenuClearRecentDocuments").PerformClick(), warning => Button(warning, DialogResult.Cancel).PerformClick());
@@ -225,21 +225,21 @@ namespace TalvoDex.Tests
             Options.Instance.Miscellaneous.FileList = new List<NamedTextPair>();
             try
             {
-                Call("UpdateMiscellaneousEntry", "a.txt", "/one/a.txt", true);
-                Call("UpdateMiscellaneousEntry", "b.txt", "/one/b.txt", true);
-                Call("UpdateMiscellaneousEntry", "A.TXT", "/two/A.TXT", true);
+                Call("UpdateRecentDocument", "a.txt", "/one/a.txt", true);
+                Call("UpdateRecentDocument", "b.txt", "/one/b.txt", true);
+                Call("UpdateRecentDocument", "A.TXT", "/two/A.TXT", true);
                 Assert.Equal(new[] { "/two/A.TXT", "/one/b.txt" }, Options.Instance.Miscellaneous.FileList.Select(e => e.Text));
                 Assert.Equal("/two/A.TXT", Field<ButtonItem>("btnRecentDocument1").CommandParameter);
                 Assert.EndsWith("b.txt", Field<ButtonItem>("btnRecentDocument2").Text);
                 Assert.False(Field<ButtonItem>("btnRecentDocument3").Enabled);
 
-                Call("UpdateMiscellaneousEntry", "a.txt", null, false);
+                Call("UpdateRecentDocument", "a.txt", null, false);
                 Assert.Equal(new[] { "b.txt" }, Options.Instance.Miscellaneous.FileList.Select(e => e.Name));
             }
             finally
             {
                 Options.Instance.Miscellaneous.FileList = before;
-                Call("RebuildMenuItems");
+                Call("RebuildRecentDocumentItems");
             }
         }
 

@@ -232,9 +232,9 @@ namespace TalvoDex.Tests
                 list.EnableImage2 = true;
                 int icon = list.ImageSize.Height;
                 Cursor.Position = list.PointToScreen(list.GetItemRectangle(0).Location + new Size(icon + icon / 2, 2));
-                Call("HandleListMouseHover", list, new MouseEventArgs(MouseButtons.Left, 1, icon / 2, 2, 0));
+                Call("OnQuickSpinListClick", list, new MouseEventArgs(MouseButtons.Left, 1, icon / 2, 2, 0));
                 Assert.Equal(QualityRating.None, SCThesaurus.GetSingleSynonymDetails("brisk", "nimble") & QualityRating.Favorite);
-                Call("HandleListMouseHover", list, new MouseEventArgs(MouseButtons.Left, 1, icon + icon / 2, 2, 0));
+                Call("OnQuickSpinListClick", list, new MouseEventArgs(MouseButtons.Left, 1, icon + icon / 2, 2, 0));
                 Assert.Equal(QualityRating.Favorite, SCThesaurus.GetSingleSynonymDetails("brisk", "nimble") & QualityRating.Favorite);
             }
         }
