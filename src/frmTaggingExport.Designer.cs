@@ -6,11 +6,11 @@ namespace TalvoDex
 	{
 		private System.ComponentModel.IContainer components;
 
-		private DevComponents.DotNetBar.Controls.GroupPanel groupPanel1;
+		private DevComponents.DotNetBar.Controls.GroupPanel separatorPanel;
 		private System.Windows.Forms.RadioButton taggingApplicationOption;
-		private System.Windows.Forms.TextBox taggingServerPort;
-		private System.Windows.Forms.RadioButton taggingServerIP;
-		private System.Windows.Forms.RadioButton taggingFileOption;
+		private System.Windows.Forms.TextBox taggingCustomSeparator;
+		private System.Windows.Forms.RadioButton taggingCustomOption;
+		private System.Windows.Forms.RadioButton taggingDefaultOption;
 		private System.Windows.Forms.RadioButton taggingCommaOption;
 		private DevComponents.DotNetBar.ButtonX taggingCancel;
 		private DevComponents.DotNetBar.ButtonX taggingExport;
@@ -18,54 +18,54 @@ namespace TalvoDex
 
 		private void InitializeComponent()
 		{
-			this.groupPanel1 = new DevComponents.DotNetBar.Controls.GroupPanel();
+			this.separatorPanel = new DevComponents.DotNetBar.Controls.GroupPanel();
 			this.taggingApplicationOption = new System.Windows.Forms.RadioButton();
-			this.taggingServerPort = new System.Windows.Forms.TextBox();
-			this.taggingServerIP = new System.Windows.Forms.RadioButton();
-			this.taggingFileOption = new System.Windows.Forms.RadioButton();
+			this.taggingCustomSeparator = new System.Windows.Forms.TextBox();
+			this.taggingCustomOption = new System.Windows.Forms.RadioButton();
+			this.taggingDefaultOption = new System.Windows.Forms.RadioButton();
 			this.taggingCommaOption = new System.Windows.Forms.RadioButton();
 			this.taggingCancel = new DevComponents.DotNetBar.ButtonX();
 			this.taggingExport = new DevComponents.DotNetBar.ButtonX();
 			this.taggingAdaptive = new DevComponents.DotNetBar.Controls.CheckBoxX();
-			this.groupPanel1.SuspendLayout();
+			this.separatorPanel.SuspendLayout();
 			this.SuspendLayout();
 			// 
-			// groupPanel1
+			// separatorPanel
 			// 
-			this.groupPanel1.CanvasColor = System.Drawing.SystemColors.Control;
-			this.groupPanel1.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-			this.groupPanel1.Controls.Add(this.taggingApplicationOption);
-			this.groupPanel1.Controls.Add(this.taggingServerPort);
-			this.groupPanel1.Controls.Add(this.taggingServerIP);
-			this.groupPanel1.Controls.Add(this.taggingFileOption);
-			this.groupPanel1.Controls.Add(this.taggingCommaOption);
-			this.groupPanel1.Location = new System.Drawing.Point(12, 12);
-			this.groupPanel1.Name = ResourceStrings.GetLocalizedString(56355);
-			this.groupPanel1.Size = new System.Drawing.Size(171, 74);
-			this.groupPanel1.Style.BackColor2SchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground2;
-			this.groupPanel1.Style.BackColorGradientAngle = 90;
-			this.groupPanel1.Style.BackColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground;
-			this.groupPanel1.Style.BorderBottom = DevComponents.DotNetBar.eStyleBorderType.Solid;
-			this.groupPanel1.Style.BorderBottomWidth = 1;
-			this.groupPanel1.Style.BorderColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBorder;
-			this.groupPanel1.Style.BorderLeft = DevComponents.DotNetBar.eStyleBorderType.Solid;
-			this.groupPanel1.Style.BorderLeftWidth = 1;
-			this.groupPanel1.Style.BorderRight = DevComponents.DotNetBar.eStyleBorderType.Solid;
-			this.groupPanel1.Style.BorderRightWidth = 1;
-			this.groupPanel1.Style.BorderTop = DevComponents.DotNetBar.eStyleBorderType.Solid;
-			this.groupPanel1.Style.BorderTopWidth = 1;
-			this.groupPanel1.Style.Class = "";
-			this.groupPanel1.Style.CornerDiameter = 4;
-			this.groupPanel1.Style.CornerType = DevComponents.DotNetBar.eCornerType.Rounded;
-			this.groupPanel1.Style.TextAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Center;
-			this.groupPanel1.Style.TextColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelText;
-			this.groupPanel1.Style.TextLineAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Near;
-			this.groupPanel1.StyleMouseDown.Class = "";
-			this.groupPanel1.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-			this.groupPanel1.StyleMouseOver.Class = "";
-			this.groupPanel1.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-			this.groupPanel1.TabIndex = 2;
-			this.groupPanel1.Text = ResourceStrings.GetLocalizedString(65449);
+			this.separatorPanel.CanvasColor = System.Drawing.SystemColors.Control;
+			this.separatorPanel.ColorSchemeStyle = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
+			this.separatorPanel.Controls.Add(this.taggingApplicationOption);
+			this.separatorPanel.Controls.Add(this.taggingCustomSeparator);
+			this.separatorPanel.Controls.Add(this.taggingCustomOption);
+			this.separatorPanel.Controls.Add(this.taggingDefaultOption);
+			this.separatorPanel.Controls.Add(this.taggingCommaOption);
+			this.separatorPanel.Location = new System.Drawing.Point(12, 12);
+			this.separatorPanel.Name = ResourceStrings.GetLocalizedString(56355);
+			this.separatorPanel.Size = new System.Drawing.Size(171, 74);
+			this.separatorPanel.Style.BackColor2SchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground2;
+			this.separatorPanel.Style.BackColorGradientAngle = 90;
+			this.separatorPanel.Style.BackColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBackground;
+			this.separatorPanel.Style.BorderBottom = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			this.separatorPanel.Style.BorderBottomWidth = 1;
+			this.separatorPanel.Style.BorderColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelBorder;
+			this.separatorPanel.Style.BorderLeft = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			this.separatorPanel.Style.BorderLeftWidth = 1;
+			this.separatorPanel.Style.BorderRight = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			this.separatorPanel.Style.BorderRightWidth = 1;
+			this.separatorPanel.Style.BorderTop = DevComponents.DotNetBar.eStyleBorderType.Solid;
+			this.separatorPanel.Style.BorderTopWidth = 1;
+			this.separatorPanel.Style.Class = "";
+			this.separatorPanel.Style.CornerDiameter = 4;
+			this.separatorPanel.Style.CornerType = DevComponents.DotNetBar.eCornerType.Rounded;
+			this.separatorPanel.Style.TextAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Center;
+			this.separatorPanel.Style.TextColorSchemePart = DevComponents.DotNetBar.eColorSchemePart.PanelText;
+			this.separatorPanel.Style.TextLineAlignment = DevComponents.DotNetBar.eStyleTextAlignment.Near;
+			this.separatorPanel.StyleMouseDown.Class = "";
+			this.separatorPanel.StyleMouseDown.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			this.separatorPanel.StyleMouseOver.Class = "";
+			this.separatorPanel.StyleMouseOver.CornerType = DevComponents.DotNetBar.eCornerType.Square;
+			this.separatorPanel.TabIndex = 2;
+			this.separatorPanel.Text = ResourceStrings.GetLocalizedString(65449);
 			// 
 			// taggingApplicationOption
 			// 
@@ -78,37 +78,37 @@ namespace TalvoDex
 			this.taggingApplicationOption.Text = ResourceStrings.GetLocalizedString(70127);
 			this.taggingApplicationOption.UseVisualStyleBackColor = false;
 			// 
-			// taggingServerPort
+			// taggingCustomSeparator
 			// 
-			this.taggingServerPort.Location = new System.Drawing.Point(131, 25);
-			this.taggingServerPort.MaxLength = 1;
-			this.taggingServerPort.Name = ResourceStrings.GetLocalizedString(70134);
-			this.taggingServerPort.Size = new System.Drawing.Size(24, 20);
-			this.taggingServerPort.TabIndex = 4;
+			this.taggingCustomSeparator.Location = new System.Drawing.Point(131, 25);
+			this.taggingCustomSeparator.MaxLength = 1;
+			this.taggingCustomSeparator.Name = ResourceStrings.GetLocalizedString(70134);
+			this.taggingCustomSeparator.Size = new System.Drawing.Size(24, 20);
+			this.taggingCustomSeparator.TabIndex = 4;
 			// 
-			// taggingServerIP
+			// taggingCustomOption
 			// 
-			this.taggingServerIP.AutoSize = true;
-			this.taggingServerIP.BackColor = System.Drawing.Color.Transparent;
-			this.taggingServerIP.Location = new System.Drawing.Point(71, 26);
-			this.taggingServerIP.Name = ResourceStrings.GetLocalizedString(70167);
-			this.taggingServerIP.Size = new System.Drawing.Size(54, 17);
-			this.taggingServerIP.TabIndex = 3;
-			this.taggingServerIP.Text = ResourceStrings.GetLocalizedString(70200);
-			this.taggingServerIP.UseVisualStyleBackColor = false;
+			this.taggingCustomOption.AutoSize = true;
+			this.taggingCustomOption.BackColor = System.Drawing.Color.Transparent;
+			this.taggingCustomOption.Location = new System.Drawing.Point(71, 26);
+			this.taggingCustomOption.Name = ResourceStrings.GetLocalizedString(70167);
+			this.taggingCustomOption.Size = new System.Drawing.Size(54, 17);
+			this.taggingCustomOption.TabIndex = 3;
+			this.taggingCustomOption.Text = ResourceStrings.GetLocalizedString(70200);
+			this.taggingCustomOption.UseVisualStyleBackColor = false;
 			// 
-			// taggingFileOption
+			// taggingDefaultOption
 			// 
-			this.taggingFileOption.AutoSize = true;
-			this.taggingFileOption.BackColor = System.Drawing.Color.Transparent;
-			this.taggingFileOption.Checked = true;
-			this.taggingFileOption.Location = new System.Drawing.Point(5, 3);
-			this.taggingFileOption.Name = ResourceStrings.GetLocalizedString(70213);
-			this.taggingFileOption.Size = new System.Drawing.Size(60, 17);
-			this.taggingFileOption.TabIndex = 1;
-			this.taggingFileOption.TabStop = true;
-			this.taggingFileOption.Text = ResourceStrings.GetLocalizedString(70246);
-			this.taggingFileOption.UseVisualStyleBackColor = false;
+			this.taggingDefaultOption.AutoSize = true;
+			this.taggingDefaultOption.BackColor = System.Drawing.Color.Transparent;
+			this.taggingDefaultOption.Checked = true;
+			this.taggingDefaultOption.Location = new System.Drawing.Point(5, 3);
+			this.taggingDefaultOption.Name = ResourceStrings.GetLocalizedString(70213);
+			this.taggingDefaultOption.Size = new System.Drawing.Size(60, 17);
+			this.taggingDefaultOption.TabIndex = 1;
+			this.taggingDefaultOption.TabStop = true;
+			this.taggingDefaultOption.Text = ResourceStrings.GetLocalizedString(70246);
+			this.taggingDefaultOption.UseVisualStyleBackColor = false;
 			// 
 			// taggingCommaOption
 			// 
@@ -174,7 +174,7 @@ namespace TalvoDex
 			this.Controls.Add(this.taggingAdaptive);
 			this.Controls.Add(this.taggingExport);
 			this.Controls.Add(this.taggingCancel);
-			this.Controls.Add(this.groupPanel1);
+			this.Controls.Add(this.separatorPanel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
@@ -183,8 +183,8 @@ namespace TalvoDex
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.Text = ResourceStrings.GetLocalizedString(70440);
-			this.groupPanel1.ResumeLayout(false);
-			this.groupPanel1.PerformLayout();
+			this.separatorPanel.ResumeLayout(false);
+			this.separatorPanel.PerformLayout();
 			this.ResumeLayout(false);
 		}
 	}

@@ -26,18 +26,18 @@ namespace TalvoDex
 
 		private void taggingExport_Click(object sender, System.EventArgs e)
 		{
-			SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+			SaveFileDialog saveFileDialog = new SaveFileDialog();
 
-			saveFileDialog1.Title = ResourceStrings.GetLocalizedString(69669);
-			saveFileDialog1.FilterIndex = 1;
-			saveFileDialog1.OverwritePrompt = true;
+			saveFileDialog.Title = ResourceStrings.GetLocalizedString(69669);
+			saveFileDialog.FilterIndex = 1;
+			saveFileDialog.OverwritePrompt = true;
 
 			// If the export throws, the exception escapes before Close, so the dialog stays open.
-			if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+			if (saveFileDialog.ShowDialog() == DialogResult.OK)
 			{
 				// Write the export.
 
-				Export(saveFileDialog1.FileName);
+				Export(saveFileDialog.FileName);
 
 				// Done.
 
@@ -59,33 +59,33 @@ namespace TalvoDex
 				return;
 			}
 
-			string concap = ResourceStrings.GetLocalizedString(52219);
+			string separator = ResourceStrings.GetLocalizedString(52219);
 
 			if (taggingCommaOption.Checked)
 			{
-				concap = ResourceStrings.GetLocalizedString(70461);
+				separator = ResourceStrings.GetLocalizedString(70461);
 			}
 			else if (taggingApplicationOption.Checked)
 			{
-				concap = ResourceStrings.GetLocalizedString(70464);
+				separator = ResourceStrings.GetLocalizedString(70464);
 			}
-			else if (taggingServerIP.Checked)
+			else if (taggingCustomOption.Checked)
 			{
 				// The custom box holds at most one character (MaxLength 1); an empty box, or one
 				// matching this resource string, keeps the default separator.
-				if (!String.IsNullOrEmpty(taggingServerPort.Text) && taggingServerPort.Text != ResourceStrings.GetLocalizedString(54777))
+				if (!String.IsNullOrEmpty(taggingCustomSeparator.Text) && taggingCustomSeparator.Text != ResourceStrings.GetLocalizedString(54777))
 				{
-					concap = taggingServerPort.Text;
+					separator = taggingCustomSeparator.Text;
 				}
 			}
 
-			StreamWriter sw = null;
+			StreamWriter writer = null;
 
 			try
 			{
 				// This overwrites any existing file; if adaptive output is off, the file is left
 				// empty.
-				sw = new StreamWriter(path);
+				writer = new StreamWriter(path);
 
 				if (taggingAdaptive.Checked)
 				{
@@ -110,12 +110,12 @@ namespace TalvoDex
 						{
 							// The first flag keeps the separator out of the leading position, so
 							// tags A, B and C with ";" give "A;B;C".
-							sectionNameLine = sectionNameLine + (first ? "" : concap) + tagOption.TagName;
+							sectionNameLine = sectionNameLine + (first ? "" : separator) + tagOption.TagName;
 
 							first = false;
 						}
 
-						sw.WriteLine(sectionNameLine);
+						writer.WriteLine(sectionNameLine);
 
 						// Tags' values.
 
@@ -130,20 +130,20 @@ namespace TalvoDex
 							foreach (ExportTagOptions tagOption in exportSection.TagValues)
 							{
 								// Text of the tag value.
-								line = line + (first ? "" : concap) + tagOption.Values[tagIndex];
+								line = line + (first ? "" : separator) + tagOption.Values[tagIndex];
 
 								first = false;
 							}
 
-							sw.WriteLine(line);
+							writer.WriteLine(line);
 						}
 					}
 				}
 			}
 			finally
 			{
-				if (sw != null)
-					sw.Close();
+				if (writer != null)
+					writer.Close();
 			}
 		}
 	}

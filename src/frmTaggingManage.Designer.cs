@@ -12,9 +12,9 @@ namespace TalvoDex
     public sealed partial class frmTaggingManage : Office2007Form
     {
         private IContainer components;
-        private DataGridViewX dgrdGrid;
+        private DataGridViewX grdTags;
         private ButtonX btnAdd;
-        private TextBoxX tbAddOption;
+        private TextBoxX tbNewTag;
         private ContextMenuBar contextMenuBar;
         private ButtonItem contextItem;
         private ButtonItem btnRemove;
@@ -38,16 +38,16 @@ namespace TalvoDex
             {
                 if (Options.Instance.Export.Tags[i].ProjectGuid == Options.Instance.Project.ActiveProject)
                 {
-                    foreach (ExportTagOptions etoExportTagOption in Options.Instance.Export.Tags[i].TagValues)
+                    foreach (ExportTagOptions tagOption in Options.Instance.Export.Tags[i].TagValues)
                     {
-                        dgrdGrid.Columns.Add(etoExportTagOption.TagName, etoExportTagOption.TagName);
-                        if (etoExportTagOption.Values != null)
+                        grdTags.Columns.Add(tagOption.TagName, tagOption.TagName);
+                        if (tagOption.Values != null)
                         {
-                            for (int s = 0; s < etoExportTagOption.Values.Count; s++)
+                            for (int row = 0; row < tagOption.Values.Count; row++)
                             {
-                                if (dgrdGrid.Rows.Count <= s + 1)
-                                    dgrdGrid.Rows.Add();
-                                dgrdGrid.Rows[s].Cells[etoExportTagOption.TagName].Value = etoExportTagOption.Values[s];
+                                if (grdTags.Rows.Count <= row + 1)
+                                    grdTags.Rows.Add();
+                                grdTags.Rows[row].Cells[tagOption.TagName].Value = tagOption.Values[row];
                             }
                         }
                     }
@@ -59,49 +59,49 @@ namespace TalvoDex
 
         private void InitializeComponent()
         {
-            DataGridViewCellStyle dataGridViewCellStyle1 = new DataGridViewCellStyle();
+            DataGridViewCellStyle cellStyle = new DataGridViewCellStyle();
             ComponentResourceManager resources = new ComponentResourceManager(typeof(frmTaggingManage));
-            this.dgrdGrid = new DataGridViewX();
+            this.grdTags = new DataGridViewX();
             this.btnAdd = new ButtonX();
-            this.tbAddOption = new TextBoxX();
+            this.tbNewTag = new TextBoxX();
             this.contextMenuBar = new ContextMenuBar();
             this.contextItem = new ButtonItem();
             this.btnRemove = new ButtonItem();
             this.btnOk = new ButtonX();
             this.btnApply = new ButtonX();
             this.btnCancel = new ButtonX();
-            ((ISupportInitialize)(this.dgrdGrid)).BeginInit();
+            ((ISupportInitialize)(this.grdTags)).BeginInit();
             ((ISupportInitialize)(this.contextMenuBar)).BeginInit();
             this.SuspendLayout();
             // 
-            // dgrdGrid
+            // grdTags
             // 
-            this.dgrdGrid.AllowUserToOrderColumns = true;
-            this.dgrdGrid.AllowUserToResizeRows = false;
-            this.dgrdGrid.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.dgrdGrid.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
-            this.dgrdGrid.BackgroundColor = SystemColors.Window;
-            this.dgrdGrid.BorderStyle = BorderStyle.Fixed3D;
-            this.dgrdGrid.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleLeft;
-            dataGridViewCellStyle1.BackColor = SystemColors.Window;
-            dataGridViewCellStyle1.Font = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            dataGridViewCellStyle1.ForeColor = SystemColors.ControlText;
-            dataGridViewCellStyle1.SelectionBackColor = SystemColors.Highlight;
-            dataGridViewCellStyle1.SelectionForeColor = SystemColors.ControlText;
-            dataGridViewCellStyle1.WrapMode = DataGridViewTriState.False;
-            this.dgrdGrid.DefaultCellStyle = dataGridViewCellStyle1;
-            this.dgrdGrid.GridColor = Color.FromArgb(170, 170, 170);
-            this.dgrdGrid.HighlightSelectedColumnHeaders = false;
-            this.dgrdGrid.Location = new Point(12, 12);
-            this.dgrdGrid.MultiSelect = false;
-            this.dgrdGrid.Name = ResourceStrings.GetLocalizedString(895);
-            this.dgrdGrid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            this.dgrdGrid.Size = new Size(392, 292);
-            this.dgrdGrid.TabIndex = 0;
-            this.dgrdGrid.CellMouseDown += new DataGridViewCellMouseEventHandler(this.dgrdGrid_CellMouseDown);
-            this.dgrdGrid.CellValueChanged += new DataGridViewCellEventHandler(this.dgrdGrid_CellValueChanged);
-            this.dgrdGrid.RowsRemoved += new DataGridViewRowsRemovedEventHandler(this.dgrdGrid_RowsRemoved);
+            this.grdTags.AllowUserToOrderColumns = true;
+            this.grdTags.AllowUserToResizeRows = false;
+            this.grdTags.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.grdTags.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
+            this.grdTags.BackgroundColor = SystemColors.Window;
+            this.grdTags.BorderStyle = BorderStyle.Fixed3D;
+            this.grdTags.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            cellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
+            cellStyle.BackColor = SystemColors.Window;
+            cellStyle.Font = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            cellStyle.ForeColor = SystemColors.ControlText;
+            cellStyle.SelectionBackColor = SystemColors.Highlight;
+            cellStyle.SelectionForeColor = SystemColors.ControlText;
+            cellStyle.WrapMode = DataGridViewTriState.False;
+            this.grdTags.DefaultCellStyle = cellStyle;
+            this.grdTags.GridColor = Color.FromArgb(170, 170, 170);
+            this.grdTags.HighlightSelectedColumnHeaders = false;
+            this.grdTags.Location = new Point(12, 12);
+            this.grdTags.MultiSelect = false;
+            this.grdTags.Name = ResourceStrings.GetLocalizedString(895);
+            this.grdTags.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            this.grdTags.Size = new Size(392, 292);
+            this.grdTags.TabIndex = 0;
+            this.grdTags.CellMouseDown += new DataGridViewCellMouseEventHandler(this.grdTags_CellMouseDown);
+            this.grdTags.CellValueChanged += new DataGridViewCellEventHandler(this.grdTags_CellValueChanged);
+            this.grdTags.RowsRemoved += new DataGridViewRowsRemovedEventHandler(this.grdTags_RowsRemoved);
             // 
             // btnAdd
             // 
@@ -115,24 +115,24 @@ namespace TalvoDex
             this.btnAdd.Style = eDotNetBarStyle.StyleManagerControlled;
             this.btnAdd.TabIndex = 6;
             this.btnAdd.Text = ResourceStrings.GetLocalizedString(47375);
-            this.btnAdd.Click += new EventHandler(this.AddOptionPopup_ItemClick);
+            this.btnAdd.Click += new EventHandler(this.btnAdd_Click);
             // 
-            // tbAddOption
+            // tbNewTag
             // 
-            this.tbAddOption.AcceptsReturn = true;
-            this.tbAddOption.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.tbAddOption.Border.Class = ResourceStrings.GetLocalizedString(4506);
-            this.tbAddOption.Border.CornerType = eCornerType.Square;
-            this.tbAddOption.Location = new Point(12, 310);
-            this.tbAddOption.Multiline = true;
-            this.tbAddOption.Name = ResourceStrings.GetLocalizedString(74170);
-            this.tbAddOption.Size = new Size(317, 20);
-            this.tbAddOption.TabIndex = 5;
-            this.tbAddOption.WatermarkBehavior = eWatermarkBehavior.HideNonEmpty;
-            this.tbAddOption.WatermarkFont = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
-            this.tbAddOption.WatermarkText = ResourceStrings.GetLocalizedString(74197);
-            this.tbAddOption.KeyDown += new KeyEventHandler(this.CheckKey);
-            this.tbAddOption.TextChanged += new EventHandler(this.tbAddOption_TextChanged);
+            this.tbNewTag.AcceptsReturn = true;
+            this.tbNewTag.Anchor = AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.tbNewTag.Border.Class = ResourceStrings.GetLocalizedString(4506);
+            this.tbNewTag.Border.CornerType = eCornerType.Square;
+            this.tbNewTag.Location = new Point(12, 310);
+            this.tbNewTag.Multiline = true;
+            this.tbNewTag.Name = ResourceStrings.GetLocalizedString(74170);
+            this.tbNewTag.Size = new Size(317, 20);
+            this.tbNewTag.TabIndex = 5;
+            this.tbNewTag.WatermarkBehavior = eWatermarkBehavior.HideNonEmpty;
+            this.tbNewTag.WatermarkFont = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.tbNewTag.WatermarkText = ResourceStrings.GetLocalizedString(74197);
+            this.tbNewTag.KeyDown += new KeyEventHandler(this.CheckKey);
+            this.tbNewTag.TextChanged += new EventHandler(this.tbNewTag_TextChanged);
             // 
             // contextMenuBar
             // 
@@ -216,8 +216,8 @@ namespace TalvoDex
             this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.contextMenuBar);
             this.Controls.Add(this.btnAdd);
-            this.Controls.Add(this.tbAddOption);
-            this.Controls.Add(this.dgrdGrid);
+            this.Controls.Add(this.tbNewTag);
+            this.Controls.Add(this.grdTags);
             this.DoubleBuffered = true;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
@@ -229,21 +229,21 @@ namespace TalvoDex
             this.Text = ResourceStrings.GetLocalizedString(31057);
             this.FormClosing += new FormClosingEventHandler(this.frmTaggingManage_FormClosing);
             this.Load += new EventHandler(this.frmTaggingManage_Load);
-            ((ISupportInitialize)(this.dgrdGrid)).EndInit();
+            ((ISupportInitialize)(this.grdTags)).EndInit();
             ((ISupportInitialize)(this.contextMenuBar)).EndInit();
             this.ResumeLayout(false);
         }
 
         private void btnRemove_Click(object sender, EventArgs e)
         {
-            dgrdGrid.Columns.Remove(LastSelected);
+            grdTags.Columns.Remove(LastSelected);
             btnOk.Enabled = true; btnApply.Enabled = true;
         }
 
-        private void AddOptionPopup_ItemClick(object Sender, EventArgs E)
+        private void btnAdd_Click(object Sender, EventArgs E)
         {
-            dgrdGrid.Columns.Add(tbAddOption.Text.Trim(), tbAddOption.Text.Trim());
-            tbAddOption.Text = "";
+            grdTags.Columns.Add(tbNewTag.Text.Trim(), tbNewTag.Text.Trim());
+            tbNewTag.Text = "";
             btnOk.Enabled = true; btnApply.Enabled = true;
         }
 
@@ -255,16 +255,16 @@ namespace TalvoDex
                 e.SuppressKeyPress = true;
                 if (btnAdd.Enabled)
                 {
-                    AddOptionPopup_ItemClick(this, System.EventArgs.Empty);
+                    btnAdd_Click(this, System.EventArgs.Empty);
                 }
                 else
                 {
-                    tbAddOption.Text = "";
+                    tbNewTag.Text = "";
                 }
             }
         }
 
-        private void dgrdGrid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
+        private void grdTags_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             btnOk.Enabled = true; btnApply.Enabled = true;
         }
@@ -283,33 +283,33 @@ namespace TalvoDex
         private void SaveList()
         {
             List<ExportTagOptions> values = new List<ExportTagOptions>();
-            foreach (DataGridViewColumn c in dgrdGrid.Columns)
+            foreach (DataGridViewColumn column in grdTags.Columns)
             {
                 List<string> subValues = new List<string>();
-                for (int i = 0; i < dgrdGrid.Rows.Count - 1; i++)
+                for (int i = 0; i < grdTags.Rows.Count - 1; i++)
                 {
-                    subValues.Add(dgrdGrid.Rows[i].Cells[c.Index].Value != null ? dgrdGrid.Rows[i].Cells[c.Index].Value.ToString() : null);
+                    subValues.Add(grdTags.Rows[i].Cells[column.Index].Value != null ? grdTags.Rows[i].Cells[column.Index].Value.ToString() : null);
                 }
-                values.Add(new ExportTagOptions(c.Name, subValues));
+                values.Add(new ExportTagOptions(column.Name, subValues));
             }
-            bool blnUpdated = false;
+            bool updated = false;
             for (int i = 0; i < Options.Instance.Export.Tags.Count; i++)
             {
                 if (Options.Instance.Export.Tags[i].ProjectGuid == Options.Instance.Project.ActiveProject)
                 {
                     Options.Instance.Export.Tags[i].TagValues = values;
-                    blnUpdated = true;
+                    updated = true;
                     break;
                 }
             }
-            if (!blnUpdated)
+            if (!updated)
             {
                 Options.Instance.Export.Tags.Add(new ExportProjectTagOptions(Options.Instance.Project.ActiveProject, values));
             }
             btnApply.Enabled = false;
         }
 
-        private void dgrdGrid_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
+        private void grdTags_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
         {
             btnOk.Enabled = true; btnApply.Enabled = true;
         }
@@ -325,9 +325,9 @@ namespace TalvoDex
         {
             if (btnApply.Enabled && Options.Instance.Miscellaneous.ShowWarnings)
             {
-                using (frmWarning oFrmWarning = new frmWarning())
+                using (frmWarning warning = new frmWarning())
                 {
-                    if (oFrmWarning.ShowDialog() != DialogResult.OK)
+                    if (warning.ShowDialog() != DialogResult.OK)
                     {
                         e.Cancel = true;
                     }
@@ -335,14 +335,14 @@ namespace TalvoDex
             }
         }
 
-        private void dgrdGrid_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        private void grdTags_CellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
         {
             // Only react to right mouse button clicks on column headers
             if (e.Button != MouseButtons.Right) return;
             if (e.ColumnIndex < 0) return;
-            if (e.ColumnIndex > dgrdGrid.Columns.Count) return;
+            if (e.ColumnIndex > grdTags.Columns.Count) return;
             if (e.RowIndex >= 0) return;
-            LastSelected = dgrdGrid.Columns[e.ColumnIndex].Name;
+            LastSelected = grdTags.Columns[e.ColumnIndex].Name;
             contextItem.Expanded = false;
             contextItem.Popup(Control.MousePosition);
         }

@@ -7,10 +7,10 @@ namespace TalvoDex
         /// <summary>
         /// A new tag column can be added once its name is typed and no column has that name yet.
         /// </summary>
-        private void tbAddOption_TextChanged(object sender, EventArgs e)
+        private void tbNewTag_TextChanged(object sender, EventArgs e)
         {
-            string tagName = tbAddOption.Text.Trim();
-            btnAdd.Enabled = tagName.Length > 0 && !dgrdGrid.Columns.Contains(tagName);
+            string tagName = tbNewTag.Text.Trim();
+            btnAdd.Enabled = tagName.Length > 0 && !grdTags.Columns.Contains(tagName);
         }
     }
 }
