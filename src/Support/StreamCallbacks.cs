@@ -119,7 +119,7 @@ namespace TalvoDex.Support
         /// <summary>
         /// Writes the lines the producer gives to the encrypted file, replacing it.
         /// </summary>
-        public static bool LoadFile(string filepath, string key, string IV, LineProducer producer)
+        public static bool SaveFile(string filepath, string key, string IV, LineProducer producer)
         {
             return WriteEncrypted(filepath, key, IV, delegate(Stream cs)
             {

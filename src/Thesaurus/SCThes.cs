@@ -464,7 +464,7 @@ namespace TalvoDex.Thesaurus
         {
             StreamCallbacks.LineProducer bytedelegate = new StreamCallbacks.LineProducer(DictByteLines);
             // write the file
-            bool result = StreamCallbacks.LoadFile(filepath, key, IV, bytedelegate);
+            bool result = StreamCallbacks.SaveFile(filepath, key, IV, bytedelegate);
 
         }
 

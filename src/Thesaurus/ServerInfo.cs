@@ -201,7 +201,7 @@ namespace TalvoDex.Thesaurus
                 {
                     // The lock covers only the write, not AddCommand, so entries added
                     // concurrently can break the enumeration.
-                    retVal = StreamCallbacks.LoadFile(filepath, key, IV, writer);
+                    retVal = StreamCallbacks.SaveFile(filepath, key, IV, writer);
                 }
             }
             else

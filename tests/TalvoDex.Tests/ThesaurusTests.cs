@@ -362,7 +362,7 @@ namespace TalvoDex.Tests
                 string old = Path.Combine(TestSupport.ConfigFolder, "single-byte");
                 Type callbacks = typeof(SCThes).Assembly.GetType("TalvoDex.Support.StreamCallbacks");
                 Type producer = callbacks.GetNestedType("LineProducer", Any);
-                callbacks.GetMethod("LoadFile", new[] { typeof(string), typeof(string), typeof(string), producer })
+                callbacks.GetMethod("SaveFile", new[] { typeof(string), typeof(string), typeof(string), producer })
                     .Invoke(null, new object[] { old, Keys[0], Keys[1], Delegate.CreateDelegate(producer, lines.Target, lines.Method) });
                 Assert.Equal(4, new SCThes(old, Keys[0], Keys[1]).NumSyns);
                 Assert.Equal(4, new SCThes(old, Keys[0], Keys[1]).NumSyns);
