@@ -17,9 +17,9 @@ namespace TalvoDex
 
 		private DevComponents.DotNetBar.ButtonX btnCancel;
 
-		private RadioButton radioButton1;
+		private RadioButton rbRandomSpinUnplaced;
 
-		private RadioButton radioButton2;
+		private RadioButton rbCurrentViewUnplaced;
 
 		private DevComponents.DotNetBar.Controls.GroupPanel grpAccount;
 
@@ -87,8 +87,8 @@ namespace TalvoDex
 		/// </summary>
 		private void InitializeComponent()
 		{
-			radioButton1 = new RadioButton();
-			radioButton2 = new RadioButton();
+			rbRandomSpinUnplaced = new RadioButton();
+			rbCurrentViewUnplaced = new RadioButton();
 			rbRandomSpin = new RadioButton();
 			rbCurrentView = new RadioButton();
 			txtApiKey = new DevComponents.DotNetBar.Controls.TextBoxX();
@@ -105,22 +105,22 @@ namespace TalvoDex
 			grpAccount.SuspendLayout();
 			grpSubmission.SuspendLayout();
 			SuspendLayout();
-			radioButton1.AutoSize = true;
-			radioButton1.Location = new System.Drawing.Point(3, 26);
-			radioButton1.Name = "ggi";
-			radioButton1.Size = new System.Drawing.Size(89, 17);
-			radioButton1.TabIndex = 149;
-			radioButton1.TabStop = true;
-			radioButton1.Text = "PressReleaseOrArticle";
-			radioButton1.UseVisualStyleBackColor = true;
-			radioButton2.AutoSize = true;
-			radioButton2.Location = new System.Drawing.Point(3, 3);
-			radioButton2.Name = "ggj";
-			radioButton2.Size = new System.Drawing.Size(85, 17);
-			radioButton2.TabIndex = 148;
-			radioButton2.TabStop = true;
-			radioButton2.Text = "CurrentView";
-			radioButton2.UseVisualStyleBackColor = true;
+			rbRandomSpinUnplaced.AutoSize = true;
+			rbRandomSpinUnplaced.Location = new System.Drawing.Point(3, 26);
+			rbRandomSpinUnplaced.Name = "ggi";
+			rbRandomSpinUnplaced.Size = new System.Drawing.Size(89, 17);
+			rbRandomSpinUnplaced.TabIndex = 149;
+			rbRandomSpinUnplaced.TabStop = true;
+			rbRandomSpinUnplaced.Text = "PressReleaseOrArticle";
+			rbRandomSpinUnplaced.UseVisualStyleBackColor = true;
+			rbCurrentViewUnplaced.AutoSize = true;
+			rbCurrentViewUnplaced.Location = new System.Drawing.Point(3, 3);
+			rbCurrentViewUnplaced.Name = "ggj";
+			rbCurrentViewUnplaced.Size = new System.Drawing.Size(85, 17);
+			rbCurrentViewUnplaced.TabIndex = 148;
+			rbCurrentViewUnplaced.TabStop = true;
+			rbCurrentViewUnplaced.Text = "CurrentView";
+			rbCurrentViewUnplaced.UseVisualStyleBackColor = true;
 			rbRandomSpin.AutoSize = true;
 			rbRandomSpin.Location = new System.Drawing.Point(3, 26);
 			rbRandomSpin.Name = "ggo";
@@ -324,10 +324,10 @@ namespace TalvoDex
 			SaveSettings();
 			mainForm.ShowLog();
 			mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Checking account...");
-			int num = Copyscape.GetBalance(txtUserName.Text, txtApiKey.Text);
-			if (num >= 0)
+			int credits = Copyscape.GetBalance(txtUserName.Text, txtApiKey.Text);
+			if (credits >= 0)
 			{
-				lblCredits.Text = $"{num} credits remaining";
+				lblCredits.Text = $"{credits} credits remaining";
 				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Success, $"You have {lblCredits.Text}");
 			}
 			else
@@ -340,54 +340,54 @@ namespace TalvoDex
 		private void btnCopyscape_Click(object sender, global::System.EventArgs e)
 		{
 			SaveSettings();
-			frmDocument frmDocument = mainForm.ActiveMdiChild as frmDocument;
-			if (frmDocument != null)
+			frmDocument document = mainForm.ActiveMdiChild as frmDocument;
+			if (document != null)
 			{
 				mainForm.ShowLog();
 				mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Information, "Submitting document(s) to Copyscape...");
 				string text = null;
 				if (rbCurrentView.Checked)
 				{
-					text = frmDocument.ActiveEditor.Text;
+					text = document.ActiveEditor.Text;
 				}
 				else
 				{
-					text = SpinEngine.GenerateSpunContent(frmDocument.SpinEditor.Text, false, random, null, TalvoDex.Spinning.SpinType.Random);
+					text = SpinEngine.GenerateSpunContent(document.SpinEditor.Text, false, random, null, TalvoDex.Spinning.SpinType.Random);
 				}
-				List<TalvoDex.Miscellaneous.CopyscapeResult> list = TalvoDex.Miscellaneous.Copyscape.CheckCopy(txtUserName.Text, txtApiKey.Text, text);
-				System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-				stringBuilder.AppendLine("EXPORT RESULTS:");
-				stringBuilder.AppendLine("ggd");
-				if (list == null)
+				List<TalvoDex.Miscellaneous.CopyscapeResult> results = TalvoDex.Miscellaneous.Copyscape.CheckCopy(txtUserName.Text, txtApiKey.Text, text);
+				System.Text.StringBuilder report = new System.Text.StringBuilder();
+				report.AppendLine("EXPORT RESULTS:");
+				report.AppendLine("ggd");
+				if (results == null)
 				{
-					stringBuilder.AppendLine("FAILURE");
-					stringBuilder.AppendLine(string.Concat("ggr", Copyscape.ErrorDescription, "gga"));
+					report.AppendLine("FAILURE");
+					report.AppendLine(string.Concat("ggr", Copyscape.ErrorDescription, "gga"));
 				}
-				else if (list.Count == 0)
+				else if (results.Count == 0)
 				{
 					mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Success, "No plagiarism detected.");
-					stringBuilder.AppendLine("NO MATCHING CONTENT FOUND");
+					report.AppendLine("NO MATCHING CONTENT FOUND");
 				}
 				else
 				{
-					mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Success, string.Concat("ggt", list.Count, "ggs"));
-					stringBuilder.AppendLine($"{list.Count} RESULT(S) MATCHING");
-					foreach (TalvoDex.Miscellaneous.CopyscapeResult item in list)
+					mainForm.AddLogEntry("Copyscape", TalvoDex.Logging.LogMessageTypes.Success, string.Concat("ggt", results.Count, "ggs"));
+					report.AppendLine($"{results.Count} RESULT(S) MATCHING");
+					foreach (TalvoDex.Miscellaneous.CopyscapeResult item in results)
 					{
-						stringBuilder.AppendLine(string.Concat("ggg", item.Url, "gga"));
-						stringBuilder.AppendLine(string.Concat("ggh", item.Title, "gga"));
-						stringBuilder.AppendLine(string.Concat("ggi", item.Match.ToString("ggj", CultureInfo.InvariantCulture), "ggk"));
+						report.AppendLine(string.Concat("ggg", item.Url, "gga"));
+						report.AppendLine(string.Concat("ggh", item.Title, "gga"));
+						report.AppendLine(string.Concat("ggi", item.Match.ToString("ggj", CultureInfo.InvariantCulture), "ggk"));
 					}
 				}
 				if (reportForm == null || reportForm.IsDisposed)
 				{
-					reportForm = new frmCopyscapeReport(stringBuilder.ToString());
+					reportForm = new frmCopyscapeReport(report.ToString());
 					reportForm.Location = new System.Drawing.Point(Location.X + Size.Width + 5, Location.Y);
 					reportForm.Show();
 				}
 				else
 				{
-					reportForm.UpdateReport(stringBuilder.ToString());
+					reportForm.UpdateReport(report.ToString());
 				}
 			}
 		}

@@ -73,9 +73,9 @@ namespace TalvoDex
 
 		private WizardPage wzradFetchLicense_ConnectionError;
 
-		private LabelX lblMainSystemError1;
+		private LabelX lblConnectionErrorTitle;
 
-		private LabelX lblMainSystemError2;
+		private LabelX lblConnectionErrorMessage;
 
 		private WizardPage wzradFetchLicense_Contacting;
 
@@ -237,8 +237,8 @@ namespace TalvoDex
 			this.lblProductKeyErrorTitle = new LabelX();
 			this.lblProductKeyErrorMessage = new LabelX();
 			this.wzradFetchLicense_ConnectionError = new WizardPage();
-			this.lblMainSystemError1 = new LabelX();
-			this.lblMainSystemError2 = new LabelX();
+			this.lblConnectionErrorTitle = new LabelX();
+			this.lblConnectionErrorMessage = new LabelX();
 			this.wzradFetchLicense_InterimFinished = new WizardPage();
 			this.lblFailedFreeVoucherVisit = new LinkLabel();
 			this.lblFailedFreeVoucherError = new LabelX();
@@ -770,8 +770,8 @@ namespace TalvoDex
 			this.wzradFetchLicense_ConnectionError.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.wzradFetchLicense_ConnectionError.AntiAlias = false;
 			this.wzradFetchLicense_ConnectionError.BackColor = Color.Transparent;
-			this.wzradFetchLicense_ConnectionError.Controls.Add(this.lblMainSystemError1);
-			this.wzradFetchLicense_ConnectionError.Controls.Add(this.lblMainSystemError2);
+			this.wzradFetchLicense_ConnectionError.Controls.Add(this.lblConnectionErrorTitle);
+			this.wzradFetchLicense_ConnectionError.Controls.Add(this.lblConnectionErrorMessage);
 			this.wzradFetchLicense_ConnectionError.FinishButtonEnabled = eWizardButtonState.False;
 			this.wzradFetchLicense_ConnectionError.InteriorPage = false;
 			this.wzradFetchLicense_ConnectionError.Location = new Point(0, 0);
@@ -786,32 +786,32 @@ namespace TalvoDex
 			this.wzradFetchLicense_ConnectionError.StyleMouseOver.CornerType = eCornerType.Square;
 			this.wzradFetchLicense_ConnectionError.TabIndex = 16;
 			this.wzradFetchLicense_ConnectionError.AfterPageDisplayed += new WizardPageChangeEventHandler(this.wzradFetchLicense_ConnectionError_AfterPageDisplayed);
-			this.lblMainSystemError1.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-			this.lblMainSystemError1.BackColor = Color.Transparent;
-			this.lblMainSystemError1.BackgroundStyle.Class = "";
-			this.lblMainSystemError1.BackgroundStyle.CornerType = eCornerType.Square;
-			this.lblMainSystemError1.Font = new Font("Segoe UI", 16f);
-			this.lblMainSystemError1.ForeColor = SystemColors.ControlText;
-			this.lblMainSystemError1.Location = new Point(29, 53);
-			this.lblMainSystemError1.Name = "lblMainSystemError1";
-			this.lblMainSystemError1.Size = new Size(398, 35);
-			this.lblMainSystemError1.Style = eDotNetBarStyle.StyleManagerControlled;
-			this.lblMainSystemError1.TabIndex = 21;
-			this.lblMainSystemError1.Text = ResourceStrings.GetLocalizedString(79332);
-			this.lblMainSystemError2.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-			this.lblMainSystemError2.BackColor = Color.Transparent;
-			this.lblMainSystemError2.BackgroundStyle.Class = "";
-			this.lblMainSystemError2.BackgroundStyle.CornerType = eCornerType.Square;
-			this.lblMainSystemError2.Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
-			this.lblMainSystemError2.ForeColor = SystemColors.ControlText;
-			this.lblMainSystemError2.Location = new Point(29, 98);
-			this.lblMainSystemError2.Name = "lblMainSystemError2";
-			this.lblMainSystemError2.Size = new Size(396, 159);
-			this.lblMainSystemError2.Style = eDotNetBarStyle.StyleManagerControlled;
-			this.lblMainSystemError2.TabIndex = 22;
-			this.lblMainSystemError2.Text = componentResourceManager.GetString(ResourceStrings.GetLocalizedString(79370));
-			this.lblMainSystemError2.TextLineAlignment = StringAlignment.Near;
-			this.lblMainSystemError2.WordWrap = true;
+			this.lblConnectionErrorTitle.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+			this.lblConnectionErrorTitle.BackColor = Color.Transparent;
+			this.lblConnectionErrorTitle.BackgroundStyle.Class = "";
+			this.lblConnectionErrorTitle.BackgroundStyle.CornerType = eCornerType.Square;
+			this.lblConnectionErrorTitle.Font = new Font("Segoe UI", 16f);
+			this.lblConnectionErrorTitle.ForeColor = SystemColors.ControlText;
+			this.lblConnectionErrorTitle.Location = new Point(29, 53);
+			this.lblConnectionErrorTitle.Name = "lblMainSystemError1";
+			this.lblConnectionErrorTitle.Size = new Size(398, 35);
+			this.lblConnectionErrorTitle.Style = eDotNetBarStyle.StyleManagerControlled;
+			this.lblConnectionErrorTitle.TabIndex = 21;
+			this.lblConnectionErrorTitle.Text = ResourceStrings.GetLocalizedString(79332);
+			this.lblConnectionErrorMessage.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+			this.lblConnectionErrorMessage.BackColor = Color.Transparent;
+			this.lblConnectionErrorMessage.BackgroundStyle.Class = "";
+			this.lblConnectionErrorMessage.BackgroundStyle.CornerType = eCornerType.Square;
+			this.lblConnectionErrorMessage.Font = new Font("Segoe UI", 8.25f, FontStyle.Regular, GraphicsUnit.Point, 0);
+			this.lblConnectionErrorMessage.ForeColor = SystemColors.ControlText;
+			this.lblConnectionErrorMessage.Location = new Point(29, 98);
+			this.lblConnectionErrorMessage.Name = "lblMainSystemError2";
+			this.lblConnectionErrorMessage.Size = new Size(396, 159);
+			this.lblConnectionErrorMessage.Style = eDotNetBarStyle.StyleManagerControlled;
+			this.lblConnectionErrorMessage.TabIndex = 22;
+			this.lblConnectionErrorMessage.Text = componentResourceManager.GetString(ResourceStrings.GetLocalizedString(79370));
+			this.lblConnectionErrorMessage.TextLineAlignment = StringAlignment.Near;
+			this.lblConnectionErrorMessage.WordWrap = true;
 			this.wzradFetchLicense_InterimFinished.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 			this.wzradFetchLicense_InterimFinished.AntiAlias = false;
 			this.wzradFetchLicense_InterimFinished.BackColor = Color.Transparent;

@@ -48,10 +48,9 @@ namespace TalvoDex
         private string wordToCheck = "";
         private int startPos;
         /// <summary>
-        /// True while the options panel is shown; despite the name, it starts false with the form
-        /// collapsed.
+        /// True while the options panel is shown; it starts false with the form collapsed.
         /// </summary>
-        private bool lessOptions;
+        private bool optionsShown;
         #endregion
 
         #region Initialization
@@ -321,8 +320,8 @@ namespace TalvoDex
 
         private void btnMore_Click(object sender, System.EventArgs e)
         {
-            lessOptions = !lessOptions;
-            if (lessOptions)
+            optionsShown = !optionsShown;
+            if (optionsShown)
             {
                 this.Height = tallHeight;
             }
@@ -331,8 +330,8 @@ namespace TalvoDex
                 this.Height = shortHeight;
             }
             // The option checkboxes only take tab focus while the expanded panel is visible.
-            chkIgnoreUpper.TabStop = lessOptions;
-            chkIgnoreDigits.TabStop = lessOptions;
+            chkIgnoreUpper.TabStop = optionsShown;
+            chkIgnoreDigits.TabStop = optionsShown;
         }
 
         private void chkIgnoreDigits_CheckedChanged(object sender, System.EventArgs e)
@@ -378,21 +377,21 @@ namespace TalvoDex
                 // with a 7-char word moves startPos 2 forward.
                 startPos -= rtbMain.SelectionLength - replacement.Length;
                 // Copy data to clipboard and replace
-                IDataObject iData = Clipboard.GetDataObject();
+                IDataObject clipboardData = Clipboard.GetDataObject();
                 // The clipboard's data object reads what the clipboard holds when it is asked, so
                 // the user's data is copied out of it before the replacement goes onto the clipboard.
                 DataObject savedData = new DataObject();
-                if (iData != null)
+                if (clipboardData != null)
                 {
-                    foreach (string format in iData.GetFormats())
+                    foreach (string format in clipboardData.GetFormats())
                     {
-                        savedData.SetData(format, iData.GetData(format));
+                        savedData.SetData(format, clipboardData.GetData(format));
                     }
                 }
                 Clipboard.SetText(replacement);
                 rtbMain.Paste();
                 // An empty clipboard gives no data object under Mono, and SetDataObject refuses null.
-                if (iData != null)
+                if (clipboardData != null)
                 {
                     Clipboard.SetDataObject(savedData);
                 }
