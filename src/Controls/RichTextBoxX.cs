@@ -420,8 +420,8 @@ namespace TalvoDex.Controls
         private bool _pasting;
         private bool _hasStylizeSteps;
         private bool _htmlCacheDirty = true;
-        private int _prevLeftSelPos = -1;
-        private int _prevRightSelPos = -1;
+        private int _matchedBracePos = -1;
+        private int _caretBracePos = -1;
         private int _dirtyTextRangeStartPos = -1;
         private int _dirtyTextRangeEndPos = -1;
 
@@ -1554,21 +1554,21 @@ namespace TalvoDex.Controls
             // Previous brace highlights are cleared before any new match is computed. Clearing
             // needs Select, which moves the caret, so the user's selection is captured first and
             // restored afterwards.
-            if (_prevLeftSelPos >= 0 || _prevRightSelPos >= 0)
+            if (_matchedBracePos >= 0 || _caretBracePos >= 0)
             {
                 // Remove old highlights
                 LockWindowUpdate();
-                Select(_prevLeftSelPos, 1);
+                Select(_matchedBracePos, 1);
                 ClearSelectionBackColor();
-                Select(_prevRightSelPos, 1);
+                Select(_caretBracePos, 1);
                 ClearSelectionBackColor();
 
                 // Restore user selection
                 Select(selectionInfo);
                 UnlockWindowUpdate(true);
 
-                _prevRightSelPos = -1;
-                _prevLeftSelPos = -1;
+                _caretBracePos = -1;
+                _matchedBracePos = -1;
             }
 
             // AutoBraceMatching (Text brings the cached text read below up to date)
@@ -1639,13 +1639,13 @@ namespace TalvoDex.Controls
                     // highlighted characters.
                     if (iMatchPos < _text.Length && _text[iMatchPos] == cMatchChar && iBrackets == 1)
                     {
-                        _prevLeftSelPos = iMatchPos;
-                        _prevRightSelPos = SelectionStart;
+                        _matchedBracePos = iMatchPos;
+                        _caretBracePos = SelectionStart;
 
                         LockWindowUpdate();
-                        Select(_prevLeftSelPos, 1);
+                        Select(_matchedBracePos, 1);
                         SelectionBackColor = BraceMatchHighlightColor;
-                        Select(_prevRightSelPos, 1);
+                        Select(_caretBracePos, 1);
                         SelectionBackColor = BraceMatchHighlightColor;
 
                         // Restore user selection
