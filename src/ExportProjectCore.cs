@@ -460,15 +460,15 @@ namespace TalvoDex
     /// The export preview: one copy of the document for each enabled profile, each opened in a new
     /// document window titled with the profile's name.
     /// </summary>
-    public static class Printing
+    public static class ExportPreview
     {
-        public static void PrintMessage(frmMain mainForm, frmDocument document, Random rand)
+        public static void ShowCopies(frmMain mainForm, frmDocument document, Random rand)
         {
             // Called from the preview worker: the editors are read and the windows made on the
             // main window's thread.
             if (mainForm.InvokeRequired)
             {
-                mainForm.Invoke((MethodInvoker)delegate { PrintMessage(mainForm, document, rand); });
+                mainForm.Invoke((MethodInvoker)delegate { ShowCopies(mainForm, document, rand); });
                 return;
             }
             ProjectDataOptions project = Projects.Find(Options.Instance.Project);
@@ -509,17 +509,10 @@ namespace TalvoDex
     public static partial class Utilities
     {
         /// <summary>
-        /// After the export settings are saved: the main window's export commands follow them.
+        /// After the export settings are saved, and when the export dialog closes: the main
+        /// window's export commands follow the settings.
         /// </summary>
-        public static void ApplyTheme(frmMain mainForm)
-        {
-            mainForm.UpdateButtonEnables(mainForm.ActiveMdiChild as frmDocument);
-        }
-
-        /// <summary>
-        /// When the export dialog closes: the main window's export commands follow the settings.
-        /// </summary>
-        public static void HandleFormSize(frmMain mainForm)
+        public static void UpdateExportCommands(frmMain mainForm)
         {
             mainForm.UpdateButtonEnables(mainForm.ActiveMdiChild as frmDocument);
         }

@@ -46,70 +46,70 @@ namespace TalvoDex
             int num = copyTypeColumn.Items.Add(CopyTypeNumberText);
             int num2 = copyTypeColumn.Items.Add(CopyTypeSignatureText);
             int num3 = copyTypeColumn.Items.Add(CopyTypeTagText);
-            foreach (ExportProfileOptions e in Options.Instance.Export.Profiles)
+            foreach (ExportProfileOptions profile in Options.Instance.Export.Profiles)
             {
-                string text = CopyTypeNumberText;
-                switch (e.DefaultCopyType)
+                string copyTypeText = CopyTypeNumberText;
+                switch (profile.DefaultCopyType)
                 {
                     case CopyTypes.NumberOfCopies:
-                        text = CopyTypeNumberText;
+                        copyTypeText = CopyTypeNumberText;
                         break;
 
                     case CopyTypes.OneCopyPerSignature:
-                        text = CopyTypeSignatureText;
+                        copyTypeText = CopyTypeSignatureText;
                         break;
 
                     case CopyTypes.OneCopyPerTag:
-                        text = CopyTypeTagText;
+                        copyTypeText = CopyTypeTagText;
                         break;
                 }
-                int defaultCopies = e.DefaultCopies;
-                bool defaultEnable = e.DefaultEnable;
+                int defaultCopies = profile.DefaultCopies;
+                bool defaultEnable = profile.DefaultEnable;
                 // A per-project entry that matches the open project's UID overrides the profile
                 // defaults. If several entries match, the last one wins. Its copy type falls back
                 // to NumberOfCopies for any value other than signature or tag.
-                foreach (ExportProfileProjectOptions m in e.ProjectCopies)
+                foreach (ExportProfileProjectOptions projectCopies in profile.ProjectCopies)
                 {
-                    if (m.ProjectGuid == Options.Instance.Project.ActiveProject)
+                    if (projectCopies.ProjectGuid == Options.Instance.Project.ActiveProject)
                     {
-                        text = CopyTypeNumberText;
-                        if (m.CopyType == CopyTypes.OneCopyPerSignature)
+                        copyTypeText = CopyTypeNumberText;
+                        if (projectCopies.CopyType == CopyTypes.OneCopyPerSignature)
                         {
-                            text = CopyTypeSignatureText;
+                            copyTypeText = CopyTypeSignatureText;
                         }
-                        else if (m.CopyType == CopyTypes.OneCopyPerTag)
+                        else if (projectCopies.CopyType == CopyTypes.OneCopyPerTag)
                         {
-                            text = CopyTypeTagText;
+                            copyTypeText = CopyTypeTagText;
                         }
-                        defaultCopies = m.Copies;
-                        defaultEnable = m.Enabled;
+                        defaultCopies = projectCopies.Copies;
+                        defaultEnable = projectCopies.Enabled;
                     }
                 }
 
-                DataGridViewRow copy = new DataGridViewRow();
+                DataGridViewRow row = new DataGridViewRow();
                 // Cell values follow the column order Enabled, Profileguid, Name, Profile type,
                 // split rule, Copies.
-                copy.CreateCells(this.profilesGrid, new object[] { defaultEnable, e.ProfileGuid.ToString(), e.Name, e.FileType, text, defaultCopies });
+                row.CreateCells(this.profilesGrid, new object[] { defaultEnable, profile.ProfileGuid.ToString(), profile.Name, profile.FileType, copyTypeText, defaultCopies });
                 // A row whose split rule is not "number of copies" gets a grey, read-only Copies
                 // cell. profilesGrid_CellValueChanged keeps this rule after the user makes edits.
-                if (text != CopyTypeNumberText)
+                if (copyTypeText != CopyTypeNumberText)
                 {
-                    copy.Cells[5].Style.ForeColor = SystemColors.GrayText;
-                    copy.Cells[5].ReadOnly = true;
+                    row.Cells[5].Style.ForeColor = SystemColors.GrayText;
+                    row.Cells[5].ReadOnly = true;
                 }
-                this.profilesGrid.Rows.Add(copy);
+                this.profilesGrid.Rows.Add(row);
             }
             this.zipCheckBox.Checked = Options.Instance.Export.Zip;
             this.exportPathTextBox.Text = Options.Instance.Export.ExportPath;
             this.UpdateButtons();
         }
 
-        private void zipCheckBox_CheckedChanged(object e, EventArgs m)
+        private void zipCheckBox_CheckedChanged(object sender, EventArgs e)
         {
             this.UpdateButtons();
         }
 
-        private void browseButton_Click(object e, EventArgs m)
+        private void browseButton_Click(object sender, EventArgs e)
         {
             FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog();
             try
@@ -130,16 +130,16 @@ namespace TalvoDex
             }
         }
 
-        private void profilesGrid_CellMouseClick(object e, DataGridViewCellMouseEventArgs m)
+        private void profilesGrid_CellMouseClick(object sender, DataGridViewCellMouseEventArgs e)
         {
-            DevComponents.DotNetBar.Controls.DataGridViewX dataGridViewX = e as DevComponents.DotNetBar.Controls.DataGridViewX;
+            DevComponents.DotNetBar.Controls.DataGridViewX grid = sender as DevComponents.DotNetBar.Controls.DataGridViewX;
             // This only runs for a left click on the header of the Enabled column, because
             // RowIndex < 0 marks a header click. Row 0's value is the reference for the toggle. If
             // row 0 is checked, every row is cleared, and if not, every row is checked.
-            if (dataGridViewX != null && m.Button == MouseButtons.Left && m.ColumnIndex == 0 && m.RowIndex < 0 && dataGridViewX.Rows.Count > 0 && dataGridViewX.Rows[0].Cells["fnyfof"].Value != null)
+            if (grid != null && e.Button == MouseButtons.Left && e.ColumnIndex == 0 && e.RowIndex < 0 && grid.Rows.Count > 0 && grid.Rows[0].Cells["fnyfof"].Value != null)
             {
-                bool toggleValue = !(bool)dataGridViewX.Rows[0].Cells["fnyfof"].Value;
-                foreach (DataGridViewRow oneRow in dataGridViewX.Rows)
+                bool toggleValue = !(bool)grid.Rows[0].Cells["fnyfof"].Value;
+                foreach (DataGridViewRow oneRow in grid.Rows)
                 {
                     if (oneRow.Cells["fnyfof"].Value != null)
                     {
@@ -148,12 +148,12 @@ namespace TalvoDex
                 }
                 // EndEdit commits the programmatic values, so UpdateButtons reads the new checkbox
                 // states.
-                dataGridViewX.EndEdit();
+                grid.EndEdit();
             }
             this.UpdateButtons();
         }
 
-        private void previewButton_Click(object e, EventArgs m)
+        private void previewButton_Click(object sender, EventArgs e)
         {
             // Both buttons stay disabled until the worker completes, so a second preview cannot
             // start while one is running. The worker's completion calls UpdateButtons to turn them
@@ -163,7 +163,7 @@ namespace TalvoDex
             // Settings are saved before the worker starts, so the preview uses the choices
             // currently shown in the dialog.
             this.SaveSettings();
-            Utilities.ApplyTheme(this.mainForm);
+            Utilities.UpdateExportCommands(this.mainForm);
             BackgroundWorker backgroundWorker = new BackgroundWorker();
             backgroundWorker.WorkerReportsProgress = true;
             backgroundWorker.DoWork += this.previewWorker_DoWork;
@@ -172,39 +172,39 @@ namespace TalvoDex
             backgroundWorker.RunWorkerAsync(this.mainForm.ActiveMdiChild);
         }
 
-        private void previewWorker_DoWork(object e, DoWorkEventArgs m)
+        private void previewWorker_DoWork(object sender, DoWorkEventArgs e)
         {
             // This runs on the worker thread with the document window that was active when Preview
             // was clicked. If no document window was active, nothing is previewed.
-            frmDocument document = m.Argument as frmDocument;
+            frmDocument document = e.Argument as frmDocument;
             if (document != null)
             {
-                Printing.PrintMessage(this.mainForm, document, this.random);
+                ExportPreview.ShowCopies(this.mainForm, document, this.random);
             }
         }
 
-        private void previewWorker_RunWorkerCompleted(object e, RunWorkerCompletedEventArgs m)
+        private void previewWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (m.Error != null)
+            if (e.Error != null)
             {
-                MessageBox.Show(this, m.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(this, e.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
             this.UpdateButtons();
         }
 
-        private void exportButton_Click(object e, EventArgs m)
+        private void exportButton_Click(object sender, EventArgs e)
         {
             // The button's DialogResult is OK, so the caller sees that the export was asked for.
             // The settings are written first. Mono closes the dialog (FormClosing) before this
             // handler runs, so the main window's commands are brought up to date here too.
             this.SaveSettings();
-            Utilities.ApplyTheme(this.mainForm);
+            Utilities.UpdateExportCommands(this.mainForm);
             this.Close();
         }
 
         private void UpdateButtons()
         {
-            bool flag = false;
+            bool anyEnabled = false;
             foreach (DataGridViewRow dataGridViewRow in this.profilesGrid.Rows)
             {
                 try
@@ -213,20 +213,20 @@ namespace TalvoDex
                     // not enabled.
                     if ((bool)dataGridViewRow.Cells["fnyfof"].Value)
                     {
-                        flag = true;
+                        anyEnabled = true;
                     }
                 }
                 catch
                 {
                 }
             }
-            this.previewButton.Enabled = flag;
+            this.previewButton.Enabled = anyEnabled;
             // Export stays enabled even when no profile is checked or the path is empty. Only
             // Preview depends on at least one enabled row.
             this.exportButton.Enabled = true;
         }
 
-        private void exportPathTextBox_TextChanged(object e, EventArgs m)
+        private void exportPathTextBox_TextChanged(object sender, EventArgs e)
         {
             this.UpdateButtons();
         }
@@ -248,35 +248,35 @@ namespace TalvoDex
                         // keeps whatever was already updated.
                         try
                         {
-                            bool wasItFound = false;
-                            foreach (ExportProfileProjectOptions iProject in profile.ProjectCopies)
+                            bool found = false;
+                            foreach (ExportProfileProjectOptions projectCopies in profile.ProjectCopies)
                             {
-                                if (iProject.ProjectGuid == Options.Instance.Project.ActiveProject)
+                                if (projectCopies.ProjectGuid == Options.Instance.Project.ActiveProject)
                                 {
-                                    iProject.Copies = Convert.ToInt32(row.Cells["fnyfco"].Value.ToString());
+                                    projectCopies.Copies = Convert.ToInt32(row.Cells["fnyfco"].Value.ToString());
                                     // The split rule is stored as localized display text, so it is
                                     // mapped back to the enum by comparing against the same
                                     // language strings. Any unmatched text becomes NumberOfCopies.
                                     if (row.Cells["fnyfct"].Value.ToString() == CopyTypeSignatureText)
                                     {
-                                        iProject.CopyType = CopyTypes.OneCopyPerSignature;
+                                        projectCopies.CopyType = CopyTypes.OneCopyPerSignature;
                                     }
                                     else if (row.Cells["fnyfct"].Value.ToString() == CopyTypeTagText)
                                     {
-                                        iProject.CopyType = CopyTypes.OneCopyPerTag;
+                                        projectCopies.CopyType = CopyTypes.OneCopyPerTag;
                                     }
                                     else
                                     {
-                                        iProject.CopyType = CopyTypes.NumberOfCopies;
+                                        projectCopies.CopyType = CopyTypes.NumberOfCopies;
                                     }
-                                    iProject.Enabled = Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString());
-                                    wasItFound = true;
+                                    projectCopies.Enabled = Convert.ToBoolean(row.Cells["fnyfof"].Value.ToString());
+                                    found = true;
                                 }
                             }
                             // When the open project has no entry for this profile yet, a new one
                             // is added. This way each project keeps its own enable, copies and
                             // split choices.
-                            if (!wasItFound)
+                            if (!found)
                             {
                                 CopyTypes copyType = CopyTypes.NumberOfCopies;
                                 if (row.Cells["fnyfct"].Value.ToString() == CopyTypeSignatureText)
@@ -298,24 +298,24 @@ namespace TalvoDex
             }
         }
 
-        private void frmExport_FormClosing(object e, FormClosingEventArgs m)
+        private void frmExport_FormClosing(object sender, FormClosingEventArgs e)
         {
-            Utilities.HandleFormSize(this.mainForm);
+            Utilities.UpdateExportCommands(this.mainForm);
         }
 
-        private void profilesGrid_CellValueChanged(object e, DataGridViewCellEventArgs m)
+        private void profilesGrid_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
             // This fires for any cell change in the row, not only the split column. It assumes the
             // split cell is non-null for any row reaching here, which holds for rows built in the
             // constructor.
-            if (this.profilesGrid.Rows[m.RowIndex].Cells["fnyfct"].Value.ToString() == CopyTypeNumberText)
+            if (this.profilesGrid.Rows[e.RowIndex].Cells["fnyfct"].Value.ToString() == CopyTypeNumberText)
             {
-                this.profilesGrid.Rows[m.RowIndex].Cells["fnyfco"].Style.ForeColor = SystemColors.ControlText;
-                this.profilesGrid.Rows[m.RowIndex].Cells["fnyfco"].ReadOnly = false;
+                this.profilesGrid.Rows[e.RowIndex].Cells["fnyfco"].Style.ForeColor = SystemColors.ControlText;
+                this.profilesGrid.Rows[e.RowIndex].Cells["fnyfco"].ReadOnly = false;
                 return;
             }
-            this.profilesGrid.Rows[m.RowIndex].Cells["fnyfco"].Style.ForeColor = SystemColors.GrayText;
-            this.profilesGrid.Rows[m.RowIndex].Cells["fnyfco"].ReadOnly = true;
+            this.profilesGrid.Rows[e.RowIndex].Cells["fnyfco"].Style.ForeColor = SystemColors.GrayText;
+            this.profilesGrid.Rows[e.RowIndex].Cells["fnyfco"].ReadOnly = true;
         }
 
         protected override void Dispose(bool disposing)
