@@ -175,19 +175,17 @@ namespace TalvoDex.Spelling
 					// A later line with the same stem overwrites the status.
 					_dictionary[stem] = (flags.Contains(ResourceStrings.GetLocalizedString(60367)) ? WordStatus.Correct : WordStatus.Unknown);
 
-					char[] flagsa = flags.ToCharArray();
-					foreach (char flaga in flagsa)
+					foreach (char flag in flags)
 					{
-						if (flaga == '.') continue;
+						if (flag == '.') continue;
 						// Flags that are not suffix groups are ignored here; prefix flags are
-						// handled in LoadAffix_Loop.
-						if (!((Dictionary<char, AffixGroup>)_affix[AffixKind.SuffixTable]).ContainsKey(flaga)) continue;
-						AffixGroup hash = ((Dictionary<char, AffixGroup>)_affix[AffixKind.SuffixTable])[flaga];
+						// handled in AddPrefixForms.
+						if (!((Dictionary<char, AffixGroup>)_affix[AffixKind.SuffixTable]).ContainsKey(flag)) continue;
+						AffixGroup group = ((Dictionary<char, AffixGroup>)_affix[AffixKind.SuffixTable])[flag];
 						// Combinable groups also get prefix rules applied to each generated suffix
 						// form.
-						bool hashPriority = hash.Combinable;
-						AffixGroup hash2 = ((Dictionary<char, AffixGroup>)_affix[AffixKind.SuffixTable])[flaga];
-						foreach (AffixEntry entry in hash2.Rules)
+						bool combinable = group.Combinable;
+						foreach (AffixEntry entry in group.Rules)
 						{
 							if (entry.Append == ResourceStrings.GetLocalizedString(53523)
 								|| stem.EndsWith(entry.Append + ResourceStrings.GetLocalizedString(60370)))
@@ -202,9 +200,9 @@ namespace TalvoDex.Spelling
 
 								check.Append(entry.Strip);
 								_dictionary[check.ToString()] = (flags.Contains(ResourceStrings.GetLocalizedString(60367)) ? WordStatus.Correct : WordStatus.Unknown);
-								if (hashPriority)
+								if (combinable)
 								{
-									LoadAffix_Loop(check.ToString(), flags);
+									AddPrefixForms(check.ToString(), flags);
 								}
 							}
 						}
@@ -212,7 +210,7 @@ namespace TalvoDex.Spelling
 
 					// Prefixes are also applied to the bare stem, whether or not any suffix
 					// matched.
-					LoadAffix_Loop(stem, flags);
+					AddPrefixForms(stem, flags);
 				}
 			}
 		}
@@ -221,15 +219,14 @@ namespace TalvoDex.Spelling
 		/// Applies every prefix rule named in flags to one stem and marks each result with the same
 		/// status as the stem.
 		/// </summary>
-		private static void LoadAffix_Loop(string stem, string flags)
+		private static void AddPrefixForms(string stem, string flags)
 		{
-			char[] flagsa = flags.ToCharArray();
-			foreach (char flaga in flagsa)
+			foreach (char flag in flags)
 			{
-				if (flaga == '.') continue;
-				if (!((Dictionary<char, AffixGroup>)_affix[AffixKind.PrefixTable]).ContainsKey(flaga)) continue;
-				AffixGroup hash = ((Dictionary<char, AffixGroup>)_affix[AffixKind.PrefixTable])[flaga];
-				foreach (AffixEntry entry in hash.Rules)
+				if (flag == '.') continue;
+				if (!((Dictionary<char, AffixGroup>)_affix[AffixKind.PrefixTable]).ContainsKey(flag)) continue;
+				AffixGroup group = ((Dictionary<char, AffixGroup>)_affix[AffixKind.PrefixTable])[flag];
+				foreach (AffixEntry entry in group.Rules)
 				{
 					if (entry.Append == ResourceStrings.GetLocalizedString(53523)
 						|| stem.StartsWith(ResourceStrings.GetLocalizedString(60373) + entry.Append))
@@ -545,14 +542,14 @@ namespace TalvoDex.Spelling
 				return null;	// Nothing to suggest
 
 			// First, generate the candidate words
-			Dictionary<string, bool> strings = new Dictionary<string, bool>();
+			Dictionary<string, bool> candidates = new Dictionary<string, bool>();
 			// Value true marks candidates from costlier edits; they are dropped once
 			// MAX_SUGGESTIONS is reached unless DontLimitResultSet is set.
-			SuggestSpelling_Gen(word, strings, ((spellOptions & SpellCheckOptions.LooseSuggestions) == SpellCheckOptions.LooseSuggestions));
+			SuggestSpelling_Gen(word, candidates, ((spellOptions & SpellCheckOptions.LooseSuggestions) == SpellCheckOptions.LooseSuggestions));
 
 			// Next, keep only the valid candidates, matching the casing of the misspelled word
-			List<string> temp = new List<string>();
-			foreach (KeyValuePair<string, bool> pair in strings)
+			List<string> suggestions = new List<string>();
+			foreach (KeyValuePair<string, bool> pair in candidates)
 			{
 				string suggest;
 				// Candidates with an upper second letter, like "THe", are lowered when the typed
@@ -571,7 +568,7 @@ namespace TalvoDex.Spelling
 					suggest = pair.Key;
 				}
 
-				if (pair.Value && temp.Count >= MAX_SUGGESTIONS && (spellOptions & SpellCheckOptions.DontLimitResultSet) != SpellCheckOptions.DontLimitResultSet)
+				if (pair.Value && suggestions.Count >= MAX_SUGGESTIONS && (spellOptions & SpellCheckOptions.DontLimitResultSet) != SpellCheckOptions.DontLimitResultSet)
 					continue;
 				if (!SCSpelling.IsValid(suggest))
 					continue;
@@ -584,11 +581,11 @@ namespace TalvoDex.Spelling
 				
 				// Skips a suggestion already kept, as it is or in lower case; duplicates differing
 				// otherwise in case can still get through.
-				if (temp.Contains(suggest.ToLower()) != true && temp.Contains(suggest) != true)
-					temp.Add(suggest);
+				if (suggestions.Contains(suggest.ToLower()) != true && suggestions.Contains(suggest) != true)
+					suggestions.Add(suggest);
 			}
 
-			if (temp.Count < MAX_SUGGESTIONS || (spellOptions & SpellCheckOptions.DontLimitResultSet) == SpellCheckOptions.DontLimitResultSet)
+			if (suggestions.Count < MAX_SUGGESTIONS || (spellOptions & SpellCheckOptions.DontLimitResultSet) == SpellCheckOptions.DontLimitResultSet)
 			{
 				// Splits keep at least one character on each side; "abc" tries "a|bc" and "ab|c".
 				for (int i = 1; i < word.Length; i++)
@@ -596,57 +593,57 @@ namespace TalvoDex.Spelling
 					// Split results skip the limit and filters above, so the list may exceed
 					// MAX_SUGGESTIONS.
 					if (SCSpelling.IsValid(word.Substring(0, i)) && SCSpelling.IsValid(word.Substring(i)))
-						temp.Add(word.Substring(0, i) + ResourceStrings.GetLocalizedString(38721) + word.Substring(i));
+						suggestions.Add(word.Substring(0, i) + ResourceStrings.GetLocalizedString(38721) + word.Substring(i));
 				}
 			}
 
-			return temp;
+			return suggestions;
 		}
 
-		private static void SuggestSpelling_Gen(string word, Dictionary<string, bool> strings, bool loose)
+		private static void SuggestSpelling_Gen(string word, Dictionary<string, bool> candidates, bool loose)
 		{
-			string _affix_TRY = null;
+			string tryLetters = null;
 			// One Replacements entry holds the letters tried for insertions and substitutions;
 			// without it those steps are skipped.
 			if (_affix != null && ((Dictionary<string, string>)_affix[AffixKind.Replacements]).ContainsKey(ResourceStrings.GetLocalizedString(60376)))
-				_affix_TRY = ((Dictionary<string, string>)_affix[AffixKind.Replacements])[ResourceStrings.GetLocalizedString(60376)];
+				tryLetters = ((Dictionary<string, string>)_affix[AffixKind.Replacements])[ResourceStrings.GetLocalizedString(60376)];
 
 			// Wrong upper/lower case usage
 			if (Char.IsLower(word[0]))
-				strings[Char.ToUpper(word[0]) + word.Substring(1)] = false;
+				candidates[Char.ToUpper(word[0]) + word.Substring(1)] = false;
 			if (word != word.ToUpper())
-				strings[word.ToUpper()] = false;
+				candidates[word.ToUpper()] = false;
 
 			// Replacement rules from the affix file
 			if (_affix != null)
 			{
 				foreach (AffixRule rule in (List<AffixRule>)_affix[AffixKind.SuffixRules])
-					strings[word.Replace(rule.Pattern, rule.Replacement)] = false;
+					candidates[word.Replace(rule.Pattern, rule.Replacement)] = false;
 			}
 
 			// Neighbouring characters swapped
 			for (int i = 0; i < word.Length - 1; i++)
 			{
-				strings[word.Substring(0, i) + word[i + 1] + word[i] + word.Substring(i + 2)] = false;
+				candidates[word.Substring(0, i) + word[i + 1] + word[i] + word.Substring(i + 2)] = false;
 			}
 			// Four letters also try swapping both pairs at once: "abcd" gives "badc".
 			if (word.Length == 4)
 			{
-				strings[word[1].ToString() + word[0] + word[3] + word[2]] = false;
+				candidates[word[1].ToString() + word[0] + word[3] + word[2]] = false;
 			}
 			else if (word.Length == 5)
 			{
-				strings[word[1].ToString() + word[0] + word[2] + word[4] + word[3]] = false;
-				strings[word[0].ToString() + word[2] + word[1] + word[4] + word[3]] = false;
+				candidates[word[1].ToString() + word[0] + word[2] + word[4] + word[3]] = false;
+				candidates[word[0].ToString() + word[2] + word[1] + word[4] + word[3]] = false;
 			}
 
 			// 'c' and 's' mixed up
 			for (int i = 0; i < word.Length; i++)
 			{
 				if (word[i] == 'c')
-					strings[word.Substring(0, i) + 's' + word.Substring(i + 1)] = false;
+					candidates[word.Substring(0, i) + 's' + word.Substring(i + 1)] = false;
 				else if (word[i] == 's')
-					strings[word.Substring(0, i) + 'c' + word.Substring(i + 1)] = false;
+					candidates[word.Substring(0, i) + 'c' + word.Substring(i + 1)] = false;
 			}
 
 			// Wrong character from the neighbouring key
@@ -656,7 +653,7 @@ namespace TalvoDex.Spelling
 				// '|' skips the candidate.
 				char right = KEYBOARD_LAYOUT[KEYBOARD_LAYOUT.IndexOf(word[i]) + 1];
 				if (right != '|')
-					strings[word.Substring(0, i) + right + word.Substring(i + 1)] = false;
+					candidates[word.Substring(0, i) + right + word.Substring(i + 1)] = false;
 			}
 			for (int i = 0; i < word.Length; i++)
 			{
@@ -666,7 +663,7 @@ namespace TalvoDex.Spelling
 					continue;
 				char left = KEYBOARD_LAYOUT[index - 1];
 				if (left != '|')
-					strings[word.Substring(0, i) + left + word.Substring(i + 1)] = false;
+					candidates[word.Substring(0, i) + left + word.Substring(i + 1)] = false;
 			}
 
 			// Any two characters swapped
@@ -681,21 +678,21 @@ namespace TalvoDex.Spelling
 					StringBuilder swapped = new StringBuilder(word, word.Length);
 					swapped[i] = word[j];
 					swapped[j] = word[i];
-					strings[swapped.ToString()] = true;
+					candidates[swapped.ToString()] = true;
 				}
 			}
 
 			// Forgotten letter
-			if (_affix_TRY != null && word.Length > 1)
+			if (tryLetters != null && word.Length > 1)
 			{
 				for (int i = 0; i < word.Length; i++)
 				{
-					foreach (char att in _affix_TRY)
+					foreach (char att in tryLetters)
 					{
 						// Upper-case letters are inserted after the first position only when the
 						// word is all caps.
 						if (i == 0 || !Char.IsUpper(att) || word.ToUpper() == word)
-							strings[word.Substring(0, i) + att + word.Substring(i)] = true;
+							candidates[word.Substring(0, i) + att + word.Substring(i)] = true;
 					}
 				}
 			}
@@ -705,19 +702,19 @@ namespace TalvoDex.Spelling
 			{
 				for (int i = 0; i < word.Length; i++)
 				{
-					strings[word.Substring(0, i) + word.Substring(i + 1)] = true;
+					candidates[word.Substring(0, i) + word.Substring(i + 1)] = true;
 				}
 			}
 
 			// Wrong letter
-			if (_affix_TRY != null)
+			if (tryLetters != null)
 			{
 				for (int i = 0; i < word.Length; i++)
 				{
-					foreach (char att in _affix_TRY)
+					foreach (char att in tryLetters)
 					{
 						if (i == 0 || !Char.IsUpper(att) || word.ToUpper() == word)
-							strings[word.Substring(0, i) + att + word.Substring(i + 1)] = true;
+							candidates[word.Substring(0, i) + att + word.Substring(i + 1)] = true;
 					}
 				}
 			}
@@ -734,7 +731,7 @@ namespace TalvoDex.Spelling
 					{
 						repeats++;
 						if (repeats == 3)
-							strings[word.Substring(0, i - 1) + word.Substring(i + 1)] = true;
+							candidates[word.Substring(0, i - 1) + word.Substring(i + 1)] = true;
 					}
 					else
 					{
@@ -749,7 +746,7 @@ namespace TalvoDex.Spelling
 				for (int j = i + 1; j < word.Length; j++)
 				{
 					// Moves the character at i to just after j: "abcd" with i=0, j=2 gives "bcad".
-					strings[word.Substring(0, i) + word.Substring(i + 1, j - i) + word[i] + word.Substring(j + 1)] = true;
+					candidates[word.Substring(0, i) + word.Substring(i + 1, j - i) + word[i] + word.Substring(j + 1)] = true;
 				}
 			}
 			for (int i = word.Length - 1; i > 0; i--)
@@ -757,7 +754,7 @@ namespace TalvoDex.Spelling
 				for (int j = i - 1; j >= 0; j--)
 				{
 					// Moves the character at i to position j: "abcd" with i=3, j=1 gives "adbc".
-					strings[word.Substring(0, j) + word[i] + word.Substring(j, i - j) + word.Substring(i + 1)] = true;
+					candidates[word.Substring(0, j) + word[i] + word.Substring(j, i - j) + word.Substring(i + 1)] = true;
 				}
 			}
 
@@ -783,7 +780,7 @@ namespace TalvoDex.Spelling
 					if (right2 == '|')
 						continue;
 					second[j] = right2;
-					strings[second.ToString()] = true;
+					candidates[second.ToString()] = true;
 				}
 			}
 			for (int i = 0; i < word.Length; i++)
@@ -808,7 +805,7 @@ namespace TalvoDex.Spelling
 					if (left2 == '|')
 						continue;
 					second[j] = left2;
-					strings[second.ToString()] = true;
+					candidates[second.ToString()] = true;
 				}
 			}
 
@@ -822,16 +819,16 @@ namespace TalvoDex.Spelling
 					if (i == j)
 						continue;
 					string shorter = word.Substring(0, i) + word.Substring(i + 1);
-					strings[shorter.Substring(0, j) + shorter.Substring(j + 1)] = true;
+					candidates[shorter.Substring(0, j) + shorter.Substring(j + 1)] = true;
 				}
 			}
 
 			// Two wrong letters
-			if (_affix_TRY != null)
+			if (tryLetters != null)
 			{
 				for (int i = 0; i < word.Length; i++)
 				{
-					foreach (char att in _affix_TRY)
+					foreach (char att in tryLetters)
 					{
 						if (!(i == 0 || !Char.IsUpper(att) || word.ToUpper() == word))
 							continue;
@@ -841,7 +838,7 @@ namespace TalvoDex.Spelling
 						{
 							if (i == j)
 								continue;
-							foreach (char att2 in _affix_TRY)
+							foreach (char att2 in tryLetters)
 							{
 								// Unlike the outer test, this checks the case of the second
 								// character, not whether the word is all caps.
@@ -849,7 +846,7 @@ namespace TalvoDex.Spelling
 								{
 									StringBuilder second = new StringBuilder(first.ToString(), word.Length);
 									second[j] = att2;
-									strings[second.ToString()] = true;
+									candidates[second.ToString()] = true;
 								}
 							}
 						}
