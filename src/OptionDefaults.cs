@@ -5,7 +5,7 @@ namespace TalvoDex
     /// <summary>
     /// The default editor colours that ColorOptions.RestoreDefaults sets.
     /// </summary>
-    internal static class Root
+    internal static class EditorColorDefaults
     {
         public static Color DefaultEditorNormalTextColor { get { return Color.Black; } }
         public static Color DefaultEditorNoSynonymFoundTextColor { get { return Color.DimGray; } }
@@ -23,12 +23,9 @@ namespace TalvoDex
     /// Default layouts of the bars and the quick access toolbar: the layout the main window is
     /// built with, in the control suite stand-in's layout format.
     /// </summary>
-    internal static class Res
+    internal static class LayoutDefaults
     {
-        internal static class Strings
-        {
-            internal const string DefaultBarLayout = "bars:Bar01=1,0,0;Bar02=1,0,-1;Bar03=1,1,0;Bar04=1,0,0";
-            internal const string DefaultQATLayout = "qat:ButtonItem01,ButtonItem48,ButtonItem02,ButtonItem15";
-        }
+        internal const string DefaultBarLayout = "bars:Bar01=1,0,0;Bar02=1,0,-1;Bar03=1,1,0;Bar04=1,0,0";
+        internal const string DefaultQATLayout = "qat:ButtonItem01,ButtonItem48,ButtonItem02,ButtonItem15";
     }
 }

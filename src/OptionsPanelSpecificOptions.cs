@@ -443,16 +443,16 @@ namespace TalvoDex
 		/// </summary>
 		public void RestoreDefaults()
 		{
-			m_NormalText = Root.DefaultEditorNormalTextColor;
-			m_NoSynonymFoundText = Root.DefaultEditorNoSynonymFoundTextColor;
-			m_NoSpellingFoundText = Root.DefaultEditorNoSpellingFoundTextColor;
-			m_HTMLTagText = Root.DefaultEditorHTMLTagTextColor;
-			m_SpinLevel1Text = Root.DefaultEditorSpinLevel1TextColor;
-			m_SpinLevel2Text = Root.DefaultEditorSpinLevel2TextColor;
-			m_SpinLevel3Text = Root.DefaultEditorSpinLevel3TextColor;
-			m_SpinLevel4Text = Root.DefaultEditorSpinLevel4TextColor;
-			m_TagText = Root.DefaultEditorTagTextColor;
-			m_Protect = Root.DefaultEditorProtectTextColor;
+			m_NormalText = EditorColorDefaults.DefaultEditorNormalTextColor;
+			m_NoSynonymFoundText = EditorColorDefaults.DefaultEditorNoSynonymFoundTextColor;
+			m_NoSpellingFoundText = EditorColorDefaults.DefaultEditorNoSpellingFoundTextColor;
+			m_HTMLTagText = EditorColorDefaults.DefaultEditorHTMLTagTextColor;
+			m_SpinLevel1Text = EditorColorDefaults.DefaultEditorSpinLevel1TextColor;
+			m_SpinLevel2Text = EditorColorDefaults.DefaultEditorSpinLevel2TextColor;
+			m_SpinLevel3Text = EditorColorDefaults.DefaultEditorSpinLevel3TextColor;
+			m_SpinLevel4Text = EditorColorDefaults.DefaultEditorSpinLevel4TextColor;
+			m_TagText = EditorColorDefaults.DefaultEditorTagTextColor;
+			m_Protect = EditorColorDefaults.DefaultEditorProtectTextColor;
 
 			DisableColoring = false;
 
@@ -602,11 +602,11 @@ namespace TalvoDex
 		/// keeps them out of the saved file.
 		/// </summary>
 		[XmlIgnore]
-		public static string DefaultBarLayout = Res.Strings.DefaultBarLayout;
+		public static string DefaultBarLayout = LayoutDefaults.DefaultBarLayout;
 		public string BarLayout = DefaultBarLayout;
 
 		[XmlIgnore]
-		public static string DefaultQATLayout = Res.Strings.DefaultQATLayout;
+		public static string DefaultQATLayout = LayoutDefaults.DefaultQATLayout;
 		public string QATLayout = DefaultQATLayout;
 
 		[XmlIgnore]
