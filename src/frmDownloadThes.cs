@@ -177,7 +177,6 @@ namespace TalvoDex
         {
             this.progressLabel.Text = "";
             this.detailsLabel.Text = "Download complete";
-            new SCThesaurus.UpdateStatistics();
             this.btnCancel.Text = "Close";
             this.messageLabel.Text = "The thesaurus has been installed.";
         }

@@ -209,8 +209,7 @@ namespace TalvoDex
 				_rtbTextBox.Undo();
 				_rtbTextBox.SelectionStart = 0;
 				_otp_pos = _rtbTextBox.SelectionStart - 1;
-				int num = _otp_pos;
-				if (num < 0)
+				if (_otp_pos < 0)
 				{
 					_otp_pos = 0;
 				}
@@ -309,8 +308,7 @@ namespace TalvoDex
 			// options[0] is the word itself. The stored synonyms follow it and start out selected.
 			if (options.Count > 1)
 			{
-                int i;
-                for (i = 1; i < options.Count; i++)
+                for (int i = 1; i < options.Count; i++)
                 {
                     list_synonyms.Items.Add(options[i]);
                     list_synonyms.SelectedItems.Add(options[i]);

@@ -184,8 +184,7 @@ namespace TalvoDex
 			openFileDialog.Title = "Select synonym file";
 			openFileDialog.FilterIndex = 1;
 			openFileDialog.ShowHelp = true;
-			DialogResult dialogResult = openFileDialog.ShowDialog();
-			if (dialogResult == DialogResult.OK)
+			if (openFileDialog.ShowDialog() == DialogResult.OK)
 			{
 				Import(openFileDialog.FileName);
 			}
@@ -209,8 +208,7 @@ namespace TalvoDex
 				{
 					if (text.Trim().Length > 0)
 					{
-						string text2 = text;
-						string[] fields = text2.Split(new char[1]
+						string[] fields = text.Split(new char[1]
 						{
 							','
 						}, StringSplitOptions.RemoveEmptyEntries);
@@ -220,16 +218,16 @@ namespace TalvoDex
 							// and each later field is paired with it.
 							if (!rdo_overwritesetting.Checked)
 							{
-								string word = fields[0].ToString();
+								string word = fields[0];
 								for (int i = 1; i < fields.Length; i++)
 								{
 									List<string> list = SynonymList.find_Synonyms(word);
 									// The pair is added only when the key has no list yet or the
 									// list lacks this synonym. In skip mode, only those additions
 									// count.
-									if (list == null || !list.Contains(fields[i].ToString()))
+									if (list == null || !list.Contains(fields[i]))
 									{
-										SynonymList.AddOneSynonym(word, fields[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+										SynonymList.AddOneSynonym(word, fields[i], Convert.ToInt32(Project.GetProject().Project).ToString());
 										if (rdo_skipifexists.Checked)
 										{
 											linesAdded++;
@@ -239,7 +237,7 @@ namespace TalvoDex
 									// just added, and count each one.
 									if (rdo_replacevalues.Checked)
 									{
-                                        TalvoDex.dbSynonym.Ins.Upd_synonym(word, fields[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+                                        TalvoDex.dbSynonym.Ins.Upd_synonym(word, fields[i], Convert.ToInt32(Project.GetProject().Project).ToString());
 										linesAdded++;
 									}
 									else
@@ -248,7 +246,7 @@ namespace TalvoDex
 										{
 											continue;
 										}
-										TalvoDex.dbSynonym.Ins.Add_Synonym(word, fields[i].ToString(), Convert.ToInt32(Project.GetProject().Project).ToString());
+										TalvoDex.dbSynonym.Ins.Add_Synonym(word, fields[i], Convert.ToInt32(Project.GetProject().Project).ToString());
 										linesAdded++;
 									}
 								}
@@ -259,9 +257,9 @@ namespace TalvoDex
 							// GetLeftOfSlash form of the field.
 							for (int j = 0; j < fields.Length; j++)
 							{
-								if (!Project.GetProject().Miscellaneous.Contains(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), fields[j].ToString())))
+								if (!Project.GetProject().Miscellaneous.Contains(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), fields[j])))
 								{
-									Project.GetProject().Miscellaneous.Add(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), fields[j].ToString()));
+									Project.GetProject().Miscellaneous.Add(SynonymList.GetLeftOfSlash(Convert.ToInt32(Project.GetProject().Project), fields[j]));
 									linesAdded++;
 								}
 							}

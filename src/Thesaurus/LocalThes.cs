@@ -756,7 +756,6 @@ namespace TalvoDex.Thesaurus
 		public bool MarkHated(string word, string synonym, string project, bool hated)
 		{
 			LocalThesResult result;
-			bool ret = true;
 
 			if (!this.contains_project(project))
 			{
@@ -786,7 +785,7 @@ namespace TalvoDex.Thesaurus
 			if(result.Synonyms.Count == 0)
 				thesaurus[project].Remove(word);
 
-			return ret;
+			return true;
 		}
 
 		public void AddLineToDict(byte[] line, string project)
@@ -801,9 +800,8 @@ namespace TalvoDex.Thesaurus
 			List<bool> islocal = new List<bool>();
 
 			int position = 0;
-			int linelength = line.Length;
 
-			if (linelength == 0)
+			if (line.Length == 0)
 				return;
 
 			int wordlength;
@@ -873,9 +871,8 @@ namespace TalvoDex.Thesaurus
 			List<bool> islocal = new List<bool>();
 
 			int position = 0;
-			int linelength = line.Length;
 
-			if (linelength == 0)
+			if (line.Length == 0)
 				return;
 
 			int wordlength;
@@ -935,8 +932,7 @@ namespace TalvoDex.Thesaurus
 				return;
 
 			// An empty store deletes the file instead of writing one without projects.
-			int totalcount = thesaurus.Count;
-			if (totalcount <= 0)
+			if (thesaurus.Count <= 0)
 			{
 				if (File.Exists(filepath))
 					File.Delete(filepath);
@@ -994,8 +990,7 @@ namespace TalvoDex.Thesaurus
 				byte[] byteset = new byte[wordvalues];
 				// The word and each synonym length must fit in one byte; Convert.ToByte throws for
 				// longer text.
-				byte blockcount = Convert.ToByte(word_dict.Key.Length);
-				byteset[0] = blockcount;
+				byteset[0] = Convert.ToByte(word_dict.Key.Length);
 
 				Array.Copy(byte_convert.GetBytes(word_dict.Key), 0, byteset, 1, word_dict.Key.Length * 2);
 				

@@ -143,7 +143,7 @@ namespace TalvoDex.Thesaurus
                         continue;
 
                     // see if this synonym meets the quality of the request
-                    QualityRating thisrating = (QualityRating)syn.Value.Quality;
+                    QualityRating thisrating = syn.Value.Quality;
                     // Ratings are compared numerically, so quality acts as a minimum.
                     if (thisrating < quality)
                         continue;
@@ -204,7 +204,7 @@ namespace TalvoDex.Thesaurus
                         continue;
                 }
 
-                sorted.Add(key.Key, (QualityRating)key.Value.Quality);
+                sorted.Add(key.Key, key.Value.Quality);
 
                 max++;
                 // The limit counts synonyms in stored order, before sorting, so with OrderBy the
@@ -312,8 +312,7 @@ namespace TalvoDex.Thesaurus
 
                 // The rating from this thesaurus is OR-combined with the rating passed in, not
                 // replacing it.
-                QualityRating x = existingquality | (QualityRating)syn.Value.Quality;
-                return x;
+                return existingquality | syn.Value.Quality;
             }
             // When the word exists but the synonym does not, the incoming rating is returned
             // unchanged.
@@ -344,26 +343,26 @@ namespace TalvoDex.Thesaurus
             if (line.Length == 0)
                 return;
 
-            int wordlength = (int)line[pos++];
+            int wordlength = line[pos++];
 
 
             // Each word and synonym length counts UTF-16 characters, so the text takes twice that
             // many bytes; the word starts right after the length byte.
-            thisword = System.Text.UnicodeEncoding.Unicode.GetString(line, 1, (int)wordlength * 2).Trim();
+            thisword = System.Text.UnicodeEncoding.Unicode.GetString(line, 1, wordlength * 2).Trim();
             pos += wordlength * 2;
             // The synonym count is two bytes, high byte first; e.g. 0x01,0x2C gives 300.
-            int numsynsbyte = (int)line[pos++] << 8;
+            int numsynsbyte = line[pos++] << 8;
             int numsyns = numsynsbyte | line[pos++];
             this.numSyns += numsyns;
             for (int i = 1; i <= numsyns; i++)
             {
-                int synlength = (int)line[pos];
+                int synlength = line[pos];
                 string thissyn = System.Text.UnicodeEncoding.Unicode.GetString(line, pos + 1, synlength * 2);
                 pos += (synlength * 2) + 1;
                 // The stored byte is the rating shifted down four bits, so a stored 3 becomes
                 // rating 48; DictByteLines writes it back with a right shift of four.
-                QualityRating thisrating = (QualityRating)((int)line[pos++] << 4);
-                int ownershipflag = (int)line[pos++] & 1;
+                QualityRating thisrating = (QualityRating)(line[pos++] << 4);
+                int ownershipflag = line[pos++] & 1;
                 bool selfowned;
                 if (ownershipflag == 0)
                     selfowned = false;
@@ -411,22 +410,22 @@ namespace TalvoDex.Thesaurus
             if (line.Length == 0)
                 return;
 
-            int wordlength = (int)line[pos++];
+            int wordlength = line[pos++];
 
 
             // In the single-byte form each length counts bytes directly, one byte per character.
-            thisword = System.Text.Encoding.ASCII.GetString(line, 1, (int)wordlength).Trim();
+            thisword = System.Text.Encoding.ASCII.GetString(line, 1, wordlength).Trim();
             pos += wordlength;
-            int numsynsbyte = (int)line[pos++] << 8;
+            int numsynsbyte = line[pos++] << 8;
             int numsyns = numsynsbyte | line[pos++];
             this.numSyns += numsyns;
             for (int i = 1; i <= numsyns; i++)
             {
-                int synlength = (int)line[pos];
+                int synlength = line[pos];
                 string thissyn = System.Text.Encoding.ASCII.GetString(line, pos + 1, synlength);
                 pos += (synlength) + 1;
-                QualityRating thisrating = (QualityRating)((int)line[pos++] << 4);
-                int ownershipflag = (int)line[pos++] & 1;
+                QualityRating thisrating = (QualityRating)(line[pos++] << 4);
+                int ownershipflag = line[pos++] & 1;
                 bool selfowned;
                 if (ownershipflag == 0)
                     selfowned = false;
@@ -464,7 +463,7 @@ namespace TalvoDex.Thesaurus
         {
             StreamCallbacks.LineProducer bytedelegate = new StreamCallbacks.LineProducer(DictByteLines);
             // write the file
-            bool result = StreamCallbacks.LoadFile(filepath, key, IV, bytedelegate);
+            StreamCallbacks.LoadFile(filepath, key, IV, bytedelegate);
 
         }
 

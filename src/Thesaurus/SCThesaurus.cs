@@ -251,7 +251,6 @@ namespace TalvoDex.Thesaurus
         /// </summary>
         public static void ChangeQualityAndProject(QualityRating quality, string project)
         {
-            Hashtable testWords = new Hashtable();
             Hashtable localTestWords = new Hashtable();
             Dictionary<string, List<string>> userWords = new Dictionary<string, List<string>>();
 
@@ -484,8 +483,7 @@ namespace TalvoDex.Thesaurus
             // The local rating is passed into the main lookup, so the result combines both
             // sources, not just the server rating.
             QualityRating local = userthesaurus.GetSynonymDetails(word, synonym, project);
-            QualityRating server = thesaurus.GetSynonymDetails(word, synonym, local);
-            return server;
+            return thesaurus.GetSynonymDetails(word, synonym, local);
         }
         public static bool RateUp(string word, string synonym)
         {
@@ -514,7 +512,7 @@ namespace TalvoDex.Thesaurus
             string lowerWord = word.ToLower();
 
             bool res = userthesaurus.RateUp(lowerWord, casedSynonym, project);
-            bool res2 = userthesaurus.RateUp(synonym, word, project);
+            userthesaurus.RateUp(synonym, word, project);
 
             updater.AddCommand(lowerWord, casedSynonym, ServerCommand.UseWord);
             updater.AddCommand(synonym, word, ServerCommand.UseWord);
@@ -536,7 +534,7 @@ namespace TalvoDex.Thesaurus
                 res &= RateUp(word, originalSyn, project);
                 // Calling RateUp again with the arguments swapped means each direction is recorded
                 // more than once. Only the forward results count toward the combined result.
-                bool res2 = RateUp(originalSyn, word, project);
+                RateUp(originalSyn, word, project);
             }
             updater.AddCommand(word, synonyms, ServerCommand.UseWord);
             return res;
@@ -954,7 +952,7 @@ namespace TalvoDex.Thesaurus
                 return false;
             if (File.Exists(SCUpdater.UpdateFile))
             {
-                UpdateStatistics stats = ApplyUpdates();
+                ApplyUpdates();
             }
             if (updater == null)
                 return false;
@@ -978,7 +976,7 @@ namespace TalvoDex.Thesaurus
         {
             if (updater != null)
             {
-                ServerResult res = updater.SyncLocalToServer();
+                updater.SyncLocalToServer();
             }
         }
 
@@ -1252,7 +1250,7 @@ namespace TalvoDex.Thesaurus
             if (frmMainObj != null && frmMainObj.InvokeRequired)
             {
                 // Have to invoke on UI thread.
-                IAsyncResult invokeResult = frmMainObj.BeginInvoke(
+                frmMainObj.BeginInvoke(
                     new EventTriggerDelegate(TriggerVersionCompromised));
                 return;
             }
@@ -1268,7 +1266,7 @@ namespace TalvoDex.Thesaurus
             if (frmMainObj != null && frmMainObj.InvokeRequired)
             {
                 // Have to invoke on UI thread.
-                IAsyncResult invokeResult = frmMainObj.BeginInvoke(
+                frmMainObj.BeginInvoke(
                     new EventTriggerDelegate(TriggerUserCompromised));
                 return;
             }

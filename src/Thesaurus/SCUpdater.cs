@@ -561,10 +561,9 @@ namespace TalvoDex.Thesaurus
 				{
 					string[] parts = result.Split('|');
 					StreamCallbacks.FileStamp stamp = StreamCallbacks.GetFileStamp(parts[0]);
-					long fileLength = stamp.Length;
 					bool copyResult = StreamCallbacks.HttpGetFile(parts[0],
 						"i15.db", Path.GetFileName(SCThesaurus.ThesaurusPath), AppConstants.AppDataFolder,
-						_cryptKey, _cryptIV, fileLength, worker, e, _caller);
+						_cryptKey, _cryptIV, stamp.Length, worker, e, _caller);
 
 					if (copyResult)
 					{
@@ -637,11 +636,9 @@ namespace TalvoDex.Thesaurus
 					{
 						byte[] buffer = new byte[256];
 						int bytesRead;
-						int totalRead = 0;
 						while ((bytesRead = stream.Read(buffer, 0, buffer.Length)) > 0)
 						{
 							requestStream.Write(buffer, 0, bytesRead);
-							totalRead += bytesRead;
 						}
 					}
 				}

@@ -245,14 +245,14 @@ namespace TalvoDex.Thesaurus
                 Buffer.BlockCopy(encoding.GetBytes(currentWord.Synonym), 0, lineBuffer, wordByteCount + 2, synonymByteCount);
 
                 //add the uses
-                lineBuffer[lineLength - 5] = (byte)(((Int32)currentWord.AddedUses) >> 24);
+                lineBuffer[lineLength - 5] = (byte)(currentWord.AddedUses >> 24);
                 // Uses are written most significant byte first; ReadLineToList reads them in the
                 // same order.
-                lineBuffer[lineLength - 4] = (byte)(((Int32)currentWord.AddedUses) >> 16);
+                lineBuffer[lineLength - 4] = (byte)(currentWord.AddedUses >> 16);
                 // A use count of 300 gives bytes 0, 0, 1, 44.
-                lineBuffer[lineLength - 3] = (byte)(((Int32)currentWord.AddedUses) >> 8);
+                lineBuffer[lineLength - 3] = (byte)(currentWord.AddedUses >> 8);
                 // The low byte lands just before the flag byte.
-                lineBuffer[lineLength - 2] = (byte)(((Int32)currentWord.AddedUses));
+                lineBuffer[lineLength - 2] = (byte)currentWord.AddedUses;
 
                 //last is fav/hate
                 lineBuffer[lineLength - 1] =
