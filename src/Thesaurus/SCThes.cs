@@ -463,7 +463,7 @@ namespace TalvoDex.Thesaurus
         {
             StreamCallbacks.LineProducer bytedelegate = new StreamCallbacks.LineProducer(DictByteLines);
             // write the file
-            StreamCallbacks.LoadFile(filepath, key, IV, bytedelegate);
+            StreamCallbacks.SaveFile(filepath, key, IV, bytedelegate);
 
         }
 
