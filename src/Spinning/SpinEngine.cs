@@ -29,7 +29,7 @@ namespace TalvoDex.Spinning
         public const char SPIN_SEPARATOR = '|';
         public const char HTML_START = '<';
         public const char HTML_END = '>';
-        public const char HTML_TEMINATOR = '/';
+        public const char HTML_TERMINATOR = '/';
         public const int MAX_SYN_LEN = 2;
         public const string SPIN_UNIQUE_START = "%%SC$SPINOPEN_DEPTH={0}$SC%%";
         public const string SPIN_UNIQUE_SEPARATOR = "%%SC$SPINSEP_DEPTH={0}$SC%%";
@@ -79,7 +79,7 @@ namespace TalvoDex.Spinning
 
         /// <summary>
         /// The callbacks may rewrite the builder in place and report the change in length through
-        /// modLength; adding it to i2 keeps the scan on the character just after the rewritten
+        /// modLength; adding it to pos keeps the scan on the character just after the rewritten
         /// part. Spins reach the callback innermost first, because a spin is only reported when its
         /// closing brace is read. So an outer spin is handled after its inner spins have already
         /// been replaced.
@@ -101,7 +101,7 @@ namespace TalvoDex.Spinning
             }
 
             Stack<SpinMarker> stackOpen = new Stack<SpinMarker>();
-            int i2 = 0;
+            int pos = 0;
             // depth of the RTF groups
             int rtfBraces = 0;
             // depth of the spin syntax
@@ -115,144 +115,144 @@ namespace TalvoDex.Spinning
             // tells us whether the current character was escaped.
             bool formatEscaped = false;
             gotSynString = false;
-            while (i2 < text.Length && !gotSynString)
+            while (pos < text.Length && !gotSynString)
             {
 
-                char _temp = text[i2];
+                char c = text[pos];
 
                 // An RTF group opens on an unescaped brace. Only text at group depth 1 (the
                 // document body) is scanned for spins, tags, links and words.
-                if (isRtf && _temp == BRACE_OPEN && (i2 == 0 || text[i2 - 1] != ESCAPE)) rtfBraces++;
-                else if (rtfBraces > 0 && _temp == BRACE_CLOSE && i2 > 0 && text[i2 - 1] != ESCAPE) rtfBraces--;
+                if (isRtf && c == BRACE_OPEN && (pos == 0 || text[pos - 1] != ESCAPE)) rtfBraces++;
+                else if (rtfBraces > 0 && c == BRACE_CLOSE && pos > 0 && text[pos - 1] != ESCAPE) rtfBraces--;
 
 
-                // At i2 == 0 this is always set, so an RTF header such as "{\rtf1" starts out as a
+                // At pos == 0 this is always set, so an RTF header such as "{\rtf1" starts out as a
                 // control word. A backslash followed by one of ESCAPED_CHARS is a literal
                 // character, not a control word.
-                if ((isRtf && _temp == ESCAPE && (!inControlWord || Char.IsWhiteSpace(text[i2 - 1])) && rtfBraces == 1 && i2 < text.Length - 1 && ESCAPED_CHARS.IndexOf(text[i2 + 1]) < 0) || i2 == 0)
+                if ((isRtf && c == ESCAPE && (!inControlWord || Char.IsWhiteSpace(text[pos - 1])) && rtfBraces == 1 && pos < text.Length - 1 && ESCAPED_CHARS.IndexOf(text[pos + 1]) < 0) || pos == 0)
                 {
                     inControlWord = true;
                     // A control word ends the word before it.
                     if (isRtf && wcf != null && wordStart >= 0)
                     {
                         int endWord;
-                        wcf(text, isRtf, wordStart, i2, out endWord, braceOpen);
-                        i2 += endWord;
+                        wcf(text, isRtf, wordStart, pos, out endWord, braceOpen);
+                        pos += endWord;
                         wordStart = -1;
                     }
                 }
-                else if (inControlWord && Char.IsWhiteSpace(text[i2 - 1]))
+                else if (inControlWord && Char.IsWhiteSpace(text[pos - 1]))
                 {
                     inControlWord = false;
                 }
-                else if (inControlWord && i2 > 0 && text[i2 - 1] == ESCAPE && ESCAPED_CHARS.IndexOf(_temp) >= 0)
+                else if (inControlWord && pos > 0 && text[pos - 1] == ESCAPE && ESCAPED_CHARS.IndexOf(c) >= 0)
                 {
                     inControlWord = false;
                     formatEscaped = true;
                 }
                 if (!isRtf || (!inControlWord && rtfBraces == 1))
                 {
-                    if ((scf != null || (wcf != null && !findWordsInSpin)) && _temp == BRACE_OPEN)
+                    if ((scf != null || (wcf != null && !findWordsInSpin)) && c == BRACE_OPEN)
                     {
                         braceOpen++;
-                        int sOpen = i2;
+                        int sOpen = pos;
                         // In RTF a literal brace is written as "\{", so the spin start moves back
                         // one character to include the backslash.
                         if (isRtf && ESCAPED_CHARS.IndexOf(BRACE_OPEN) >= 0) sOpen--;
                         stackOpen.Push(new SpinMarker(sOpen, formatEscaped));
                     }
-                    else if (braceOpen > 0 && (_temp == BRACE_CLOSE || _temp == '\n' || (isRtf && i2 < text.Length - PARA_END.Length && text.ToString(i2 + 1, PARA_END.Length).ToLower() == PARA_END)))
+                    else if (braceOpen > 0 && (c == BRACE_CLOSE || c == '\n' || (isRtf && pos < text.Length - PARA_END.Length && text.ToString(pos + 1, PARA_END.Length).ToLower() == PARA_END)))
                     {
                         // Analyse spin
                         if (scf != null)
                         {
-                            int sClose = i2;
+                            int sClose = pos;
                             // The closing brace is kept inside the range. A line break that ends
                             // the spin is left outside it.
-                            if (_temp != '\n' && _temp != ESCAPE) sClose++;
+                            if (c != '\n' && c != ESCAPE) sClose++;
                             SpinMarker opened = stackOpen.Pop();
                             int modLength;
                             // braceOpen is the depth of this spin, where 1 is a top-level spin.
                             // The last argument tells the callback whether the spin sits inside a
                             // link or an HTML tag.
                             scf(text, isRtf, opened.StartPosition, sClose, out modLength, braceOpen, opened.IsEscaped, rand, uriOpen > 0 || htmlOpen > 0);
-                            i2 += modLength;
+                            pos += modLength;
                         }
                         braceOpen--;
                         // A line break closes every spin still open.
-                        if (braceOpen > 0 && (_temp == '\n' || (isRtf && i2 < text.Length - PARA_END.Length && text.ToString(i2 + 1, PARA_END.Length) == PARA_END)))
+                        if (braceOpen > 0 && (c == '\n' || (isRtf && pos < text.Length - PARA_END.Length && text.ToString(pos + 1, PARA_END.Length) == PARA_END)))
                         {
                             while (braceOpen > 0)
                             {
                                 // Analyse spin
                                 if (scf != null)
                                 {
-                                    int sClose = i2;
-                                    if (_temp != '\n' && _temp != ESCAPE) sClose++;
+                                    int sClose = pos;
+                                    if (c != '\n' && c != ESCAPE) sClose++;
                                     SpinMarker opened = stackOpen.Pop();
                                     int modLength;
                                     scf(text, isRtf, opened.StartPosition, sClose, out modLength, braceOpen, opened.IsEscaped, rand, uriOpen > 0 || htmlOpen > 0);
-                                    i2 += modLength;
+                                    pos += modLength;
                                 }
                                 braceOpen--;
                             }
                         }
                     }
                     // A '#' followed by a digit, as in "#1", does not open a tag.
-                    if (tcf != null && _temp == TAG_OPEN && tagOpen < 0 && i2 < text.Length - 1 && !char.IsDigit(text[i2 + 1]))
+                    if (tcf != null && c == TAG_OPEN && tagOpen < 0 && pos < text.Length - 1 && !char.IsDigit(text[pos + 1]))
                     {
-                        tagOpen = i2;
+                        tagOpen = pos;
                     }
-                    else if (tagOpen >= 0 && (_temp == TAG_CLOSE || Char.IsWhiteSpace(_temp)))
+                    else if (tagOpen >= 0 && (c == TAG_CLOSE || Char.IsWhiteSpace(c)))
                     {
                         // Analyse tag
-                        int sClose = i2;
+                        int sClose = pos;
                         // A tag closed by '#' includes that '#'. A tag ended by whitespace
                         // excludes the whitespace.
-                        if (_temp == TAG_CLOSE) sClose++;
+                        if (c == TAG_CLOSE) sClose++;
                         int modLength;
                         tcf(text, isRtf, tagOpen, sClose, out modLength, braceOpen);
                         tagOpen = -1;
-                        i2 += modLength;
+                        pos += modLength;
                     }
                     // Checking for web addresses.
                     if ((hcf != null || wcf != null) &&
-                        HTTP_MARKER.StartsWith(_temp.ToString()) &&
+                        HTTP_MARKER.StartsWith(c.ToString()) &&
                         uriOpen < 0 && htmlOpen < 0 &&
-                        i2 + HTTP_MARKER.Length < text.Length &&
-                        text.ToString(i2, HTTP_MARKER.Length) == HTTP_MARKER)
+                        pos + HTTP_MARKER.Length < text.Length &&
+                        text.ToString(pos, HTTP_MARKER.Length) == HTTP_MARKER)
                     {
-                        uriOpen = i2;
-                        i2 += HTTP_MARKER.Length;
+                        uriOpen = pos;
+                        pos += HTTP_MARKER.Length;
                     }
-                    else if (uriOpen >= 0 && !CustomSpinChars.SpinWord(_temp) && HTTP_ALLOWED.IndexOf(_temp) < 0)
+                    else if (uriOpen >= 0 && !CustomSpinChars.SpinWord(c) && HTTP_ALLOWED.IndexOf(c) < 0)
                     {
                         if (hcf != null)
                         {
                             int modLength;
-                            hcf(text, isRtf, uriOpen, i2, out modLength, braceOpen, true);
-                            i2 += modLength;
+                            hcf(text, isRtf, uriOpen, pos, out modLength, braceOpen, true);
+                            pos += modLength;
                         }
                         uriOpen = -1;
                     }
                     // Checking for HTML tags.
-                    if ((hcf != null || wcf != null) && _temp == HTML_START && htmlOpen < 0)
+                    if ((hcf != null || wcf != null) && c == HTML_START && htmlOpen < 0)
                     {
-                        htmlOpen = i2;
+                        htmlOpen = pos;
                     }
-                    else if (_temp == HTML_TEMINATOR && htmlOpen >= 0 && (text[i2 - 1] == HTML_START || (i2 < text.Length - 1 && text[i2 + 1] == HTML_END)))
+                    else if (c == HTML_TERMINATOR && htmlOpen >= 0 && (text[pos - 1] == HTML_START || (pos < text.Length - 1 && text[pos + 1] == HTML_END)))
                     {
                         closingTag = true;
                     }
-                    else if (htmlOpen >= 0 && ((_temp == HTML_END && closingTag) || _temp == '\n' || (isRtf && i2 < text.Length - PARA_END.Length && text.ToString(i2 + 1, PARA_END.Length).ToLower() == PARA_END)))
+                    else if (htmlOpen >= 0 && ((c == HTML_END && closingTag) || c == '\n' || (isRtf && pos < text.Length - PARA_END.Length && text.ToString(pos + 1, PARA_END.Length).ToLower() == PARA_END)))
                     {
                         if (hcf != null)
                         {
-                            int sClose = i2;
-                            if (_temp != '\n' && _temp != ESCAPE) sClose++;
+                            int sClose = pos;
+                            if (c != '\n' && c != ESCAPE) sClose++;
                             int modLength;
                             hcf(text, isRtf, htmlOpen, sClose, out modLength, braceOpen, false);
-                            i2 += modLength;
+                            pos += modLength;
                         }
                         htmlOpen = -1;
                         closingTag = false;
@@ -262,24 +262,24 @@ namespace TalvoDex.Spinning
                     {
                         // Words are not collected inside links, HTML or tags. They are collected
                         // inside spins only when findWordsInSpin is set. A word starts at the
-                        // character now at i2, which a callback above may have moved on past the
+                        // character now at pos, which a callback above may have moved on past the
                         // markup it inserted.
-                        if (wordStart < 0 && (braceOpen == 0 || findWordsInSpin) && uriOpen < 0 && htmlOpen < 0 && tagOpen < 0 && CustomSpinChars.SpinWord(text[i2]))
+                        if (wordStart < 0 && (braceOpen == 0 || findWordsInSpin) && uriOpen < 0 && htmlOpen < 0 && tagOpen < 0 && CustomSpinChars.SpinWord(text[pos]))
                         {
-                            wordStart = i2;
+                            wordStart = pos;
                         }
                         else if (wordStart >= 0)
                         {
                             // Apostrophes only belong to a word between letters, like can't.
-                            bool apostrophe = _temp == '\'' || _temp == '\u2019';
+                            bool apostrophe = c == '\'' || c == '\u2019';
                             bool inWord = (braceOpen <= 0 || findWordsInSpin) && uriOpen < 0 && htmlOpen < 0 && tagOpen < 0
-                                && (CustomSpinChars.SpinWord(_temp) || apostrophe || _temp == '-')
-                                && (!apostrophe || (CustomSpinChars.SpinLetter(text[i2 - 1]) && i2 < text.Length - 1 && CustomSpinChars.SpinLetter(text[i2 + 1])));
+                                && (CustomSpinChars.SpinWord(c) || apostrophe || c == '-')
+                                && (!apostrophe || (CustomSpinChars.SpinLetter(text[pos - 1]) && pos < text.Length - 1 && CustomSpinChars.SpinLetter(text[pos + 1])));
                             if (!inWord)
                             {
                                 int word;
-                                wcf(text, isRtf, wordStart, i2, out word, braceOpen);
-                                i2 += word;
+                                wcf(text, isRtf, wordStart, pos, out word, braceOpen);
+                                pos += word;
                                 wordStart = -1;
                             }
                         }
@@ -289,14 +289,14 @@ namespace TalvoDex.Spinning
                 {
                     // The word ends with the RTF group.
                     int newword;
-                    wcf(text, isRtf, wordStart, i2, out newword, braceOpen);
-                    i2 += newword;
+                    wcf(text, isRtf, wordStart, pos, out newword, braceOpen);
+                    pos += newword;
                     wordStart = -1;
                 }
                 // The escape flag applies only to the character just read.
                 formatEscaped = false;
 
-                i2++;
+                pos++;
             }
             // A word that runs to the end of the text ends with it.
             if (wcf != null && wordStart >= 0)
@@ -338,7 +338,7 @@ namespace TalvoDex.Spinning
                 text = text.Replace(TalvoDex.Controls.SelectSpin.REPLACER_OPEN, "");
                 text = text.Replace(TalvoDex.Controls.SelectSpin.REPLACER_CLOSE, "");
             }
-            return AnalyseDocumentContent(text, isRtf, false, 8, rand, FakeSpinFound, null, null, forTags);
+            return AnalyseDocumentContent(text, isRtf, false, 8, rand, GenerateSpunSpinFound, null, null, GenerateSpunTagFound);
         }
 
 
@@ -348,7 +348,7 @@ namespace TalvoDex.Spinning
             string fcontent = content.ToString(startPos, endPos - startPos);
 
             // SpinType.Original always keeps the first option of every spin.
-            string mod = GetOriginalFromSpin(fcontent, isRtf, isFormatEscaped, rand, SpinType.Original);
+            string mod = SelectSpinOption(fcontent, isRtf, isFormatEscaped, rand, SpinType.Original);
             StringBuilder spun = content.Replace(fcontent, mod, startPos, fcontent.Length);
             // Negative when the spin shrinks. For example, replacing "{a|bb}" (6 chars) with "a"
             // gives -5.
@@ -359,19 +359,19 @@ namespace TalvoDex.Spinning
 
         #region Generate Spun Content
         // Replaces the spin found with one of its options.
-        static void FakeSpinFound(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth, bool isFormatEscaped, Random rand, bool isHTML)
+        static void GenerateSpunSpinFound(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth, bool isFormatEscaped, Random rand, bool isHTML)
         {
             string fcontent = content.ToString(startPos, endPos - startPos);
 
             // Make spin, replace
-            string mod = GetOriginalFromSpin(fcontent, isRtf, isFormatEscaped, rand, sType);
+            string mod = SelectSpinOption(fcontent, isRtf, isFormatEscaped, rand, sType);
             StringBuilder spun = content.Replace(fcontent, mod, startPos, fcontent.Length);
             modLength = mod.Length - (endPos - startPos);
         }
         #endregion
 
         #region Generate spun content featuring tags.
-        static void forTags(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth)
+        static void GenerateSpunTagFound(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth)
         {
             modLength = 0;
             if (dictionary != null)
@@ -408,7 +408,7 @@ namespace TalvoDex.Spinning
                 text = text.Replace(TalvoDex.Controls.SelectSpin.REPLACER_CLOSE, "");
             }
             
-            text = AnalyseDocumentContent(text, isRtf, false, 8, rand, deepSpinDepthFound, null, null, forTags);
+            text = AnalyseDocumentContent(text, isRtf, false, 8, rand, deepSpinDepthFound, null, null, GenerateSpunTagFound);
             if (syntax != null)
             {
                 for (int i = 0; i < syntax.Count; i++)
@@ -437,7 +437,7 @@ namespace TalvoDex.Spinning
             // of 0 keeps every spin. Without any syntax list, every spin is resolved.
             if ((SpinEngine.spinDepth > 0 && spinDepth > SpinEngine.spinDepth) || deepSyntax == null)
             {
-                mod = GetOriginalFromSpin(fcontent, isRtf, isFormatEscaped, rand, SpinType.Random);
+                mod = SelectSpinOption(fcontent, isRtf, isFormatEscaped, rand, SpinType.Random);
             }
             else
             {
@@ -468,7 +468,7 @@ namespace TalvoDex.Spinning
             totalWords = 0;
             // Words inside spins are counted as well, so every option of a spin adds to the
             // totals.
-            string t = AnalyseDocumentContent(text, false, true, -1, null, null, null, WordDensityFoundAndCountedThingy, null);
+            string t = AnalyseDocumentContent(text, false, true, -1, null, null, null, WordDensityWordFound, null);
 
             Dictionary<string, float> dens = new Dictionary<string, float>();
             foreach (KeyValuePair<string, int> kvp in words)
@@ -492,7 +492,7 @@ namespace TalvoDex.Spinning
 
 
         // Counts each word found.
-        static void WordDensityFoundAndCountedThingy(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth)
+        static void WordDensityWordFound(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth)
         {
             totalWords++;
             // Counting ignores case, so "Dog" and "dog" are the same key.
@@ -551,39 +551,39 @@ namespace TalvoDex.Spinning
             List<string> syns = null;
             if (!string.IsNullOrEmpty(spinString))
             {
-                string _spinString;
+                string optionsText;
                 // Unless deeper spins are wanted, nested spins are flattened before the options
                 // are split.
-                if (includeDeeperSpin) _spinString = spinString;
-                else _spinString = GetOriginalFromSpin(spinString, false);
-                // i counts the words of the current option as its spaces plus one. j is the brace
-                // depth inside the spin. Separators at j >= 1 belong to a nested spin and stay in
+                if (includeDeeperSpin) optionsText = spinString;
+                else optionsText = GetOriginalFromSpin(spinString, false);
+                // wordCount counts the words of the current option as its spaces plus one. depth is the brace
+                // depth inside the spin. Separators at depth >= 1 belong to a nested spin and stay in
                 // the option.
-                int i = 1;
-                int j = 0;
+                int wordCount = 1;
+                int depth = 0;
                 syns = new List<string>();
                 StringBuilder current = new StringBuilder();
-                for (int k = 0; k < _spinString.Length; k++)
+                for (int k = 0; k < optionsText.Length; k++)
                 {
                     // open brace, build entire
-                    if (_spinString[k] == BRACE_OPEN)
+                    if (optionsText[k] == BRACE_OPEN)
                     {
-                        j++;
-                        if (j >= 1) current.Append(_spinString[k]);
+                        depth++;
+                        if (depth >= 1) current.Append(optionsText[k]);
                         continue;
                     }
-                    if (_spinString[k] == BRACE_CLOSE)
+                    if (optionsText[k] == BRACE_CLOSE)
                     {
-                        if (j >= 1) current.Append(_spinString[k]);
-                        j--;
+                        if (depth >= 1) current.Append(optionsText[k]);
+                        depth--;
                         continue;
                     }
-                    if (_spinString[k] == SPIN_SEPARATOR && k < _spinString.Length - 1)
+                    if (optionsText[k] == SPIN_SEPARATOR && k < optionsText.Length - 1)
                     {
                         // part of a deeper spin
-                        if (j >= 1)
+                        if (depth >= 1)
                         {
-                            current.Append(_spinString[k]);
+                            current.Append(optionsText[k]);
                             continue;
                         }
                         // add as added synonym
@@ -592,28 +592,28 @@ namespace TalvoDex.Spinning
                             syns.Add(current.ToString());
                             // minWords ends as the word count of the shortest option. For "{big
                             // dog|hound}" the options have 2 and 1 words, so minWords is 1.
-                            if (minWords <= 0 || i < minWords)
+                            if (minWords <= 0 || wordCount < minWords)
                             {
-                                minWords = i;
+                                minWords = wordCount;
                             }
-                            i = 1;
+                            wordCount = 1;
                             current = new StringBuilder();
                         }
                         continue;
                     }
                     // count the words of the option
-                    if (j < 1 && Char.IsWhiteSpace(_spinString[k]))
+                    if (depth < 1 && Char.IsWhiteSpace(optionsText[k]))
                     {
-                        i++;
+                        wordCount++;
                     }
-                    current.Append(_spinString[k]);
+                    current.Append(optionsText[k]);
                 }
                 if (current.Length > 0)
                 {
                     syns.Add(current.ToString());
-                    if (minWords <= 0 || i < minWords)
+                    if (minWords <= 0 || wordCount < minWords)
                     {
-                        minWords = i;
+                        minWords = wordCount;
                     }
                 }
             }
@@ -763,27 +763,27 @@ namespace TalvoDex.Spinning
         public static string RemoveRTFFormatting(string rtfText)
         {
             StringBuilder text = new StringBuilder();
-            bool on = false;
+            bool inControlWord = false;
             for (int i = 0; i < rtfText.Length; i++)
             {
                 char c = rtfText[i];
                 // A backslash starts a control word, which is dropped together with the whitespace
                 // that ends it.
-                if (c == ESCAPE && !on)
+                if (c == ESCAPE && !inControlWord)
                 {
-                    on = true;
+                    inControlWord = true;
                     continue;
                 }
-                if (on)
+                if (inControlWord)
                 {
                     // For "\{" the brace is kept and only the backslash is dropped, so escaped
                     // characters come out as plain text.
                     if ((i > 0 && rtfText[i - 1] == ESCAPE && ESCAPED_CHARS.IndexOf(c) >= 0) || (i > 0 && Char.IsWhiteSpace(rtfText[i - 1])))
                     {
-                        on = false;
+                        inControlWord = false;
                     }
                 }
-                if (!on)
+                if (!inControlWord)
                 {
                     text.Append(c);
                 }
@@ -865,7 +865,7 @@ namespace TalvoDex.Spinning
             // Kept in static fields so that the callbacks of this scan can read them.
             spinQuality = quality;
             // start the process
-            return AnalyseDocumentContent(text, isRtf, false, maxColorStrip, rand, SpinAll_SpinFound, null, SpinAll_WordFound, _spinAllTag);
+            return AnalyseDocumentContent(text, isRtf, false, maxColorStrip, rand, SpinAll_SpinFound, null, SpinAll_WordFound, SpinAll_TagFound);
         }
 
 
@@ -889,7 +889,7 @@ namespace TalvoDex.Spinning
 
             string fcontent = RemoveRTFFormatting(content.ToString(startPos, endPos - startPos));
 
-            bool replaced_return = false;
+            bool isProtected = false;
 
             // leave the rest of a protected phrase alone
             if (spinAll_wordSkip > 0)
@@ -924,14 +924,14 @@ namespace TalvoDex.Spinning
                         // only protect whole words; one that ends the text has nothing after it
                         if (data.Word.Length == following.Length || Char.IsWhiteSpace(following, data.Word.Length) || Char.IsPunctuation(following, data.Word.Length))
                         {
-                            replaced_return = true;
+                            isProtected = true;
                             // The number of words after the first one. For "new york city" this is
                             // 2, so the next 2 words are skipped as well.
                             spinAll_wordSkip = data.Word.Split((char[])null).GetUpperBound(0);
                         }
                     }
                 }
-                if (!replaced_return && protectedKeywordList != null)
+                if (!isProtected && protectedKeywordList != null)
                 {
                     foreach (string word in protectedKeywordList)
                     {
@@ -940,7 +940,7 @@ namespace TalvoDex.Spinning
                             // only protect whole words; one that ends the text has nothing after it
                             if (word.Length == following.Length || Char.IsWhiteSpace(following, word.Length) || Char.IsPunctuation(following, word.Length))
                             {
-                                replaced_return = true;
+                                isProtected = true;
                                 spinAll_wordSkip = word.Split((char[])null).GetUpperBound(0);
                             }
                         }
@@ -950,30 +950,30 @@ namespace TalvoDex.Spinning
 
 
             }
-            if (replaced_return) return;
+            if (isProtected) return;
 
             List<string> syns_all = SCThesaurus.GetSynonyms(fcontent, -1, -1, true, spinQuality, true);
             if (syns_all == null || syns_all.Count == 0) return; // no syns found
 
-            string t = "";
+            string openEscape = "";
             // In RTF, spin syntax that is also an RTF special character is written with a
             // backslash so that it is not read as an RTF group.
             if (isRtf && ESCAPED_CHARS.IndexOf(SPIN_START) >= 0)
             {
-                t = "\\";
+                openEscape = "\\";
             }
             // The original word stays the first option, and each synonym takes on its case.
-            string finalspin = t + SPIN_START + fcontent;
+            string finalspin = openEscape + SPIN_START + fcontent;
             foreach (string s in syns_all)
             {
                 finalspin = finalspin + (isRtf && ESCAPED_CHARS.IndexOf(SPIN_SEPARATOR) >= 0 ? "\\" : "") + SPIN_SEPARATOR + CaseTools.Map(fcontent, s);
             }
-            string t2 = "";
+            string closeEscape = "";
             if (isRtf && ESCAPED_CHARS.IndexOf(SPIN_END) >= 0)
             {
-                t2 = "\\";
+                closeEscape = "\\";
             }
-            finalspin = finalspin + t2 + SPIN_END;
+            finalspin = finalspin + closeEscape + SPIN_END;
 
             // make replacement
             StringBuilder test = content.Replace(content.ToString(startPos, endPos - startPos), finalspin, startPos, endPos - startPos);
@@ -1020,7 +1020,7 @@ namespace TalvoDex.Spinning
             StringBuilder test = content.Replace(spin, extended, startPos, spin.Length);
             modLength = extended.Length - spin.Length;
         }
-        public static void _spinAllTag(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth)
+        public static void SpinAll_TagFound(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth)
         {
             modLength = 0;
         }
@@ -1149,14 +1149,14 @@ namespace TalvoDex.Spinning
         // The return value is -1 if not found.
         public static int FindFirstSpinPosition(string text, int cursorPos)
         {
-            int i = 0;
+            int depth = 0;
             bool foundSpin = false;
 
             while (cursorPos < text.Length)
             {
                 // While moving forwards, if we run into a {, we go inside that
-                // so i++
-                // If we run into a }, we go out, so i--
+                // so depth++
+                // If we run into a }, we go out, so depth--
                 // A | outside of any braces marks the first spin.
 
 
@@ -1165,16 +1165,16 @@ namespace TalvoDex.Spinning
                 switch (currentChar)
                 {
                     case '{':
-                        i++;
+                        depth++;
                         break;
                     case '}':
-                        i--;
+                        depth--;
                         break;
                     case '|':
                         // Only a '|' outside all braces counted from cursorPos ends the search.
                         // Braces before cursorPos are not counted, so a cursor inside a spin finds
                         // the '|' of that spin.
-                        if (i < 1)
+                        if (depth < 1)
                         {
                             foundSpin = true;
                         }
@@ -1201,7 +1201,7 @@ namespace TalvoDex.Spinning
         #region Spin Option Selection
         // Picks one option of the spin, depending on the spin type,
         // and returns it without the spin syntax.
-        private static string GetOriginalFromSpin(string text, bool isRtf, bool isFormatEscaped, Random rand, SpinType spinType)
+        private static string SelectSpinOption(string text, bool isRtf, bool isFormatEscaped, Random rand, SpinType spinType)
         {
             StringBuilder result = new StringBuilder();
             int selected = 0;
