@@ -42,8 +42,7 @@ namespace TalvoDex
             // If source text is Capitalized
             if (char.ToUpper(source[0]) == source[0] && source.Substring(1).ToLower() == source.Substring(1))
             {
-                char s = str[0];
-                return (char.ToUpper(s) + str.Substring(1).ToLower());
+                return (char.ToUpper(str[0]) + str.Substring(1).ToLower());
             }
 
             // If source text is UPPERCASE and longer than three chars and text is a single word, return UPPERCASE

@@ -95,8 +95,8 @@ namespace TalvoDex.Spinning
                 // space goes first so that the delimiting space is removed with the code.
                 for (int i = maxColorStrip; i >= 0; i--)
                 {
-                    StringBuilder sb = text.Replace(COLOR_FORMAT + i + " ", "");
-                    StringBuilder sb2 = text.Replace(COLOR_FORMAT + i, "");
+                    text.Replace(COLOR_FORMAT + i + " ", "");
+                    text.Replace(COLOR_FORMAT + i, "");
                 }
             }
 
@@ -349,7 +349,7 @@ namespace TalvoDex.Spinning
 
             // SpinType.Original always keeps the first option of every spin.
             string mod = SelectSpinOption(fcontent, isRtf, isFormatEscaped, rand, SpinType.Original);
-            StringBuilder spun = content.Replace(fcontent, mod, startPos, fcontent.Length);
+            content.Replace(fcontent, mod, startPos, fcontent.Length);
             // Negative when the spin shrinks. For example, replacing "{a|bb}" (6 chars) with "a"
             // gives -5.
             modLength = mod.Length - (endPos - startPos);
@@ -365,7 +365,7 @@ namespace TalvoDex.Spinning
 
             // Make spin, replace
             string mod = SelectSpinOption(fcontent, isRtf, isFormatEscaped, rand, sType);
-            StringBuilder spun = content.Replace(fcontent, mod, startPos, fcontent.Length);
+            content.Replace(fcontent, mod, startPos, fcontent.Length);
             modLength = mod.Length - (endPos - startPos);
         }
         #endregion
@@ -383,7 +383,7 @@ namespace TalvoDex.Spinning
                 if (tagIdentifier.EndsWith(TAG_CLOSE.ToString())) tagIdentifier = tagIdentifier.Substring(0, tagIdentifier.Length - 1);
                 if (dictionary.ContainsKey(tagIdentifier))
                 {
-                    StringBuilder spun = content.Replace(fcontent, dictionary[tagIdentifier], startPos, fcontent.Length);
+                    content.Replace(fcontent, dictionary[tagIdentifier], startPos, fcontent.Length);
                     modLength = dictionary[tagIdentifier].Length - (endPos - startPos);
                 }
             }
@@ -449,7 +449,7 @@ namespace TalvoDex.Spinning
             }
             
 
-            StringBuilder spun = content.Replace(fcontent, mod, startPos, fcontent.Length);
+            content.Replace(fcontent, mod, startPos, fcontent.Length);
             modLength = mod.Length - (endPos - startPos);
         }
         #endregion
@@ -468,7 +468,7 @@ namespace TalvoDex.Spinning
             totalWords = 0;
             // Words inside spins are counted as well, so every option of a spin adds to the
             // totals.
-            string t = AnalyseDocumentContent(text, false, true, -1, null, null, null, WordDensityWordFound, null);
+            AnalyseDocumentContent(text, false, true, -1, null, null, null, WordDensityWordFound, null);
 
             Dictionary<string, float> dens = new Dictionary<string, float>();
             foreach (KeyValuePair<string, int> kvp in words)
@@ -927,7 +927,7 @@ namespace TalvoDex.Spinning
                             isProtected = true;
                             // The number of words after the first one. For "new york city" this is
                             // 2, so the next 2 words are skipped as well.
-                            spinAll_wordSkip = data.Word.Split((char[])null).GetUpperBound(0);
+                            spinAll_wordSkip = data.Word.Split(null).GetUpperBound(0);
                         }
                     }
                 }
@@ -941,7 +941,7 @@ namespace TalvoDex.Spinning
                             if (word.Length == following.Length || Char.IsWhiteSpace(following, word.Length) || Char.IsPunctuation(following, word.Length))
                             {
                                 isProtected = true;
-                                spinAll_wordSkip = word.Split((char[])null).GetUpperBound(0);
+                                spinAll_wordSkip = word.Split(null).GetUpperBound(0);
                             }
                         }
                     }
@@ -976,7 +976,7 @@ namespace TalvoDex.Spinning
             finalspin = finalspin + closeEscape + SPIN_END;
 
             // make replacement
-            StringBuilder test = content.Replace(content.ToString(startPos, endPos - startPos), finalspin, startPos, endPos - startPos);
+            content.Replace(content.ToString(startPos, endPos - startPos), finalspin, startPos, endPos - startPos);
             // The positive length change makes the scan continue after the new spin rather than
             // reading inside it.
             modLength = finalspin.Length - (endPos - startPos);
@@ -1017,7 +1017,7 @@ namespace TalvoDex.Spinning
             }
 
             // make replacement
-            StringBuilder test = content.Replace(spin, extended, startPos, spin.Length);
+            content.Replace(spin, extended, startPos, spin.Length);
             modLength = extended.Length - spin.Length;
         }
         public static void SpinAll_TagFound(System.Text.StringBuilder content, bool isRtf, int startPos, int endPos, out int modLength, int spinDepth)
@@ -1041,7 +1041,7 @@ namespace TalvoDex.Spinning
             else
             {
                 // skip the current word or spin
-                List<string> output = GetSynsFromSpin(text, cursorPos, maxWordCount, false, out start, out length);
+                GetSynsFromSpin(text, cursorPos, maxWordCount, false, out start, out length);
                 // The search continues one character past the current word or spin. At the end of
                 // the text it returns (0, 0) with no options.
                 cursorPos = start + length + 1;
@@ -1066,7 +1066,7 @@ namespace TalvoDex.Spinning
             if (cursorPos >= 0)
             {
                 // skip back past the current word or spin
-                List<string> output = GetSynsFromSpin(text, cursorPos, maxWordCount, false, out start, out length);
+                GetSynsFromSpin(text, cursorPos, maxWordCount, false, out start, out length);
                 // The search continues one character before the current word or spin. At the start
                 // of the text it returns (0, 0) with no options.
                 cursorPos = start - 1;
@@ -1099,17 +1099,17 @@ namespace TalvoDex.Spinning
 
             // With no selection, or with the cursor on a brace, the word or spin at the cursor is
             // used.
-            if (selLength == 0 || (text.Length > 0 && text[selStart] == '{'))
+            if (selLength == 0 || (text.Length > 0 && text[selStart] == BRACE_OPEN))
             {
                 if (selStart > text.Length)
                 {
                     selStart = text.Length;
                 }
                 // Move left onto the word before the cursor.
-                if (selStart > 0 && (selStart == text.Length || (!CustomSpinChars.SpinWord(text[selStart]) && text[selStart] != '{')))
+                if (selStart > 0 && (selStart == text.Length || (!CustomSpinChars.SpinWord(text[selStart]) && text[selStart] != BRACE_OPEN)))
                 {
                     selStart--;
-                    if (selStart > 0 && !CustomSpinChars.SpinWord(text[selStart]) && text[selStart] != '{') selStart--;
+                    if (selStart > 0 && !CustomSpinChars.SpinWord(text[selStart]) && text[selStart] != BRACE_OPEN) selStart--;
                 }
                 // Select initial word.
                 syns = GetSynsFromSpin(text, selStart, 2, true, out wordStart, out wordLength);
@@ -1164,13 +1164,13 @@ namespace TalvoDex.Spinning
 
                 switch (currentChar)
                 {
-                    case '{':
+                    case BRACE_OPEN:
                         depth++;
                         break;
-                    case '}':
+                    case BRACE_CLOSE:
                         depth--;
                         break;
-                    case '|':
+                    case SPIN_SEPARATOR:
                         // Only a '|' outside all braces counted from cursorPos ends the search.
                         // Braces before cursorPos are not counted, so a cursor inside a spin finds
                         // the '|' of that spin.
