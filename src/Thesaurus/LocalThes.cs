@@ -817,7 +817,7 @@ namespace TalvoDex.Thesaurus
 			{
 				// Each synonym block takes 1 + 2 * length + 4 + 1 bytes; for "big" that is 1 + 6 +
 				// 4 + 1 = 12 bytes.
-				wordlength = Convert.ToInt32(line[position]);
+				wordlength = line[position];
 				synonyms.Add(Encoding.Unicode.GetString(line, position + 1, wordlength * 2));
 				position += wordlength * 2 + 1;
 
@@ -885,7 +885,7 @@ namespace TalvoDex.Thesaurus
 			int count = (line[position++] << 8) | line[position++];
 			for (int i = 1; i <= count; i++)
 			{
-				wordlength = Convert.ToInt32(line[position]);
+				wordlength = line[position];
 				synonyms.Add(Encoding.ASCII.GetString(line, position + 1, wordlength));
 				position += wordlength + 1;
 

@@ -289,7 +289,6 @@ namespace TalvoDex.Thesaurus
             j += k;
             // Big-endian reassembly of the four use-count bytes.
             uint addeduses =
-                    (uint)
                     ((((uint)line[j++]) << 24)
                     | (((uint)line[j++]) << 16)
                     | (((uint)line[j++]) << 8)
