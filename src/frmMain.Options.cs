@@ -32,8 +32,7 @@ namespace TalvoDex
 
          // The format is only applied when a second column exists; an empty word list can yield a
          // table without the value column.
-         int i = gridDensity.Columns.Count;
-         if (i > 1)
+         if (gridDensity.Columns.Count > 1)
             gridDensity.Columns[1].DefaultCellStyle.Format = Strings.DensityFormat;
          AddLogEntry(LogMessageTypes.Information,
                           string.Format(Strings.DensityCalculated, objDoc.Text));
@@ -71,7 +70,7 @@ namespace TalvoDex
             frmWarning objWarningFrm = new frmWarning();
             try
             {
-               var objResult = objWarningFrm.ShowDialog();
+               objWarningFrm.ShowDialog();
                // Only an OK result from the warning dialog lets the reset go ahead; any other
                // result leaves the workspace unchanged.
                if (objWarningFrm.DialogResult != DialogResult.OK) return;
@@ -399,15 +398,14 @@ namespace TalvoDex
          // The existing tooltip is fetched, changed and written back, so any title it has is kept
          // and only its body text changes.
          SuperTooltipInfo objSuperTooltipInfo =
-            SuperTooltip.GetSuperTooltip(objSender as IComponent);
+            SuperTooltip.GetSuperTooltip(objComponent);
 
          ColorPickerDropDown objColorComponent = objSender as ColorPickerDropDown;
          if (objColorComponent != null)
          {
-            SuperTooltipInfo stcTooltip = objSuperTooltipInfo;
             // The colour body text lists the R, G and B components in decimal, with
             // Strings.ColorHex placed between them.
-            stcTooltip.BodyText = String.Concat(new object[]
+            objSuperTooltipInfo.BodyText = String.Concat(new object[]
                {
                   Strings.ColorRGB,
                   objColorComponent.SelectedColor.R,
@@ -423,15 +421,14 @@ namespace TalvoDex
             ButtonItem objButton = objSender as ButtonItem;
             if (objButton != null)
             {
-               SuperTooltipInfo stcTooltip = objSuperTooltipInfo;
                // The button text names the action a click will take, so a checked button offers
                // "disable" and an unchecked one "enable".
-               stcTooltip.BodyText = String.Concat(Strings.ClickItem,
+               objSuperTooltipInfo.BodyText = String.Concat(Strings.ClickItem,
                  (objButton.Checked ? Strings.Disable : Strings.Enable),
                  Strings.Item);
             }
          }
-         SuperTooltip.SetSuperTooltip(objSender as IComponent, objSuperTooltipInfo);
+         SuperTooltip.SetSuperTooltip(objComponent, objSuperTooltipInfo);
       }
 
       private void OnRefreshDocumentsClicked(object objSender, EventArgs evtArgs)
@@ -564,7 +561,7 @@ namespace TalvoDex
          frmSpellManage frmDlg = new frmSpellManage();
          try
          {
-            DialogResult drResult = frmDlg.ShowDialog();
+            frmDlg.ShowDialog();
          }
          finally
          {
@@ -578,7 +575,7 @@ namespace TalvoDex
          frmSynManage frmDlg = new frmSynManage(this);
          try
          {
-            DialogResult drResult = frmDlg.ShowDialog();
+            frmDlg.ShowDialog();
          }
          finally
          {
@@ -603,7 +600,7 @@ namespace TalvoDex
          frmProtectedWords frmDlg = new frmProtectedWords();
          try
          {
-            DialogResult drResult = frmDlg.ShowDialog();
+            frmDlg.ShowDialog();
          }
          finally
          {
@@ -670,7 +667,7 @@ namespace TalvoDex
          frmTaggingImport frmDlg = new frmTaggingImport();
          try
          {
-            DialogResult drResult = frmDlg.ShowDialog();
+            frmDlg.ShowDialog();
          }
          finally
          {

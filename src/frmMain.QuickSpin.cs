@@ -26,105 +26,103 @@ namespace TalvoDex
 			{
 				return;
 			}
-			List<string> list = null;
-			string strDelimitedTextLcase = null;
-			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
-			if (frmDocument != null)
+			List<string> choices = null;
+			string word = null;
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+			if (document != null)
 			{
-				RichTextBoxX spinEditor = frmDocument.SpinEditor;
+				RichTextBoxX spinEditor = document.SpinEditor;
 				// ActiveEditor, as Mono clears the document's ActiveControl while the focus is in a side panel.
-				if (spinEditor == frmDocument.ActiveEditor)
+				if (spinEditor == document.ActiveEditor)
 				{
-					// SelectionStart is clamped to TextLength so that the Text[num - 1] reads
+					// SelectionStart is clamped to TextLength so that the Text[caret - 1] reads
 					// below stay inside the string.
-					int num = Math.Min(frmDocument.SpinEditor.SelectionStart, frmDocument.SpinEditor.TextLength);
+					int caret = Math.Min(document.SpinEditor.SelectionStart, document.SpinEditor.TextLength);
 					// With a caret and no selection, up to two trailing characters that are
 					// neither letters nor newlines are stepped back over. A cursor sitting just
-					// after "word, " therefore still resolves to "word". The num > 1 check keeps
-					// num - 1 at zero or above for the first read. The second read is not guarded
-					// again, so num may already be 1 when it happens. A caret on a letter (at the
+					// after "word, " therefore still resolves to "word". The caret > 1 check keeps
+					// caret - 1 at zero or above for the first read. The second read is not guarded
+					// again, so caret may already be 1 when it happens. A caret on a letter (at the
 					// start of a word, where the navigation commands put it) keeps that word.
-					if (num > 1 && frmDocument.SpinEditor.SelectionLength == 0 && (num == frmDocument.SpinEditor.TextLength || !char.IsLetter(frmDocument.SpinEditor.Text[num])))
+					if (caret > 1 && document.SpinEditor.SelectionLength == 0 && (caret == document.SpinEditor.TextLength || !char.IsLetter(document.SpinEditor.Text[caret])))
 					{
-						char c = frmDocument.SpinEditor.Text[num - 1];
-						if (c != '\n' && !char.IsLetter(frmDocument.SpinEditor.Text[num - 1]))
+						char c = document.SpinEditor.Text[caret - 1];
+						if (c != '\n' && !char.IsLetter(document.SpinEditor.Text[caret - 1]))
 						{
-							num--;
+							caret--;
 						}
-						c = frmDocument.SpinEditor.Text[num - 1];
-						if (c != '\n' && !char.IsLetter(frmDocument.SpinEditor.Text[num - 1]))
+						c = document.SpinEditor.Text[caret - 1];
+						if (c != '\n' && !char.IsLetter(document.SpinEditor.Text[caret - 1]))
 						{
-							num--;
+							caret--;
 						}
 					}
-					TextMarker paragraphCharacterRange = frmDocument.SpinEditor.FindDelimitedText(num, RichTextBoxX.TextDelimiterType.Paragraph);
+					TextMarker paragraph = document.SpinEditor.FindDelimitedText(caret, RichTextBoxX.TextDelimiterType.Paragraph);
 					// The cursor position is passed relative to the paragraph start. quickSpinWordStart and
 					// quickSpinWordLength come back as the word area inside that paragraph text.
-					strDelimitedTextLcase = SpinEngine.GetCurrentWord(frmDocument.SpinEditor.Substring(paragraphCharacterRange), num - paragraphCharacterRange.StartPos, frmDocument.SpinEditor.SelectionLength, out this.quickSpinWordStart, out this.quickSpinWordLength, out list);
-					int num2 = this.quickSpinWordStart;
+					word = SpinEngine.GetCurrentWord(document.SpinEditor.Substring(paragraph), caret - paragraph.StartPos, document.SpinEditor.SelectionLength, out this.quickSpinWordStart, out this.quickSpinWordLength, out choices);
 					// A negative quickSpinWordStart is left as is, so it keeps its not-found meaning. Only
 					// a found start is moved back into document coordinates. For example,
 					// paragraph start 120 plus local 7 gives 127.
-					if (num2 >= 0)
+					if (this.quickSpinWordStart >= 0)
 					{
-						this.quickSpinWordStart = num2 + paragraphCharacterRange.StartPos;
+						this.quickSpinWordStart = this.quickSpinWordStart + paragraph.StartPos;
 					}
 				}
 			}
 			// Every control on the panel is enabled only when an active document gives a non-empty
 			// word. Otherwise they are all disabled, and the method stops after reading the area
 			// text.
-			bool flag = false;
-			if (frmDocument != null)
+			bool hasWord = false;
+			if (document != null)
 			{
-				flag = !string.IsNullOrEmpty(strDelimitedTextLcase);
+				hasWord = !string.IsNullOrEmpty(word);
 			}
-			this.btnQuickSpinRateUp.Enabled = flag;
-			this.btnQuickSpinPrevious.Enabled = flag;
-			this.btnQuickSpinNext.Enabled = flag;
-			this.txtQuickSpinSynonym.Enabled = flag;
-			this.btnQuickSpinAdd.Enabled = flag;
-			this.btnModeSingle.Enabled = flag;
-			this.btnModeWord.Enabled = flag;
-			this.btnModeAll.Enabled = flag;
-			this.btnModeWords.Enabled = flag;
-			this.lstQuickSpin.Enabled = flag;
-			this.ContextLabel.Enabled = flag;
-			string spinTextByAreaLcase = "";
-			if (frmDocument != null)
+			this.btnQuickSpinRateUp.Enabled = hasWord;
+			this.btnQuickSpinPrevious.Enabled = hasWord;
+			this.btnQuickSpinNext.Enabled = hasWord;
+			this.txtQuickSpinSynonym.Enabled = hasWord;
+			this.btnQuickSpinAdd.Enabled = hasWord;
+			this.btnModeSingle.Enabled = hasWord;
+			this.btnModeWord.Enabled = hasWord;
+			this.btnModeAll.Enabled = hasWord;
+			this.btnModeWords.Enabled = hasWord;
+			this.lstQuickSpin.Enabled = hasWord;
+			this.ContextLabel.Enabled = hasWord;
+			string wordAreaText = "";
+			if (document != null)
 			{
-				spinTextByAreaLcase = frmDocument.SpinEditor.Substring(this.quickSpinWordStart, this.quickSpinWordLength);
+				wordAreaText = document.SpinEditor.Substring(this.quickSpinWordStart, this.quickSpinWordLength);
 			}
-			if (!flag)
-			{
-				return;
-			}
-			if (!forceUpdate && (this.LastQuickSpinText == spinTextByAreaLcase || (!frmDocument.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
+			if (!hasWord)
 			{
 				return;
 			}
-			this.LastQuickSpinText = spinTextByAreaLcase;
+			if (!forceUpdate && (this.LastQuickSpinText == wordAreaText || (!document.SpinEditor.Focused && !this.popupDocsMenu.Expanded)))
+			{
+				return;
+			}
+			this.LastQuickSpinText = wordAreaText;
 			// Auto-learn runs before PreviousWords is replaced. The words from the previous build
 			// are stored against the label text, which is still the previous word at this point.
 			// Only combinations that have no user rating yet are added, once the caret has moved on
 			// to another word.
-			if (Options.Instance.Miscellaneous.AutoLearn && strDelimitedTextLcase.ToLower() != this.ContextLabel.Text.ToLower())
+			if (Options.Instance.Miscellaneous.AutoLearn && word.ToLower() != this.ContextLabel.Text.ToLower())
 			{
-				List<string> list2 = this.PreviousWords;
-				if (list2 != null && list2.Count > 0)
+				if (this.PreviousWords != null && this.PreviousWords.Count > 0)
 				{
-					foreach (string current in this.PreviousWords)
+					foreach (string previousWord in this.PreviousWords)
 					{
-						QualityRating learnRating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, current);
+						QualityRating learnRating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, previousWord);
 						if (learnRating == QualityRating.None)
 						{
-							SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, current);
+							SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, previousWord);
 						}
 					}
 				}
 			}
-			this.PreviousWords = list;
-			string contextName = GetContextName(this.GetDocumentContext(frmDocument), false);
+			this.PreviousWords = choices;
+			string contextName = GetContextName(this.GetDocumentContext(document), false);
 			if (!string.IsNullOrEmpty(contextName))
 			{
 				// The picture is shown only when a context name exists and IsCancelled is set.
@@ -135,7 +133,7 @@ namespace TalvoDex
 					{
 						this.PictureBox.Visible = true;
 					}
-					string contextWord = GetContextWord(strDelimitedTextLcase, contextName);
+					string contextWord = GetContextWord(word, contextName);
 					Image image = GetContextImage(contextWord, 19, 10);
 					this.PictureBox.Width = image.Width;
 					this.PictureBox.Image = image;
@@ -170,7 +168,7 @@ namespace TalvoDex
 			// isFillingQuickSpinList stays true while the list is rebuilt and its selection is set.
 			// OnQuickSpinSelectionChanged checks it to skip replacements caused by this method rather than
 			// by the user. The handler is also detached for the same span.
-			this.ContextLabel.Text = strDelimitedTextLcase;
+			this.ContextLabel.Text = word;
 			this.isFillingQuickSpinList = true;
 			this.lstQuickSpin.SelectedItems.Clear();
 			this.lstQuickSpin.SelectedIndexChanged -= this.OnQuickSpinSelectionChanged;
@@ -178,151 +176,143 @@ namespace TalvoDex
 			ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
 			this.lstQuickSpin.EnableImage = Options.Instance.Miscellaneous.QuickSynShowQuality;
 			this.lstQuickSpin.EnableImage2 = Options.Instance.Miscellaneous.QuickSynShowFav;
-			Dictionary<string, QualityRating> srcDict = SCThesaurus.GetSynonymDetails(strDelimitedTextLcase);
+			Dictionary<string, QualityRating> synonyms = SCThesaurus.GetSynonymDetails(word);
 			this.ListRows = new List<ListBoxXRow>();
 			// Words returned by the text lookup that are not already keys of the source dictionary
 			// are added first, with the user-added icon. Keys are compared after the same
 			// capitalisation step that is applied to the displayed word.
-			if (list != null)
+			if (choices != null)
 			{
-				foreach (string current2 in list)
+				foreach (string choice in choices)
 				{
-					bool flag2 = false;
-					if (srcDict != null)
+					bool inThesaurus = false;
+					if (synonyms != null)
 					{
-						foreach (string current3 in srcDict.Keys)
+						foreach (string synonym in synonyms.Keys)
 						{
-							if (CaseTools.Map(strDelimitedTextLcase, current3) == current2)
+							if (CaseTools.Map(word, synonym) == choice)
 							{
-								flag2 = true;
+								inThesaurus = true;
 								break;
 							}
 						}
 					}
-					if (!flag2)
+					if (!inThesaurus)
 					{
-						this.ListRows.Add(new ListBoxXRow(current2, (Image)resources.GetObject("userAddedSyn"), (Image)resources.GetObject("bookPencil"), false));
+						this.ListRows.Add(new ListBoxXRow(choice, (Image)resources.GetObject("userAddedSyn"), (Image)resources.GetObject("bookPencil"), false));
 					}
 				}
 			}
-			if (srcDict != null)
+			if (synonyms != null)
 			{
 				// The flag passed to a row is true for the first dictionary row that follows any
 				// earlier row, and also for the row that follows the thesaurus break entry. The break
 				// itself never becomes a row, and the flag is cleared after each row that is
 				// reached.
-				bool flag3 = this.ListRows.Count > 0;
-				using (Dictionary<string, QualityRating>.Enumerator enumerator2 = srcDict.GetEnumerator())
+				bool startsGroup = this.ListRows.Count > 0;
+				foreach (KeyValuePair<string, QualityRating> entry in synonyms)
 				{
-					while (enumerator2.MoveNext())
+					if (entry.Key == "—")
 					{
-						KeyValuePair<string, QualityRating> current4 = enumerator2.Current;
-						if (current4.Key == "—")
+						startsGroup = true;
+						continue;
+					}
+					// Entries flagged as deleted are skipped entirely.
+					if ((entry.Value & QualityRating.Deleted) == QualityRating.Deleted)
+					{
+						continue;
+					}
+					Image qualityImage = (Image)resources.GetObject("userAddedSyn");
+					// Icon precedence follows the order of these checks: best, hated, all,
+					// better, good, average. When none of these bits is set, as for the
+					// user's own synonyms, the user-added icon stays.
+					if ((entry.Value & QualityRating.Best) == QualityRating.Best)
+					{
+						qualityImage = (Image)resources.GetObject("thumbsUpSyn");
+					}
+					else
+					{
+						if ((entry.Value & QualityRating.Hated) == QualityRating.Hated)
 						{
-							flag3 = true;
-							continue;
-						}
-						// Entries flagged as deleted are skipped entirely.
-						if ((current4.Value & QualityRating.Deleted) == QualityRating.Deleted)
-						{
-							continue;
-						}
-						Image image2 = (Image)resources.GetObject("userAddedSyn");
-						// Icon precedence follows the order of these checks: best, hated, all,
-						// better, good, average. When none of these bits is set, as for the
-						// user's own synonyms, the user-added icon stays.
-						if ((current4.Value & QualityRating.Best) == QualityRating.Best)
-						{
-							image2 = (Image)resources.GetObject("thumbsUpSyn");
+							qualityImage = (Image)resources.GetObject("thumbsDownSyn");
 						}
 						else
 						{
-							if ((current4.Value & QualityRating.Hated) == QualityRating.Hated)
+							if ((entry.Value & QualityRating.All) == QualityRating.All)
 							{
-								image2 = (Image)resources.GetObject("thumbsDownSyn");
+								qualityImage = (Image)resources.GetObject("offensiveSyn");
 							}
 							else
 							{
-								if ((current4.Value & QualityRating.All) == QualityRating.All)
+								if ((entry.Value & QualityRating.Better) == QualityRating.Better)
 								{
-									image2 = (Image)resources.GetObject("offensiveSyn");
+									qualityImage = (Image)resources.GetObject("singleArrow");
 								}
 								else
 								{
-									if ((current4.Value & QualityRating.Better) == QualityRating.Better)
+									if ((entry.Value & QualityRating.Good) == QualityRating.Good)
 									{
-										image2 = (Image)resources.GetObject("singleArrow");
+										qualityImage = (Image)resources.GetObject("doubleArrow");
 									}
 									else
 									{
-										if ((current4.Value & QualityRating.Good) == QualityRating.Good)
+										if ((entry.Value & QualityRating.Average) == QualityRating.Average)
 										{
-											image2 = (Image)resources.GetObject("doubleArrow");
-										}
-										else
-										{
-											if ((current4.Value & QualityRating.Average) == QualityRating.Average)
-											{
-												image2 = (Image)resources.GetObject("keyword");
-											}
+											qualityImage = (Image)resources.GetObject("keyword");
 										}
 									}
 								}
 							}
 						}
-						Image image3;
-						if ((current4.Value & QualityRating.Favorite) == QualityRating.Favorite)
-						{
-							image3 = (Image)resources.GetObject("thumbsUpSyn");
-						}
-						else
-						{
-							image3 = (Image)resources.GetObject("bookPencil");
-						}
-						string key = CaseTools.Map(strDelimitedTextLcase, current4.Key);
-						bool flag4 = false;
-						foreach (ListBoxXRow current5 in this.ListRows)
-						{
-							if (current5.Value == key)
-							{
-								flag4 = true;
-								break;
-							}
-						}
-						// A key that is already listed is dropped, so each display text appears in
-						// at most one row.
-						if (!flag4)
-						{
-							this.ListRows.Add(new ListBoxXRow(key, image2, image3, flag3));
-						}
-						flag3 = false;
 					}
+					Image favoriteImage;
+					if ((entry.Value & QualityRating.Favorite) == QualityRating.Favorite)
+					{
+						favoriteImage = (Image)resources.GetObject("thumbsUpSyn");
+					}
+					else
+					{
+						favoriteImage = (Image)resources.GetObject("bookPencil");
+					}
+					string key = CaseTools.Map(word, entry.Key);
+					bool listed = false;
+					foreach (ListBoxXRow row in this.ListRows)
+					{
+						if (row.Value == key)
+						{
+							listed = true;
+							break;
+						}
+					}
+					// A key that is already listed is dropped, so each display text appears in
+					// at most one row.
+					if (!listed)
+					{
+						this.ListRows.Add(new ListBoxXRow(key, qualityImage, favoriteImage, startsGroup));
+					}
+					startsGroup = false;
 				}
 			}
 			this.lstQuickSpin.Clear();
 			this.lstQuickSpin.Items.AddRange(this.ListRows.ToArray());
 			this.lstQuickSpin.EndUpdate();
-			if (list != null)
+			if (choices != null)
 			{
 				// Items are walked from the end, and each one that matches a word from the text
 				// lookup becomes selected. In single-selection mode the lowest matching index wins
 				// because it is set last.
-				int num3 = this.lstQuickSpin.Items.Count - 1;
-				while (num3 >= 0)
+				int index = this.lstQuickSpin.Items.Count - 1;
+				while (index >= 0)
 				{
-					using (List<string>.Enumerator enumerator4 = list.GetEnumerator())
+					foreach (string choice in choices)
 					{
-						while (enumerator4.MoveNext())
+						if (choice == ((ListBoxXRow)this.lstQuickSpin.Items[index]).Value)
 						{
-							string current6 = enumerator4.Current;
-							if (current6 == ((ListBoxXRow)this.lstQuickSpin.Items[num3]).Value)
-							{
-								this.lstQuickSpin.SelectedIndex = num3;
-								break;
-							}
+							this.lstQuickSpin.SelectedIndex = index;
+							break;
 						}
 					}
-					num3--;
+					index--;
 				}
 			}
 			this.lstQuickSpin.Refresh();
@@ -341,8 +331,7 @@ namespace TalvoDex
 		}
 		private void HandleListKeyDown(object sender, KeyEventArgs e)
 		{
-			Keys keyCode = e.KeyCode;
-			if (keyCode != Keys.Delete)
+			if (e.KeyCode != Keys.Delete)
 			{
 				return;
 			}
@@ -355,8 +344,7 @@ namespace TalvoDex
 		}
 		private void OnQuickSpinSynonymKeyDown(object sender, KeyEventArgs e)
 		{
-			Keys keyCode = e.KeyCode;
-			if (keyCode != Keys.Return)
+			if (e.KeyCode != Keys.Return)
 			{
 				return;
 			}
@@ -377,17 +365,15 @@ namespace TalvoDex
 				{
 					SCThesaurus.AddLocalSynonym(this.ContextLabel.Text, this.txtQuickSpinSynonym.Text);
 				}
-				frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
-				frmDocument frmDocument2 = frmDocument;
-				if (frmDocument2 != null)
+				frmDocument document = this.ActiveMdiChild as frmDocument;
+				if (document != null)
 				{
-					this.ReplaceAllMatches(frmDocument, this.txtQuickSpinSynonym.Text, this.btnModeAll.Checked || this.btnModeWords.Checked, this.btnModeWord.Checked || this.btnModeWords.Checked);
+					this.ReplaceAllMatches(document, this.txtQuickSpinSynonym.Text, this.btnModeAll.Checked || this.btnModeWords.Checked, this.btnModeWord.Checked || this.btnModeWords.Checked);
 				}
 				this.txtQuickSpinSynonym.Text = "";
 				// Only calls with a sender rebuild the list. A null sender applies the text
 				// without refreshing.
-				object sender2 = sender;
-				if (sender2 != null)
+				if (sender != null)
 				{
 					this.buildQuickSpin(true);
 				}
@@ -397,13 +383,13 @@ namespace TalvoDex
 		{
 			if (e.Button == MouseButtons.Right)
 			{
-				int num = this.lstQuickSpin.IndexFromPoint(this.lstQuickSpin.PointToClient(Control.MousePosition));
-				if (num < 0 || num >= this.lstQuickSpin.Items.Count)
+				int index = this.lstQuickSpin.IndexFromPoint(this.lstQuickSpin.PointToClient(Control.MousePosition));
+				if (index < 0 || index >= this.lstQuickSpin.Items.Count)
 				{
 					return;
 				}
 				ResourceManager resources = new ResourceManager(typeof(frmMain).FullName, Assembly.GetExecutingAssembly());
-				QualityRating rating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[num]).Value);
+				QualityRating rating = SCThesaurus.GetSingleSynonymDetails(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[index]).Value);
 				if ((rating & QualityRating.Favorite) == QualityRating.Favorite)
 				{
 					this.btnQuickSpinFavorite.Text = "Add to &Favorites";
@@ -415,15 +401,15 @@ namespace TalvoDex
 					this.btnQuickSpinFavorite.Image = (Image)resources.GetObject("bookPencil");
 				}
 				this.btnQuickSpinRemoveLearned.Visible = (rating == QualityRating.None);
-				this.ContextWordItem.Text = ((ListBoxXRow)this.lstQuickSpin.Items[num]).Value;
+				this.ContextWordItem.Text = ((ListBoxXRow)this.lstQuickSpin.Items[index]).Value;
 				this.popupQuickSpinMenu.Expanded = false;
 				this.popupQuickSpinMenu.Popup(Control.MousePosition);
 			}
 		}
 		private void OnQuickSpinListClick(object sender, MouseEventArgs e)
 		{
-			int num = this.lstQuickSpin.IndexFromPoint(this.lstQuickSpin.PointToClient(Control.MousePosition));
-			if (num < 0 || num >= this.lstQuickSpin.Items.Count)
+			int index = this.lstQuickSpin.IndexFromPoint(this.lstQuickSpin.PointToClient(Control.MousePosition));
+			if (index < 0 || index >= this.lstQuickSpin.Items.Count)
 			{
 				return;
 			}
@@ -437,7 +423,7 @@ namespace TalvoDex
 			// shown. The +1 leaves a one-pixel margin.
 			if ((!this.lstQuickSpin.EnableImage2 && e.X < height + 1) || (this.lstQuickSpin.EnableImage2 && e.X > height + 1 && e.X < height * 2 + 1))
 			{
-				SCThesaurus.ToggleFav(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[num]).Value);
+				SCThesaurus.ToggleFav(this.ContextLabel.Text, ((ListBoxXRow)this.lstQuickSpin.Items[index]).Value);
 			}
 		}
 		private void OnQuickSpinMenuClick(object sender, EventArgs e)
@@ -473,12 +459,12 @@ namespace TalvoDex
 		}
 		private void RateUpQuickSpinWords(object sender, EventArgs e)
 		{
-			List<string> list = new List<string>();
+			List<string> words = new List<string>();
 			foreach (ListBoxXRow row in this.lstQuickSpin.Items)
 			{
-				list.Add(row.Value);
+				words.Add(row.Value);
 			}
-			SCThesaurus.RateUp(this.ContextLabel.Text, list);
+			SCThesaurus.RateUp(this.ContextLabel.Text, words);
 		}
 		private void UpdateToggleButtons(object sender, EventArgs e)
 		{
@@ -515,21 +501,21 @@ namespace TalvoDex
 		}
 		private void ToggleQuickSpinFocus()
 		{
-			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
-			if (frmDocument == null || !frmDocument.SpinEditor.Visible || !this.lstQuickSpin.Visible)
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+			if (document == null || !document.SpinEditor.Visible || !this.lstQuickSpin.Visible)
 			{
 				return;
 			}
 			// Pressing the command toggles focus. If the editor has focus, focus moves to the
 			// list. Otherwise focus goes back to the editor, which then runs its next command.
-			if (frmDocument.SpinEditor.Focused)
+			if (document.SpinEditor.Focused)
 			{
 				this.CloseTooltips();
 				this.lstQuickSpin.Focus();
 				return;
 			}
-			frmDocument.SpinEditor.Focus();
-			frmDocument.docCommandNext.Execute();
+			document.SpinEditor.Focus();
+			document.docCommandNext.Execute();
 		}
 		private void OnQuickSpinListShown(object sender, EventArgs e)
 		{
@@ -540,8 +526,8 @@ namespace TalvoDex
 		}
 		private void OnQuickSpinSelectionChanged(object sender, EventArgs e)
 		{
-			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
-			if (frmDocument == null || !this.lstQuickSpin.Visible)
+			frmDocument document = this.ActiveMdiChild as frmDocument;
+			if (document == null || !this.lstQuickSpin.Visible)
 			{
 				return;
 			}
@@ -555,7 +541,7 @@ namespace TalvoDex
 			{
 				return;
 			}
-			this.ReplaceAllMatches(frmDocument, null, this.btnModeAll.Checked || this.btnModeWords.Checked, this.btnModeWord.Checked || this.btnModeWords.Checked);
+			this.ReplaceAllMatches(document, null, this.btnModeAll.Checked || this.btnModeWords.Checked, this.btnModeWord.Checked || this.btnModeWords.Checked);
 			if (sender != null)
 			{
 				this.buildQuickSpin(true);
@@ -563,15 +549,15 @@ namespace TalvoDex
 		}
 		private void SelectQuickSpinWord(object sender, EventArgs e)
 		{
-			frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
+			frmDocument document = this.ActiveMdiChild as frmDocument;
 			this.CloseTooltips();
 			// The remembered word area is selected only when the editor has no selection of its
 			// own, so a user selection is never overwritten.
-			if (frmDocument == null || frmDocument.SpinEditor.SelectionLength > 0)
+			if (document == null || document.SpinEditor.SelectionLength > 0)
 			{
 				return;
 			}
-			frmDocument.SpinEditor.Select(this.quickSpinWordStart, this.quickSpinWordLength);
+			document.SpinEditor.Select(this.quickSpinWordStart, this.quickSpinWordLength);
 			this.buildQuickSpin(true);
 		}
 		/// <summary>
@@ -586,22 +572,21 @@ namespace TalvoDex
 			}
 			if (Options.Instance.Miscellaneous.ShowWarnings)
 			{
-				frmWarning frmWarning = new frmWarning();
+				frmWarning warning = new frmWarning();
 				try
 				{
-					frmWarning.SetMessage("Warning: You have entered data in the 'Add a Keyword Synonym' box.\n\nBut the keyword you entered '" + altStrWord + "'.\n\nIs this an error?\n\nAuto-Learning will be disabled if applicable, to prevent weird synonyms.");
-					frmWarning.ShowDialog();
-					if (frmWarning.DialogResult != DialogResult.OK)
+					warning.SetMessage("Warning: You have entered data in the 'Add a Keyword Synonym' box.\n\nBut the keyword you entered '" + altStrWord + "'.\n\nIs this an error?\n\nAuto-Learning will be disabled if applicable, to prevent weird synonyms.");
+					warning.ShowDialog();
+					if (warning.DialogResult != DialogResult.OK)
 					{
 						return;
 					}
 				}
 				finally
 				{
-					frmWarning frmWarning2 = frmWarning;
-					if (frmWarning2 != null)
+					if (warning != null)
 					{
-						((IDisposable)frmWarning2).Dispose();
+						warning.Dispose();
 					}
 				}
 			}

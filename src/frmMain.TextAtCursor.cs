@@ -21,7 +21,7 @@ namespace TalvoDex {
         private void PreviousSentenceButton_Click(object sender, System.EventArgs e) {
 
             // Initialize variables
-            frmDocument frm = this.CurrentDocument as frmDocument;
+            frmDocument frm = this.CurrentDocument;
             DevComponents.DotNetBar.ICommandSource commandSource = sender as DevComponents.DotNetBar.ICommandSource;
             if (frm == null || commandSource == null || commandSource.CommandParameter == null) {
                 return;
@@ -73,7 +73,7 @@ namespace TalvoDex {
         private void NextSentenceButton_Click(object sender, System.EventArgs e) {
 
             // Initialize variables
-            frmDocument frm = this.CurrentDocument as frmDocument;
+            frmDocument frm = this.CurrentDocument;
             DevComponents.DotNetBar.ICommandSource commandSource = sender as DevComponents.DotNetBar.ICommandSource;
             if (frm == null || commandSource == null || commandSource.CommandParameter == null) {
                 return;
@@ -115,7 +115,7 @@ namespace TalvoDex {
         private void TrimSelection() {
 
             // Initialize variables
-            frmDocument frm = this.CurrentDocument as frmDocument;
+            frmDocument frm = this.CurrentDocument;
             if (frm == null || frm.SpinEditor.SelectionLength <= 0) {
                 return;
             }

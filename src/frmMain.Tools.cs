@@ -23,13 +23,12 @@ namespace TalvoDex
         /// </summary>
         private void ExportWithWarnings(object sender, EventArgs e)
         {
-            bool showWarnings = Options.Instance.Miscellaneous.ShowWarnings;
-            if (showWarnings)
+            if (Options.Instance.Miscellaneous.ShowWarnings)
             {
                 frmWarning frmWarning = new frmWarning();
                 try
                 {
-                    DialogResult dialogResult = frmWarning.ShowDialog();
+                    frmWarning.ShowDialog();
                     if (frmWarning.DialogResult != DialogResult.OK)
                     {
                         return;
@@ -45,14 +44,14 @@ namespace TalvoDex
             }
             // The current export profile and project are looked up from settings at call time, so
             // changes made in other dialogs take effect on the next export.
-            bool exported = ExportProjectCore.ExportProject(ExportProfiles.Find(Options.Instance.Export), Projects.Find(Options.Instance.Project));
+            ExportProjectCore.ExportProject(ExportProfiles.Find(Options.Instance.Export), Projects.Find(Options.Instance.Project));
         }
         private void OpenTaggingExport(object sender, EventArgs e)
         {
             frmTaggingExport frmTaggingExport = new frmTaggingExport();
             try
             {
-                DialogResult dialogResult = frmTaggingExport.ShowDialog();
+                frmTaggingExport.ShowDialog();
             }
             finally
             {
@@ -67,7 +66,7 @@ namespace TalvoDex
             frmTaggingManage frmTaggingManage = new frmTaggingManage();
             try
             {
-                DialogResult dialogResult = frmTaggingManage.ShowDialog();
+                frmTaggingManage.ShowDialog();
             }
             finally
             {
@@ -82,7 +81,7 @@ namespace TalvoDex
             frmSignatures frmSignatures = new frmSignatures();
             try
             {
-                DialogResult dialogResult = frmSignatures.ShowDialog();
+                frmSignatures.ShowDialog();
             }
             finally
             {
@@ -97,7 +96,7 @@ namespace TalvoDex
             frmWordpressSite frmWordpressSite = new frmWordpressSite();
             try
             {
-                DialogResult dialogResult = frmWordpressSite.ShowDialog();
+                frmWordpressSite.ShowDialog();
             }
             finally
             {
@@ -112,7 +111,7 @@ namespace TalvoDex
             frmWordpressSubmit frmWordpressSubmit = new frmWordpressSubmit(this);
             try
             {
-                DialogResult dialogResult = frmWordpressSubmit.ShowDialog();
+                frmWordpressSubmit.ShowDialog();
             }
             finally
             {
@@ -191,7 +190,7 @@ namespace TalvoDex
             frmExportProfile frmExportProfile = new frmExportProfile();
             try
             {
-                DialogResult dialogResult = frmExportProfile.ShowDialog();
+                frmExportProfile.ShowDialog();
             }
             finally
             {
@@ -217,15 +216,14 @@ namespace TalvoDex
                 // below swallows it along with any spin failure.
                 if (Convert.ToBoolean(commandSource.CommandParameter))
                 {
-                    Form[] mdiChildren = this.MdiChildren;
-                    foreach (Form form in mdiChildren)
+                    foreach (Form form in this.MdiChildren)
                     {
-                        frmDocument frmDocument = form as frmDocument;
-                        if (frmDocument == null)
+                        frmDocument document = form as frmDocument;
+                        if (document == null)
                         {
                             continue;
                         }
-                        DocumentSpinner.Spin(this, frmDocument, this.random);
+                        DocumentSpinner.Spin(this, document, this.random);
                         // Cancelling one document does not stop the loop; the remaining documents
                         // are still spun.
                         if (!DocumentSpinner.Cancelled)
@@ -236,10 +234,10 @@ namespace TalvoDex
                 }
                 else
                 {
-                    frmDocument frmDocument2 = this.ActiveMdiChild as frmDocument;
-                    if (frmDocument2 != null)
+                    frmDocument activeDocument = this.ActiveMdiChild as frmDocument;
+                    if (activeDocument != null)
                     {
-                        DocumentSpinner.Spin(this, frmDocument2, this.random);
+                        DocumentSpinner.Spin(this, activeDocument, this.random);
                         if (!DocumentSpinner.Cancelled)
                         {
                             this.Activate();
@@ -259,7 +257,7 @@ namespace TalvoDex
             frmExport frmExport = new frmExport(this, this.random);
             try
             {
-                DialogResult dialogResult = frmExport.ShowDialog();
+                frmExport.ShowDialog();
             }
             finally
             {
@@ -299,14 +297,13 @@ namespace TalvoDex
                 {
                     continue;
                 }
-                DataGridViewRowCollection rows = this.gridLog.Rows;
                 // The value order must match the grid's column order: icon, date, time, message.
                 object[] values = new object[4];
                 values[0] = logEntry.MessageTypeIcon;
                 values[1] = logEntry.Date;
                 values[2] = logEntry.Time;
                 values[3] = logEntry.Message;
-                int index = rows.Add(values);
+                this.gridLog.Rows.Add(values);
             }
             this.gridLog.ResumeLayout();
             this.gridLog.Refresh();
@@ -321,15 +318,15 @@ namespace TalvoDex
         /// </summary>
         private void HandleDragDrop(object sender, DragEventArgs e)
         {
-            frmDocument frmDocument = this.ActiveMdiChild as frmDocument;
-            if (frmDocument == null)
+            frmDocument document = this.ActiveMdiChild as frmDocument;
+            if (document == null)
             {
                 cmdNewDocument.Execute();
-                frmDocument = (this.ActiveMdiChild as frmDocument);
+                document = (this.ActiveMdiChild as frmDocument);
             }
-            if (frmDocument != null)
+            if (document != null)
             {
-                frmDocument.DropData(e);
+                document.DropData(e);
             }
         }
         /// <summary>
@@ -343,18 +340,18 @@ namespace TalvoDex
             // A localized suffix is appended before splitting, and empty segments are dropped, so
             // a trailing or doubled dot yields no empty part; a non-numeric part makes
             // Convert.ToInt64 throw.
-            string[] array1 = (e.Info.VersionString + ResourceStrings.GetLocalizedString(53880)).Split(new char[]
+            string[] versionParts = (e.Info.VersionString + ResourceStrings.GetLocalizedString(53880)).Split(new char[]
 			{
 				'.'
 			},
 				StringSplitOptions.RemoveEmptyEntries);
-            bool flag = false;
-            if (array1.Length >= 4)
+            bool runningIsNewer = false;
+            if (versionParts.Length >= 4)
             {
                 // Only the first four parts are compared; when the running version is strictly
                 // greater than the offered one, the notice is skipped, while an equal version
                 // still shows it.
-                flag = AppVersion.VersionNumber > SCVersion.ToVersionNumber(Convert.ToInt64(array1[0]), Convert.ToInt64(array1[1]), Convert.ToInt64(array1[2]), Convert.ToInt64(array1[3]));
+                runningIsNewer = AppVersion.VersionNumber > SCVersion.ToVersionNumber(Convert.ToInt64(versionParts[0]), Convert.ToInt64(versionParts[1]), Convert.ToInt64(versionParts[2]), Convert.ToInt64(versionParts[3]));
             }
             if (!e.Info.NewVersionAvail)
             {
@@ -367,7 +364,7 @@ namespace TalvoDex
             {
                 return;
             }
-            if (flag)
+            if (runningIsNewer)
             {
                 return;
             }
@@ -385,7 +382,7 @@ namespace TalvoDex
             frmCopyscape frmCopyscape = new frmCopyscape(this, this.random);
             try
             {
-                DialogResult dialogResult = frmCopyscape.ShowDialog();
+                frmCopyscape.ShowDialog();
             }
             finally
             {
@@ -402,7 +399,7 @@ namespace TalvoDex
             frmProjectNew frmProjectNew = new frmProjectNew();
             try
             {
-                DialogResult dialogResult = frmProjectNew.ShowDialog();
+                frmProjectNew.ShowDialog();
             }
             finally
             {
@@ -419,7 +416,7 @@ namespace TalvoDex
             frmProjectManage frmProjectManage = new frmProjectManage();
             try
             {
-                DialogResult dialogResult = frmProjectManage.ShowDialog();
+                frmProjectManage.ShowDialog();
             }
             finally
             {
@@ -512,25 +509,25 @@ namespace TalvoDex
         {
             frmDocument activeDocument = this.ActiveMdiChild as frmDocument;
             ButtonItem buttonItem = sender as ButtonItem;
-            RichTextBoxX richTextBoxX = activeDocument != null ? activeDocument.ActiveEditor : null;
-            if (activeDocument == null || buttonItem == null || (object)richTextBoxX != (object)activeDocument.SpinEditor)
+            RichTextBoxX editor = activeDocument != null ? activeDocument.ActiveEditor : null;
+            if (activeDocument == null || buttonItem == null || editor != activeDocument.SpinEditor)
             {
                 return;
             }
-            if (richTextBoxX.Text.Length <= 0)
+            if (editor.Text.Length <= 0)
             {
                 return;
             }
             if (UI.ShowApplyDialog(this))
             {
                 // The range covers the entire text, from 0 to its length.
-                activeDocument.AddMultiSynUnderlines(0, richTextBoxX.Text.Length);
+                activeDocument.AddMultiSynUnderlines(0, editor.Text.Length);
             }
             else
             {
                 activeDocument.AddSpecialUnderlineToSelection();
             }
-            richTextBoxX.Focus();
+            editor.Focus();
         }
 
         private void HandleNoOp(object sender, EventArgs e)

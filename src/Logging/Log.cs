@@ -166,14 +166,14 @@ namespace TalvoDex.Logging {
                     XmlElement entry = doc.CreateElement(XmlConvert.EncodeLocalName(logFilename));
                     entry.SetAttribute("lastmodifieddate", le.Date);
                     entry.SetAttribute("lastmodifiedtime", le.Time);
-                    XmlNode node = entry.AppendChild(log);
-                    XmlNode root = doc.AppendChild(entry);
+                    entry.AppendChild(log);
+                    doc.AppendChild(entry);
                 }
                 else {
                     // The size check uses the file's length before this save, so a file can end up
                     // over the cap by the new entry, and at most one oldest entry is dropped per
                     // call.
-                    XmlNode node = doc.DocumentElement.AppendChild(log);
+                    doc.DocumentElement.AppendChild(log);
                     FileInfo logInfo = new FileInfo(logFile);
 
                     if (Log.MaxFileSize > 0 && logInfo.Length > Log.MaxFileSize) {
