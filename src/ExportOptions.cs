@@ -80,9 +80,7 @@ namespace TalvoDex
 
       for (var i = 0; i < Count; i++)
       {
-        var p = this[i];
-
-        if (p.ProjectGuid == projectGuid)
+        if (this[i].ProjectGuid == projectGuid)
         {
           RemoveAt(i);
           // RemoveAt shifts the next element into slot i. Stepping back makes the loop check that

@@ -100,8 +100,7 @@ namespace TalvoDex
 			{
 				// Reading through the property means a colour never set serializes as its default
 				// rather than as Color.Empty.
-				Color Clr = this.NormalText;
-				return Clr.ToArgb();
+				return this.NormalText.ToArgb();
 			}
 			set
 			{
@@ -138,8 +137,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.NoSynonymFoundText;
-				return Clr.ToArgb();
+				return this.NoSynonymFoundText.ToArgb();
 			}
 			set
 			{
@@ -174,8 +172,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.NoSpellingFoundText;
-				return Clr.ToArgb();
+				return this.NoSpellingFoundText.ToArgb();
 			}
 			set
 			{
@@ -248,8 +245,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.SpinLevel1Text;
-				return Clr.ToArgb();
+				return this.SpinLevel1Text.ToArgb();
 			}
 			set
 			{
@@ -284,8 +280,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.SpinLevel2Text;
-				return Clr.ToArgb();
+				return this.SpinLevel2Text.ToArgb();
 			}
 			set
 			{
@@ -320,8 +315,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.SpinLevel3Text;
-				return Clr.ToArgb();
+				return this.SpinLevel3Text.ToArgb();
 			}
 			set
 			{
@@ -356,8 +350,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.SpinLevel4Text;
-				return Clr.ToArgb();
+				return this.SpinLevel4Text.ToArgb();
 			}
 			set
 			{
@@ -392,8 +385,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.TagText;
-				return Clr.ToArgb();
+				return this.TagText.ToArgb();
 			}
 			set
 			{
@@ -428,8 +420,7 @@ namespace TalvoDex
 		{
 			get
 			{
-				Color Clr = this.Protect;
-				return Clr.ToArgb();
+				return this.Protect.ToArgb();
 			}
 			set
 			{
@@ -494,12 +485,9 @@ namespace TalvoDex
 			}
 			set
 			{
-				Font MyValue = value;
-				Font MyDefault = m_EditorFont;
-
 				// This is reference comparison, so assigning an equal but distinct Font object
 				// still counts as a change and raises OptionsChanged.
-				if (MyValue != MyDefault)
+				if (value != m_EditorFont)
 				{
 					m_EditorFont = value;
 

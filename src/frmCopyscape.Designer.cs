@@ -145,7 +145,7 @@ namespace TalvoDex
 			txtApiKey.Size = new System.Drawing.Size(210, 20);
 			txtApiKey.TabIndex = 146;
 			txtApiKey.WatermarkBehavior = DevComponents.DotNetBar.eWatermarkBehavior.HideNonEmpty;
-			txtApiKey.WatermarkFont = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			txtApiKey.WatermarkFont = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			txtUserName.Border.Class = "ggr";
 			txtUserName.Border.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			txtUserName.Location = new System.Drawing.Point(70, 11);
@@ -153,7 +153,7 @@ namespace TalvoDex
 			txtUserName.Size = new System.Drawing.Size(210, 20);
 			txtUserName.TabIndex = 144;
 			txtUserName.WatermarkBehavior = DevComponents.DotNetBar.eWatermarkBehavior.HideNonEmpty;
-			txtUserName.WatermarkFont = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			txtUserName.WatermarkFont = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			btnCancel.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
 			btnCancel.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
 			btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
@@ -209,7 +209,7 @@ namespace TalvoDex
 			lblCredits.BackColor = System.Drawing.Color.Transparent;
 			lblCredits.BackgroundStyle.Class = "";
 			lblCredits.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-			lblCredits.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblCredits.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
 			lblCredits.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblCredits.Location = new System.Drawing.Point(52, 2);
 			lblCredits.Name = "ggg";
@@ -220,7 +220,7 @@ namespace TalvoDex
 			lblCreditsCaption.BackColor = System.Drawing.Color.Transparent;
 			lblCreditsCaption.BackgroundStyle.Class = "";
 			lblCreditsCaption.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-			lblCreditsCaption.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblCreditsCaption.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			lblCreditsCaption.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblCreditsCaption.Location = new System.Drawing.Point(3, 2);
 			lblCreditsCaption.Name = "ggh";
@@ -264,7 +264,7 @@ namespace TalvoDex
 			lblApiKey.BackColor = System.Drawing.Color.Transparent;
 			lblApiKey.BackgroundStyle.Class = "";
 			lblApiKey.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-			lblApiKey.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblApiKey.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			lblApiKey.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblApiKey.Location = new System.Drawing.Point(6, 37);
 			lblApiKey.Name = "ggq";
@@ -275,7 +275,7 @@ namespace TalvoDex
 			lblUserName.BackColor = System.Drawing.Color.Transparent;
 			lblUserName.BackgroundStyle.Class = "";
 			lblUserName.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
-			lblUserName.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, (byte)0);
+			lblUserName.Font = new System.Drawing.Font("ggr", 8.25f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			lblUserName.ForeColor = System.Drawing.SystemColors.ControlText;
 			lblUserName.Location = new System.Drawing.Point(6, 11);
 			lblUserName.Name = "ggs";

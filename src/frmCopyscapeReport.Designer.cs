@@ -99,7 +99,7 @@ namespace TalvoDex
 		{
 			try
 			{
-				System.Diagnostics.Process process = System.Diagnostics.Process.Start(e.LinkText);
+				System.Diagnostics.Process.Start(e.LinkText);
 			}
 			catch
 			{

@@ -43,9 +43,9 @@ namespace TalvoDex
             // hold exactly these strings for the comparisons in SaveSettings and CellValueChanged
             // to match.
             copyTypeColumn.Items.Clear();
-            int num = copyTypeColumn.Items.Add(CopyTypeNumberText);
-            int num2 = copyTypeColumn.Items.Add(CopyTypeSignatureText);
-            int num3 = copyTypeColumn.Items.Add(CopyTypeTagText);
+            copyTypeColumn.Items.Add(CopyTypeNumberText);
+            copyTypeColumn.Items.Add(CopyTypeSignatureText);
+            copyTypeColumn.Items.Add(CopyTypeTagText);
             foreach (ExportProfileOptions profile in Options.Instance.Export.Profiles)
             {
                 string copyTypeText = CopyTypeNumberText;

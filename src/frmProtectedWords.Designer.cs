@@ -69,7 +69,7 @@ namespace TalvoDex
             // grd
             this.grd.AllowUserToOrderColumns = true;
             this.grd.AllowUserToResizeRows = false;
-            this.grd.Anchor = ((AnchorStyles)((((AnchorStyles.Top | AnchorStyles.Bottom) | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.grd.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.grd.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
             this.grd.BackgroundColor = System.Drawing.SystemColors.Window;
             this.grd.BorderStyle = BorderStyle.None;
@@ -80,7 +80,7 @@ namespace TalvoDex
             this.colWord});
             dataGridViewCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
             dataGridViewCellStyle.BackColor = System.Drawing.SystemColors.Window;
-            dataGridViewCellStyle.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            dataGridViewCellStyle.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
             dataGridViewCellStyle.ForeColor = System.Drawing.SystemColors.ControlText;
             dataGridViewCellStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle.SelectionForeColor = System.Drawing.SystemColors.ControlText;
@@ -120,7 +120,7 @@ namespace TalvoDex
             this.colWord.Name = "colWord";
             // btnOK
             this.btnOK.AccessibleRole = AccessibleRole.PushButton;
-            this.btnOK.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             this.btnOK.ColorTable = eButtonColor.OrangeWithBackground;
             this.btnOK.Enabled = false;
             this.btnOK.Location = new System.Drawing.Point(277, 258);
@@ -132,7 +132,7 @@ namespace TalvoDex
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // btnApply
             this.btnApply.AccessibleRole = AccessibleRole.PushButton;
-            this.btnApply.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.btnApply.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             this.btnApply.ColorTable = eButtonColor.OrangeWithBackground;
             this.btnApply.Enabled = false;
             this.btnApply.Location = new System.Drawing.Point(202, 258);
@@ -144,7 +144,7 @@ namespace TalvoDex
             this.btnApply.Click += new System.EventHandler(this.btnApply_Click);
             // btnCancel
             this.btnCancel.AccessibleRole = AccessibleRole.PushButton;
-            this.btnCancel.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Left)));
+            this.btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Left;
             this.btnCancel.ColorTable = eButtonColor.OrangeWithBackground;
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Location = new System.Drawing.Point(12, 258);

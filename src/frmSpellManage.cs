@@ -90,7 +90,7 @@ namespace TalvoDex
 									this.colListMarker});
 			cellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
 			cellStyle.BackColor = SystemColors.Window;
-			cellStyle.Font = new System.Drawing.Font(ResourceStrings.GetLocalizedString(1), 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			cellStyle.Font = new System.Drawing.Font(ResourceStrings.GetLocalizedString(1), 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			cellStyle.ForeColor = SystemColors.ControlText;
 			cellStyle.SelectionBackColor = SystemColors.Highlight;
 			cellStyle.SelectionForeColor = SystemColors.ControlText;
@@ -254,15 +254,14 @@ namespace TalvoDex
 			    && Options.Instance.Miscellaneous.ShowWarnings) {
 				frmWarning warning = new frmWarning();
 				try {
-					DialogResult result = warning.ShowDialog();
-					DialogResult result2 = warning.DialogResult;
+					warning.ShowDialog();
 					// Any result but OK keeps the dialog open, including closing the warning box
 					// itself.
-					if (result2 != System.Windows.Forms.DialogResult.OK) {
+					if (warning.DialogResult != System.Windows.Forms.DialogResult.OK) {
 						e.Cancel = true;
 					}
 				} finally {
-					if (warning != null) ((System.IDisposable)(warning)).Dispose();
+					warning.Dispose();
 				}
 			}
 		}

@@ -124,7 +124,7 @@ namespace TalvoDex
 			// taggingCancel
 			// 
 			this.taggingCancel.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
-			this.taggingCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.taggingCancel.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.taggingCancel.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
 			this.taggingCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.taggingCancel.Location = new System.Drawing.Point(12, 119);
@@ -137,7 +137,7 @@ namespace TalvoDex
 			// taggingExport
 			// 
 			this.taggingExport.AccessibleRole = System.Windows.Forms.AccessibleRole.PushButton;
-			this.taggingExport.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.taggingExport.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.taggingExport.ColorTable = DevComponents.DotNetBar.eButtonColor.OrangeWithBackground;
 			this.taggingExport.Location = new System.Drawing.Point(114, 119);
 			this.taggingExport.Name = ResourceStrings.GetLocalizedString(67721);
@@ -149,14 +149,14 @@ namespace TalvoDex
 			// 
 			// taggingAdaptive
 			// 
-			this.taggingAdaptive.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.taggingAdaptive.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
 			this.taggingAdaptive.BackColor = System.Drawing.Color.Transparent;
 			this.taggingAdaptive.BackgroundStyle.Class = "";
 			this.taggingAdaptive.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
 			this.taggingAdaptive.Checked = true;
 			this.taggingAdaptive.CheckState = System.Windows.Forms.CheckState.Checked;
 			this.taggingAdaptive.CheckValue = ResourceStrings.GetLocalizedString(60364);
-			this.taggingAdaptive.Font = new System.Drawing.Font(ResourceStrings.GetLocalizedString(1), 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			this.taggingAdaptive.Font = new System.Drawing.Font(ResourceStrings.GetLocalizedString(1), 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 			this.taggingAdaptive.Location = new System.Drawing.Point(12, 92);
 			this.taggingAdaptive.Name = ResourceStrings.GetLocalizedString(70317);
 			this.taggingAdaptive.Size = new System.Drawing.Size(144, 21);
@@ -168,7 +168,7 @@ namespace TalvoDex
 			// 
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(194)))), ((int)(((byte)(217)))), ((int)(((byte)(247)))));
+			this.BackColor = System.Drawing.Color.FromArgb(194, 217, 247);
 			this.CancelButton = this.taggingCancel;
 			this.ClientSize = new System.Drawing.Size(193, 143);
 			this.Controls.Add(this.taggingAdaptive);

@@ -85,7 +85,7 @@ namespace TalvoDex
             this.grdTags.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             cellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
             cellStyle.BackColor = SystemColors.Window;
-            cellStyle.Font = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            cellStyle.Font = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
             cellStyle.ForeColor = SystemColors.ControlText;
             cellStyle.SelectionBackColor = SystemColors.Highlight;
             cellStyle.SelectionForeColor = SystemColors.ControlText;
@@ -129,7 +129,7 @@ namespace TalvoDex
             this.tbNewTag.Size = new Size(317, 20);
             this.tbNewTag.TabIndex = 5;
             this.tbNewTag.WatermarkBehavior = eWatermarkBehavior.HideNonEmpty;
-            this.tbNewTag.WatermarkFont = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+            this.tbNewTag.WatermarkFont = new Font(ResourceStrings.GetLocalizedString(1), 8.25F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.tbNewTag.WatermarkText = ResourceStrings.GetLocalizedString(74197);
             this.tbNewTag.KeyDown += new KeyEventHandler(this.CheckKey);
             this.tbNewTag.TextChanged += new EventHandler(this.tbNewTag_TextChanged);

@@ -74,7 +74,7 @@ namespace TalvoDex
             this.lblSites.Text = "Sites";
             // grdSites
             this.grdSites.AllowUserToResizeRows = false;
-            this.grdSites.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.grdSites.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             this.grdSites.BackgroundColor = System.Drawing.SystemColors.Window;
             this.grdSites.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this.grdSites.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
