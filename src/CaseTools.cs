@@ -15,7 +15,7 @@ namespace TalvoDex
 
             string[] SplitSource = source.Split(null);
             string[] SplitStr = str.Split(null);
-            bool blnSplit = false;
+            bool blnNoCase = false;
 
             foreach (string s in SplitStr)
             {
@@ -25,12 +25,12 @@ namespace TalvoDex
                     // case from, so the whole mapping is skipped.
                     if (s.Substring(1).ToLower() == s.Substring(1) && s.Substring(1).ToUpper() == s.Substring(1))
                     {
-                        blnSplit = true;
+                        blnNoCase = true;
                     }
                 }
             }
 
-            if (blnSplit)
+            if (blnNoCase)
                 return str; // Can't tell
 
             // If source text is lowercase

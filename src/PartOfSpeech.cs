@@ -281,18 +281,18 @@ namespace TalvoDex {
             if (String.IsNullOrEmpty(posTag) || height < 1 || fontSize < 1)
                 return null;
 
-            Color endc;
+            Color tagColor;
             // The fill colour depends only on the first letter of the tag, so "NN", "NNS" and "NP"
             // all share one colour; any letter not listed gets ExtraPOSTagColor.
             char firstChar = posTag.ToUpper()[0];
             switch (firstChar) {
-                case 'N': endc = Colors.NounPOSTagColor; break;
-                case 'R': endc = Colors.AdverbPOSTagColor; break;
-                case 'V': endc = Colors.VerbPOSTagColor; break;
-                case 'J': endc = Colors.AdjectivePOSTagColor; break;
-                case 'P': endc = Colors.PronounPOSTagColor; break;
-                case 'W': endc = Colors.JunctionalPOSTagColor; break;
-                default: endc = Colors.ExtraPOSTagColor; break;
+                case 'N': tagColor = Colors.NounPOSTagColor; break;
+                case 'R': tagColor = Colors.AdverbPOSTagColor; break;
+                case 'V': tagColor = Colors.VerbPOSTagColor; break;
+                case 'J': tagColor = Colors.AdjectivePOSTagColor; break;
+                case 'P': tagColor = Colors.PronounPOSTagColor; break;
+                case 'W': tagColor = Colors.JunctionalPOSTagColor; break;
+                default: tagColor = Colors.ExtraPOSTagColor; break;
             }
 
             //Calculate bitmap width using text size
@@ -312,9 +312,9 @@ namespace TalvoDex {
             //Create bitmap and draw text
             Rectangle r = new Rectangle(0, 0, bmp.Width, bmp.Height);
             // The category colour is passed as the start colour, so it sits on the left of the
-            // gradient and POSTagStartColor on the right.
+            // gradient and POSTagEndColor on the right.
             Pen borderPen = new Pen(Color.Black);
-            DrawRoundedBorderGradientBox(g, r, 6, borderPen, endc, Colors.POSTagStartColor);
+            DrawRoundedBorderGradientBox(g, r, 6, borderPen, tagColor, Colors.POSTagEndColor);
             borderPen.Dispose();
             StringFormat sf = new StringFormat();
             sf.Alignment = StringAlignment.Center;

@@ -14,7 +14,7 @@ namespace TalvoDex
         public static readonly Color PronounPOSTagColor = Color.LightSalmon;
         public static readonly Color JunctionalPOSTagColor = Color.LightGray;
         public static readonly Color ExtraPOSTagColor = Color.WhiteSmoke;
-        public static readonly Color POSTagStartColor = Color.White;
+        public static readonly Color POSTagEndColor = Color.White;
     }
 
     internal static class Maths
