@@ -130,8 +130,7 @@ namespace TalvoDex.Thesaurus
         }
 
 
-        
-                                                                                                                                                                                                                                           [XmlIgnore]
+        [XmlIgnore]
         public static bool FileExists
         {
             set { }
@@ -162,7 +161,7 @@ namespace TalvoDex.Thesaurus
             UserInfo.password = "";
         }
 
-              #region Save/Load
+        #region Save/Load
 
 
         /// <summary>
