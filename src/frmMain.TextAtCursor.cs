@@ -54,7 +54,7 @@ namespace TalvoDex {
             }
             TextMarker marker = rtbSpinText.FindDelimitedText(offset, wordMode ? RichTextBoxX.TextDelimiterType.Word : RichTextBoxX.TextDelimiterType.Sentence);
             rtbSpinText.Select(marker.StartPos, 0);
-            // The reselection below runs after this refresh, and only when erc or era is 0 or
+            // The reselection below runs after this refresh, and only when the stored start is 0 or
             // more.
             this.BuildSpinners(true);
             if (!wordMode) {
@@ -249,27 +249,27 @@ namespace TalvoDex {
                 if (marker.Length > 1 && marker.StartPos < frm.SpinEditor.Text.Length) {
                     if (frm.SpinEditor.Text[marker.StartPos] == '{') {
 
-                        int spinToggleCap = marker.StartPos;
+                        int spinEnd = marker.StartPos;
                         // The first character is the opening '{', so the depth becomes 1 right
                         // away. Nested pairs raise and lower it, and only a '}' at depth 1 ends
                         // the scan. A line break also ends it, so a spin never reaches past its
                         // line.
-                        for (int bracketDepth = 0; spinToggleCap < frm.SpinEditor.Text.Length; spinToggleCap++) {
-                            if (frm.SpinEditor.Text[spinToggleCap] == '}' && bracketDepth == 1 ||
-                                frm.SpinEditor.Text[spinToggleCap] == '\r' || frm.SpinEditor.Text[spinToggleCap] == '\n') {
+                        for (int bracketDepth = 0; spinEnd < frm.SpinEditor.Text.Length; spinEnd++) {
+                            if (frm.SpinEditor.Text[spinEnd] == '}' && bracketDepth == 1 ||
+                                frm.SpinEditor.Text[spinEnd] == '\r' || frm.SpinEditor.Text[spinEnd] == '\n') {
                                 break;
                             }
-                            if (frm.SpinEditor.Text[spinToggleCap] == '}') {
+                            if (frm.SpinEditor.Text[spinEnd] == '}') {
                                 bracketDepth--;
                             }
-                            else if (frm.SpinEditor.Text[spinToggleCap] == '{') {
+                            else if (frm.SpinEditor.Text[spinEnd] == '{') {
                                 bracketDepth++;
                             }
                         }
                         // The marker grows to include the closing brace (+1), or to the end of the
                         // text when none closes the spin, and only when the scan ended past the cursor.
-                        if (spinToggleCap > pos) {
-                            marker = new TextMarker(marker.StartPos, Math.Min(spinToggleCap + 1, frm.SpinEditor.Text.Length) - marker.StartPos);
+                        if (spinEnd > pos) {
+                            marker = new TextMarker(marker.StartPos, Math.Min(spinEnd + 1, frm.SpinEditor.Text.Length) - marker.StartPos);
                         }
                     }
                 }

@@ -114,7 +114,7 @@ namespace TalvoDex.Logging {
         /// <param name="showInMemoryLog">True to show the log entry in the memory log; false to not show.</param>
         /// <returns>True if successfully logged. False if there was an exception.</returns>
         public static bool Add(string logFilename, LogMessageTypes type, string message, bool showInMemoryLog) {
-            LogEntry le = new LogEntry(type, message);
+            LogEntry logEntry = new LogEntry(type, message);
             string logFile = System.IO.Path.Combine(AppConstants.AppDataFolder, "logs", logFilename + ".xml");
             bool success = true;
             bool makeNew = false;
@@ -122,7 +122,7 @@ namespace TalvoDex.Logging {
             if (showInMemoryLog) {
                 try {
                     // Entries go to index 0, so the memory log is ordered newest first.
-                    memoryLog.Insert(0, le);
+                    memoryLog.Insert(0, logEntry);
                 }
                 catch { 
                     success = false;
@@ -151,10 +151,10 @@ namespace TalvoDex.Logging {
                 XmlElement xmlTime = doc.CreateElement("time");
                 XmlElement xmlType = doc.CreateElement("type");
                 XmlElement xmlMessage = doc.CreateElement("message");
-                xmlDate.InnerText = le.Date;
-                xmlTime.InnerText = le.Time;
-                xmlType.InnerText = Convert.ToString(le.Type);
-                xmlMessage.InnerText = le.Message;
+                xmlDate.InnerText = logEntry.Date;
+                xmlTime.InnerText = logEntry.Time;
+                xmlType.InnerText = Convert.ToString(logEntry.Type);
+                xmlMessage.InnerText = logEntry.Message;
                 log.AppendChild(xmlDate);
                 log.AppendChild(xmlTime);
                 log.AppendChild(xmlType);
@@ -164,8 +164,8 @@ namespace TalvoDex.Logging {
                     // The root element is named after logFilename, encoded where the name is not a
                     // valid XML element name (one starting with a digit, for example).
                     XmlElement entry = doc.CreateElement(XmlConvert.EncodeLocalName(logFilename));
-                    entry.SetAttribute("lastmodifieddate", le.Date);
-                    entry.SetAttribute("lastmodifiedtime", le.Time);
+                    entry.SetAttribute("lastmodifieddate", logEntry.Date);
+                    entry.SetAttribute("lastmodifiedtime", logEntry.Time);
                     entry.AppendChild(log);
                     doc.AppendChild(entry);
                 }
