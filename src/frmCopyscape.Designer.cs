@@ -11,7 +11,7 @@ namespace TalvoDex
 	public sealed class frmCopyscape : DevComponents.DotNetBar.Office2007Form
 	{
 		/// <summary>
-		/// 成分 Required 由 Windows 窗體 設計師.
+		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.IContainer components;
 
@@ -69,9 +69,9 @@ namespace TalvoDex
 		}
 
 		/// <summary>
-		/// 清除任何所使用的資源。
+		/// Clean up any resources being used.
 		/// </summary>
-		/// <param name="disposing">如果應該處理受控資源則為 true，否則為 false。</param>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
 		protected override void Dispose(bool disposing)
 		{
 			if (disposing && (components != null))
@@ -82,8 +82,8 @@ namespace TalvoDex
 		}
 
 		/// <summary>
-		/// Windows 窗體設計師支援所需的方法 - 不要使用程式碼編輯器修改
-		/// 這個方法的內容。
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
 		/// </summary>
 		private void InitializeComponent()
 		{
