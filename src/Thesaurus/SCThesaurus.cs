@@ -550,11 +550,11 @@ namespace TalvoDex.Thesaurus
         {
             if (String.IsNullOrEmpty(word))
                 return false;
-            string[] sa = word.Split(' ');
-            if (sa.Length > MaxWordsPerPhrase)
+            string[] spaceParts = word.Split(' ');
+            if (spaceParts.Length > MaxWordsPerPhrase)
                 return false;
-            string[] sp = word.Split(ResourceStrings.GetLocalizedString(38721).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-            if (sa.Length != sp.Length)
+            string[] separatorParts = word.Split(ResourceStrings.GetLocalizedString(38721).ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+            if (spaceParts.Length != separatorParts.Length)
                 return false;
             if (word.StartsWith("."))
                 return false;

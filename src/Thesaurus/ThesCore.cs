@@ -306,8 +306,8 @@ namespace TalvoDex.Thesaurus
         /// <returns>return true if the synonym was found, otherwise false</returns>
         public bool MarkHated(string synonym, bool hated)
         {
-            LocalSynonymInfo app;
-            if (!this.synonyms.TryGetValue(synonym, out app))
+            LocalSynonymInfo info;
+            if (!this.synonyms.TryGetValue(synonym, out info))
             {
                 return false;
             }
@@ -315,25 +315,25 @@ namespace TalvoDex.Thesaurus
             {
                 // Marking an already hated synonym as hated again removes it, so repeated calls
                 // with true act as a toggle.
-                if (app.IsHated) //already hated, remove it
+                if (info.IsHated) //already hated, remove it
                 {
                     this.synonyms.Remove(synonym);
                     return true;
                 }
             }
-            // app refers to the stored object, so these flag writes update the map without
+            // info refers to the stored object, so these flag writes update the map without
             // re-adding.
-            app.IsHated = hated;
+            info.IsHated = hated;
 
             if (hated)
             {
-                app.IsFav = false;
+                info.IsFav = false;
             }
             else
             {
                 // Unmarking a hated synonym removes the entry unless it is a favourite or a
                 // local synonym, which keep their flags and use count.
-                if (!app.IsFav && !app.IsLocal)
+                if (!info.IsFav && !info.IsLocal)
                 {
                     this.synonyms.Remove(synonym);
                 }
@@ -350,22 +350,22 @@ namespace TalvoDex.Thesaurus
         public bool MarkFav(string synonym, bool fav)
         {
 
-            LocalSynonymInfo app;
-            if (!this.synonyms.TryGetValue(synonym, out app))
+            LocalSynonymInfo info;
+            if (!this.synonyms.TryGetValue(synonym, out info))
             {
                 return false;
             }
-            app.IsFav = fav;
+            info.IsFav = fav;
             if (fav)
             {
                 // Setting a favourite clears hated, keeping the two flags exclusive on this path.
-                app.IsHated = false;
+                info.IsHated = false;
             }
             else
             {
                 // Unmarking a favourite removes the entry unless it is hated or a local synonym.
                 // For example, MarkFav("x", false) on a plain favourite deletes "x".
-                if (!app.IsHated && !app.IsLocal)
+                if (!info.IsHated && !info.IsLocal)
                 {
                     this.synonyms.Remove(synonym);
                 }
@@ -380,9 +380,9 @@ namespace TalvoDex.Thesaurus
         /// <returns>return true if the synonym is now a favorite, otherwise false</returns>
         public bool ToggleFav(string synonym)
         {
-            LocalSynonymInfo app;
+            LocalSynonymInfo info;
 
-            if (!this.synonyms.TryGetValue(synonym, out app))
+            if (!this.synonyms.TryGetValue(synonym, out info))
             {
                 // An absent synonym is added as a favourite with isLocal false. It starts with
                 // Uses == 1.
@@ -392,12 +392,12 @@ namespace TalvoDex.Thesaurus
             }
             else //already in data structure
             {
-                if (app.IsFav) //already a fav, remove it, this undoes marking as a favorite
+                if (info.IsFav) //already a fav, remove it, this undoes marking as a favorite
                 {
-                    app.IsFav = false;
+                    info.IsFav = false;
                     // The entry is removed only when it is neither favourite, hated nor local, so
                     // hated entries and the user's own synonyms survive unfavouriting.
-                    if (!app.IsHated && !app.IsLocal)
+                    if (!info.IsHated && !info.IsLocal)
                     {
                         this.synonyms.Remove(synonym);
                     }
@@ -407,7 +407,7 @@ namespace TalvoDex.Thesaurus
                 {
                     // Unlike MarkFav, IsHated is left unchanged here, so an entry can end up both
                     // favourite and hated.
-                    app.IsFav = true;
+                    info.IsFav = true;
 
                     return true;
                 }
