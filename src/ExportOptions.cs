@@ -225,42 +225,42 @@ namespace TalvoDex
 
       // Plain-text profile: enabled, 10 copies, flat signatures, depth 0. The null syntax leaves
       // Syntax empty.
-      SpinFileTypeInfo S = SpinFileTypeInfo.GetInfo(SpinFileTypes.PlainText);
+      SpinFileTypeInfo fileTypeInfo = SpinFileTypeInfo.GetInfo(SpinFileTypes.PlainText);
       Profiles.Add(new ExportProfileOptions(Guid.NewGuid(), true, ResourceStrings.GetLocalizedString(94185),
-                                            S.Description, ResourceStrings.GetLocalizedString(94206), 10, CopyTypes.NumberOfCopies,
+                                            fileTypeInfo.Description, ResourceStrings.GetLocalizedString(94206), 10, CopyTypes.NumberOfCopies,
                                             SignatureTypes.Flat, false, 0, null));
 
-      // S is reused, so this profile and the next three all get the Spin_PlainText description.
-      S = SpinFileTypeInfo.GetInfo(SpinFileTypes.Spin_PlainText);
+      // fileTypeInfo is reused, so this profile and the next three all get the Spin_PlainText description.
+      fileTypeInfo = SpinFileTypeInfo.GetInfo(SpinFileTypes.Spin_PlainText);
       // The ten-argument overload gives this depth-0 profile four identical default syntax levels.
       Profiles.Add(new ExportProfileOptions(Guid.NewGuid(), true, ResourceStrings.GetLocalizedString(94265),
-                                            S.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
+                                            fileTypeInfo.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
                                             SignatureTypes.Spin, false, 0));
 
       // Disabled and double-spaced, with depth 1 and one syntax level.
       Profiles.Add(new ExportProfileOptions(Guid.NewGuid(), false, ResourceStrings.GetLocalizedString(94282),
-                                            S.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
+                                            fileTypeInfo.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
                                             SignatureTypes.Spin, true, 1, ResourceStrings.GetLocalizedString(94182),
                                             ResourceStrings.GetLocalizedString(72626), ResourceStrings.GetLocalizedString(73312)));
 
       // Depth 2 with two syntax levels. The first level uses a different separator resource than
       // the other profiles.
       Profiles.Add(new ExportProfileOptions(Guid.NewGuid(), false, ResourceStrings.GetLocalizedString(94315),
-                                            S.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
+                                            fileTypeInfo.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
                                             SignatureTypes.Flat, false, 2, ResourceStrings.GetLocalizedString(94182),
                                             ResourceStrings.GetLocalizedString(94342), ResourceStrings.GetLocalizedString(73312), ResourceStrings.GetLocalizedString(52207),
                                             ResourceStrings.GetLocalizedString(72626), ResourceStrings.GetLocalizedString(52233)));
 
       // Depth 1 with one level whose open and close resources differ from the default triple.
       Profiles.Add(new ExportProfileOptions(Guid.NewGuid(), false, ResourceStrings.GetLocalizedString(94345),
-                                            S.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
+                                            fileTypeInfo.Description, ResourceStrings.GetLocalizedString(94206), 1, CopyTypes.NumberOfCopies,
                                             SignatureTypes.Flat, true, 1, ResourceStrings.GetLocalizedString(94384), ResourceStrings.GetLocalizedString(72626),
                                             ResourceStrings.GetLocalizedString(94397)));
 
-      S = SpinFileTypeInfo.GetInfo(SpinFileTypes.HTML);
+      fileTypeInfo = SpinFileTypeInfo.GetInfo(SpinFileTypes.HTML);
       // HTML profile: disabled, 10 copies, no signature and an empty Syntax list.
       Profiles.Add(new ExportProfileOptions(Guid.NewGuid(), false, ResourceStrings.GetLocalizedString(29829),
-                                            S.Description, ResourceStrings.GetLocalizedString(94206), 10, CopyTypes.NumberOfCopies,
+                                            fileTypeInfo.Description, ResourceStrings.GetLocalizedString(94206), 10, CopyTypes.NumberOfCopies,
                                             SignatureTypes.None, false, 0, null));
     }
   }

@@ -31,13 +31,13 @@ namespace TalvoDex
         public frmProjectManage()
         {
             InitializeComponent();
-            foreach (ProjectDataOptions current in Options.Instance.Project.Projects)
+            foreach (ProjectDataOptions project in Options.Instance.Project.Projects)
             {
-                int index = this.dataGridView.Rows.Add(current.ProjectGuid.ToString(), current.Name, current.Description, current.Keywords);
+                int index = this.dataGridView.Rows.Add(project.ProjectGuid.ToString(), project.Name, project.Description, project.Keywords);
                 // The two built-in projects are recognised by localized name. They are made
                 // read-only and greyed so they cannot be edited. Deletion is blocked separately in
                 // UserDeletingRow.
-                if (current.Name == ResourceStrings.GetLocalizedString(1263) || current.Name == ResourceStrings.GetLocalizedString(1274))
+                if (project.Name == ResourceStrings.GetLocalizedString(1263) || project.Name == ResourceStrings.GetLocalizedString(1274))
                 {
                     this.dataGridView.Rows[index].ReadOnly = true;
                     this.dataGridView.Rows[index].DefaultCellStyle.ForeColor = SystemColors.GrayText;
@@ -266,7 +266,7 @@ namespace TalvoDex
         {
             Guid guid = new Guid();
             bool resetActiveProject = true;
-            List<ProjectDataOptions> list = new List<ProjectDataOptions>();
+            List<ProjectDataOptions> projects = new List<ProjectDataOptions>();
 
             foreach (DataGridViewRow row in this.dataGridView.Rows)
             {
@@ -287,7 +287,7 @@ namespace TalvoDex
                 string keywords = row.Cells[ResourceStrings.GetLocalizedString(1063)].Value == null
                     ? null
                     : row.Cells[ResourceStrings.GetLocalizedString(1063)].Value.ToString();
-                list.Add(new ProjectDataOptions(guid, name, description, keywords));
+                projects.Add(new ProjectDataOptions(guid, name, description, keywords));
 
                 if (Options.Instance.Project.ActiveProject == guid)
                     resetActiveProject = false;
@@ -300,7 +300,7 @@ namespace TalvoDex
 
             // The new list must be stored before the cleanup loops below, because GetProjectData
             // decides what to drop by looking up each Guid in the current list.
-            Options.Instance.Project.Projects = list;
+            Options.Instance.Project.Projects = projects;
 
             // After RemoveAt the next item shifts into this index. The index-- makes the loop
             // recheck that slot instead of skipping it. The loops below follow the same
