@@ -55,8 +55,8 @@ namespace TalvoDex
 
         private void InitializeComponent()
         {
-            DataGridViewCellStyle dataGridViewCellStyle = new();
-            DataGridViewCellStyle dataGridViewCellStyle2 = new();
+            DataGridViewCellStyle cellStyle = new();
+            DataGridViewCellStyle projectNameCellStyle = new();
             this.grd = new DevComponents.DotNetBar.Controls.DataGridViewX();
             this.colProjectGuid = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.colProjectName = new System.Windows.Forms.DataGridViewTextBoxColumn();
@@ -78,14 +78,14 @@ namespace TalvoDex
             this.colProjectGuid,
             this.colProjectName,
             this.colWord});
-            dataGridViewCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
-            dataGridViewCellStyle.BackColor = System.Drawing.SystemColors.Window;
-            dataGridViewCellStyle.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
-            dataGridViewCellStyle.ForeColor = System.Drawing.SystemColors.ControlText;
-            dataGridViewCellStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;
-            dataGridViewCellStyle.SelectionForeColor = System.Drawing.SystemColors.ControlText;
-            dataGridViewCellStyle.WrapMode = DataGridViewTriState.False;
-            this.grd.DefaultCellStyle = dataGridViewCellStyle;
+            cellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
+            cellStyle.BackColor = System.Drawing.SystemColors.Window;
+            cellStyle.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
+            cellStyle.ForeColor = System.Drawing.SystemColors.ControlText;
+            cellStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;
+            cellStyle.SelectionForeColor = System.Drawing.SystemColors.ControlText;
+            cellStyle.WrapMode = DataGridViewTriState.False;
+            this.grd.DefaultCellStyle = cellStyle;
             this.grd.GridColor = System.Drawing.Color.FromArgb(170, 170, 170);
             this.grd.HighlightSelectedColumnHeaders = false;
             this.grd.Location = new System.Drawing.Point(12, 12);
@@ -104,10 +104,10 @@ namespace TalvoDex
             this.colProjectGuid.Name = "colProjectGuid";
             this.colProjectGuid.Visible = false;
             // colProjectName
-            dataGridViewCellStyle2.BackColor = System.Drawing.SystemColors.Control;
-            dataGridViewCellStyle2.ForeColor = System.Drawing.SystemColors.GrayText;
-            dataGridViewCellStyle2.SelectionForeColor = System.Drawing.SystemColors.GrayText;
-            this.colProjectName.DefaultCellStyle = dataGridViewCellStyle2;
+            projectNameCellStyle.BackColor = System.Drawing.SystemColors.Control;
+            projectNameCellStyle.ForeColor = System.Drawing.SystemColors.GrayText;
+            projectNameCellStyle.SelectionForeColor = System.Drawing.SystemColors.GrayText;
+            this.colProjectName.DefaultCellStyle = projectNameCellStyle;
             this.colProjectName.HeaderText = "Project";
             this.colProjectName.Name = "colProjectName";
             this.colProjectName.ReadOnly = true;
