@@ -129,7 +129,7 @@ namespace TalvoDex.Thesaurus
 
         /// <summary>
         /// GetWordType and TransformToCase use these names as follows. FirstUpper means the first
-        /// letter is capitalised. WordCaps means every word starts with a capital. AllCaps
+        /// letter is capitalised. AllUpper means every word starts with a capital. SingleLetter
         /// means every letter is a capital.
         /// </summary>
         [Flags]
@@ -137,8 +137,8 @@ namespace TalvoDex.Thesaurus
         {
             None = 0,
             FirstUpper = 1,
-            WordCaps = 2,
-            AllCaps = 4
+            AllUpper = 2,
+            SingleLetter = 4
         }
         /// <summary>
         /// This is true once the updater exists and has a LastUpdated value. The setter ignores its
@@ -379,7 +379,7 @@ namespace TalvoDex.Thesaurus
             foreach (string item in LocalWords.Keys)
             {
                 // The flags are ORed, so a synonym keeps any capitalisation of its own even when
-                // the source word has none. For example, "UN" keeps AllCaps for the source
+                // the source word has none. For example, "UN" keeps SingleLetter for the source
                 // "group". Two spellings that map to the same cased form are listed only once.
                 string itemToAdd = TransformToCase(item, capsType | GetWordType(item));
                 if (!res.Contains(itemToAdd))
@@ -824,8 +824,8 @@ namespace TalvoDex.Thesaurus
                 return false;
 
             // XOR clears every case flag that the word and synonym share. "Car" with "Auto" both
-            // carry FirstUpper|WordCaps, so the stored form is "auto". "car" with "Auto" keeps
-            // FirstUpper|WordCaps, so "Auto" is stored unchanged.
+            // carry FirstUpper|AllUpper, so the stored form is "auto". "car" with "Auto" keeps
+            // FirstUpper|AllUpper, so "Auto" is stored unchanged.
             synonym = TransformToCase(synonym, GetWordType(word) ^ GetWordType(synonym));
 
             word = word.ToLower();
@@ -1124,8 +1124,8 @@ namespace TalvoDex.Thesaurus
         }
         /// <summary>
         /// Examples: "hello" gives None. "Hello world" gives FirstUpper. "Hello World" gives
-        /// FirstUpper|WordCaps. "NASA" gives AllCaps, and that flag excludes the others. A
-        /// one-character string never gets AllCaps, so "A" gives FirstUpper|WordCaps.
+        /// FirstUpper|AllUpper. "NASA" gives SingleLetter, and that flag excludes the others. A
+        /// one-character string never gets SingleLetter, so "A" gives FirstUpper|AllUpper.
         /// Non-letters are ignored, except that whitespace starts a new word.
         /// </summary>
         private static SynonymCaseFlags GetWordType(string str)
@@ -1176,18 +1176,18 @@ namespace TalvoDex.Thesaurus
             }
             SynonymCaseFlags res = SynonymCaseFlags.None;
             if (bAllCaps)
-                res |= SynonymCaseFlags.AllCaps;
+                res |= SynonymCaseFlags.SingleLetter;
             else
             {
                 if (bFirstCap) res |= SynonymCaseFlags.FirstUpper;
-                if (bWordCaps) res |= SynonymCaseFlags.WordCaps;
+                if (bWordCaps) res |= SynonymCaseFlags.AllUpper;
             }
 
             return res;
         }
         /// <summary>
-        /// AllCaps wins and uppercases everything. Otherwise the first letter follows
-        /// FirstUpper, the first letter of each later word follows WordCaps, and all other letters
+        /// SingleLetter wins and uppercases everything. Otherwise the first letter follows
+        /// FirstUpper, the first letter of each later word follows AllUpper, and all other letters
         /// are lowercased. For example, "big red" with FirstUpper alone gives "Big red".
         /// Non-letters are copied unchanged.
         /// </summary>
@@ -1196,7 +1196,7 @@ namespace TalvoDex.Thesaurus
             string res = "";
             bool bWordStart = true;
             bool bFirstLetter = true;
-            if ((type & SynonymCaseFlags.AllCaps) != 0)
+            if ((type & SynonymCaseFlags.SingleLetter) != 0)
                 return str.ToUpper();
             char c;
             for (int i = 0; i < str.Length; ++i)
@@ -1216,7 +1216,7 @@ namespace TalvoDex.Thesaurus
                     else if (bWordStart)
                     {
                         bWordStart = false;
-                        if ((type & SynonymCaseFlags.WordCaps) != 0)
+                        if ((type & SynonymCaseFlags.AllUpper) != 0)
                             res += c.ToString().ToUpper();
                         else
                             res += c.ToString().ToLower();
